@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class AutoMarker : MonoBehaviour {
+
+    /// <summary>
+    /// Serialized reference only.
+    /// </summary>
+    [SerializeField]
+    private UISprite m_AutoMarker;
+
+}

@@ -1,0 +1,19 @@
+/// <summary>
+/// Only Map.Chip.None is impassable; any other value, including new ones, counts as movable.
+/// </summary>
+internal static class ChipExt
+{
+    public static bool IsMovableChip( this Map.Chip chip )
+    {
+        switch ( chip )
+        {
+        case Map.Chip.None: return false;
+        default: return true;
+        }
+    }
+
+    public static bool IsDismovableChip( this Map.Chip chip )
+    {
+        return !IsMovableChip( chip );
+    }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Daily update keys; only Telop, value 0.
+/// </summary>
+public enum HomeDailyUpdateEnum
+{
+	Telop,
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Single query on a skill's parameter change.
+/// </summary>
+public interface ISkillParamChange
+{
+	bool IsLoss();
+}

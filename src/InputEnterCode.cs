@@ -1,0 +1,68 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class InputEnterCode : MonoBehaviour
+{
+	public const int INPUT_FIELD_LENGTH = 4;
+
+	public UIButtonMessage m_inputEnterButton;
+
+	public UISprite m_inputButtonBG;
+
+	public InputEnterButtonServer buttonServer;
+
+	private bool m_isActive;
+
+	public string code = string.Empty;
+
+	public List<UILabel> fieldList = new List<UILabel>();
+
+	private void Start()
+	{
+		this.m_inputEnterButton.enabled = this.m_isActive;
+		this.m_inputButtonBG.color = ((!this.m_isActive) ? new Color(0.5f, 0.5f, 0.5f, 1f) : Color.white);
+	}
+
+	private void Update()
+	{
+		bool flag = true;
+		// Splits the code into groups of 4 characters, one per label; labels after the last group
+		// are left empty.
+		if (this.code != this.buttonServer.m_inputAgeLabel.text)
+		{
+			bool flag2 = false;
+			this.code = this.buttonServer.m_inputAgeLabel.text;
+			for (int i = 0; i < this.fieldList.Count; i++)
+			{
+				this.fieldList[i].text = string.Empty;
+				if (!flag2)
+				{
+					int num = 4 * (i + 1);
+					// The group reaching the end of the code is the last one filled.
+					if (this.code.Length <= num)
+					{
+						flag2 = true;
+					}
+					int num2 = this.code.Length - 4 * i;
+					// The final group may be shorter than 4; for a code of 10 characters the
+					// groups are 4, 4 and 2.
+					int num3 = (num2 < 4) ? num2 : 4;
+					int num4 = 4 * i;
+					int startIndex = (num4 >= 0) ? num4 : 0;
+					this.fieldList[i].text = this.code.Substring(startIndex, num3);
+				}
+			}
+		}
+		if (!this.buttonServer.isPressOk)
+		{
+			flag = false;
+		}
+		if (this.m_isActive == flag)
+		{
+			return;
+		}
+		this.m_isActive = flag;
+		this.m_inputEnterButton.enabled = this.m_isActive;
+		this.m_inputButtonBG.color = ((!this.m_isActive) ? new Color(0.5f, 0.5f, 0.5f, 1f) : Color.white);
+	}
+}

@@ -1,0 +1,1340 @@
+using UnityEngine;
+using System;
+using System.Collections.Generic;
+
+public partial class Manager : MonoBehaviour
+{
+	/// <summary>
+	/// Per-frame driver for the battle screen: input handling runs first, then the UI and sprites
+	/// are refreshed from the state that input just changed, so reordering these blocks shows last
+	/// frame's state.
+	/// </summary>
+	private void Update()
+	{
+		// Reset at the start of every frame so a dialog click only counts for the frame in which
+		// it was set.
+		isDialogClick = false;
+		// Phase value 0 keeps the screen covered in opaque black and skips all input and UI work
+		// for the frame.
+		if ((int)phase == 0)
+		{
+			fadeSprite.enabled = true;
+			fadeSprite.color = new Color(0f, 0f, 0f);
+			return;
+		}
+		VirtualResolution component = GetComponent<VirtualResolution>();
+		// Positions are flipped on Y so everything below works in a downward-growing space; vector
+		// is in screen space, vector2 in map space.
+		Vector3 vector = Vector3Extensions.FlipY(component.GetMousePosition(Input.mousePosition));
+		Vector3 vector2 = ScreenToMap(vector);
+		bool mouseButtonDown = Input.GetMouseButtonDown(0);
+		bool mouseButton = Input.GetMouseButton(0);
+		bool mouseButtonUp = Input.GetMouseButtonUp(0);
+		// When a touch is present, the first touch replaces the mouse state, so on touch devices
+		// only one finger drives input.
+		if (Input.touchCount >= 1)
+		{
+			mouseButtonDown = (Input.touches[0].phase == TouchPhase.Began);
+			// Stationary and Moved both count as held, mirroring GetMouseButton for the frames
+			// between Began and Ended.
+			mouseButton = (Input.touches[0].phase == TouchPhase.Stationary || Input.touches[0].phase == TouchPhase.Moved);
+			mouseButtonUp = (Input.touches[0].phase == TouchPhase.Canceled || Input.touches[0].phase == TouchPhase.Ended);
+			vector = Vector3Extensions.FlipY(component.GetMousePosition(Input.touches[0].position));
+			vector2 = ScreenToMap(vector);
+		}
+		// The point is lifted by fingerAbove so that a dragged unit is drawn above the finger
+		// rather than under it.
+		Vector3 v2 = vector2 - new Vector3(0f, fingerAbove, 0f);
+		// vector3 is the drag point clamped to the range screenMarginCenter to 640 on both axes,
+		// for example a raw x of -20 becomes screenMarginCenter.
+		Vector3 vector3 = new Vector3(Mathf.Clamp(v2.x, screenMarginCenter, 640f), Mathf.Clamp(v2.y, screenMarginCenter, 640f), 0f);
+		IVector2 iVector = new IVector2(Mathf.FloorToInt(v2.x / screenMarginCenter), Mathf.FloorToInt(v2.y / screenMarginCenter));
+		// After this clamp both cell coordinates lie in 1 to 9, so the out-of-range test on the
+		// next line is always false and the deploy marker below is never hidden by it.
+		iVector.x = Mathf.Clamp(iVector.x, 1, 9);
+		iVector.y = Mathf.Clamp(iVector.y, 1, 9);
+		bool flag = iVector.x < 0 || iVector.x > 10 || iVector.y < 0 || iVector.y > 10;
+		// flag2 allows touch input; an open dialog, a moving talk event or a boss cut-in each
+		// block it for the whole frame.
+		bool flag2 = true;
+		if (dialogsIsOn)
+		{
+			flag2 = false;
+		}
+		if (IsTalkEventStepMove)
+		{
+			flag2 = false;
+		}
+		if (IsBossCutin)
+		{
+			flag2 = false;
+		}
+		// Handled before the touch block so the back key works even while touch input is blocked.
+		AndroidBack();
+		// flag3 records that a deck drag was dropped this frame; it keeps the deck blocking
+		// collider on for that frame.
+		bool flag3 = false;
+		if (flag2)
+		{
+			if (mouseButtonDown)
+			{
+				startMousePosition = vector;
+				lastMousePosition = vector;
+				mouseTouchTime = 0f;
+				// Touches in the top band while the debug menu is open go to the menu and start no
+				// battle action.
+				bool isDebugMenuTouch = debugPanel && debugMenuTween.isOn && vector.y > 1076f;
+				if (!isDebugMenuTouch)
+				{
+					float y = mapRootOrgPosition.y;
+					// The field band runs from mapRootOrgPosition.y to that value plus fieldY in
+					// screen space; the deck band is tested only when the touch is outside it.
+					if (vector.y >= y && vector.y < y + fieldY)
+					{
+						if (phase == Phase.ConfirmSkill)
+						{
+							touchMode = TouchMode.TouchSkillPosition;
+							if (IsSkillNoActuate)
+							{
+								SetSkillPositionNoActuate(vector2, _skill, SkillNoActuate.AuraBook);
+							}
+							else
+							{
+								SetSkillPosition(vector2, _skillChara, _skill);
+							}
+							// The phase test repeats the enclosing condition; in the arena the map
+							// also scrolls and zooms toward the chosen skill point.
+							if (isArena && phase == Phase.ConfirmSkill)
+							{
+								mapScrollManager.StartScroll(vector2, 4f / 3f, 10, isSmooth: true);
+							}
+						}
+						else if (phase == Phase.Game && !isDisableStat(BattleTutorial.DisableStat.AimDrag) && !isDisableStat(BattleTutorial.DisableStat.StayGame) && !isArena)
+						{
+							selectDefender = null;
+							Defender defender = null;
+							// Start distance 1000 acts as infinity; a defender is picked only
+							// inside its own touch radius, and the nearest one wins when radii
+							// overlap.
+							float num = 1000f;
+							using (List<Defender>.Enumerator enumerator = aliveDefenders.GetEnumerator())
+							{
+								while (enumerator.MoveNext())
+								{
+									Defender current = enumerator.Current;
+									// A defender with a deck icon is skipped when the tutorial
+									// disables its slot; the flag bit is 128 shifted by the slot
+									// index, so slot 0 is 128 and slot 1 is 256.
+									if (!((UnityEngine.Object)current.deckIcon != (UnityEngine.Object)null) || !isDisableStat((BattleTutorial.DisableStat)(128 << current.deckIcon.slotIndex)))
+									{
+										float magnitude = (current.touchCollisionPosition - (Vector2)vector2).magnitude;
+										if (magnitude < current.touchCollisionRadius && magnitude < num)
+										{
+											defender = current;
+											num = magnitude;
+										}
+									}
+								}
+							}
+							if ((UnityEngine.Object)defender != (UnityEngine.Object)null)
+							{
+								touchMode = TouchMode.TouchDefender;
+								// Touching a defender pauses the game until the touch ends;
+								// isTouchPause is cleared on release.
+								isTouchPause = true;
+								selectDefender = defender;
+							}
+							else
+							{
+								touchMode = TouchMode.None;
+							}
+						}
+					}
+					else if (vector.y >= deckY && vector.y < deckY + deckH)
+					{
+						if (!isDisableStat(BattleTutorial.DisableStat.Deck) && (phase == Phase.Game || phase == Phase.CutIn || phase == Phase.Deploy))
+						{
+							// Deck hit-testing takes coordinates relative to the top of the deck
+							// band.
+							DeckIcon deckIcon = GetDeckIcon((Vector2)vector - new Vector2(0f, deckY));
+							if ((UnityEngine.Object)deckIcon != (UnityEngine.Object)null)
+							{
+								// In CutIn the touch becomes TouchDeckOut, which releases with no
+								// action; in Game and Deploy it becomes a normal deck touch.
+								touchMode = ((phase != Phase.Game && phase != Phase.Deploy) ? TouchMode.TouchDeckOut : TouchMode.TouchDeck);
+								selectDeckIcon = deckIcon;
+								RiseDeckIcon(deckIcon);
+							}
+						}
+					}
+					else
+					{
+						touchMode = TouchMode.None;
+					}
+				}
+			}
+			if (mouseButton)
+			{
+				mouseTouchTime += Time.deltaTime;
+				// A movement of 4 pixels from the touch start counts as a drag, and holding longer
+				// than 0.75 s counts as a long press.
+				float num2 = (vector - startMousePosition).magnitude;
+				bool flag4 = num2 >= 4f;
+				bool flag5 = mouseTouchTime > 0.75f;
+				if (touchMode == TouchMode.TouchSkillPosition)
+				{
+					if (IsSkillNoActuate)
+					{
+						SetSkillPositionNoActuate(vector2, _skill, SkillNoActuate.AuraBook);
+					}
+					else
+					{
+						SetSkillPosition(vector2, _skillChara, _skill);
+					}
+				}
+				else if (touchMode == TouchMode.TouchDefender)
+				{
+					if (flag4)
+					{
+						if (phase == Phase.Game)
+						{
+							// flag6 and flag7 are always true here, so the TouchDefenderOut
+							// branches never run.
+							bool flag6 = true;
+							if (flag6)
+							{
+								touchMode = TouchMode.MoveAim;
+							}
+							else
+							{
+								touchMode = TouchMode.TouchDefenderOut;
+							}
+						}
+						else if (phase == Phase.Deploy)
+						{
+							bool flag7 = true;
+							if (flag7)
+							{
+								touchMode = TouchMode.MoveDefender;
+								defenderCursor.charaType = selectDefender.charaType;
+								// The dragged defender is marked as moving and faces down until it
+								// is dropped on a deploy floor on release.
+								selectDefender.isDragMoving = true;
+								selectDefender.dir = Dir16.Down;
+								selectDefender.UpdateColor(map);
+							}
+							else
+							{
+								touchMode = TouchMode.TouchDefenderOut;
+							}
+						}
+					}
+				}
+				else if (touchMode == TouchMode.TouchDeckSkill)
+				{
+					if (flag4)
+					{
+						touchMode = TouchMode.TouchDeckSkillOut;
+					}
+				}
+				else if (touchMode == TouchMode.TouchDeck)
+				{
+					if (flag4 || flag5)
+					{
+						bool flag8 = false;
+						// Deck slots form columns of three; slotIndex modulo 3 picks the left,
+						// centre or right swap lock, for example slot 4 uses the centre lock.
+						switch (selectDeckIcon.slotIndex % 3)
+						{
+						case 0:
+							flag8 = isDisableDeckSkillStat(BattleTutorial.DisableDeckSkillStat.SwapLeft);
+							break;
+						case 1:
+							flag8 = isDisableDeckSkillStat(BattleTutorial.DisableDeckSkillStat.SwapCenter);
+							break;
+						case 2:
+							flag8 = isDisableDeckSkillStat(BattleTutorial.DisableDeckSkillStat.SwapRight);
+							break;
+						}
+						if (!flag8)
+						{
+							// A living unit's icon can be dragged; a dead or empty slot only opens
+							// its info on a long press. Neither is allowed in the arena.
+							if (selectDeckIcon.defender.isAlive && !isArena)
+							{
+								touchMode = TouchMode.DragDeck;
+								ChangePhase(Phase.DragDeckIcon);
+								infoDialog.Open(selectDeckIcon.defender);
+							}
+							else if (flag5 && !isArena && !selectDeckIcon.IsNullDeck)
+							{
+								touchMode = TouchMode.LongPressDeck;
+								ChangePhase(Phase.DragDeckIcon);
+								infoDialog.Open(selectDeckIcon.defender);
+							}
+						}
+					}
+				}
+				else if (touchMode == TouchMode.DragDeck)
+				{
+					// The icon follows the movement since the last frame; lastMousePosition is
+					// updated at the end of Update.
+					Vector2 vector4 = vector - lastMousePosition;
+					if (isDeckMoveVerticalOnly)
+					{
+						vector4.x = 0f;
+					}
+					Vector3 position = DeckIcon.GetPosition(0);
+					// Slot 0 and slot 3 give the vertical limits for a dragged icon, so it cannot
+					// leave the span between those two rows.
+					float num3 = 0f - position.y;
+					Vector3 position2 = DeckIcon.GetPosition(3);
+					float num4 = 0f - position2.y;
+					selectDeckIcon.position += Vector2Extensions.FlipY(vector4);
+					selectDeckIcon.targetPosition += Vector2Extensions.FlipY(vector4);
+					selectDeckIcon.position.y = Mathf.Clamp(selectDeckIcon.position.y, num4, num3);
+					selectDeckIcon.targetPosition.y = Mathf.Clamp(selectDeckIcon.targetPosition.y, num4, num3);
+				}
+			}
+			if (mouseButtonUp)
+			{
+				if (touchMode == TouchMode.TouchDefender)
+				{
+					// Releasing a defender snaps its raised deck icon back to the slot's resting
+					// position.
+					if ((UnityEngine.Object)selectDefender.deckIcon != (UnityEngine.Object)null)
+					{
+						selectDefender.deckIcon.targetPosition = Vector3Extensions.FlipY(DeckIcon.GetPosition(selectDefender.deckIcon.slotIndex));
+					}
+					// A tap on a defender toggles auto mode, except for VIP units, in the arena,
+					// or while the tutorial disables auto charge.
+					if (go.playerInfo.isEnableTouchAuto && !isArena && !isDisableStat(BattleTutorial.DisableStat.AutoCharge) && !selectDefender.isVip)
+					{
+						if (selectDefender.autoStat)
+						{
+							selectDefender.ResetAuto();
+							go.PlaySe(SeName.button_select);
+						}
+						else
+						{
+							SetDefenderAimCharaAI(selectDefender);
+							selectDefender.SetAuto();
+							go.PlaySe(SeName.button_select);
+						}
+					}
+				}
+				else if (touchMode == TouchMode.TouchDeck)
+				{
+					OnTouchDeck();
+				}
+				else if (touchMode == TouchMode.TouchDeckSkill)
+				{
+					// A cooperative skill is added only during a cut-in, for a living, skill-ready
+					// unit not already in the combo, while the cooperation count _skillCoop is
+					// below 1 plus maxCoop; in the arena the skill user must also be a defender
+					// type.
+					if (phase == Phase.CutIn && cutInSkillCombo == null && (UnityEngine.Object)selectDeckIcon.defender != (UnityEngine.Object)null && selectDeckIcon.defender.isAlive && !skillCoopCharas.Contains(selectDeckIcon.defender) && selectDeckIcon.defender.isExecSkill && !cutIn2.IsStart6link && _skillCoop < 1 + _skill.maxCoop && (!isArena || (isArena && _skillChara.IsDefenderType())))
+					{
+						CooperateSkill();
+					}
+				}
+				else if (touchMode == TouchMode.LongPressDeck)
+				{
+					ChangePhase(prevPhase);
+					infoDialog.Close();
+				}
+				else if (touchMode == TouchMode.DragDeck)
+				{
+					// With vertical-only dragging, the drop slot is found from the start x, so
+					// sideways drift of the finger cannot change the column.
+					Vector2 vector5 = (!isDeckMoveVerticalOnly) ? ((Vector2)vector) : new Vector2(startMousePosition.x, vector.y);
+					int slotIndex = DeckIcon.GetSlotIndex(vector5 - new Vector2(0f, deckY));
+					// A negative slot index means the drop point was outside every slot; the icon
+					// then only returns to its own slot.
+					if (slotIndex >= 0)
+					{
+						DropDeckIcon(slotIndex);
+					}
+					selectDeckIcon.targetPosition = Vector3Extensions.FlipY(DeckIcon.GetPosition(selectDeckIcon.slotIndex));
+					flag3 = true;
+					ChangePhase(prevPhase);
+					infoDialog.Close();
+				}
+				else if (touchMode != TouchMode.TouchDeckOut)
+				{
+					if (touchMode == TouchMode.MoveDefender)
+					{
+						if ((UnityEngine.Object)selectDefender.deckIcon != (UnityEngine.Object)null)
+						{
+							selectDefender.deckIcon.targetPosition = Vector3Extensions.FlipY(DeckIcon.GetPosition(selectDefender.deckIcon.slotIndex));
+						}
+						Defender defender2 = selectDefender;
+						int nearestDeployFloorIndex = GetNearestDeployFloorIndex(vector3);
+						Defender deployFloorDefender = GetDeployFloorDefender(nearestDeployFloorIndex);
+						// If the target floor is occupied, the two defenders swap: the occupant
+						// takes the dragged unit's old position and floor index.
+						if ((UnityEngine.Object)deployFloorDefender != (UnityEngine.Object)null)
+						{
+							deployFloorDefender.mapPosition = defender2.mapPosition;
+							deployFloorDefender.deployFloorIndex = defender2.deployFloorIndex;
+						}
+						defender2.isDragMoving = false;
+						defender2.mapPosition = Map.ToPosition(map.deployFloors[nearestDeployFloorIndex]);
+						defender2.deployFloorIndex = nearestDeployFloorIndex;
+						defender2.dir = Dir16.Down;
+						defender2.isDragMoving = false;
+					}
+					else if (touchMode == TouchMode.MoveAim)
+					{
+						if ((UnityEngine.Object)selectDefender.deckIcon != (UnityEngine.Object)null)
+						{
+							selectDefender.deckIcon.targetPosition = Vector3Extensions.FlipY(DeckIcon.GetPosition(selectDefender.deckIcon.slotIndex));
+						}
+						Chara chara = null;
+						// A VIP defender can aim at characters only when the map allows VIP
+						// attacks.
+						if ((UnityEngine.Object)selectDefender != (UnityEngine.Object)null && (!selectDefender.isVip || (selectDefender.isVip && map.isPossibleAttackVip)))
+						{
+							// Healers pass themselves so the nearest-character search can treat
+							// them specially; the search radius is 80.
+							chara = GetNearestCharaTouchCollision(vector2, selectDefender.unit.IsTypeHealer ? selectDefender : null, 80f);
+						}
+						if ((UnityEngine.Object)chara != (UnityEngine.Object)null)
+						{
+							selectDefender.actionStat = Defender.ActionStat.AimChara;
+							selectDefender.aimChara = chara;
+							go.PlaySe("lockon");
+						}
+						else if (!isDisableStat(BattleTutorial.DisableStat.MoveCtrl))
+						{
+							selectDefender.actionStat = Defender.ActionStat.Aim;
+							// The aim point is kept between x 96 and 608 and between the wall
+							// rows, 64 units per row plus half a row; for example upperWallCount 2
+							// gives a y of at least 160.
+							selectDefender.aimPosition = new Vector2(Mathf.Clamp(vector2.x, 96f, 608f), Mathf.Clamp(vector2.y, (float)(map.upperWallCount * 64 + 32), (float)(map.downWallCount * 64 + 32)));
+						}
+						// Any path in progress is dropped so the new aim takes effect at once.
+						selectDefender.currentAstarPath = null;
+						selectDefender.currentAStarNode = null;
+					}
+				}
+				// Every release ends the gesture and the touch pause, whatever the mode was.
+				touchMode = TouchMode.None;
+				isTouchPause = false;
+			}
+		}
+		for (int m = 0; m < deckIconOrders.Count; m++)
+		{
+			DeckIcon deckIcon2 = deckIconOrders[m];
+			// The first icon in deckIconOrders is moved to z -10 so it draws in front of the other
+			// icons.
+			deckIcon2.transform.localPosition = new Vector3(deckIcon2.position.x + deckIcon2.shakeMove.x, deckIcon2.position.y + deckIcon2.shakeMove.y, (float)((m != 0) ? 0 : (-10)));
+		}
+		if (phase == Phase.ConfirmSkill && _skill.isSelectType && skillTarget != null && skillTarget.isPositionValid)
+		{
+			// totalFrame & 0x1F cycles 0 to 31, giving a ramp from 0 to just under 1 that repeats
+			// every 32 frames and drives the target pulse.
+			float num3 = (float)(totalFrame & 0x1F) / 32f;
+			if (skillTarget.isChara)
+			{
+				skillTarget.chara.charaColor = Color.Lerp(Color.white, new Color(0f, 1f, 0f), num3);
+			}
+			if (skillTarget.isPosition)
+			{
+				skillMarkerSprite.enabled = true;
+				Color color = skillMarkerSprite.color;
+				color.a = 1f - num3;
+				skillMarkerSprite.color = color;
+				skillMarker.localPosition = Vector3Extensions.FlipY(new Vector3(skillTarget.validPosition.x, skillTarget.validPosition.y, 0f));
+			}
+			else
+			{
+				skillMarkerSprite.enabled = false;
+			}
+			// The cursor bobs 30 units: its base offset is -30 above a position target or -100
+			// above a character target.
+			float num4 = ((!skillTarget.isPosition) ? (-100) : (-30)) - 30f * num3;
+			skillPositionCursor.transform.localPosition = Vector3Extensions.FlipY(new Vector3(skillTarget.validPosition.x, skillTarget.validPosition.y + num4, 0f));
+			skillPositionCursor.enabled = true;
+		}
+		else
+		{
+			skillPositionCursor.enabled = false;
+			skillMarkerSprite.enabled = false;
+		}
+		bool flag9 = false;
+		Chara chara2 = null;
+		if (touchMode == TouchMode.MoveAim)
+		{
+			Vector3 v = new Vector2(Mathf.Clamp(vector2.x, 96f, 608f), Mathf.Clamp(vector2.y, (float)(map.upperWallCount * 64 + 32), (float)(map.downWallCount * 64 + 32)));
+			Vector3 vector6 = selectDefender.mapPosition;
+			Vector3 vector7 = vector6 - v;
+			Vector3 normalized = vector7.normalized;
+			float magnitude2 = vector7.magnitude;
+			// The aim arrow is hidden when it is shorter than 8 units, where its direction would
+			// jitter.
+			if (magnitude2 < 8f)
+			{
+				aimArrowSprite.enabled = false;
+			}
+			else
+			{
+				aimArrowSprite.enabled = true;
+				// Atan2 takes x before y, and the quarter turn rotates the sprite's axis onto the
+				// defender-to-aim line.
+				float num5 = Mathf.Atan2(vector7.x, vector7.y) + (float)Math.PI / 2f;
+				// The normalized offset is multiplied by 0, so the arrow is always centred midway
+				// between the defender and the aim point.
+				aimArrowSprite.transform.localPosition = Vector3Extensions.FlipY(MapToScreen((vector6 + v) / 2f + normalized * 24f * 0f));
+				// The arrow's X scale is its length, with a floor of 0.01 so the scale never
+				// reaches zero.
+				aimArrowSprite.transform.localScale = new Vector3(Mathf.Max(0.01f, magnitude2), 100f, 1f);
+				aimArrowSprite.transform.eulerAngles = new Vector3(0f, 0f, num5 * 180f / (float)Math.PI);
+			}
+			// flag9 is set when the finger is over a defender; the range circle then uses its
+			// second color.
+			chara2 = GetNearestCharaTouchCollision(vector2, selectDefender.unit.IsTypeHealer ? selectDefender : null, 80f);
+			if ((UnityEngine.Object)chara2 != (UnityEngine.Object)null && chara2.isDefender)
+			{
+				flag9 = true;
+			}
+		}
+		else
+		{
+			aimArrowSprite.enabled = false;
+		}
+		if (touchMode == TouchMode.MoveDefender || touchMode == TouchMode.MoveAim || touchMode == TouchMode.TouchDefender)
+		{
+			if ((UnityEngine.Object)selectDefender.deckIcon != (UnityEngine.Object)null)
+			{
+				// While a defender is being touched, its deck icon sits 10 units above the resting
+				// slot as feedback.
+				selectDefender.deckIcon.targetPosition = Vector3Extensions.FlipY(DeckIcon.GetPosition(selectDefender.deckIcon.slotIndex) + new Vector3(0f, -10f, 0f));
+			}
+		}
+		bool flag10 = false;
+		Vector2 a = Vector2.zero;
+		float b = 0f;
+		if (phase == Phase.ConfirmSkill && _skill.isRangeType)
+		{
+			if (_skillChara.isDefender)
+			{
+				Defender defender3 = _skillChara as Defender;
+				// A rear unit's range circle is drawn from the front unit in the same column,
+				// three slots earlier. This writes that position into the skill user's
+				// mapPosition.
+				if (!defender3.deckIcon.isFront)
+				{
+					DeckIcon deckIcon3 = GetDeckIcon(defender3.deckIcon.slotIndex - 3);
+					if ((UnityEngine.Object)deckIcon3 != (UnityEngine.Object)null)
+					{
+						_skillChara.mapPosition = deckIcon3.defender.mapPosition;
+					}
+				}
+			}
+			DispRangeCircle(_skillChara.mapPosition, _skillChara.RangeDistance, _skillChara.rangeDistance, isColor1: true);
+		}
+		else if (touchMode == TouchMode.MoveDefender || touchMode == TouchMode.MoveAim || touchMode == TouchMode.TouchDefender)
+		{
+			Vector3 rangeCenter = vector3;
+			if (touchMode == TouchMode.MoveAim)
+			{
+				Vector3 v3 = new Vector2(Mathf.Clamp(vector2.x, 96f, 608f), Mathf.Clamp(vector2.y, (float)(map.upperWallCount * 64 + 32), (float)(map.downWallCount * 64 + 32)));
+				rangeCenter = v3;
+			}
+			else if (touchMode == TouchMode.MoveDefender)
+			{
+				rangeCenter = vector3;
+			}
+			else if (touchMode == TouchMode.TouchDefender)
+			{
+				rangeCenter = selectDefender.mapPosition;
+			}
+			if ((UnityEngine.Object)selectDefender != (UnityEngine.Object)null && (!selectDefender.isVip || (selectDefender.isVip && map.isPossibleAttackVip)))
+			{
+				DispRangeCircle(rangeCenter, selectDefender.RangeDistance, selectDefender.rangeDistance, !flag9);
+			}
+			// flag10, a and b keep the range centre and radius for the attacker highlight below.
+			flag10 = true;
+			a = rangeCenter;
+			b = selectDefender.RangeDistance;
+		}
+		else
+		{
+			rangeCircle.GetComponent<Renderer>().enabled = false;
+			rangeCircle2.GetComponent<Renderer>().enabled = false;
+		}
+		if (touchMode == TouchMode.MoveDefender && !flag)
+		{
+			allocateMarker.markerColor = new Color(1f, 0f, 0f, 0.8f);
+			int nearestDeployFloorIndex2 = GetNearestDeployFloorIndex(vector3);
+			IVector2 iVector2 = map.deployFloors[nearestDeployFloorIndex2];
+			allocateMarker.transform.localPosition = Vector2Extensions.FlipY(Map.ToPosition(iVector2));
+			defenderCursor.gameObject.SetActive(true);
+			defenderCursor.transform.localPosition = Vector3Extensions.FlipY(vector3);
+			Vector3 localPosition = defenderCursor.chara.transform.localPosition;
+			// totalFrame shifted left by 11 over 65536 is a sine with a period of 32 frames, so
+			// the dragged cursor bobs 4 units around a height of 26.
+			localPosition.y = 26f + Mathf.Sin((float)(((int)totalFrame << 10) * 2) * (float)Math.PI / 65536f) * 4f;
+			defenderCursor.chara.transform.localPosition = localPosition;
+			defenderCursor.transform.localScale = new Vector3(1.5f, 1.5f, 1f);
+			defenderCursor.SetIdleAnim(selectDefender.frame);
+		}
+		else
+		{
+			allocateMarker.markerColor = new Color(0f, 0f, 0f, 0f);
+			defenderCursor.gameObject.SetActive(false);
+		}
+		// Masking to 16 bits keeps the phase in one turn; shifting by 10 gives a blink period of
+		// 64 frames.
+		float markerBlink = Mathf.Sin((float)(((int)totalFrame << 10) & 0xFFFF) * 2f * (float)Math.PI / 65536f) * 0.5f + 0.5f;
+		Color exitMarkerColor = Color.Lerp(new Color(0.5f, 0.5f, 0.5f, 0.5f), new Color(1f, 1f, 1f, 1f), markerBlink);
+		foreach (UISprite exitMarker in exitMarkers)
+		{
+			exitMarker.color = exitMarkerColor;
+		}
+		UpdateMapItems();
+		foreach (MapObjSort mapObjSort2 in mapObjSorts)
+		{
+			mapObjSort2.transform.localPosition = Vector2Extensions.FlipY(mapObjSort2.mapPosition);
+		}
+		rangeAnimFrame++;
+		Attacker attacker = null;
+		// PreUpdate and PostUpdate wrap the attacker loop, so the boss gauge is fed only by the
+		// attackers flagged as boss during this pass.
+		bossGauge.PreUpdate();
+		foreach (Attacker attacker4 in attackers)
+		{
+			attacker4.UpdatePosition();
+			if (attacker4.isBoss)
+			{
+				attacker = attacker4;
+				bossGauge.Apply(attacker);
+			}
+			if ((UnityEngine.Object)selectDefender != (UnityEngine.Object)null)
+			{
+				if (!selectDefender.isVip || (selectDefender.isVip && map.isPossibleAttackVip))
+				{
+					if (flag10)
+					{
+						Vector2 vector8 = attacker4.mapPosition - a;
+						float magnitude4 = vector8.magnitude;
+						if (magnitude4 < b)
+						{
+							// Attackers inside the selected defender's range pulse in saturation
+							// at hue 0.1, with one cycle every 16 frames of rangeAnimFrame.
+							attacker4.charaColor = new Utility.Hsv(0.1f, Mathf.Sin((float)(((int)rangeAnimFrame << 12) & 0xFFFF) * 2f * (float)Math.PI / 65536f) * 0.5f + 0.5f, 1f).ToColor();
+						}
+						else
+						{
+							attacker4.charaColor = Color.white;
+						}
+					}
+					if (touchMode == TouchMode.MoveAim)
+					{
+						Vector2 vector9 = attacker4.mapPosition - a;
+						float magnitude5 = vector9.magnitude;
+						if ((UnityEngine.Object)chara2 == (UnityEngine.Object)attacker4)
+						{
+							// The lock-on sound plays only when SetTargetOn reports a new lock, so
+							// it does not repeat every frame.
+							if (attacker4.lockOnMarker.SetTargetOn(chara2))
+							{
+								go.PlaySe("active_lockon");
+							}
+						}
+						else
+						{
+							bool flag11 = false;
+							// All-attack units mark every attacker in range with a multiple-target
+							// marker.
+							if ((bool)(UnityEngine.Object)selectDefender && selectDefender.isAllAttack && magnitude5 < b)
+							{
+								attacker4.lockOnMarker.SetTargetOn(attacker4, isMultipletOnOnly: true);
+								flag11 = true;
+							}
+							if (!flag11)
+							{
+								attacker4.lockOnMarker.SetTargetOff();
+							}
+						}
+					}
+					else if (attacker4.lockOnMarker.isFakeLock)
+					{
+						attacker4.lockOnMarker.SetTargetOff();
+					}
+					else
+					{
+						attacker4.lockOnMarker.SetTargetToOff();
+					}
+				}
+				// The aim line and marker updates below run only while a defender is selected.
+				if (attacker4.markers.Count > 0)
+				{
+					if ((UnityEngine.Object)attacker4.targetChara != (UnityEngine.Object)null && attacker4.targetChara.isAlive && attacker4.targetChara.isOnMap)
+					{
+						Vector2 vector10 = attacker4.targetChara.mapPosition - attacker4.mapPosition;
+						attacker4.markers[0].SetAimLine(vector10, attacker4.targetChara);
+						attacker4.markers[0].range = attacker4.RangeDistance;
+					}
+					else
+					{
+						attacker4.markers[0].SetAimLine(0f, 0);
+					}
+					attacker4.markers[0].SetColor(new Color(0.5f, 0.5f, 0.5f), new Color(0.5f, 0.5f, 0.5f));
+				}
+			}
+			attacker4.hpBarColor = attacker4.typeColor;
+			if ((bool)attacker4.attackBar)
+			{
+				float attackFrameRatio = attacker4.AttackFrameRatio;
+				attacker4.attackFreeze = Mathf.Clamp(attackFrameRatio, 0f, 1f);
+			}
+			if (!attacker4.skillEffectRestTime)
+			{
+				continue;
+			}
+			// -100 is a floor under any real rest frame, so the effect with the most frames left
+			// is shown; only zero or negative values fall to the infinite check.
+			int maxRestFrame = -100;
+			SkillEffect skillEffect = null;
+			foreach (SkillEffect skillEffect7 in attacker4.skillEffects)
+			{
+				if (skillEffect7.restFrame > maxRestFrame)
+				{
+					maxRestFrame = skillEffect7.restFrame;
+					skillEffect = skillEffect7;
+				}
+			}
+			if (maxRestFrame > 0)
+			{
+				attacker4.skillEffectRestTime.SetActive(true);
+				attacker4.skillEffectRestTime.SetSkillInfomation(attacker4, skillEffect, maxRestFrame);
+			}
+			else if (skillEffect != null && skillEffect.isInfinity)
+			{
+				attacker4.skillEffectRestTime.SetActive(true);
+				attacker4.skillEffectRestTime.SetSkillInfomation(attacker4, skillEffect, maxRestFrame);
+			}
+			else
+			{
+				attacker4.skillEffectRestTime.SetActive(false);
+			}
+		}
+		bossGauge.PostUpdate();
+		// Shifting by 11 gives a 32-frame pulse; num7 and num9 swing between 0.6 and 1.0.
+		float num6 = (float)(((int)totalFrame << 11) & 0xFFFF) * 2f * (float)Math.PI / 65536f;
+		float num7 = Mathf.Sin(num6) * 0.2f + 0.8f;
+		float num8 = (float)(((int)deckIconAnimFrame << 11) & 0xFFFF) * 2f * (float)Math.PI / 65536f;
+		float num9 = Mathf.Sin(num8) * 0.2f + 0.8f;
+		foreach (Defender defender4 in defenders)
+		{
+			defender4.UpdatePosition();
+			// Scale eases 20% toward 1 each frame, undoing any pop effect applied elsewhere.
+			defender4.transform.localScale = Vector3.Lerp(defender4.transform.localScale, new Vector3(1f, 1f, 1f), 0.2f);
+			if (touchMode == TouchMode.MoveAim)
+			{
+				if ((UnityEngine.Object)chara2 == (UnityEngine.Object)defender4)
+				{
+					if (defender4.isAlive && chara2.lockOnMarker.SetTargetOn(chara2))
+					{
+						go.PlaySe("active_lockon");
+					}
+				}
+				else if ((UnityEngine.Object)selectDefender != (UnityEngine.Object)defender4)
+				{
+					bool flag12 = false;
+					if (defender4.isAlive)
+					{
+						float magnitude3 = (defender4.mapPosition - a).magnitude;
+						// All-heal healers also mark every ally they could heal within range.
+						if (selectDefender != null && selectDefender.unit.IsTypeHealer && selectDefender.isAllHeal && selectDefender.CheckHeal(defender4, map.isPossibleAttackVip) && magnitude3 < b)
+						{
+							defender4.lockOnMarker.SetTargetOn(defender4, isMultipletOnOnly: true);
+							flag12 = true;
+						}
+					}
+					if (!flag12)
+					{
+						defender4.lockOnMarker.SetTargetOff();
+					}
+				}
+			}
+			else if (defender4.lockOnMarker.isFakeLock)
+			{
+				defender4.lockOnMarker.SetTargetOff();
+			}
+			else
+			{
+				defender4.lockOnMarker.SetTargetToOff();
+			}
+			UpdateDefenderAimLine(defender4);
+			defender4.hpBarColor = defender4.typeColor;
+			if (defender4.isExecSkill)
+			{
+				defender4.hpBarColor *= new Color(num7, num7, num7);
+			}
+			if ((bool)defender4.attackBar)
+			{
+				defender4.attackFreeze = Mathf.Clamp(defender4.AttackFrameRatio, 0f, 1f);
+			}
+			defender4.isDispHpBar = go.playerInfo.isHpBarOn;
+			if ((bool)defender4.skillEffectRestTime)
+			{
+				int num10 = -100;
+				SkillEffect skillEffect2 = null;
+				foreach (SkillEffect skillEffect3 in defender4.skillEffects)
+				{
+					if (skillEffect3.restFrame > num10)
+					{
+						num10 = skillEffect3.restFrame;
+						skillEffect2 = skillEffect3;
+					}
+				}
+				if (num10 > 0)
+				{
+					defender4.skillEffectRestTime.SetActive(true);
+					defender4.skillEffectRestTime.SetSkillInfomation(defender4, skillEffect2, num10);
+				}
+				else if ((int)defender4.limitedAuraIconParam >= 0)
+				{
+					int num11 = (int)defender4.limitedAuraIconParam;
+					if (num11 >= 0)
+					{
+						defender4.skillEffectRestTime.SetActive(true);
+						defender4.skillEffectRestTime.SetLimitedAuraInfomation(defender4.limitedAuraIconParam, defender4.limitedAuraIconParamValue);
+					}
+				}
+				else if (skillEffect2 != null && skillEffect2.isInfinity)
+				{
+					defender4.skillEffectRestTime.SetActive(true);
+					defender4.skillEffectRestTime.SetSkillInfomation(defender4, skillEffect2, num10);
+				}
+				else
+				{
+					defender4.skillEffectRestTime.SetActive(false);
+				}
+			}
+			if ((bool)defender4.markIcon)
+			{
+				if (defender4.isExecSkill)
+				{
+					defender4.markIcon.sprite.color = new Color(num7, num7, num7);
+				}
+				else
+				{
+					defender4.markIcon.sprite.color = Color.white;
+				}
+			}
+			if ((bool)defender4.actionStatIcon)
+			{
+				if (defender4.actionStat == Defender.ActionStat.Charge || defender4.actionStat == Defender.ActionStat.AimChara)
+				{
+					defender4.actionStatIcon.sprite.color = new Color(num7, num7, num7);
+				}
+				else
+				{
+					defender4.actionStatIcon.sprite.color = new Color(0f, 0f, 0f, 0f);
+				}
+			}
+			if ((bool)defender4.skillIcon)
+			{
+				defender4.skillIcon.gameObject.SetActive(defender4.skillEffects.Count > 0);
+			}
+			if (!defender4.deckIcon)
+			{
+				continue;
+			}
+			// HP of 10,000 or more is shown with 5 digits and smaller HP with 4 digits, for
+			// example 00850/01200.
+			if (Mathf.Log10(defender4.maxHp) >= 4f)
+			{
+				defender4.deckIcon.hpLabel.text = string.Format("{0:D5}/{1:D5}", defender4.hp, defender4.maxHp);
+			}
+			else
+			{
+				defender4.deckIcon.hpLabel.text = string.Format("{0:D4}/{1:D4}", defender4.hp, defender4.maxHp);
+			}
+			defender4.deckIcon.hpLabel.color = ((!defender4.isAlive) ? new Color(0.4f, 0.4f, 0.4f) : ((!defender4.isDying) ? new Color(0.8235294f, 0.9254902f, 0.972549f) : new Color(0.7f, 0f, 0f)));
+			int num12 = defender4.skillPoint;
+			if (phase == Phase.CutIn || phase == Phase.Effect)
+			{
+				// During a cut-in or effect, units taking part in the combo show 0 skill points,
+				// as their points are treated as spent.
+				if (skillCoopCharas.Contains(defender4))
+				{
+					num12 = 0;
+				}
+			}
+			defender4.deckIcon.spLabel.text = string.Format("{0}/{1}", num12, defender4.skillLimit);
+			// A skillLimit of 0 or less gives an empty gauge, avoiding a division by zero.
+			defender4.deckIcon.skillGauge = ((defender4.skillLimit <= 0) ? 0f : ((float)num12 / (float)defender4.skillLimit));
+			Color skillGaugeColor = Color.white;
+			if (defender4.isAlive)
+			{
+				if (num12 >= defender4.skillLimit)
+				{
+					if (!defender4.isSkillSeal)
+					{
+						// A full gauge pulses; it is dimmed to 30% for rear units unless a cut-in
+						// is running.
+						if (defender4.deckIcon.isFront || isPhaseCutIn)
+						{
+							skillGaugeColor = new Utility.Hsv(0f, 0f, num9).ToColor();
+						}
+						else
+						{
+							skillGaugeColor = new Utility.Hsv(0f, 0f, num9 * 0.3f).ToColor();
+						}
+					}
+					else
+					{
+						skillGaugeColor = new Utility.Hsv(0f, 0f, 0.5f).ToColor();
+					}
+					// Once the combo is at its cooperation limit, full gauges turn grey to show
+					// that no more units can join.
+					if (phase == Phase.CutIn && _skillCoop >= 1 + _skill.maxCoop)
+					{
+						skillGaugeColor = new Utility.Hsv(0f, 0f, 0.5f).ToColor();
+					}
+				}
+			}
+			else
+			{
+				skillGaugeColor = new Utility.Hsv(0f, 0f, 0.5f).ToColor();
+			}
+			defender4.deckIcon.skillGaugeColor = skillGaugeColor;
+			Defender partnerDefender = isArena ? GetPartnerDefenderInArena(defender4) : GetPartnerDefender(defender4);
+			// The double-skill icon appears only when both partners are alive, both have full
+			// gauges and one of them is a double-character sub.
+			if ((UnityEngine.Object)partnerDefender != (UnityEngine.Object)null && (defender4.isDoubleCharacterSub || partnerDefender.isDoubleCharacterSub) && defender4.skillPoint >= defender4.skillLimit && partnerDefender.skillPoint >= partnerDefender.skillLimit && defender4.isAlive && partnerDefender.isAlive)
+			{
+				defender4.deckIcon.attributeSprite.spriteName = Unit.doubleSkillIconName;
+			}
+			else
+			{
+				defender4.deckIcon.attributeSprite.spriteName = defender4.attrSpriteName;
+			}
+			// maxHp is assumed non-zero here.
+			defender4.deckIcon.gauge = (float)defender4.hp / (float)defender4.maxHp;
+			defender4.deckIcon.gaugeType = defender4.type;
+			if ((UnityEngine.Object)defender4.deckIcon.supportLabel != (UnityEngine.Object)null)
+			{
+				defender4.deckIcon.supportLabel.text = string.Empty;
+			}
+			if ((UnityEngine.Object)defender4.deckIcon.supportBarRoot != (UnityEngine.Object)null)
+			{
+				defender4.deckIcon.supportBarRoot.gameObject.SetActive(!defender4.deckIcon.isFront);
+			}
+			if (defender4.deckIcon.isFront)
+			{
+				defender4.deckIcon.SetSupportEnabled(defender4.isAlive && !defender4.isDisableState);
+			}
+			else if ((UnityEngine.Object)partnerDefender != (UnityEngine.Object)null && partnerDefender.isAlive && (defender4.IsAttribute(Chara.AssistParam.Attribute.EnableSupport) || (!defender4.IsAttribute(Chara.AssistParam.Attribute.EnableSupport) && defender4.isAlive && !defender4.isDisableState)))
+			{
+				int num13 = 0;
+				foreach (LeaderSkillAssist assist in defender4.assists)
+				{
+					bool flag13 = true;
+					if (!assist.enabled)
+					{
+						flag13 = false;
+					}
+					// Each assist is checked against the front unit in the same column, three
+					// slots earlier.
+					DeckIcon deckIcon = GetDeckIcon(defender4.deckIcon.slotIndex - 3);
+					if ((UnityEngine.Object)deckIcon != (UnityEngine.Object)null && !LeaderSkillAssist.IsAssistable(assist, deckIcon.defender.unit))
+					{
+						flag13 = false;
+					}
+					if (!CheckAssistCondition(defender4, assist))
+					{
+						flag13 = false;
+					}
+					defender4.deckIcon.SetSupportEnabled(flag13, num13++);
+				}
+			}
+			else
+			{
+				defender4.deckIcon.SetSupportEnabled(false);
+			}
+			defender4.deckIcon.UpdateSuppotPage();
+			if ((UnityEngine.Object)selectDefender != (UnityEngine.Object)null && (touchMode == TouchMode.TouchDefender || touchMode == TouchMode.MoveAim))
+			{
+				Color color = new Color(0.5f, 0.5f, 0.5f);
+				if ((UnityEngine.Object)selectDefender == (UnityEngine.Object)defender4)
+				{
+					// The selected unit's icon pulses in brightness between 0.3 and 1.0; other
+					// icons are dimmed to half.
+					float num14 = (Mathf.Sin((float)(((int)bonusPlayFrame << 10) * 2) * (float)Math.PI / 65536f) * 0.5f + 0.5f) * 0.7f + 0.3f;
+					defender4.deckIcon.iconTexture.color = new Color(num14, num14, num14);
+					defender4.deckIcon.frameSprite.color = ((!defender4.isAlive) ? new Color(0.2f, 0.2f, 0.2f) : Color.white);
+				}
+				else
+				{
+					defender4.deckIcon.iconTexture.color = ((!defender4.isAlive) ? new Color(0.4f, 0.4f, 0.4f) : ((!defender4.isDying) ? color : new Color(0.35f, 0f, 0f)));
+					defender4.deckIcon.frameSprite.color = ((!defender4.isAlive) ? new Color(0.2f, 0.2f, 0.2f) : color);
+				}
+			}
+			else
+			{
+				defender4.deckIcon.frameSprite.color = ((!defender4.isAlive) ? new Color(0.2f, 0.2f, 0.2f) : Color.white);
+				defender4.deckIcon.iconTexture.color = ((!defender4.isAlive) ? new Color(0.4f, 0.4f, 0.4f) : ((!defender4.isDying) ? Color.white : new Color(0.7f, 0f, 0f)));
+				Color color2 = (!defender4.isAlive) ? new Color(0.4f, 0.4f, 0.4f) : Color.white;
+				defender4.deckIcon.iconRareSprite.color = color2;
+				defender4.deckIcon.iconTypeSprite1.color = color2;
+				defender4.deckIcon.iconTypeSprite2.color = color2;
+				defender4.deckIcon.iconFrameSprite.color = color2;
+			}
+		}
+		// The top HP bar follows either the leader or the VIP, depending on the map's marutai
+		// setting.
+		if (isFinishedLoadMap)
+		{
+			if (map.marutai == MapInfo.Marutai.Leader)
+			{
+				maxHp = leader.maxHp;
+				hp = leader.hp;
+			}
+			else if (map.marutai == MapInfo.Marutai.Vip)
+			{
+				maxHp = vip.maxHp;
+				hp = vip.hp;
+			}
+			defenderHpBar.hp = hp;
+			defenderHpBar.maxHp = maxHp;
+		}
+		foreach (Defender opponent in opponents)
+		{
+			opponent.UpdatePosition();
+			opponent.transform.localScale = Vector3.Lerp(opponent.transform.localScale, new Vector3(1f, 1f, 1f), 0.2f);
+			UpdateDefenderAimLine(opponent);
+			opponent.hpBarColor = opponent.typeColor;
+			if (opponent.isExecSkill)
+			{
+				opponent.hpBarColor *= new Color(num7, num7, num7);
+			}
+			if ((bool)opponent.attackBar)
+			{
+				opponent.attackFreeze = Mathf.Clamp(opponent.AttackFrameRatio, 0f, 1f);
+			}
+			opponent.isDispHpBar = go.playerInfo.isHpBarOn;
+			if ((bool)opponent.skillEffectRestTime)
+			{
+				int num15 = -100;
+				SkillEffect skillEffect4 = null;
+				foreach (SkillEffect skillEffect5 in opponent.skillEffects)
+				{
+					if (skillEffect5.restFrame > num15)
+					{
+						num15 = skillEffect5.restFrame;
+						skillEffect4 = skillEffect5;
+					}
+				}
+				if (num15 > 0)
+				{
+					opponent.skillEffectRestTime.SetActive(true);
+					opponent.skillEffectRestTime.SetSkillInfomation(opponent, skillEffect4, num15);
+				}
+				else if ((int)opponent.limitedAuraIconParam >= 0)
+				{
+					int num16 = (int)opponent.limitedAuraIconParam;
+					if (num16 >= 0)
+					{
+						opponent.skillEffectRestTime.SetActive(true);
+						opponent.skillEffectRestTime.SetLimitedAuraInfomation(opponent.limitedAuraIconParam, opponent.limitedAuraIconParamValue);
+					}
+				}
+				else if (skillEffect4 != null && skillEffect4.isInfinity)
+				{
+					opponent.skillEffectRestTime.SetActive(true);
+					opponent.skillEffectRestTime.SetSkillInfomation(opponent, skillEffect4, num15);
+				}
+				else
+				{
+					opponent.skillEffectRestTime.SetActive(false);
+				}
+			}
+			if ((bool)opponent.markIcon)
+			{
+				if (opponent.isExecSkill)
+				{
+					opponent.markIcon.sprite.color = new Color(num7, num7, num7);
+				}
+				else
+				{
+					opponent.markIcon.sprite.color = Color.white;
+				}
+			}
+			if ((bool)opponent.actionStatIcon)
+			{
+				if (opponent.actionStat == Defender.ActionStat.Charge || opponent.actionStat == Defender.ActionStat.AimChara)
+				{
+					opponent.actionStatIcon.sprite.color = new Color(num7, num7, num7);
+				}
+				else
+				{
+					opponent.actionStatIcon.sprite.color = new Color(0f, 0f, 0f, 0f);
+				}
+			}
+			if ((bool)opponent.skillIcon)
+			{
+				opponent.skillIcon.gameObject.SetActive(opponent.skillEffects.Count > 0);
+			}
+			if (!opponent.deckIcon)
+			{
+				continue;
+			}
+			if (Mathf.Log10(opponent.maxHp) >= 4f)
+			{
+				opponent.deckIcon.hpLabel.text = string.Format("{0:D5}/{1:D5}", opponent.hp, opponent.maxHp);
+			}
+			else
+			{
+				opponent.deckIcon.hpLabel.text = string.Format("{0:D4}/{1:D4}", opponent.hp, opponent.maxHp);
+			}
+			opponent.deckIcon.hpLabel.color = ((!opponent.isAlive) ? new Color(0.4f, 0.4f, 0.4f) : ((!opponent.isDying) ? new Color(0.8235294f, 0.9254902f, 0.972549f) : new Color(0.7f, 0f, 0f)));
+			int num17 = opponent.skillPoint;
+			if (phase == Phase.CutIn || phase == Phase.Effect)
+			{
+				if (skillCoopCharas.Contains(opponent))
+				{
+					num17 = 0;
+				}
+			}
+			opponent.deckIcon.spLabel.text = string.Format("{0}/{1}", num17, opponent.skillLimit);
+			opponent.deckIcon.skillGauge = ((opponent.skillLimit <= 0) ? 0f : ((float)num17 / (float)opponent.skillLimit));
+			Color skillGaugeColor2 = Color.white;
+			if (opponent.isAlive)
+			{
+				if (num17 >= opponent.skillLimit)
+				{
+					if (!opponent.isSkillSeal)
+					{
+						if (opponent.deckIcon.isFront || isPhaseCutIn)
+						{
+							skillGaugeColor2 = new Utility.Hsv(0f, 0f, num9).ToColor();
+						}
+						else
+						{
+							skillGaugeColor2 = new Utility.Hsv(0f, 0f, num9 * 0.3f).ToColor();
+						}
+					}
+					else
+					{
+						skillGaugeColor2 = new Utility.Hsv(0f, 0f, 0.5f).ToColor();
+					}
+					if (phase == Phase.CutIn && _skillCoop >= 1 + _skill.maxCoop)
+					{
+						skillGaugeColor2 = new Utility.Hsv(0f, 0f, 0.5f).ToColor();
+					}
+				}
+			}
+			else
+			{
+				skillGaugeColor2 = new Utility.Hsv(0f, 0f, 0.5f).ToColor();
+			}
+			opponent.deckIcon.skillGaugeColor = skillGaugeColor2;
+			Defender partnerDefender2 = isArena ? GetPartnerDefenderInArena(opponent) : GetPartnerDefender(opponent);
+			if ((UnityEngine.Object)partnerDefender2 != (UnityEngine.Object)null && (opponent.isDoubleCharacterSub || partnerDefender2.isDoubleCharacterSub) && opponent.skillPoint >= opponent.skillLimit && partnerDefender2.skillPoint >= partnerDefender2.skillLimit && opponent.isAlive && partnerDefender2.isAlive)
+			{
+				opponent.deckIcon.attributeSprite.spriteName = Unit.doubleSkillIconName;
+			}
+			else
+			{
+				opponent.deckIcon.attributeSprite.spriteName = opponent.attrSpriteName;
+			}
+			opponent.deckIcon.gauge = (float)opponent.hp / (float)opponent.maxHp;
+			opponent.deckIcon.gaugeType = opponent.type;
+			if ((UnityEngine.Object)opponent.deckIcon.supportLabel != (UnityEngine.Object)null)
+			{
+				opponent.deckIcon.supportLabel.text = string.Empty;
+			}
+			if ((UnityEngine.Object)opponent.deckIcon.supportBarRoot != (UnityEngine.Object)null)
+			{
+				opponent.deckIcon.supportBarRoot.gameObject.SetActive(!opponent.deckIcon.isFront);
+			}
+			opponent.deckIcon.SetSupportEnabled(opponent.isAlive && !opponent.isDisableState);
+			opponent.deckIcon.frameSprite.color = ((!opponent.isAlive) ? new Color(0.2f, 0.2f, 0.2f) : Color.white);
+			opponent.deckIcon.iconTexture.color = ((!opponent.isAlive) ? new Color(0.4f, 0.4f, 0.4f) : ((!opponent.isDying) ? Color.white : new Color(0.7f, 0f, 0f)));
+			Color color3 = (!opponent.isAlive) ? new Color(0.4f, 0.4f, 0.4f) : Color.white;
+			opponent.deckIcon.iconRareSprite.color = color3;
+			opponent.deckIcon.iconTypeSprite1.color = color3;
+			opponent.deckIcon.iconTypeSprite2.color = color3;
+			opponent.deckIcon.iconFrameSprite.color = color3;
+		}
+		// The sort key is the flipped Y of a shadow or a baseline; the running index is passed
+		// with each key and can keep equal keys in a fixed order.
+		List<SortObject> list = new List<SortObject>();
+		int num18 = 0;
+		foreach (Attacker attacker3 in attackers)
+		{
+			list.Add(new SortObject(num18++, Vector3Extensions.FlipY(attacker3.mapShadowPosition).y, attacker3.transform));
+		}
+		foreach (Defender aliveDefender in aliveDefenders)
+		{
+			list.Add(new SortObject(num18++, Vector3Extensions.FlipY(aliveDefender.mapShadowPosition).y, aliveDefender.transform));
+		}
+		foreach (Defender aliveOpponent in aliveOpponents)
+		{
+			list.Add(new SortObject(num18++, Vector3Extensions.FlipY(aliveOpponent.mapShadowPosition).y, aliveOpponent.transform));
+		}
+		foreach (EffectBase effect in effects)
+		{
+			if ((bool)effect && effect.isSort)
+			{
+				list.Add(new SortObject(num18++, effect.transform.localPosition.y - effect.sortDeltaY, effect.transform));
+			}
+		}
+		foreach (MapItem mapItem in mapItems)
+		{
+			list.Add(new SortObject(num18++, mapItem.transform.localPosition.y - mapItem.sortDeltaY, mapItem.transform));
+		}
+		foreach (MapObjSort mapObjSort in mapObjSorts)
+		{
+			list.Add(new SortObject(num18++, mapObjSort.transform.localPosition.y - mapObjSort.baseLine, mapObjSort.transform));
+		}
+		list.Sort(new CompareSortObject());
+		for (int i = 0; i < list.Count; i++)
+		{
+			// Sorted entries are spaced 10 apart in z, ending at -5; with 3 entries the z values
+			// are -25, -15 and -5.
+			list[i].transform.localPosition = Vector3Extensions.SetZ(list[i].transform.localPosition, (float)(-5 - (list.Count - 1 - i) * 10));
+		}
+		connectManager.Update();
+		((Component)progressMapTween).GetComponent<UIPanel>().enabled = (Mathf.Abs(progressMapX) < 1f);
+		((Component)progressMapTween).transform.localPosition = new Vector3(progressMapX * 640f, ((Component)progressMapTween).transform.localPosition.y, ((Component)progressMapTween).transform.localPosition.z);
+		// Pause is enabled in battle and during deploy only once every unit is placed.
+		bool flag14 = (phase == Phase.Deploy && CheckAllDeployed()) || phase == Phase.Game;
+		pauseButtonTween.isOn = (phase == Phase.Deploy || ((phase == Phase.DragDeckIcon || phase == Phase.ChangeDeck) && prevPhase == Phase.Deploy));
+		((Component)pauseButtonTween).gameObject.SetActive(pauseButtonTween.isAlive);
+		((Collider)((Component)pauseButton).GetComponent<Collider>()).enabled = flag14;
+		if (pauseButtonTween.isAlive)
+		{
+			((Component)pauseButton).GetComponentInChildren<UISprite>().color = ((!flag14) ? new Color(0.5f, 0.5f, 0.5f) : new Color(1f, 1f, 1f));
+		}
+		((Component)purposeLabel).GetComponent<Tween>().isOn = (phase == Phase.Deploy || ((phase == Phase.DragDeckIcon || phase == Phase.ChangeDeck) && prevPhase == Phase.Deploy));
+		((Component)nextDialog).gameObject.SetActive(nextDialog.isAlive);
+		// Wave info closes after waveInfoFrame counts down to 0, and the counter is reset while it
+		// is closed.
+		if (waveInfoTween.isOn)
+		{
+			waveInfoFrame--;
+			if (waveInfoFrame <= 0)
+			{
+				waveInfoTween.isOn = false;
+			}
+		}
+		else
+		{
+			waveInfoFrame = 0;
+		}
+		moneyLabel.text = $"{getRing:#,0}";
+		getItemLabel.text = $"{getUnitIds.Count:00}";
+		if (getItemFrame > 0)
+		{
+			getItemFrame--;
+		}
+		getGemLabel.text = $"{getGemInfo.Count:00}";
+		if (getGemFrame > 0)
+		{
+			getGemFrame--;
+		}
+		// While a pickup counter is running, the sprite switches every 4 frames to blink.
+		getItemSprite.spriteName = ((getItemFrame <= 0 || (getItemFrame & 4) != 0) ? "dropunits01" : "dropunits02");
+		getGemSprite.spriteName = ((getGemFrame <= 0 || (getGemFrame & 4) != 0) ? "bisuke_jewel01" : "bisuke_drop01");
+		// A fade below 1/510, about half of one 8-bit step, counts as none, so alerts can use the
+		// overlay.
+		if (Mathf.Abs(fade) < 1f / 510f)
+		{
+			if (isAlert)
+			{
+				if (alertFrame == 0)
+				{
+					fadeSprite.enabled = false;
+					isAlert = false;
+				}
+				else
+				{
+					fadeSprite.enabled = true;
+					// The alert goes through alertFrame/alertPhase cosine cycles of red at up to
+					// 50% alpha, ending when alertFrame reaches 0.
+					float num19 = 0.5f - Mathf.Cos((float)Math.PI * 2f * (float)alertFrame / alertPhase) * 0.5f;
+					fadeSprite.color = new Color(1f, 0f, 0f, num19 * 0.5f);
+					alertFrame--;
+				}
+			}
+			else
+			{
+				fadeSprite.alpha = 0f;
+			}
+		}
+		else
+		{
+			fadeSprite.enabled = true;
+			// Squaring the fade eases it in; a negative fade is black and a positive one is white.
+			float num20 = Mathf.Pow(Mathf.Abs(fade), 2f);
+			fadeSprite.color = ((!(fade < 0f)) ? new Color(1f, 1f, 1f, num20) : new Color(0f, 0f, 0f, num20));
+		}
+		deckTween.isOn = true;
+		deckDisableCollider.enabled = (touchMode == TouchMode.DragDeck || flag3 || phase == Phase.ConfirmSkill || phase == Phase.CutIn || phase == Phase.Effect || phase == Phase.SummonFriends);
+		ao.deckTween.isOn = true;
+		dropIconDisableFadeTween.isOn = !(phase == Phase.Game || phase == Phase.Effect || phase == Phase.SummonFriends || phase == Phase.CutIn || phase == Phase.DragDeckIcon || phase == Phase.Deploy || phase == Phase.Resurrecting || phase == Phase.ChangeDeck);
+		selectConfirmDialog.isOn = (phase == Phase.ConfirmSkill);
+		((Component)selectConfirmDialog).gameObject.SetActive(selectConfirmDialog.isAlive);
+		if (selectConfirmDialog.isOn)
+		{
+			if (debugSkillIdEnabled)
+			{
+				// A debug skill id replaces the skill whose name and text are shown.
+				_skill = go.GetSkill(debugSkillId);
+			}
+			confirmSkillSkillNameLabel.text = _skill.nameJP;
+			confirmSkillSkillDetailLabel.text = ApplyArenaAttenuationExplanation(_skill);
+		}
+		foreach (Tween dialog in dialogs)
+		{
+			((Component)dialog).gameObject.SetActive(dialog.isAlive);
+		}
+		((Component)tipsDialog).gameObject.SetActive(tipsDialog.isAlive);
+		((Component)shopDialogButtonRoot).gameObject.SetActive(shopDialog.isAlive);
+		for (int j = 0; j < gemButtons.Count; j++)
+		{
+			gemButtons[j].tween.isOn = shopDialog.isOn;
+		}
+		((Collider)((Component)dialogRoot).GetComponent<BoxCollider>()).enabled = (IsTalkEventStepMove || dialogsIsAlive || isPhaseOver);
+		((Component)dialogFadeTween).gameObject.SetActive(false);
+		autoBattleSprite.color = ((!isAutoBattle) ? new Color(0.5f, 0.5f, 0.5f) : Color.white);
+		for (int k = 0; k < fastForwardSprites.Length; k++)
+		{
+			// Sprite k is lit when the speed equals k plus 2, so the first sprite is 2x.
+			fastForwardSprites[k].color = ((fastForwardTimes - 2 != k) ? new Color(0.5f, 0.5f, 0.5f) : new Color(1f, 1f, 1f));
+		}
+		for (int l = 0; l < ao.fastForwardSprites.Length; l++)
+		{
+			ao.fastForwardSprites[l].color = ((fastForwardTimes - 2 != l) ? new Color(0.5f, 0.5f, 0.5f) : new Color(1f, 1f, 1f));
+		}
+		// The top blocking collider is on for active dialogs, otherwise for events or boss
+		// cut-ins.
+		fullScreenTopCollider.enabled = dialogsIsActive;
+		if (!dialogsIsActive)
+		{
+			fullScreenTopCollider.enabled = isEvent;
+			if (!fullScreenTopCollider.enabled)
+			{
+				fullScreenTopCollider.enabled = IsBossCutin;
+			}
+		}
+		// Shake decays by 10% each frame; the offset is random within ±20 times quakePower.
+		quakePower *= 0.9f;
+		QuakeRoot.localPosition = new Vector3(Rnd.value - 0.5f, Rnd.value - 0.5f, 0f) * 40f * quakePower;
+		if (fadeSprite.enabled)
+		{
+			// The fade overlay is moved against the shake so it stays fixed on screen.
+			fadeSprite.transform.localPosition = -((Component)QuakeRoot).transform.localPosition;
+		}
+		mapScrollManager.UpdateZoom();
+		// Saved last so that next frame's drag delta is measured from this frame's point.
+		lastMousePosition = vector;
+	}
+}

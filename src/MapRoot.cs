@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// マップ画面のルート
+/// </summary>
+public class MapRoot : MonoBehaviour
+{
+}

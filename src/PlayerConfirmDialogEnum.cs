@@ -1,0 +1,7 @@
+/// <summary>
+/// One member, so its key is 0.
+/// </summary>
+public enum PlayerConfirmDialogEnum
+{
+	Stage
+}

@@ -1,0 +1,16 @@
+using MaxAPI;
+
+/// <summary>
+/// Reflects a parameter change. All four references must be set for it to be valid.
+/// </summary>
+public class SkillReflectActionParamDown : SkillReflectAction
+{
+	public SkillReflectActionParamDown(Chara caster, Skill skill, Chara target, SkillEffectReflect reflecter) : base(caster, skill, target, reflecter)
+	{
+	}
+
+	public override bool IsValid()
+	{
+		return this.caster != null && this.skill != null && this.target != null && this.reflecter != null;
+	}
+}
