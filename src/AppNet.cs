@@ -441,7 +441,7 @@ public class AppNet : Net
         app_udid = DeviceOptions.getDeviceID();
     }
 
-    private static readonly string defaultBaseUrl = URL_LIST[3];
+    private static readonly string defaultBaseUrl = GameSettings.Get("GAME_BASE_URL", URL_LIST[3]);
     private static string baseUrl = defaultBaseUrl;
     public static string BaseURL { get { return baseUrl; } }
 

@@ -12,6 +12,8 @@ public static class GameStateXML
     public const string IV32 = "IV_PLACEHOLDER__0123456789ABCDEF";
     public const string KEY16 = "KEY_PLACEHOLDER_";
     public const string IV16 = "IV_PLACEHOLDER__";
+    static readonly string stateKey = GameSettings.Get("GAME_STATE_KEY", KEY32);
+    static readonly string stateIv = GameSettings.Get("GAME_STATE_IV", IV32);
 
 
     public static string UTF8ByteArrayToString(Byte[] bytes)
@@ -50,7 +52,7 @@ public static class GameStateXML
         {
             xs.Serialize(writer, _object);
             encryptedString = UTF8ByteArrayToString(((MemoryStream)writer.BaseStream).ToArray());
-            encryptedString = EncryptRJ256(encryptedString, KEY32, IV32);
+            encryptedString = EncryptRJ256(encryptedString, stateKey, stateIv);
         }
 
         return encryptedString;
@@ -68,7 +70,7 @@ public static class GameStateXML
 
     private static object DeserializeObject(string xmlizedString, XmlSerializer xs)
     {
-        xmlizedString = DecryptRJ256(xmlizedString, KEY32, IV32);
+        xmlizedString = DecryptRJ256(xmlizedString, stateKey, stateIv);
 
         object _object;
         using (MemoryStream stream = new MemoryStream(StringToUTF8ByteArray(xmlizedString)))

@@ -15,8 +15,8 @@ public class Net : MonoBehaviour {
     private const string httpStatus = "STATUS";
 
     // 通信データの暗号化キー
-    private const string cryptKey = "YOUR_CRYPT_KEY";
-    private const string cryptIv = "YOUR_CRYPT_IV";
+    private static readonly string cryptKey = GameSettings.Get("GAME_CRYPT_KEY", "YOUR_CRYPT_KEY");
+    private static readonly string cryptIv = GameSettings.Get("GAME_CRYPT_IV", "YOUR_CRYPT_IV");
 
     public State state { get; private set; }
     

@@ -993,10 +993,13 @@ public partial class PlayerInfo
 		return Rnd.Range(0, 1000000000);
 	}
 
+	static readonly string playerInfoKey = GameSettings.Get("GAME_PLAYER_INFO_KEY", "<player-info-key>");
+	static readonly string playerInfoIv = GameSettings.Get("GAME_PLAYER_INFO_IV", "<player-info-iv>");
+
 	string Serialize()
 	{
 		var src = JsonMapper.ToJson(this);
-		return GameStateXML.EncryptRJ128( src,"<player-info-key>","<player-info-iv>" );
+		return GameStateXML.EncryptRJ128( src,playerInfoKey, playerInfoIv );
 	}
 	
 	static PlayerInfo Deserialize(string json)
@@ -1007,7 +1010,7 @@ public partial class PlayerInfo
 			// The decrypted text is cut at trailing NUL characters so the JSON parser sees only
 			// the payload. A decrypt or parse failure is swallowed and null is returned, which
 			// Load treats as having no save.
-			json = GameStateXML.DecryptRJ128(json,"<player-info-key>","<player-info-iv>").TrimEnd('\0');
+			json = GameStateXML.DecryptRJ128(json,playerInfoKey, playerInfoIv).TrimEnd('\0');
 			pinfo = JsonMapper.ToObject<PlayerInfo>( json );
 		}
 		catch (Exception)
