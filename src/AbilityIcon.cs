@@ -309,7 +309,7 @@ public class AbilityIcon : MonoBehaviour
 		if( m_Condition != null ) 
 		{
 			// 発動条件画像表示
-			if( condition > (int)AbilitySkillAssist.Condition.Invalid )
+			if( condition > (int)AbilitySkillAssist.Condition.None )
 			{
 				m_Condition.enabled = true;
 				m_Condition.spriteName = AbilitySkillAssist.GetConditionSpriteName( (AbilitySkillAssist.Condition)condition );

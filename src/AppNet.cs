@@ -5018,6 +5018,14 @@ public class AppNet : Net
 
             return this;
         }
+        /// <summary>
+        /// The default parameters are uid, time and key. There is no separate player data
+        /// parameter in this stream, so requirePlayerData adds nothing of its own.
+        /// </summary>
+        public DebugAPIStream Use(bool requireAuthKey, bool requireDefaults, bool requirePlayerData)
+        {
+            return Use(requireAuthKey, requireDefaults, requireDefaults, requireDefaults);
+        }
         public DebugAPIStream SetJsonDecrypt(bool enable)
         {
             this.decrypt = enable;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using TS.Component.Arena;
 
 public class ArenaApi
 {

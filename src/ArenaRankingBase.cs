@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using TreasureHunter.Protocol;
 
 public abstract class ArenaRankingBase
 {

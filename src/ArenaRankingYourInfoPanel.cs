@@ -49,7 +49,7 @@ public class ArenaRankingYourInfoPanel : MonoBehaviour
         if (!m_EventFunc.ContainsKey(type))
             return;
 
-        YourRank = Go.GetArenaYourRank(Go.arenaIdRankingCurrent);
+        YourRank = Go.FindArenaYourRank(Go.arenaIdRankingCurrent);
         m_EventFunc[type].Invoke();
     }
 

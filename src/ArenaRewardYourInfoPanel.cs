@@ -1,4 +1,4 @@
-using HomeCRL;
+using static HomeCRL;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-using System;using System.Collections.Generic;using HomeCRL;public class ArenaSubjectController{Dictionary<ArenaSubjectType,ArenaSubjectBase> ArenaSubjects;ArenaSubjectController(){
+using System;using System.Collections.Generic;using static HomeCRL;public class ArenaSubjectController{Dictionary<ArenaSubjectType,ArenaSubjectBase> ArenaSubjects;ArenaSubjectController(){
 }
 /// <summary>
 /// Only the Bonus type is registered; ChangeType or the indexer with any other type throws

@@ -60,7 +60,7 @@ public class Attacker : Chara, AIPattern.IAIPatternChara
 
     public bool isDropGem
     {
-        get { return (dropGemRarity != DropGem.Rarity.NONE); }
+        get { return (dropGemRarity != DropGem.Rarity.None); }
     }
 
     // 入場中？

@@ -17,6 +17,12 @@ public class BattleMilestone
 		Main,
 	}
 
+	// battleType の値（BattleType）
+	public static class Type
+	{
+		public const int TxH = (int)BattleType.Treasure, HxM = (int)BattleType.HxM;
+	}
+
 	public int version;
 	public int date;
 	public int usageCount;

@@ -24,12 +24,12 @@ public class BiscuitGemAttentPanel : MonoBehaviour {
         m_Bg.color = Color.white;
         // The UTC time is shifted by the fixed LOCALE_TIME hours before the weekday is taken.
         DateTime date = TimeUtil.GetDateTimeUTC (attent.utc).AddHours (GlobalObject.LOCALE_TIME);
-        // The weekday key is an offset from WeekDayFirstLetter, so the string list must hold the
+        // The weekday key is an offset from Attent_Sunday, so the string list must hold the
         // days in DayOfWeek order starting at Sunday.
-        string week = StringList.GetString (HomeBiscuitGemShopEnum.WeekDayFirstLetter + (int)date.DayOfWeek);
-        // The format string is picked by notice kind offset from NotifyFlag and gets the date,
+        string week = StringList.GetString (HomeBiscuitGemShopEnum.Attent_Sunday + (int)date.DayOfWeek);
+        // The format string is picked by notice kind offset from Attent_Start and gets the date,
         // weekday and date again as arguments.
-        m_AttentLabel.text = string.Format (StringList.GetString ( (HomeBiscuitGemShopEnum)(HomeBiscuitGemShopEnum.NotifyFlag + attent.attent)),
+        m_AttentLabel.text = string.Format (StringList.GetString ( (HomeBiscuitGemShopEnum)(HomeBiscuitGemShopEnum.Attent_Start + attent.attent)),
             date,
             week,
             date

@@ -47,9 +47,9 @@ public static class BiscuitGemResList {
         return CreateTitle (dataGemShop.category, data.GetName (), (dataGemShop.amount * numTrade).ToString ());
     }
     static string CreateTitle (int category, int amount) {
-        // The string key is TitleCategory offset by the category number, so the string list must
+        // The string key is Category_Start offset by the category number, so the string list must
         // keep one title entry per category in the same order as the category values.
-        string title = Go.homeStringList.GetString ((HomeBiscuitGemShopEnum)(HomeBiscuitGemShopEnum.TitleCategory + category));
+        string title = Go.homeStringList.GetString ((HomeBiscuitGemShopEnum)(HomeBiscuitGemShopEnum.Category_Start + category));
         return string.Format (title, amount);
     }
     /// <summary>
@@ -57,7 +57,7 @@ public static class BiscuitGemResList {
     /// placeholders.
     /// </summary>
     static string CreateTitle (int category, params string[] args) {
-        string title = Go.homeStringList.GetString ((HomeBiscuitGemShopEnum)(HomeBiscuitGemShopEnum.TitleCategory + category));
+        string title = Go.homeStringList.GetString ((HomeBiscuitGemShopEnum)(HomeBiscuitGemShopEnum.Category_Start + category));
         return string.Format (title, args);
     }
     #endregion

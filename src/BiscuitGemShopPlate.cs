@@ -1,16 +1,6 @@
 using UnityEngine;
 using System;
 
-public interface IBiscuitGemShopTrade {
-    int SeqId { get; }
-    int NormalGem { get; }
-    int RareGem { get; }
-    int SpGem { get; }
-    int MaxTrade { get; }
-    BiscuitGemIcon this[HomeCRL.BiscuitGemType indexer] { get;}
-    string Title { get; }
-}
-
 public class BiscuitGemShopPlate : MonoBehaviour , IBiscuitGemShopTrade {
 
     #region define variable

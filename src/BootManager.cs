@@ -1234,7 +1234,7 @@ public class BootManager : Singleton<BootManager>
 
 		public List<DataPageLogo>	logoList	= new List<DataPageLogo>();
 		public UIPanel				alphaPanel	= null;
-		public InternalTimer		internalTimer = null;
+		public InternalTimer		internalTimer;
 		public BoxCollider			skipCollider = null;
 
 		private int				page			= 0;
@@ -3202,7 +3202,7 @@ public class BootManager : Singleton<BootManager>
 
 		void ResetVersion()
 		{
-			LocalFile.Version ver = CacheControl.Version.Get( CacheControl.Version.Type.Ver );
+			LocalFile.Version.VersionAccessor ver = CacheControl.Version.Get( CacheControl.Version.Type.Ver );
 			ver.Delete();
 		}
 

@@ -816,6 +816,11 @@ public class Chara : MonoBehaviour
 		get { return assistParam.isNoDamage; }
 	}	
 
+	public bool _IsNoDamage
+	{
+		get { return isNoDamage; }
+	}
+
 	public bool isAllAttack
 	{
 		get { return unit.isAllAttack || assistParam.IsAttribute(AssistParam.Attribute.AllAttack); }
@@ -2104,7 +2109,7 @@ public class Chara : MonoBehaviour
 	//
 	// アクション
 	//
-	public void SetIdleAnim(int frame)
+	public void SetIdleAnim(int frame = 0)
 	{
 		SetAction((isMoving == false) ? "idle" : "move",
 		          frame);
@@ -2304,7 +2309,7 @@ public class Chara : MonoBehaviour
 	{
 		switch (damageCause)
 		{
-			case Manager.DamageCause.Died:
+			case Manager.DamageCause.SkillPoison:
 			{
 				return ApplyTypeBoostPoison(damage);
 			}

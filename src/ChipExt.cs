@@ -1,5 +1,5 @@
 /// <summary>
-/// Only Map.Chip.None is impassable; any other value, including new ones, counts as movable.
+/// Only Map.Chip.Wall is impassable; any other value, including new ones, counts as movable.
 /// </summary>
 internal static class ChipExt
 {
@@ -7,7 +7,7 @@ internal static class ChipExt
     {
         switch ( chip )
         {
-        case Map.Chip.None: return false;
+        case Map.Chip.Wall: return false;
         default: return true;
         }
     }

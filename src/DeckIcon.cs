@@ -239,25 +239,25 @@ public class DeckIcon : DeckIconBase
 					continue;
 				}
 				if (assist.condition != LeaderSkillAssist.Condition.None) {
-					// Conditions start at 1 with None at 0, so condition 1 maps to Enhance002_01;
+					// Conditions start at 1 with None at 0, so condition 1 maps to SelfHpOver;
 					// the clamp keeps the value inside MarkIcon.Type.
-					int index = (int)(assist.condition) - 1 + (int)MarkIcon.Type.Enhance002_01;
-					item.typeMarkIconTypes.Add((MarkIcon.Type)Mathf.Clamp(index, 0, (int)MarkIcon.Type.Sum - 1));
+					int index = (int)(assist.condition) - 1 + (int)MarkIcon.Type.SelfHpOver;
+					item.typeMarkIconTypes.Add((MarkIcon.Type)Mathf.Clamp(index, 0, (int)MarkIcon.Type.Count - 1));
 				}
 				if (assist.typeMask > 0) {
-					// Bit 0 is skipped; bit n maps to the nth icon counting from Type001_01.
+					// Bit 0 is skipped; bit n maps to the nth icon counting from Type1.
 					for (int index = 1; index <= 31; ++index) {
 						if ((assist.typeMask & (1 << index)) != 0) {
-							int type = (int)MarkIcon.Type.Type001_01 - 1 + index;
-							item.typeMarkIconTypes.Add((MarkIcon.Type)Mathf.Clamp(type, 0, (int)MarkIcon.Type.Sum - 1));
+							int type = (int)MarkIcon.Type.Type1 - 1 + index;
+							item.typeMarkIconTypes.Add((MarkIcon.Type)Mathf.Clamp(type, 0, (int)MarkIcon.Type.Count - 1));
 						}
 					}
 				}
 				if (assist.attrMask > 0) {
 					for (int index = 1; index <= 31; ++index) {
 						if ((assist.attrMask & (1 << index)) != 0) {
-							int attr = (int)MarkIcon.Type.Attr001_01 - 1 + index;
-							item.typeMarkIconTypes.Add((MarkIcon.Type)Mathf.Clamp(attr, 0, (int)MarkIcon.Type.Sum - 1));
+							int attr = (int)MarkIcon.Type.Attr1 - 1 + index;
+							item.typeMarkIconTypes.Add((MarkIcon.Type)Mathf.Clamp(attr, 0, (int)MarkIcon.Type.Count - 1));
 						}
 					}
 				}

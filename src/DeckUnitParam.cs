@@ -141,7 +141,7 @@ public class DeckUnitParam : DeckUnitBase
         // Both panel constants hold the same sprite name, so this branch shows no visible
         // difference right now.
         m_Bg.spriteName = UnitBase.IsAttacker(deckIndexId, deckType) ? SPRITE_PANEL_ATTACKER : SPRITE_PANEL_SUPPORT;
-        base.SetUnit(member, deckIndexId);
+        this.SetUnit(member, deckIndexId);
     }
 
     /// <summary>

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using HomeCRL;
+using static HomeCRL;
 
 /// <summary>
 /// Mission and arena teams share this editing flow; each subclass maps it to its own PlayerInfo

@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using HomeCRL;
+using static HomeCRL;
 
 public class EditDeckWindow : MonoBehaviour {
 	

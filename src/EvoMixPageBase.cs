@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using UI;
 
 /// <summary>
 /// One evolution kind per subclass: picks materials for the recipe on construction and supplies the

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using AppNet;
+using static AppNet;
 
 /// <summary>
 /// 覚醒・進化画面のレシピ表示ののウィンドウを管理するクラスです.

@@ -156,8 +156,8 @@ public class GachaScene : EffectSceneBase<GachaScene>
 	public void EffectActiveTrue(GachaEffectManager.GachaRank effectRank)
 	{
 		//レアリティ0（ＮＰＣ）以外の場合と 呼び出されたシーンがガチャの場合のみプレミアムBGを表示する
-		if (m_premiumBGRoot && effectRank != GachaEffectManager.GachaRank.Non){
-			// Only builds the premium background when a root is assigned and the rank is not Non;
+		if (m_premiumBGRoot && effectRank != GachaEffectManager.GachaRank.Scout){
+			// Only builds the premium background when a root is assigned and the rank is not Scout;
 			// the instance is destroyed in OnDestroyFunc.
 			GameObject obj = Resources.Load("Gacha/Premium BG Prefab") as GameObject;
 			m_premiumBG = ConversionNGUITools.AddChild(m_premiumBGRoot, obj);			

@@ -528,7 +528,7 @@ public partial class GlobalObject : MonoBehaviour
 	{
 		shopData = ShopData.Load();
 
-		yield return StartCoroutine(LoadIdListsCoroutine());
+		LoadIdLists();
 		NextLoadGameDataPhase();
 		yield return StartCoroutine(LoadStringListsCoroutine());
 		NextLoadGameDataPhase();
@@ -701,10 +701,10 @@ public partial class GlobalObject : MonoBehaviour
 	public int GetStageId(int battleType, int type, int dungeonIndex, int stageIndex)
 	{
 		switch( battleType ) {
-		case BattleMilestone.Type.HxM:
+		case (int)BattleType.HxM:
 			return hxmDungeonInfo.GetStageId((HunterMissionType)type, dungeonIndex);
 
-		case BattleMilestone.Type.TxH:
+		case (int)BattleType.Treasure:
 			return stageIndex;
 		}
 
@@ -714,10 +714,10 @@ public partial class GlobalObject : MonoBehaviour
 	public StageInfo GetStageInfo(int battleType, int type, int dungeonIndex, int stageIndex)
 	{
 		switch( battleType ) {
-		case BattleMilestone.Type.HxM:
+		case (int)BattleType.HxM:
 			return hxmDungeonInfo.GetStageInfo((HunterMissionType)type, dungeonIndex);
 
-		case BattleMilestone.Type.TxH:
+		case (int)BattleType.Treasure:
 			return txhDungeonInfo.GetStageInfo(dungeonIndex, stageIndex);
 		}
 
@@ -727,10 +727,10 @@ public partial class GlobalObject : MonoBehaviour
 	public DungeonLimitedList GetDungeonLimited(int battleType, int type, int dungeonIndex)
 	{
 		switch( battleType ) {
-		case BattleMilestone.Type.HxM:
+		case (int)BattleType.HxM:
 			return hxmDungeonInfo.GetDungeonLimited((HunterMissionType)type, dungeonIndex);
 
-		case BattleMilestone.Type.TxH:
+		case (int)BattleType.Treasure:
 			return null;
 		}
 
@@ -1603,8 +1603,8 @@ public partial class GlobalObject : MonoBehaviour
 		}
 		else if( bonusId < 20000 ) {
 			HomeCRL.BonusId bid = (HomeCRL.BonusId)(bonusId - 10000);
-			// Offsets at or past Infinity have no string, so the result is empty.
-			if( bid >= HomeCRL.BonusId.Infinity )
+			// Offsets at or past Unit have no string, so the result is empty.
+			if( bid >= HomeCRL.BonusId.Unit )
 				return string.Empty;
 			string str = homeStringList.GetString((BattleStringEnum)((int)BattleStringEnum.Bonus_Ring + (int)bid));
 			return string.Format(str, amount);
@@ -2001,9 +2001,9 @@ public partial class GlobalObject : MonoBehaviour
 		unitIdList = new List<int>();
 		unitCount = 0;
 		foreach( Unit unit in unitList ) {
-			// Ids below Unit.Type.Enemy count as player units. unitCount excludes enemies, while
+			// Ids below UnitList.EnemyStartId count as player units. unitCount excludes enemies, while
 			// units holds both.
-			if( unit.id < (int)Unit.Type.Enemy ) {
+			if( unit.id < UnitList.EnemyStartId ) {
 				++unitCount;
 			}
 			units.Add(unit.id, unit);
@@ -3073,10 +3073,10 @@ public partial class GlobalObject : MonoBehaviour
 		// This uses the same bands as GetTreasureItemString, but anything from 10000 upward is
 		// treated as a currency offset.
 		HomeCRL.BonusId bid = (HomeCRL.BonusId)(bonusId - 10000);
-		if( bid >= HomeCRL.BonusId.Infinity )
+		if( bid >= HomeCRL.BonusId.Unit )
 			return string.Empty;
 
-		str = homeStringList.GetString((HomeGachaEnum)((int)HomeGachaEnum.GachaOmake_Ring + (int)bid));
+		str = homeStringList.GetString((HomeGachaEnum)((int)HomeGachaEnum.GachaOmake_Start_Bonus + (int)bid));
 		return string.Format(str, amount);
 	}
 
@@ -3171,15 +3171,15 @@ public partial class GlobalObject : MonoBehaviour
 					switch( extras ) {
 					case CampaignExtrasId.NMissionLimitPoint_HalfUp:
 					case CampaignExtrasId.NMissionLimitPoint_Twice:
-						data.extras_id = (int)CampaignExtrasId.NMissionLimitPoint;
+						data.extras_id = (int)CampaignExtrasId.NMissionLimitPointUp;
 						break;
 					case CampaignExtrasId.SpMissionLimitPoint_HalfUp:
 					case CampaignExtrasId.SpMissionLimitPoint_Twice:
-						data.extras_id = (int)CampaignExtrasId.SpMissionLimitPoint;
+						data.extras_id = (int)CampaignExtrasId.SpMissionLimitPointUp;
 						break;
 					case CampaignExtrasId.HMissionLimitPoint_HalfUp:
 					case CampaignExtrasId.HMissionLimitPoint_Twice:
-						data.extras_id = (int)CampaignExtrasId.HMissionLimitPoint;
+						data.extras_id = (int)CampaignExtrasId.HMissionLimitPointUp;
 						break;
 					}
 				}
@@ -3195,7 +3195,7 @@ public partial class GlobalObject : MonoBehaviour
 					switch( extras ) {
 					case CampaignExtrasId.MixLimitPoint_HalfUp:
 					case CampaignExtrasId.MixLimitPoint_Twice:
-						data.extras_id = (int)CampaignExtrasId.MixLimitPoint;
+						data.extras_id = (int)CampaignExtrasId.MixLimitPointUp;
 						break;
 					}
 				}
@@ -3212,19 +3212,19 @@ public partial class GlobalObject : MonoBehaviour
 					switch( extras ) {
 					case CampaignExtrasId.HxMBodyGuardLimitPoint_HalfUp:
 					case CampaignExtrasId.HxMBodyGuardLimitPoint_Twice:
-						data.extras_id = (int)CampaignExtrasId.HxMBodyGuardLimitPoint;
+						data.extras_id = (int)CampaignExtrasId.HxMBodyGuardLimitPointUp;
 						break;
 					case CampaignExtrasId.HxMDefenseLimitPoint_HalfUp:
 					case CampaignExtrasId.HxMDefenseLimitPoint_Twice:
-						data.extras_id = (int)CampaignExtrasId.HxMDefenseLimitPoint;
+						data.extras_id = (int)CampaignExtrasId.HxMDefenseLimitPointUp;
 						break;
 					case CampaignExtrasId.HxMLimitedLimitPoint_HalfUp:
 					case CampaignExtrasId.HxMLimitedLimitPoint_Twice:
-						data.extras_id = (int)CampaignExtrasId.HxMLimitedLimitPoint;
+						data.extras_id = (int)CampaignExtrasId.HxMLimitedLimitPointUp;
 						break;
 					case CampaignExtrasId.HxMSubdueLimitPoint_HalfUp:
 					case CampaignExtrasId.HxMSubdueLimitPoint_Twice:
-						data.extras_id = (int)CampaignExtrasId.HxMSubdueLimitPoint;
+						data.extras_id = (int)CampaignExtrasId.HxMSubdueLimitPointUp;
 						break;
 					}
 				}
@@ -3698,13 +3698,13 @@ public partial class GlobalObject : MonoBehaviour
 			ApplyHxMListData((int)HunterMissionType.Defense, info);
 		}
 		foreach( int[] info in res.dmission ) {
-			ApplyHxMListData((int)HunterMissionType.Popular, info);
+			ApplyHxMListData((int)HunterMissionType.BodyGuard, info);
 		}
 		foreach( int[] info in res.lmission ) {
 			ApplyHxMListData((int)HunterMissionType.Limited, info);
 		}
 		foreach( int[] info in res.smission ) {
-			ApplyHxMListData((int)HunterMissionType.Sub, info);
+			ApplyHxMListData((int)HunterMissionType.Subdue, info);
 		}
 		newHunterMissionListUpdateTime = TimeUtil.GetNowTime();
 	}
@@ -4373,7 +4373,7 @@ public partial class GlobalObject : MonoBehaviour
 	/// <param name="name"></param>
 	public void PlaySe(SeName name)
 	{
-		if( name == SeName.None )
+		if( name == SeName.none )
 			return;
 
 		PlaySe(Enum.GetName(typeof(SeName), name));
@@ -4385,7 +4385,7 @@ public partial class GlobalObject : MonoBehaviour
 	/// <param name="name"></param>
 	public void PlaySe1Shot(SeName name)
 	{
-		if( name == SeName.None )
+		if( name == SeName.none )
 			return;
 		
 		PlaySe1Shot(Enum.GetName(typeof(SeName), name));
@@ -5286,12 +5286,12 @@ public partial class GlobalObject : MonoBehaviour
 		// when the dictionary is built.
 		List<Unit> mixUnits = new List<Unit>();
 		foreach( Unit unit in units ) {
-			if( unit.id < (int)Unit.Type.Enemy ) {
+			if( unit.id < UnitList.EnemyStartId ) {
 				mixUnits.Add(unit);
 			}
 		}
 		foreach( Unit unit in enemys ) {
-			if( unit.id >= (int)Unit.Type.Enemy ) {
+			if( unit.id >= UnitList.EnemyStartId ) {
 				mixUnits.Add(unit);
 			}
 		}

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using CYSAREX;
-using Chara;
+using static Chara;
 
 [Serializable]
 public class HiddenParameterGraphInGame : HiddenParameterGraphBase

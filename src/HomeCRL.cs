@@ -111,9 +111,9 @@ public static class HomeCRL
     public static string GetNenName(int type)
     {
         type = UnityEngine.Mathf.Clamp(--type, 0, attrLSpriteNames.Length - 1);
-        // Relies on the TEXT_ID entries from NenKi onward being consecutive and in the same order
+        // Relies on the TEXT_ID entries from Nen1_Ky onward being consecutive and in the same order
         // as attrLSpriteNames.
-        return HomeStringWrapper.GetString((HomeStringWrapper.TEXT_ID)((int)HomeStringWrapper.TEXT_ID.NenKi + type));
+        return HomeStringWrapper.GetString((HomeStringWrapper.TEXT_ID)((int)HomeStringWrapper.TEXT_ID.Nen1_Ky + type));
     }
 
     public static string GetNenIconSpriteName(int type)

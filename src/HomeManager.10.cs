@@ -623,8 +623,8 @@ public partial class HomeManager : CYSAREX.Singleton<HomeManager> {
 			var result = (AppNet.ReturnCode)go.net.resArenaMatching.res;
 			switch (result)
 			{
-			case AppNet.ReturnCode.ArenaMatchingError:
-				hm.pageGenericDialog.Open(TransitMode.Home, go.homeStringList.GetString(HomeGenericDialogEnum.Title_Arena_MatchingFailed), go.homeStringList.GetString(HomeGenericDialogEnum.Mes_Arena_MatchingFailed), Color.yellow);
+			case AppNet.ReturnCode.ArenaFailedSneak:
+				hm.pageGenericDialog.Open(TransitMode.Home, go.homeStringList.GetString(HomeGenericDialogEnum.Title_Arena_Failed), go.homeStringList.GetString(HomeGenericDialogEnum.Mes_Arena_Failed), Color.yellow);
 			break;
 			}
 		}

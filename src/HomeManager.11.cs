@@ -38,6 +38,10 @@ public partial class HomeManager
 		};
 
 		//モード
+		/// <summary>
+		/// Values are compared individually by the properties and switches; their numeric
+		/// order is not used in any arithmetic.
+		/// </summary>
 		public enum Type 
 		{ 
 			View = 0,		//閲覧
@@ -48,7 +52,7 @@ public partial class HomeManager
 			EvoMix,			//進化合成
 			StrMix2,		//才能開花合成2
 			Zukan,			//図鑑
-			DegMix,			//限界突破合成
+			DegMix,			//限界突破合成 縮退
 			EvoLimitedMix,	//進化"限定"合成
 			NenRenMix,		//念錬合成
 			NenHatsuMix,	//念発合成
@@ -63,6 +67,8 @@ public partial class HomeManager
 			TreasureHunterSelect,	// ランダムダンジョン : 攻略メンバーの編成・変更
 			TreasureHunterRegular,	// ランダムダンジョン : メンバー確認画面用の正規枠
 			TreasureHunterReserve,	// ランダムダンジョン : メンバー確認画面用の予備枠
+			Together,				// OnPressTogetherButton
+			TogetherOTEREIS,		// OnPressTogetherButton while go.RegularPageDisp
 		};
 
 		//-----------------------------------------------

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Linq;
 using UnityEngine;
-using Network.API;
 
 public partial class HomeManager : CYSAREX.Singleton<HomeManager>
 {
@@ -573,7 +572,7 @@ public partial class HomeManager : CYSAREX.Singleton<HomeManager>
                 }
                 else if ( isLower || isUpper )
                 {
-                    var pram = isUpper ? HomeShopDialogEnum.ManagerDialog_Under : HomeShopDialogEnum.ManagerDialog_Over;
+                    var pram = isUpper ? HomeShopDialogEnum.ManagerDialog_LessOrGreaterAge : HomeShopDialogEnum.ManagerDialog_LessOrGreaterAge_2;
                     string lineText = go.homeStringList.GetString( pram );
                     // An upper-only bound is shown as "under upper + 1". For example, {-1, 19, x}
                     // is shown as under 20.

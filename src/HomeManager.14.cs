@@ -4,9 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Home;
 using LorriRix.Gacha;
-using LorriRixTween;
-using LocalFile;
-using NBatch.LorriRix.ServiceBind;
+using static LocalFile;
 using CYSAREX;
 using UnityEngine;
 
@@ -340,7 +338,7 @@ public partial class HomeManager : Singleton<HomeManager>
                     manifest = (AssetBundleManifest)res;
                     is_end = true;
                 },
-                (Error res) => {
+                (LocalFile.Error res) => {
                     is_end = true;
                 }
             );
@@ -1057,18 +1055,6 @@ public partial class HomeManager : Singleton<HomeManager>
 
         const int NEW_GET_EFFECT_ID = 5047;
 
-
-        public enum Phase
-        {
-            DrawBegin,
-            DrawNormal,
-            DrawSpecial,
-            DrawEnd,
-            ShowBegin,
-            Show1,
-            Show5,
-            ShowEnd
-        }
 
         Phase phase;
         int phaseFrame;

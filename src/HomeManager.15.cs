@@ -3,34 +3,11 @@ using System;
 using System.Collections.Generic;
 using System.Reflection.Emit;
 
-using RennotoExSmart;
 using CYSAREX;
-using Concept.Network;
 using LorriRix.Gacha;
 
-using SendData    = LorriRix.Home.MemberTransfer.TransferStart.SendData;
-using SendResult  = LorriRix.Home.MemberTransfer.TransferStart.ResultData;
-
-using User = AppReq.RequestUserData;
-using NetUcardPvpSingleArenaData = AppNet.ucardPvpSingleArenaData;
-using NetSequence = AppNet.sequenceData;
-using NetHime     = AppNet.defenseDeck;
-using NetResult   = AppReq.RequestResultData;
-using ResEnum     = ResetData.Enum;
-using Error       = AppNet.MemberTransferError.errorType;
-using MultiFriend = TewiMulti.FriendResponse.ResponseData;
-
-using LorriRixCalc        = LorriRix.Calc;
-using PartyBuf       = LorriRix.ConstData.PartyBufStack;
-using ScoutData      = LorriRix.ScoutData.ReceiveData;
-using RewardData     = LorriRix.ConstData.RewardData;
-
-using BootErrorEnum  = LorriRix.Constant.BootErrorEnum;
-using HomeMenuEnum   = LorriRix.Constant.HomeMenuEnum;
-using BootEnum       = LorriRix.Constant.BootEnum;
-
 using LorriRix.Home;
-using SERI = SerializeValueBehaviour;
+using Home;
 
 public partial class HomeManager : Singleton<HomeManager>
 {
@@ -169,7 +146,7 @@ public partial class HomeManager : Singleton<HomeManager>
 			var etcButton =  hm.etcButtonPrefab.Instantiate(hm.etcScroll, Vector3Extensions.FlipY(new Vector3(320f, 60 + MENU_BUTTON_SPACE * i, 0f)));
 			etcButton.target      = ((Component)hm).gameObject;
 			// Odd and even rows tween in differently, alternating between bounce and slide-in.
-			etcButton.tween.type  = (i % 2 != 0) ? Tween.Type.Bounce : Tween.Type.SlideInBoundR;
+			etcButton.tween.type  = (i % 2 != 0) ? Tween.Type.Left : Tween.Type.Right;
 			etcButton.text        = text;
 
 			var info =  new ContentInfo(etcButton, type);
@@ -618,7 +595,7 @@ public partial class HomeManager : Singleton<HomeManager>
 				b.transform.parent        = outButtonParent.transform;
 				b.tween.isOn              = false;
 
-				b.tween.outType     = (index % 2 != 0) ? Tween.Type.Bounce : Tween.Type.SlideOutBoundR;
+				b.tween.outType     = (index % 2 != 0) ? Tween.Type.Left : Tween.Type.Right;
 				index++;
 			}
 
@@ -784,7 +761,7 @@ public partial class HomeManager : Singleton<HomeManager>
 		    for(var i = 0; i < setDir.Length; ++i )
 		    {
 		        var b = CreateHelpButton(i, setDir[i].Title);
-				b.tween.SetStartIn( ( i % 2 != 0) ? Tween.Type.SlideInBoundR : Tween.Type.Bounce );
+				b.tween.SetStartIn( ( i % 2 != 0) ? Tween.Type.Right : Tween.Type.Left );
 				helpButtons.Add(b);
 			}
 

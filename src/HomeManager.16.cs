@@ -988,7 +988,7 @@ public partial class HomeManager : CYSAREX.Singleton<HomeManager>
     {
         public StrMixBaseInfo() { }
         public MemberInfo memberInfo { get; private set; }
-        public UserInfo.Unit unitInfo { get; private set; }
+        public Unit unitInfo { get; private set; }
         public List<int> evoAbilityTree { get; private set; }
 
         /// <summary>
@@ -1176,8 +1176,8 @@ public partial class HomeManager : CYSAREX.Singleton<HomeManager>
 
             // The effect text depends on the selected base member; editMixBaseMemberInfo must be
             // set before this runs.
-            UserInfo.Unit unit = go.GetUnit(hm.editMixBaseMemberInfo.unitId);
-            MasterData.Skill skill = go.GetSkill(unit.skillId);
+            Unit unit = go.GetUnit(hm.editMixBaseMemberInfo.unitId);
+            Skill skill = go.GetSkill(unit.skillId);
 
             switch(hm.powerUpType)
             {

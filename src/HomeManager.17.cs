@@ -1,7 +1,7 @@
 using UnityEngine;
 using CYSAREX;
 using System.Collections.Generic;
-using AppNet;
+using static AppNet;
 
 public partial class HomeManager : Singleton<HomeManager>
 {
@@ -37,7 +37,7 @@ public partial class HomeManager : Singleton<HomeManager>
                     // side leaves a one-name text.
                     string[] attrStrArray = new string[2];
                     int count = 0;
-                    if (uInfo.attr != AppNet.UnitAttribute.None)
+                    if (uInfo.attr != (int)Unit.attrEnum.None)
                     {
                         attrStrArray[count] = go.playerParamInfo.GetAttrNameJP(uInfo.attr);
                         count++;
@@ -46,7 +46,7 @@ public partial class HomeManager : Singleton<HomeManager>
                     // The pair can be null here. Then only the main unit's attribute is counted.
                     Unit pair = go.GetPairUnit(uInfo.pairUnitId);
                     if (pair != null
-                        && pair.attr != AppNet.UnitAttribute.None)
+                        && pair.attr != (int)Unit.attrEnum.None)
                     {
                         attrStrArray[count] = go.playerParamInfo.GetAttrNameJP(pair.attr);
                         count++;
@@ -72,7 +72,7 @@ public partial class HomeManager : Singleton<HomeManager>
                         hasEffectText = true;
                     }
                 }
-                else if (uInfo.attr != AppNet.UnitAttribute.None)
+                else if (uInfo.attr != (int)Unit.attrEnum.None)
                 {
                     effectText = go.homeStringList.GetString(HomeStrMixEnum.Label_bonusText);
                     hasEffectText = true;
@@ -542,9 +542,9 @@ public partial class HomeManager : Singleton<HomeManager>
                         break;
                     case PowerUpType.Param:
                         bool isProhibitMaterialUnit = hm.IsPresentUnnecessaryMaterial(hm.editMixBaseMemberInfo, units);
-                        // This overwrites the result with OK or PROHIBIT_MATERIAL. It can only run
+                        // This overwrites the result with OK or MAX_PARAM_BOOST. It can only run
                         // when the result was already OK.
-                        hm.isMixChecker = isProhibitMaterialUnit ? MixCheck.PROHIBIT_MATERIAL : MixCheck.OK;
+                        hm.isMixChecker = isProhibitMaterialUnit ? MixCheck.MAX_PARAM_BOOST : MixCheck.OK;
                         break;
                 }
             }
@@ -802,7 +802,7 @@ public partial class HomeManager : Singleton<HomeManager>
             this.isWarning = false;
         }
 
-        public override bool isOnTransitMode(HomeManager.TransitMode transitMode)
+        public override bool isOnTransitMode(TransitMode transitMode)
         {
             return transitMode == TransitMode.EditEvoMix;
         }

@@ -2,8 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
-using AppNet;
-using Master;
+using static AppNet;
 using LorriRix.Gacha;
 
 public partial class HomeManager : CYSAREX.Singleton<HomeManager>
@@ -953,7 +952,7 @@ public partial class HomeManager : CYSAREX.Singleton<HomeManager>
 						CYSAREX.Singleton<SceneTraining>.Instance.FadeIn(() =>
 						{
 							ChangePhase(Phase.StrMix1FadeIn);
-							CYSAREX.Singleton<SceneTraining>.Instance.TrainingPlay(hm.mixBasePrevMemberInfo.unitId, materials.ToArray(), hm.mixBasePrevMemberInfo.unitId, succeededIndex, isLocal: false, myCallback: () =>
+							CYSAREX.Singleton<SceneTraining>.Instance.TrainingPlay(hm.mixBasePrevMemberInfo.unitId, materials.ToArray(), hm.mixBasePrevMemberInfo.unitId, succeededIndex, isEvolution: false, callback: () =>
 							{
 								GlobalObject.instance.StopSE(0.5f, "Training");
 								CYSAREX.Singleton<SceneTraining>.Instance.FadeOut(() =>

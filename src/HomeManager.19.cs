@@ -2,9 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Network;
-using Master;
-using Master.Param;
 
 //-------------------------------------
 // ホームクラス.
@@ -663,10 +660,10 @@ public partial class HomeManager : CYSAREX.Singleton<HomeManager>
 		//----------------
 		public enum Phase
 		{
-			Mission,	// ミッションセレクト.
-			Stage,		// ステージセレクト.
+			Mission,	// ミッションセレクト. 全体表示などでミッションをタップできない場合
+			Stage,		// ステージセレクト. ミッションをタップできる場合
 			Resume,
-
+			None,
 		}
 		//----------------
 		// サブページ.

@@ -3,11 +3,8 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
-using Galvitia;
 using LorriRix;
 using LorriRix.Mission;
-using Network;
-using Network.AsyncConnect;
 
 /// <summary>
 /// ホーム画面の動作を司るマネージャです
@@ -341,7 +338,7 @@ public partial class HomeManager : CYSAREX.Singleton<HomeManager>
             }
 
             // The mode follows the dialog state: AppDialog while it is shown, otherwise Top.
-            BackTo(androidDialog.IsState(AndroidDialog.State.Show) ? TransitMode.AppDialog : TransitMode.Top);
+            BackTo(androidDialog.IsState(AndroidDialog.State.Show) ? TransitMode.AppDialog : TransitMode.Home);
         }
     }
 
@@ -925,7 +922,7 @@ public partial class HomeManager : CYSAREX.Singleton<HomeManager>
     {
         // Priority: top and app dialog show the top state first, then disabled tabs, then a
         // tutorial lock, and otherwise back is enabled.
-        if (go.transitMode == TransitMode.Top || go.transitMode == TransitMode.AppDialog)
+        if (go.transitMode == TransitMode.Home || go.transitMode == TransitMode.AppDialog)
         {
             backButton.state = HomeBackButton.State.Top;
         }
@@ -1030,7 +1027,7 @@ public partial class HomeManager : CYSAREX.Singleton<HomeManager>
 
         if (go.transitMode == TransitMode.ConfirmUnit)
         {
-            if (pageConfirmUnit.type == PageConfirmUnit.Type.Select) return true;
+            if (pageConfirmUnit.type == PageConfirmUnit.Type.Edit) return true;
 		}
         
         if (go.transitMode == TransitMode.UnitDetail)
@@ -1052,7 +1049,7 @@ public partial class HomeManager : CYSAREX.Singleton<HomeManager>
 
             if (this.unitDetailBackTransitMode == TransitMode.ConfirmUnit)
             {
-                if (pageConfirmUnit.type == PageConfirmUnit.Type.Select)
+                if (pageConfirmUnit.type == PageConfirmUnit.Type.Edit)
                 {
                     return true;
                 }

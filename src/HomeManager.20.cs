@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using CYSAREX;
 using TreasureHunter;
-using TreasureHunter.Protocol;
 
 
 public partial class HomeManager : Singleton<HomeManager>

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Linq;
 using System.Collections.Generic;
+using Home;
 
 public partial class HomeManager : CYSAREX.Singleton<HomeManager> {
 	/// <summary>

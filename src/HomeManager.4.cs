@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using TreasureHunter;
-using AssetBundles;
 
 public partial class HomeManager : CYSAREX.Singleton<HomeManager>
 {
@@ -952,7 +951,7 @@ public partial class HomeManager : CYSAREX.Singleton<HomeManager>
 	// 決定ボタンを押した場合
 	void OnPressConfirmUnitSelect()
 	{
-		if( pageConfirmUnit.type == PageConfirmUnit.Type.Select )
+		if( pageConfirmUnit.type == PageConfirmUnit.Type.Edit )
 		{
 			// RightUnit => 選択肢
 			if( TransitModeBeforeViewUnit == TransitMode.TreasureHunterConfirm ){

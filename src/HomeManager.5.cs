@@ -21,7 +21,7 @@ public partial class HomeManager : Singleton<HomeManager>
 	{
 		switch (pageWarning.type)
 		{
-		case Home.PageWarning.Type.Sell:
+		case HomeManager.PageWarning.Type.Sell:
 			if (pageWarning.IsExistAbility)
 			{
 				Action okAction = delegate
@@ -42,7 +42,7 @@ public partial class HomeManager : Singleton<HomeManager>
 				TransitTo(TransitMode.ConfirmSell);
 			}
 			break;
-		case Home.PageWarning.Type.StrMix:
+		case HomeManager.PageWarning.Type.StrMix:
 			if (pageWarning.IsExistAbility)
 			{
 				Action okAction = delegate
@@ -65,7 +65,7 @@ public partial class HomeManager : Singleton<HomeManager>
 				StartPowerUp();
 			}
 			break;
-		case Home.PageWarning.Type.EvoMix:
+		case HomeManager.PageWarning.Type.EvoMix:
 		{
 			Action okAction = delegate
 			{
@@ -82,7 +82,7 @@ public partial class HomeManager : Singleton<HomeManager>
 				Color.white);
 		}
 		break;
-		case Home.PageWarning.Type.RenMix:
+		case HomeManager.PageWarning.Type.RenMix:
 		{
 			Action okAction = delegate
 			{
@@ -100,7 +100,7 @@ public partial class HomeManager : Singleton<HomeManager>
 				Color.white);
 		}
 		break;
-		case Home.PageWarning.Type.HatsuMix:
+		case HomeManager.PageWarning.Type.HatsuMix:
 		{
 			Action okAction = delegate
 			{
@@ -118,7 +118,7 @@ public partial class HomeManager : Singleton<HomeManager>
 				Color.white);
 		}
 		break;
-		case Home.PageWarning.Type.TenMix:
+		case HomeManager.PageWarning.Type.TenMix:
 		{
 			Action okAction = delegate
 			{
@@ -147,16 +147,16 @@ public partial class HomeManager : Singleton<HomeManager>
 	{
 		switch (pageWarning.type)
 		{
-		case Home.PageWarning.Type.Sell:
+		case HomeManager.PageWarning.Type.Sell:
 			TransitTo(TransitMode.ViewUnit);
 			break;
-		case Home.PageWarning.Type.StrMix:
-		case Home.PageWarning.Type.RenMix:
-		case Home.PageWarning.Type.HatsuMix:
-		case Home.PageWarning.Type.TenMix:
+		case HomeManager.PageWarning.Type.StrMix:
+		case HomeManager.PageWarning.Type.RenMix:
+		case HomeManager.PageWarning.Type.HatsuMix:
+		case HomeManager.PageWarning.Type.TenMix:
 			TransitTo(TransitMode.EditStrMix);
 			break;
-		case Home.PageWarning.Type.EvoMix:
+		case HomeManager.PageWarning.Type.EvoMix:
 			TransitTo(TransitMode.EditEvoMix);
 			break;
 		}

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using EventDefine;
 using CYSAREX;
 
 public partial class HomeManager : Singleton<HomeManager>
@@ -14,7 +13,7 @@ public partial class HomeManager : Singleton<HomeManager>
     /// </summary>
     private void OnPressFriendConfirmOk()
     {
-        if (pageFriendConfirm.type == Home.PageFriendConfirm.Type.Request)
+        if (pageFriendConfirm.type == Home.PageFriendConfirm.Type.Propose)
         {
             /// 申請
             StartConnecting(new ConnectTypeFriendRequest(friendInfo.userId), Home.DialogFlowData.ReadToBackPage);
@@ -51,7 +50,7 @@ public partial class HomeManager : Singleton<HomeManager>
 
     private void OnPressFriendConfirmBack()
     {
-        if ((pageFriendConfirm.type == Home.PageFriendConfirm.Type.Request))
+        if ((pageFriendConfirm.type == Home.PageFriendConfirm.Type.Propose))
         {
             /// 申請
             TransitTo(pageFriendConfirm.proposeTransitMode);
@@ -374,7 +373,7 @@ public partial class HomeManager : Singleton<HomeManager>
         Unit unit;
         // Sums the boosts that every filled material slot would add, per stat. Slots with a
         // negative unitId are empty and skipped, and only positive boosts are counted.
-        int[] addParam = new int[(int)ParameterBoostData.ParameterType.MAX];
+        int[] addParam = new int[(int)ParameterBoostData.ParameterType.Max];
 
         for (int i = 0; i < selectedUnits.Count; i++)
         {
@@ -385,7 +384,7 @@ public partial class HomeManager : Singleton<HomeManager>
 
             unit = go.GetUnit(selectedUnits[i].unitId);
 
-            for (int k = 0; k < (int)ParameterBoostData.ParameterType.MAX; k++)
+            for (int k = 0; k < (int)ParameterBoostData.ParameterType.Max; k++)
             {
                 int value = unit.GetLimitedBoostParam(k);
                 if (value <= 0)
@@ -453,10 +452,10 @@ public partial class HomeManager : Singleton<HomeManager>
     {
         bool isUnnecessary = false;
         Unit unit;
-        int[] addParam = new int[(int)ParameterBoostData.ParameterType.MAX];        // 現在の加算値
+        int[] addParam = new int[(int)ParameterBoostData.ParameterType.Max];        // 現在の加算値
         // addParamList is indexed first by stat and then by material slot. The slot index must
         // stay aligned with both selectedUnits and the units icons passed to SelectParamList.
-        int[][] addParamList = new int[(int)ParameterBoostData.ParameterType.MAX][];// どのスロットで加算値が発生しているか
+        int[][] addParamList = new int[(int)ParameterBoostData.ParameterType.Max][];// どのスロットで加算値が発生しているか
         for (int i = 0; i < addParamList.Length; i++) {
             addParamList[i] = new int[selectedUnits.Count];
         }
@@ -471,7 +470,7 @@ public partial class HomeManager : Singleton<HomeManager>
 
             unit = go.GetUnit(selectedUnits[i].unitId);
 
-            for (int k = 0; k < (int)ParameterBoostData.ParameterType.MAX; k++)
+            for (int k = 0; k < (int)ParameterBoostData.ParameterType.Max; k++)
             {
                 // Unlike IsBoostParamOverflow, zero and negative values are recorded and summed
                 // here too, so addParam can differ between the two methods.
@@ -484,7 +483,7 @@ public partial class HomeManager : Singleton<HomeManager>
         unit = go.GetUnit(mi.unitId);
 
         // 全ステータスの比較
-        for (int statusIndex = 0; statusIndex < (int)ParameterBoostData.ParameterType.MAX; statusIndex++)
+        for (int statusIndex = 0; statusIndex < (int)ParameterBoostData.ParameterType.Max; statusIndex++)
         {
             // 対象となるステータスID
             ParameterBoostData.ParameterType statusType = (ParameterBoostData.ParameterType)statusIndex;
@@ -591,7 +590,7 @@ public partial class HomeManager : Singleton<HomeManager>
             return 0;   // バフ対象じゃない.
         }
 
-        for (int i = 0; i < (int)ParameterBoostData.ParameterType.MAX; i++)
+        for (int i = 0; i < (int)ParameterBoostData.ParameterType.Max; i++)
         {
             if (unit.GetLimitedBoostParam(i) > 0)
             {
@@ -613,7 +612,7 @@ public partial class HomeManager : Singleton<HomeManager>
             return;   // バフ対象じゃない.
         }
 
-        for (int i = 0; i < (int)ParameterBoostData.ParameterType.MAX; i++)
+        for (int i = 0; i < (int)ParameterBoostData.ParameterType.Max; i++)
         {
             if (i >= value.Length)
             {

@@ -1,6 +1,5 @@
-using AppNet;
+using static AppNet;
 using LorriRix;
-using LorriRix.Data;
 using LorriRix.Gacha;
 using LorriRix.Mission;
 using System;
@@ -10,9 +9,7 @@ using System.Globalization;
 using System.Text;
 using System.Xml.Serialization;
 using CYSAREX;
-using UI;
 using UnityEngine;
-using xpr.Sound;
 
 public partial class HomeManager : Singleton<HomeManager>
 {
@@ -37,7 +34,7 @@ public partial class HomeManager : Singleton<HomeManager>
 			Singleton<HomeManager>.Instance.SetConnectWaitStatus(HomeManager.ConnectWaitStatus.PlayerInfo);
 			this.pageSerial.ButtonListActive(true);
 			this.serialManager.closeTween();
-			this.TransitTo(HomeManager.TransitMode.Etc);
+			this.TransitTo(TransitMode.Etc);
 			this.isTabEnabled = true;
 			this.UpdateBackButtonEnable();
 		}, true);
@@ -152,7 +149,7 @@ public partial class HomeManager : Singleton<HomeManager>
 		case SerialCodeManager.eSerialEvent.Branch:
 		case SerialCodeManager.eSerialEvent.Success:
 			this.CloseSerialTweens();
-			this.BackTo(HomeManager.TransitMode.Etc);
+			this.BackTo(TransitMode.Etc);
 			break;
 		case SerialCodeManager.eSerialEvent.Failed:
 			// Some server errors send the user back to the return screen instead of the branch
@@ -245,7 +242,7 @@ public partial class HomeManager : Singleton<HomeManager>
 	private void OnPressTransferCloseSecretCode()
 	{
 		this.transferSecretConfirm.SetStartOut(this.transferSecretConfirm.outType);
-		this.TransitTo(HomeManager.TransitMode.Etc);
+		this.TransitTo(TransitMode.Etc);
 	}
 
 	private void OnPressTransferYes()
@@ -272,7 +269,7 @@ public partial class HomeManager : Singleton<HomeManager>
 
 	private void OnPressTransferNo()
 	{
-		this.TransitTo(HomeManager.TransitMode.Etc);
+		this.TransitTo(TransitMode.Etc);
 	}
 
 	private void OnPressUserRenameStart()
@@ -341,7 +338,7 @@ public partial class HomeManager : Singleton<HomeManager>
 	private void OnPressOptionBack()
 	{
 		GlobalObject.instance.playerInfo.Save();
-		this.TransitTo(HomeManager.TransitMode.Etc);
+		this.TransitTo(TransitMode.Etc);
 	}
 
 	private void OnPressOptionTab(OptionDialog optionDialog)
@@ -364,7 +361,7 @@ public partial class HomeManager : Singleton<HomeManager>
 			url = GlobalObject.instance.infoLinks.GetLinks(InfoLinks.Key.info);
 		}
 		this.pageViewText.siteURL = url;
-		this.TransitTo(HomeManager.TransitMode.Info);
+		this.TransitTo(TransitMode.Info);
 	}
 
 	private void OnBackPurchaseHistoryDialog()
@@ -380,7 +377,7 @@ public partial class HomeManager : Singleton<HomeManager>
 
 	private void OnEulaBack()
 	{
-		this.TransitTo(HomeManager.TransitMode.Etc);
+		this.TransitTo(TransitMode.Etc);
 	}
 
 	private void OnConfirmationStart()
@@ -392,7 +389,7 @@ public partial class HomeManager : Singleton<HomeManager>
 		// The "Y" format with ja-JP yields a year-and-month string for the birthday dialog.
 		string str = dateTime.ToString("Y", new CultureInfo("ja-JP", false));
 		string message = string.Format(GlobalObject.instance.homeStringList.GetString(HomeMenuEnum.Mes_Eula_BirthDatDialog), str);
-		this.pageGenericDialog.Open(HomeManager.TransitMode.EulaSelect, GlobalObject.instance.homeStringList.GetString(HomeMenuEnum.Title_Eula_BirthDayDialog), message, Color.white, null);
+		this.pageGenericDialog.Open(TransitMode.EulaSelect, GlobalObject.instance.homeStringList.GetString(HomeMenuEnum.Title_Eula_BirthDayDialog), message, Color.white, null);
 	}
 
 	private void OnPolicyStart()
@@ -440,7 +437,7 @@ public partial class HomeManager : Singleton<HomeManager>
 
 	private void OnPressLoginCountViewerBack()
 	{
-		this.TransitTo(HomeManager.TransitMode.Etc);
+		this.TransitTo(TransitMode.Etc);
 	}
 
 	public T InstantiateObject<T>(GameObject prefab, Transform parent, Vector3 pos) where T : Component
@@ -553,8 +550,8 @@ public partial class HomeManager : Singleton<HomeManager>
 			return;
 		}
 		this.unitDetailMemberInfo = this.selectedUnits[this.editMixSelectedIndex];
-		this.unitDetailBackTransitMode = HomeManager.TransitMode.EditStrMix;
-		this.TransitTo(HomeManager.TransitMode.UnitDetail);
+		this.unitDetailBackTransitMode = TransitMode.EditStrMix;
+		this.TransitTo(TransitMode.UnitDetail);
 	}
 
 	private void OnClickEditStrMixLeaderUnit()
@@ -584,7 +581,7 @@ public partial class HomeManager : Singleton<HomeManager>
 		{
 			this.pageViewUnit.type = HomeManager.PageViewUnit.Type.StrMix;
 		}
-		this.TransitTo(HomeManager.TransitMode.ViewUnit);
+		this.TransitTo(TransitMode.ViewUnit);
 	}
 
 	private void OnPressEditStrMixLeaderUnit()
@@ -604,8 +601,8 @@ public partial class HomeManager : Singleton<HomeManager>
 			}
 		}
 		this.unitDetailMemberInfo = this.editMixBaseMemberInfo;
-		this.unitDetailBackTransitMode = HomeManager.TransitMode.EditStrMix;
-		this.TransitTo(HomeManager.TransitMode.UnitDetail);
+		this.unitDetailBackTransitMode = TransitMode.EditStrMix;
+		this.TransitTo(TransitMode.UnitDetail);
 	}
 
 	private void OnPressEditStrMixAdd()
@@ -635,7 +632,7 @@ public partial class HomeManager : Singleton<HomeManager>
 		{
 			this.pageViewUnit.type = HomeManager.PageViewUnit.Type.StrMix2;
 		}
-		this.TransitTo(HomeManager.TransitMode.ViewUnit);
+		this.TransitTo(TransitMode.ViewUnit);
 	}
 
 	private void OnPressEditStrMixOk()
@@ -650,7 +647,7 @@ public partial class HomeManager : Singleton<HomeManager>
 		}
 		// Any pending mix check blocks the mix. A check with no message case shows an empty error
 		// message.
-		if (this.isMixChecker != HomeManager.MixCheck.NONE)
+		if (this.isMixChecker != HomeManager.MixCheck.OK)
 		{
 			string message = string.Empty;
 			switch (this.isMixChecker)
@@ -662,8 +659,8 @@ public partial class HomeManager : Singleton<HomeManager>
 				message = GlobalObject.instance.homeStringList.GetString(HomeStrMixEnum.Msg_NoMaterial);
 				break;
 			}
-			this.pageError.SetMessage(message, HomeManager.TransitMode.EditStrMix);
-			this.TransitTo(HomeManager.TransitMode.Error);
+			this.pageError.SetMessage(message, TransitMode.EditStrMix);
+			this.TransitTo(TransitMode.Error);
 		}
 		else
 		{
@@ -690,20 +687,20 @@ public partial class HomeManager : Singleton<HomeManager>
 					if (this.powerUpType == PowerUpType.Ability)
 					{
 						this.pageWarning.type = HomeManager.PageWarning.Type.RenMix;
-						this.TransitTo(HomeManager.TransitMode.Warning);
+						this.TransitTo(TransitMode.Warning);
 						return;
 					}
 					if (this.powerUpType == PowerUpType.Param)
 					{
 						this.pageWarning.type = HomeManager.PageWarning.Type.TenMix;
-						this.TransitTo(HomeManager.TransitMode.Warning);
+						this.TransitTo(TransitMode.Warning);
 						return;
 					}
 				}
 				else
 				{
 					this.pageWarning.type = HomeManager.PageWarning.Type.HatsuMix;
-					this.TransitTo(HomeManager.TransitMode.Warning);
+					this.TransitTo(TransitMode.Warning);
 					return;
 				}
 			}
@@ -712,7 +709,7 @@ public partial class HomeManager : Singleton<HomeManager>
 				if (flag)
 				{
 					this.pageWarning.type = HomeManager.PageWarning.Type.StrMix;
-					this.TransitTo(HomeManager.TransitMode.Warning);
+					this.TransitTo(TransitMode.Warning);
 					return;
 				}
 				// flag2 is never set to true here, so this confirmation dialog never opens.
@@ -720,10 +717,10 @@ public partial class HomeManager : Singleton<HomeManager>
 				{
 					Action onYes = delegate()
 					{
-						this.pageGenericConfirmDialog.backTransitMode = HomeManager.TransitMode.GenericConfirmDialog;
+						this.pageGenericConfirmDialog.backTransitMode = TransitMode.GenericConfirmDialog;
 						this.StartPowerUp();
 					};
-					this.pageGenericConfirmDialog.Open(this.pageEditStrMix, onYes, HomeManager.TransitMode.EditStrMix, GlobalObject.instance.homeStringList.GetString(HomeWarningEnum.Title_StrMixConfirm), GlobalObject.instance.homeStringList.GetString(HomeWarningEnum.Mes_StrMixConfirm), Color.white);
+					this.pageGenericConfirmDialog.Open(this.pageEditStrMix, onYes, TransitMode.EditStrMix, GlobalObject.instance.homeStringList.GetString(HomeWarningEnum.Title_StrMixConfirm), GlobalObject.instance.homeStringList.GetString(HomeWarningEnum.Mes_StrMixConfirm), Color.white);
 				}
 			}
 			this.StartPowerUp();
@@ -786,12 +783,12 @@ public partial class HomeManager : Singleton<HomeManager>
 	private void OnPressEditEvoMixBack()
 	{
 		this.selectedUnits.Clear();
-		this.TransitTo(HomeManager.TransitMode.ViewUnit);
+		this.TransitTo(TransitMode.ViewUnit);
 	}
 
 	private void OnPressEditEvoMixOk()
 	{
-		if (this.evoMixData.evoChecker != HomeManager.EvoCheck.NONE)
+		if (this.evoMixData.evoChecker != HomeManager.EvoCheck.OK)
 		{
 			string message = string.Empty;
 			switch (this.evoMixData.evoChecker)
@@ -823,8 +820,8 @@ public partial class HomeManager : Singleton<HomeManager>
 				message = TranslateMessage.GetString(GlobalObject.instance.homeStringList.GetString(HomeEvoMixEnum.Msg_UnexpectedError));
 				break;
 			}
-			this.pageError.SetMessage(message, HomeManager.TransitMode.EditEvoMix);
-			this.TransitTo(HomeManager.TransitMode.Error);
+			this.pageError.SetMessage(message, TransitMode.EditEvoMix);
+			this.TransitTo(TransitMode.Error);
 		}
 		else
 		{
@@ -835,7 +832,7 @@ public partial class HomeManager : Singleton<HomeManager>
 			{
 				this.pageEditEvoMix.isWarning = true;
 				this.pageWarning.type = HomeManager.PageWarning.Type.EvoMix;
-				this.TransitTo(HomeManager.TransitMode.Warning);
+				this.TransitTo(TransitMode.Warning);
 				return;
 			}
 			this.StartJobChange();
@@ -1030,7 +1027,7 @@ public partial class HomeManager : Singleton<HomeManager>
 			this.UpdateBackButtonEnable();
 			DungeonLimitedList limitedData = GlobalObject.instance.dungeonInfo[GlobalObject.instance.dungeonTypeIndex].dungeonList[GlobalObject.instance.dungeonIndex].limitedData;
 			GlobalObject.instance.UpdateHomeSortFilter(limitedData);
-			this.TransitTo(HomeManager.TransitMode.EditDeck);
+			this.TransitTo(TransitMode.EditDeck);
 		});
 	}
 

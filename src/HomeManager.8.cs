@@ -228,7 +228,7 @@ public partial class HomeManager : CYSAREX.Singleton<HomeManager>
 		missionObjects.selectDungeonIndex = go.dungeonIndex;
 
 		int stageId = go.GetStageId(go.playerInfo.battleType, go.dungeonTypeIndex, go.dungeonIndex, go.stageIndex);
-		StartConnecting(new ConnectTypeHelpers(stageId, curLimited ? AppNet.HelperType.Restricted : AppNet.HelperType.Normal, reset), Home.DialogFlowData.ReadToBackPage);
+		StartConnecting(new ConnectTypeHelpers(stageId, curLimited ? AppNet.HelperType.Limited : AppNet.HelperType.Normal, reset), Home.DialogFlowData.ReadToBackPage);
 	}
 
 
@@ -1012,7 +1012,7 @@ public partial class HomeManager : CYSAREX.Singleton<HomeManager>
 	private class ConnectTypeEula : ConnectTypeBase
 	{
 		TransitMode nextTransit = TransitMode.Home;
-		AppNet.Phase cachePhase = AppNet.Phase.Idle;
+		AppNet.Phase cachePhase = AppNet.Phase.StartUp;
 
 		/// <summary>
 		/// go.net is locked with a tag holding this object until Finished clears it.

@@ -5,15 +5,6 @@ using System.Collections.Generic;
 using UnityEngine.SceneManagement;
 using CYSAREX;
 
-// + --- パーティションなど編成画面で共通で使われる定数クラス -- +
-using PE    = PartitionEditor.ConstParam;
-// + --- ブレッドクラム初期インデックス --- +
-using BIndex = Home.BreadCumbList.Index;
-// + --- 情報交換所ページ初期値 --- +
-using ILim  = Home.InformationExchange.PageViewLimit;
-// + --- ゲートページ初期値 --- +
-using GLim  = Home.Gate.PageViewLimit;
-
 public partial class HomeManager : Singleton<HomeManager>
 {
     private partial class ConnectTypePowerUp : ConnectTypeBase
@@ -543,7 +534,7 @@ public partial class HomeManager : Singleton<HomeManager>
 
             // If the shop has listings, it opens straight away. Otherwise the preparation screen
             // is shown with the server's str text.
-            if (hm.dataBiscuitGemShop.controller.Any())
+            if (hm.dataBiscuitGemShop.controller.Count() > 0)
             {
                 hm.TransitTo(TransitMode.BiscuitGemShop);
             }

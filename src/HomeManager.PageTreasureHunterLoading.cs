@@ -1,5 +1,4 @@
 using UnityEngine;
-using UniLinq;
 
 public partial class HomeManager
 {

@@ -3,13 +3,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using CYSAREX;
-using AppNet;
+using static AppNet;
 using LorriRix;
 using LorriRix.Mission;
-using mcrs;
-using Mission;
-using LorriRix.MissionReward;
-using HomeCRL;
+using static HomeCRL;
 using TreasureHunter;
 
 public partial class HomeManager : Singleton<HomeManager>

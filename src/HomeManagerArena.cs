@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using CYSAREX;
 using UnityEngine;
-using HomeCRL;
+using static HomeCRL;
 using Arena;
 using System.Text;
 using LorriRix.Arena;
@@ -1239,7 +1239,7 @@ public partial class HomeManagerArena
         {
             this.rankingFilter = rankingFilter;
         }
-        public void SetRankingFilter(PageArenaRanking.RankingFilter rankingFilter, bool isForce, bool isRecord)
+        public void SetRankingFilter(PageArenaRanking.RankingFilter rankingFilter, bool isForce = false, bool isRecord = false)
         {
             // The list is rebuilt when the filter, the record flag or the view changes, when
             // leaving the record view, or when forced; repeated presses on the same tab do
@@ -1267,7 +1267,7 @@ public partial class HomeManagerArena
             // Every view change also updates the button highlight.
             this.SetRankingButtonColor(this.isRecord);
         }
-        public void SetScrollViewType(PageArenaRanking.ScrollViewType type, bool isForce)
+        public void SetScrollViewType(PageArenaRanking.ScrollViewType type, bool isForce = false)
         {
             if (this.scrollViewType != type || isForce)
             {
@@ -1523,7 +1523,7 @@ public partial class HomeManagerArena
             // The prefab's own local position is read before reparenting and added back afterward
             // as an offset.
             var offset = vsLoopPrefab.transform.localPosition;
-            Utility.SetParentIdentity(this.hma.ao.confirmAnchor.gameObject, vsLoopPrefab);
+            CYSAREX.Utility.SetParentIdentity(this.hma.ao.confirmAnchor.gameObject, vsLoopPrefab);
             vsLoopPrefab.transform.position = hm.homeAnchor.transform.position;
             // Final position is the anchor position plus the configured offset and the prefab's
             // own offset, moved 10 units along -z.
@@ -1543,7 +1543,7 @@ public partial class HomeManagerArena
             if (this.isOn)
             {
                 // Only left and right flicks change teams or opponents.
-                if (dir == Dir.Up || dir == Dir.None)
+                if (dir == Dir.Up || dir == Dir.Down)
                 {
                     return;
                 }
@@ -1889,7 +1889,7 @@ public partial class HomeManagerArena
             // the vs display.
             vsPrefab = GameObject.Instantiate(hma.ao.confirmVsEffectPrefab) as GameObject;
             var offset = vsPrefab.transform.localPosition;
-            Utility.SetParentIdentity(this.hma.ao.confirmAnchor.gameObject, vsPrefab);
+            CYSAREX.Utility.SetParentIdentity(this.hma.ao.confirmAnchor.gameObject, vsPrefab);
             vsPrefab.transform.position = hm.homeAnchor.transform.position;
             vsPrefab.transform.localPosition = vsPrefab.transform.localPosition + hma.ao.confirmAnchor.localPosition + hma.ao.confirmVsEffectOffset + offset + Vector3.back * 10;            
             hma.ao.confirmVs.gameObject.SetActive(false);

@@ -2,10 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using System.Globalization;
-using Master;
-using Galvitia;
 using TreasureHunter;
-using Mobile;
 
 /// <summary>
 /// Singleton that owns the treasure-hunt home pages; it reaches the shared HomeManager and

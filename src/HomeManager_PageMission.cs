@@ -9,22 +9,6 @@ public partial class HomeManager
 
 	public partial class PageMissionTop : Home.PageBase
 	{
-		public enum Phase
-		{
-			None,
-			Mission, // 全体表示などでミッションをタップできない場合
-			Stage,   // ミッションをタップできる場合
-			Resume,
-		}
-
-		public enum View
-		{
-			Top,
-			Tokkou,
-			Limited,
-			Transit
-		}
-
 		#region ワールドマップ関連
 
 		/// <summary>

@@ -1,4 +1,3 @@
-using CrossConnector;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,10 +1,4 @@
 using UnityEngine;
-using LoadingUtility;
-using MiscUtility;
-using CommonUtility;
-using CrossConnector;
-using WrapperUtility;
-using CallbackUtility;
 
 /// <summary>
 /// Team-member plate: colours by unit type, header by slot, attribute icons, a gentle swing, and a

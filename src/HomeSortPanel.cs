@@ -131,7 +131,7 @@ public class HomeSortPanel : MonoBehaviour
             {
                 this[i] = Instantiate(m_SortButtonPrefab) as HomeSortButton;
 
-                Utility.SetParentIdentity(
+                CYSAREX.Utility.SetParentIdentity(
                     m_SortRoot,
                     this[i].gameObject
                 );
@@ -158,7 +158,7 @@ public class HomeSortPanel : MonoBehaviour
                 m_FilterTypeButtonList[i] = Instantiate(
                     m_FilterTypePrefab) as HomeFilterTypeIcon;
 
-                Utility.SetParentIdentity(
+                CYSAREX.Utility.SetParentIdentity(
                     m_TypeFilterRoot,
                     m_FilterTypeButtonList[i].gameObject
                 );
@@ -185,7 +185,7 @@ public class HomeSortPanel : MonoBehaviour
                 m_FilterAttrButtonList[i] = Instantiate(
                     m_FilterAttrPrefab) as HomeFilterAttrIcon;
 
-                Utility.SetParentIdentity(
+                CYSAREX.Utility.SetParentIdentity(
                     m_AttrFilterRoot,
                     m_FilterAttrButtonList[i].gameObject
                 );
@@ -210,7 +210,7 @@ public class HomeSortPanel : MonoBehaviour
                 m_FilterRareButtonList[i] = Instantiate(
                     m_FilterRarePrefab) as HomeFilterRareIcon;
 
-                Utility.SetParentIdentity(
+                CYSAREX.Utility.SetParentIdentity(
                     m_RareFilterRoot,
                     m_FilterRareButtonList[i].gameObject
                 );
@@ -235,7 +235,7 @@ public class HomeSortPanel : MonoBehaviour
                 m_FilterDoubleButtonList[i] = Instantiate(
                     m_FilterDoublePrefab) as HomeFilterDoubleIcon;
 
-                Utility.SetParentIdentity(
+                CYSAREX.Utility.SetParentIdentity(
                     m_DoubleFilterRoot,
                     m_FilterDoubleButtonList[i].gameObject
                 );
@@ -806,7 +806,7 @@ public class HomeSortPanel : MonoBehaviour
             if (instance.IsUse)
                 return;
             instance.IsUse = true;
-            Utility.SetParentIdentity(
+            CYSAREX.Utility.SetParentIdentity(
                 m_TabRoot,
                 instance.gameObject
             );

@@ -1,10 +1,3 @@
-using CallbackUtility;
-using CommonUtility;
-using DialogUtility;
-using LoadingUtility;
-using NCMB;
-using ServerAPI;
-using WrapperUtility;
 
 public class HomeStringWrapper : UnityEngine.MonoBehaviour
 {

@@ -243,23 +243,6 @@ public class HunterMissionRewardMapList {
 }
 
 [Serializable]
-public class HunterMissionRewardAchieve : HunterMissionRewardBase {
-	public HunterMissionRewardAchieve () { }
-
-	/// <summary>
-	/// conditionalList must be set before cloning, as it is dereferenced without a null check.
-	/// </summary>
-	public HunterMissionRewardAchieve Clone () {
-		var clone = this.MemberwiseClone() as HunterMissionRewardAchieve;
-		clone.reward = this.reward.Clone();
-		clone.conditionalList = this.conditionalList.Clone();
-		return clone;
-	}
-
-	public HunterMissionConditionalData conditionalList;
-};
-
-[Serializable]
 public class HunterMissionRewardMap : HunterMissionRewardBase {
 	public HunterMissionRewardMap () { }
 

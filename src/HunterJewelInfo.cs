@@ -76,12 +76,6 @@ public class JewelBonusSetData
 	public bool isValidIndex( int index ) { return ( jewelIndex == index ) ? true : false; }
 }
 
-public enum JewelBonusType
-{
-	First = 0,
-	Regular,
-}
-
 public class JewelBonusData
 {
 	public JewelBonusType				 bonusType;

@@ -391,7 +391,7 @@ public class HunterMissionRewardManager {
 
 		public AchieveRewardManageData(int index, HunterMissionConditionalData data, int initClear) {
 			listIndex = index;
-			if( data.category == (int)HxMType.ConditionClass.Map ) {
+			if( data.category == (int)HxMType.CategoryType.Map ) {
 				manageData = new MapRewardManageData (data);
 			}
 			else {
@@ -525,7 +525,7 @@ public class HunterMissionRewardManager {
 				if (isAllClearCondition)
 					continue;
 
-				bool isMapCondition = loopData.conditionalList.category == (int)HxMType.ConditionClass.Map;
+				bool isMapCondition = loopData.conditionalList.category == (int)HxMType.CategoryType.Map;
 				int type = loopData.conditionalList.cdatas [0].condition;
 
 				if (isMapCondition) {
@@ -546,11 +546,11 @@ public class HunterMissionRewardManager {
 		}
 
 		bool IsMapAllClear(HunterMissionConditionalData data) {
-			return data.category == (int)HxMType.ConditionClass.Map &&
+			return data.category == (int)HxMType.CategoryType.Map &&
 				data.cdatas [0].condition == (int)HxMType.MapConditionType.AllClear;
 		}
 		bool IsMapAllClear(HunterMissionRewardManageDataBase data) {
-			return IsCheckCondition (data, (int)HxMType.ConditionClass.Map, (int)HxMType.MapConditionType.AllClear);
+			return IsCheckCondition (data, (int)HxMType.CategoryType.Map, (int)HxMType.MapConditionType.AllClear);
 		}
 		public int[] ClearMap() {
 			// Every goal is finalized before the cleared indices are collected, so unjudged goals
@@ -627,7 +627,7 @@ public class HunterMissionRewardManager {
 		}
 
 		bool IsAttackCondition(HunterMissionRewardManageDataBase data) {
-			return IsCheckCondition(data, (int)HxMType.ConditionClass.Map, (int)HxMType.MapConditionType.Damage ) || IsCheckCondition(data, (int)HxMType.ConditionClass.Unit, (int)HxMType.UnitConditionType.Damage );
+			return IsCheckCondition(data, (int)HxMType.CategoryType.Map, (int)HxMType.MapConditionType.Damage ) || IsCheckCondition(data, (int)HxMType.CategoryType.Unit, (int)HxMType.UnitConditionType.Damage );
 		}
 		public bool IsCheckAttackEventer(int eventerType) {
 			foreach (var data in manageList) {
@@ -686,16 +686,16 @@ public class HunterMissionRewardManager {
 		}
 
 		private bool IsSkillCondition(HunterMissionRewardManageDataBase data) {
-			return IsCheckCondition(data, (int)HxMType.ConditionClass.Map, (int)HxMType.MapConditionType.BadState ) ||
-				IsCheckCondition( data, (int)HxMType.ConditionClass.Map, (int)HxMType.MapConditionType.Damage ) ||
-				IsCheckCondition( data, (int)HxMType.ConditionClass.Map, (int)HxMType.MapConditionType.UseSkillCount ) ||
-				IsCheckCondition( data, (int)HxMType.ConditionClass.Unit, (int)HxMType.UnitConditionType.BadState ) ||
-				IsCheckCondition( data, (int)HxMType.ConditionClass.Unit, (int)HxMType.UnitConditionType.Damage ) ||
-				IsCheckCondition( data, (int)HxMType.ConditionClass.Unit, (int)HxMType.UnitConditionType.UseSkillCount );
+			return IsCheckCondition(data, (int)HxMType.CategoryType.Map, (int)HxMType.MapConditionType.BadState ) ||
+				IsCheckCondition( data, (int)HxMType.CategoryType.Map, (int)HxMType.MapConditionType.Damage ) ||
+				IsCheckCondition( data, (int)HxMType.CategoryType.Map, (int)HxMType.MapConditionType.UseSkillCount ) ||
+				IsCheckCondition( data, (int)HxMType.CategoryType.Unit, (int)HxMType.UnitConditionType.BadState ) ||
+				IsCheckCondition( data, (int)HxMType.CategoryType.Unit, (int)HxMType.UnitConditionType.Damage ) ||
+				IsCheckCondition( data, (int)HxMType.CategoryType.Unit, (int)HxMType.UnitConditionType.UseSkillCount );
 		}
 		private bool IsCheckSkillConditionType(HunterMissionRewardManageDataBase data, HxMType.UnitConditionType skillType) {
-			return IsCheckCondition(data, (int)HxMType.ConditionClass.Unit, (int)skillType ) || 
-				IsCheckCondition( data, (int)HxMType.ConditionClass.Map, (int)ConvertUnitType(skillType) );
+			return IsCheckCondition(data, (int)HxMType.CategoryType.Unit, (int)skillType ) || 
+				IsCheckCondition( data, (int)HxMType.CategoryType.Map, (int)ConvertUnitType(skillType) );
 		}
 		public bool IsCheckSkillEventer(int eventerType) {
 			foreach (var data in manageList) {
@@ -755,7 +755,7 @@ public class HunterMissionRewardManager {
 		}
 
 		private bool IsTimerCondition(HunterMissionRewardManageDataBase data) {
-			return IsCheckCondition(data, (int)HxMType.ConditionClass.Map, (int)HxMType.MapConditionType.Timer );
+			return IsCheckCondition(data, (int)HxMType.CategoryType.Map, (int)HxMType.MapConditionType.Timer );
 		}
 		public int GetTime() {
 			// Gives the timer goal's target value, with the last timer goal winning, or -1 when
@@ -780,7 +780,7 @@ public class HunterMissionRewardManager {
 		}
 
 		private bool IsGetMapItemCondition(HunterMissionRewardManageDataBase data) {
-			return IsCheckCondition(data, (int)HxMType.ConditionClass.Map, (int)HxMType.MapConditionType.ItemGetCount );
+			return IsCheckCondition(data, (int)HxMType.CategoryType.Map, (int)HxMType.MapConditionType.ItemGetCount );
 		}
 		public HxMConditionJudgeState SetGetMapItemCondition() {
 			foreach (var data in manageList) {
@@ -792,7 +792,7 @@ public class HunterMissionRewardManager {
 		}
 
 		private bool IsDropDeckCondition(HunterMissionRewardManageDataBase data) {
-			return IsCheckCondition(data, (int)HxMType.ConditionClass.Map, (int)HxMType.MapConditionType.CharaChangeCount );
+			return IsCheckCondition(data, (int)HxMType.CategoryType.Map, (int)HxMType.MapConditionType.CharaChangeCount );
 		}
 		public HxMConditionJudgeState SetDropDeckConditinon() {
 			foreach (var data in manageList) {
@@ -804,7 +804,7 @@ public class HunterMissionRewardManager {
 		}
 
 		private bool IsDeadCondition(HunterMissionRewardManageDataBase data) {
-			return IsCheckCondition(data, (int)HxMType.ConditionClass.Map, (int)HxMType.MapConditionType.DeadCount );
+			return IsCheckCondition(data, (int)HxMType.CategoryType.Map, (int)HxMType.MapConditionType.DeadCount );
 		}
 		public HxMConditionJudgeState SetDeadCondition(HunterMission.DataChara chara) {
 			foreach (var data in manageList) {
@@ -819,13 +819,13 @@ public class HunterMissionRewardManager {
 		}
 
 		private bool IsSingleTypeTeamCondition(HunterMissionRewardManageDataBase data) {
-			return IsCheckCondition (data, (int)HxMType.ConditionClass.Map, (int)HxMType.MapConditionType.SingleTypeTeam);
+			return IsCheckCondition (data, (int)HxMType.CategoryType.Map, (int)HxMType.MapConditionType.SingleTypeTeam);
 		}
 		private bool IsTeamUnUseTypeCondition(HunterMissionRewardManageDataBase data) {
-			return IsCheckCondition (data, (int)HxMType.ConditionClass.Map, (int)HxMType.MapConditionType.TeamUnUseType);
+			return IsCheckCondition (data, (int)HxMType.CategoryType.Map, (int)HxMType.MapConditionType.TeamUnUseType);
 		}
 		private bool IsTeamInNumCondition(HunterMissionRewardManageDataBase data) {
-			return IsCheckCondition (data, (int)HxMType.ConditionClass.Map, (int)HxMType.MapConditionType.TeamInNum);
+			return IsCheckCondition (data, (int)HxMType.CategoryType.Map, (int)HxMType.MapConditionType.TeamInNum);
 		}
 
 		public HxMConditionJudgeState SetDeckCheckCondition(List<HunterMission.DataEvent> charas) {
@@ -1062,11 +1062,11 @@ public class HunterMissionRewardManager {
 	/// targets keep their ids.
 	/// </summary>
 	HunterMission.SendEvent ConvertPlayerDeckNumber(HunterMission.SendEvent _event,BattleFieldType bfType) {
-		if (_event.sender.target == HunterMission.CHARA_TARGET.PLAYER) {
+		if (_event.sender.target == HxMType.TargetType.Player) {
 			_event.sender.id = ConvertNumber (_event.sender.id, bfType);
 		}
 		foreach (var receiver in _event.receiver) {
-			if (receiver.chara.target != HunterMission.CHARA_TARGET.PLAYER)
+			if (receiver.chara.target != HxMType.TargetType.Player)
 				continue;
 			receiver.chara.id = ConvertNumber (receiver.chara.id, bfType);
 		}

@@ -14,4 +14,8 @@ public interface IBiscuitGemShopTrade
 	int SpGem { get; }
 
 	int MaxTrade { get; }
+
+	BiscuitGemIcon this[HomeCRL.BiscuitGemType indexer] { get; }
+
+	string Title { get; }
 }

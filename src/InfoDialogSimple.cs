@@ -1,7 +1,5 @@
 using UnityEngine;
 using System;
-using AlbeTor;
-using Cruise;
 
 public class InfoDialogSimple : InfoDialogBase
 {

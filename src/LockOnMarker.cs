@@ -1,5 +1,4 @@
 using UnityEngine;
-using AlbeTor;
 
 public class LockOnMarker : MonoBehaviour {
 	//------------------------------------------------------------------------

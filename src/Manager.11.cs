@@ -650,7 +650,7 @@ public partial class Manager : MonoBehaviour
 							// marker.
 							if ((bool)(UnityEngine.Object)selectDefender && selectDefender.isAllAttack && magnitude5 < b)
 							{
-								attacker4.lockOnMarker.SetTargetOn(attacker4, isMultipletOnOnly: true);
+								attacker4.lockOnMarker.SetTargetOn(attacker4, fakeLockOn: true);
 								flag11 = true;
 							}
 							if (!flag11)
@@ -750,7 +750,7 @@ public partial class Manager : MonoBehaviour
 						// All-heal healers also mark every ally they could heal within range.
 						if (selectDefender != null && selectDefender.unit.IsTypeHealer && selectDefender.isAllHeal && selectDefender.CheckHeal(defender4, map.isPossibleAttackVip) && magnitude3 < b)
 						{
-							defender4.lockOnMarker.SetTargetOn(defender4, isMultipletOnOnly: true);
+							defender4.lockOnMarker.SetTargetOn(defender4, fakeLockOn: true);
 							flag12 = true;
 						}
 					}

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SRPG;
 using System.Collections.Generic;
 
 public partial class Manager : MonoBehaviour

@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using System;
 using System.Security.Cryptography;
 using UnityEngine;
-using Boomlagoon.JSON;
 using TreasureHunter;
-using SkillEffect = TreasureHunter.SkillEffect;
 public partial class Manager : MonoBehaviour
 {
 	bool CheckAssistCondition(Defender defender, AbilitySkillAssist assist)
@@ -599,11 +597,11 @@ public partial class Manager : MonoBehaviour
 
 				this.defenderHpBar.type =
 					map.marutai == MapInfo.Marutai.Vip ? DefenderHpBar.Type.Vip :
-					map.marutai == MapInfo.Marutai.DefenseLine ? DefenderHpBar.Type.DefenseLine :
-					DefenderHpBar.Type.WaveEnemy;
+					map.marutai == MapInfo.Marutai.Goal ? DefenderHpBar.Type.DefenseLine :
+					DefenderHpBar.Type.None;
 				this.defenderHpBar.gameObject.SetActive(map.marutai != MapInfo.Marutai.None);
 				this.defenderHpBar.hpLabel.gameObject.SetActive(map.marutai != MapInfo.Marutai.None);
-				if (map.marutai == MapInfo.Marutai.DefenseLine)
+				if (map.marutai == MapInfo.Marutai.Goal)
 				{
 					// DefenseLine HP resets each map unless keepHP is set and HP has already been
 					// applied.
@@ -614,7 +612,7 @@ public partial class Manager : MonoBehaviour
 					}
 				}
 				this.nameTabSprite.enabled = map.marutai != MapInfo.Marutai.None;
-				this.nameTabSprite.spriteName = ((map.marutai != MapInfo.Marutai.DefenseLine) ? "BtVIP" : "BtDefenseLine");
+				this.nameTabSprite.spriteName = ((map.marutai != MapInfo.Marutai.Goal) ? "BtVIP" : "BtDefenseLine");
 
 				SetActionStatAllDefenders(Defender.ActionStat.Stop);
 
@@ -961,7 +959,6 @@ public partial class Manager : MonoBehaviour
 		this.FixedUpdateTutorial();
 	}
 
-	GameObject _enemySkillPrefab = null;
 	void CreateEnemySkillTween()
 	{
 		this._enemySkillPrefab = UnityEngine.Object.Instantiate(this.enemySkillPrefab) as GameObject;

@@ -305,7 +305,7 @@ public partial class Manager : MonoBehaviour {
 			if (marutai == MapInfo.Marutai.None) {
 				//通常追撃
 				vAim = AttackerNavigationAI(attacker, effectedAiType);
-			} else if (marutai == MapInfo.Marutai.Exit) {
+			} else if (marutai == MapInfo.Marutai.Goal) {
 				//出口追撃（出口へ向かう）
 				//移動先にDefenderがある（かつ見える）場合を探す
 				vAim = AttackerNavigationExitAI(attacker);

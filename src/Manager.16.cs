@@ -485,7 +485,7 @@ public partial class Manager : MonoBehaviour
 										}
 										else
 										{
-											AttackChara(defender, attacker, damage, hitCount: defender.hitCount);
+											AttackChara(defender, attacker, damage, hitIndex: defender.hitCount);
 										}
 									}
 									// Each extra attack count repeats the whole target list, with
@@ -502,7 +502,7 @@ public partial class Manager : MonoBehaviour
 											}
 											else
 											{
-												AttackChara(defender, attacker, damage, hitCount: defender.hitCount + 1);
+												AttackChara(defender, attacker, damage, hitIndex: defender.hitCount + 1);
 											}
 										}
 									}
@@ -553,7 +553,7 @@ public partial class Manager : MonoBehaviour
 								{
 									//即時回復出力
 									target.AddHp(total_hp, false);
-									CreateSkillEffectRiseLabel(target, "HP+" + total_hp, Chara.ParamType.Hp);
+									CreateSkillEffectRiseLabel(target, "HP+" + total_hp, Chara.ParamType.Hp, false);
 									//回復アニメ出力
 									CreateCharaAnimEffect(target.mapPosition + skillParamEffectPosition, 5036);
 									//スキルポイント増加

@@ -13,7 +13,7 @@ public partial class Manager : MonoBehaviour
 			if (!this.isPause)
 			{
 				bool flag = false;
-				if (this.map.clearCound == MapInfo.ClearCond.None)
+				if (this.map.clearCound == MapInfo.ClearCond.DestroyAll)
 				{
 					flag = this.CheckAllAttackerDestroy();
 				}
@@ -172,7 +172,7 @@ public partial class Manager : MonoBehaviour
 						flag2 = true;
 					}
 				}
-				else if (this.map.marutai == MapInfo.Marutai.Hp)
+				else if (this.map.marutai == MapInfo.Marutai.Goal)
 				{
 					bool flag4 = false;
 					foreach (Defender defender4 in this.defenders)
@@ -310,7 +310,7 @@ public partial class Manager : MonoBehaviour
 			if (this.dropManager.IsDrop())
 			{
 				bool flag = false;
-				if (this.map.clearCound == MapInfo.ClearCond.None)
+				if (this.map.clearCound == MapInfo.ClearCond.DestroyAll)
 				{
 					flag = this.CheckAllAttackerDestroy();
 				}
@@ -504,7 +504,7 @@ public partial class Manager : MonoBehaviour
 		if ((defender.deckIcon && defender.deckIcon.isFront) || defender.isVip)
 		{
 			this.CreateBoundLabel(defender.transform.localPosition, damage.ToString(), this.poisonColor, Dir16.Up, this.GetDamageScale(damage), RiseLabel.ScaleType.Normal);
-			if (cause == Manager.DamageCause.Enemy)
+			if (cause == Manager.DamageCause.SkillPoison)
 			{
 				this.CreateCharaAnimEffect(defender.mapEffectPosition, 5040, "Progress", 50f);
 			}
@@ -584,7 +584,7 @@ public partial class Manager : MonoBehaviour
 		damage = attacker.ApplyReduceDamage(damage, cause);
 		attacker.hp = Mathf.Max(attacker.hp - damage, 0);
 		this.CreateBoundLabel(attacker.transform.localPosition, damage.ToString(), this.poisonColor, Dir16.Up, this.GetDamageScale(damage), RiseLabel.ScaleType.Normal);
-		if (cause == Manager.DamageCause.Enemy)
+		if (cause == Manager.DamageCause.SkillPoison)
 		{
 			this.CreateCharaAnimEffect(attacker.mapEffectPosition, 5040, "Progress", 50f);
 		}

@@ -534,7 +534,7 @@ public partial class Manager :MonoBehaviour
 				attacker.charaShadow = GameObjectExtension.Instantiate<CharaShadow>(charaShadowPrefab, shadowRoot);
 				attacker.markers.Add(GameObjectExtension.Instantiate<Marker>(markerPrefab, markerRoot));
 				attacker.markIcon = GameObjectExtension.Instantiate<MarkIcon>(markIconPrefab, markRoot);
-				attacker.markIcon.type = MarkIcon.Type.Golem + (attacker.type - 1);
+				attacker.markIcon.type = MarkIcon.Type.Type1 + (attacker.type - 1);
 
 				attacker.auraEffect = CreateCharaAnimEffect(attacker.mapPosition, 5031, new Color(0.0f, 0.0f, 0.0f, 0.0f), 15.0f);
 				if (attacker.auraEffect)
@@ -685,7 +685,7 @@ public partial class Manager :MonoBehaviour
 		var command = waveList[0].waveInfo.GetCommand();
 		if (waveList[0].waveInfo.GetCommand() == WaveInfo.Command.WaitDestroyAll) // コマンド
 		{
-			var count = GetTargetAttackerCount();
+			var count = GetTargetAttackerCountWithLoop();
 			if (count == 0)
 			{
 				// 攻撃者がすべてなくなったのでコマンドを削除する
@@ -1001,7 +1001,7 @@ public partial class Manager :MonoBehaviour
 				attacker.charaShadow = GameObjectExtension.Instantiate<CharaShadow>(charaShadowPrefab, shadowRoot);
 				attacker.markers.Add(GameObjectExtension.Instantiate<Marker>(markerPrefab, markerRoot));
 				attacker.markIcon = GameObjectExtension.Instantiate<MarkIcon>(markIconPrefab, markRoot);
-				attacker.markIcon.type = MarkIcon.Type.Golem + (attacker.type - 1);
+				attacker.markIcon.type = MarkIcon.Type.Type1 + (attacker.type - 1);
 
 				attacker.auraEffect = CreateCharaAnimEffect(attacker.mapPosition, 5031, new Color(0.0f, 0.0f, 0.0f, 0.0f), 15.0f);
 				if (attacker.auraEffect)

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using DATABASE;
 
 public partial class Manager : MonoBehaviour {
 

@@ -7,6 +7,10 @@ public partial class Manager : MonoBehaviour
 {
 	private static int keyShift = 10000;
 
+	/// <summary>
+	/// Cache keyed by int. Entries stay valid only while the positions they were computed from are
+	/// unchanged. arenaCacheHitCount counts lookups that were served from it.
+	/// </summary>
 	private Dictionary<int, float> cacheSqrDistance = new Dictionary<int, float>();
 
 	public static readonly int hitInterval = 5;
@@ -19,15 +23,15 @@ public partial class Manager : MonoBehaviour
 
 	public Manager.BossGauge bossGauge = new Manager.BossGauge();
 
-	private float fingerAbove = 128f;
+	public float fingerAbove = 128f;
 
-	public int wipeFrame = 100;
+	private int wipeFrame = 100;
 
 	public EnemyRandomDropManager dropManager = new EnemyRandomDropManager();
 
-	public List<EnvEffect> mapEffects = new List<EnvEffect>();
+	private List<EnvEffect> mapEffects = new List<EnvEffect>();
 
-	public List<MapObjSort> mapObjSorts = new List<MapObjSort>();
+	private List<MapObjSort> mapObjSorts = new List<MapObjSort>();
 
 	public ArenaObjectsInGame ao
 	{
@@ -37,115 +41,124 @@ public partial class Manager : MonoBehaviour
 		}
 	}
 
-	public int[] getGem = new int[4];
+	private int[] getGem = new int[4];
 
-	public List<MemberInfo> mainDecks = new List<MemberInfo>();
+	private List<MemberInfo> mainDecks = new List<MemberInfo>();
 
-	public List<MemberInfo> subDecks = new List<MemberInfo>();
+	private List<MemberInfo> subDecks = new List<MemberInfo>();
 
-	public List<MemberInfo> deadDecks = new List<MemberInfo>();
+	private List<MemberInfo> deadDecks = new List<MemberInfo>();
 
-	public List<UserInfo> summonFriends = new List<UserInfo>();
+	private List<UserInfo> summonFriends = new List<UserInfo>();
 
 	public AttackerPriorityBoost apBoost;
 
-	public int[] attackerCreateCounts = new int[Map.EnterMax];
+	private int[] attackerCreateCounts = new int[Map.EnterMax];
 
-	public List<BattleMilestone.DestroyObjectParam> destroyObjects = new List<BattleMilestone.DestroyObjectParam>();
+	private List<BattleMilestone.DestroyObjectParam> destroyObjects = new List<BattleMilestone.DestroyObjectParam>();
 
 	private int stageId = -1;
 
 	private int _prevMapBgId = -1;
 
-	public List<Manager.BossDeadEffect> bossDeadEffects = new List<Manager.BossDeadEffect>();
+	private List<Manager.BossDeadEffect> bossDeadEffects = new List<Manager.BossDeadEffect>();
 
-	public List<Attacker> attackers = new List<Attacker>();
+	private List<Attacker> attackers = new List<Attacker>();
 
-	public List<Attacker> waitAttackers = new List<Attacker>();
+	private List<Attacker> waitAttackers = new List<Attacker>();
 
-	public List<Defender> defenders = new List<Defender>();
+	private List<Defender> defenders = new List<Defender>();
 
-	public Dictionary<int, TextAsset> cardAssets = new Dictionary<int, TextAsset>();
+	private Dictionary<int, TextAsset> cardAssets = new Dictionary<int, TextAsset>();
 
-	public List<Wave> waveList = new List<Wave>();
+	private List<Wave> waveList = new List<Wave>();
 
-	public List<DeckIcon> deckIcons = new List<DeckIcon>();
+	private List<DeckIcon> deckIcons = new List<DeckIcon>();
 
-	public List<DeckIcon> deckIconOrders = new List<DeckIcon>();
+	private List<DeckIcon> deckIconOrders = new List<DeckIcon>();
 
-	public List<Trap> traps = new List<Trap>();
+	private List<Trap> traps = new List<Trap>();
 
-	public List<Wall> walls = new List<Wall>();
+	private List<Wall> walls = new List<Wall>();
 
-	public List<UISprite> exitMarkers = new List<UISprite>();
+	private List<UISprite> exitMarkers = new List<UISprite>();
 
-	public List<DropEgg> dropEggs = new List<DropEgg>();
+	private List<DropEgg> dropEggs = new List<DropEgg>();
 
-	public List<DropRing> dropRings = new List<DropRing>();
+	private List<DropRing> dropRings = new List<DropRing>();
 
-	public List<DropGem> dropGems = new List<DropGem>();
+	private List<DropGem> dropGems = new List<DropGem>();
 
-	public List<int> dropRingList = new List<int>();
+	private List<int> dropRingList = new List<int>();
 
-	public List<int> dropRingIndexList = new List<int>();
+	private List<int> dropRingIndexList = new List<int>();
 
-	public List<int> getUnitIds = new List<int>();
+	private List<int> getUnitIds = new List<int>();
 
-	public List<int> realGetUnitIds = new List<int>();
+	private List<int> realGetUnitIds = new List<int>();
 
-	public List<Manager.GemDropInfo> getGemInfo = new List<Manager.GemDropInfo>();
+	private List<Manager.GemDropInfo> getGemInfo = new List<Manager.GemDropInfo>();
 
-	public List<Manager.GemDropInfo> realGetGemInfo = new List<Manager.GemDropInfo>();
+	private List<Manager.GemDropInfo> realGetGemInfo = new List<Manager.GemDropInfo>();
 
-	public List<DropEgg> dialogDropEggs = new List<DropEgg>();
+	private List<DropEgg> dialogDropEggs = new List<DropEgg>();
 
-	public List<GemButton> gemButtons = new List<GemButton>();
+	private List<GemButton> gemButtons = new List<GemButton>();
 
-	public float fade = -1f;
+	private float fade = -1f;
 
-	public int alertPhase = 38;
+	private int alertPhase = 38;
 
-	private HunterMissionRewardManager hxmRewardMgr = new HunterMissionRewardManager();
+	[NonSerialized]
+	public HunterMissionRewardManager hxmRewardMgr = new HunterMissionRewardManager();
 
 	private float loadingDelta = 6.66666651f;
 
-	public string loadingJob = string.Empty;
+	private string loadingJob = string.Empty;
 
 	private static readonly int FirstSkillStateTime = 1;
 
 	private List<int> cacheAttackerImage = new List<int>();
 
-	public int fastForwardTimes = 1;
+	/// <summary>
+	/// Speed multiplier step. fastForwardSprites is indexed by this value, so it must stay below
+	/// that array's length.
+	/// </summary>
+	private int fastForwardTimes = 1;
 
-	private Color poisonColor = new Color(0.7f, 0f, 0.7f);
+	public Color poisonColor = new Color(0.7f, 0f, 0.7f);
 
-	private Color slipSpColor = new Color(0f, 1f, 1f, 0.7f);
+	public Color slipSpColor = new Color(0f, 1f, 1f, 0.7f);
 
-	public List<Tween> dialogs = new List<Tween>();
+	private List<Tween> dialogs = new List<Tween>();
 
 	public int debugSkillId = 1;
 
-	public List<EffectBase> effects = new List<EffectBase>();
+	private List<EffectBase> effects = new List<EffectBase>();
 
-	public List<EffectBase> newEffects = new List<EffectBase>();
+	/// <summary>
+	/// Effects created during an update are collected here rather than added straight to effects,
+	/// so the list being iterated is not modified mid-loop.
+	/// </summary>
+	private List<EffectBase> newEffects = new List<EffectBase>();
 
-	public List<RiseLabel> riseLabels = new List<RiseLabel>();
+	private List<RiseLabel> riseLabels = new List<RiseLabel>();
 
-	public Dictionary<int, Waves.WaveListData> infinityList = new Dictionary<int, Waves.WaveListData>();
+	private Dictionary<int, Waves.WaveListData> infinityList = new Dictionary<int, Waves.WaveListData>();
 
-	public Dictionary<int, EnemySetData> infinityEnemySets = new Dictionary<int, EnemySetData>();
+	private Dictionary<int, EnemySetData> infinityEnemySets = new Dictionary<int, EnemySetData>();
 
-	public Dictionary<int, AIPattern.AIPatternList> infinityAIPatterns = new Dictionary<int, AIPattern.AIPatternList>();
+	private Dictionary<int, AIPattern.AIPatternList> infinityAIPatterns = new Dictionary<int, AIPattern.AIPatternList>();
 
-	public List<MapItem> mapItems = new List<MapItem>();
+	private List<MapItem> mapItems = new List<MapItem>();
 
-	public List<Skill> mapSkillList = new List<Skill>();
+	private List<Skill> mapSkillList = new List<Skill>();
 
-	private int CreateDefenderFrame = 1;
+	public int CreateDefenderFrame = 1;
 
-	private int ChangeDeckFrame = 10;
+	public int ChangeDeckFrame = 10;
 
-	private float SlideChangeDeckDisntance = 340f;
+	public float SlideChangeDeckDisntance = 340f;
 
 	private Manager.ReserveMultiDeckController reserveController = new Manager.ReserveMultiDeckController();
 
@@ -163,19 +176,30 @@ public partial class Manager : MonoBehaviour
 
 	private Vector2 skillParamEffectPosition = new Vector2(0f, -60f);
 
+	/// <summary>
+	/// Deferred actions that each take an int argument. They are applied as the reflect action
+	/// finishes.
+	/// </summary>
 	private List<Action<int>> reflectActionLastApply = new List<Action<int>>();
 
 	private List<Manager.TalkEventEntity> talkEvent = new List<Manager.TalkEventEntity>();
 
 	private int[] arenaMapId = new int[] { 1 };
 
-	private int[] arenaParam_LockonWait = new int[6];
+	/// <summary>
+	/// Declared readonly, so these tuning tables keep the arrays built here. Later code may still
+	/// change their elements, but cannot replace the arrays.
+	/// </summary>
+	private readonly int[] arenaParam_LockonWait = new int[6];
 
-	private int[] arenaParam_AttackPercent = new int[] { 95, 60, 70, 80, 75, 90, 50 };
+	private readonly int[] arenaParam_AttackPercent = new int[] { 95, 60, 70, 80, 75, 90, 50 };
 
-	private float[] arenaParam_KeepDistanceAspFrameLevel = new float[] { 0.6f, 0.9f, 0.5f, 0.8f, 0.7f, 0.4f };
+	private readonly float[] arenaParam_KeepDistanceAspFrameLevel = new float[] { 0.6f, 0.9f, 0.5f, 0.8f, 0.7f, 0.4f };
 
-	private float[,] arenaParam_KeepDistance = new float[,]
+	/// <summary>
+	/// Two-dimensional table. Both indices must stay within the bounds it is built with.
+	/// </summary>
+	private readonly float[,] arenaParam_KeepDistance = new float[,]
 	{
 		{ 0.5f, 100f },
 		{ 0.9f, 300f },
@@ -185,7 +209,7 @@ public partial class Manager : MonoBehaviour
 		{ 0.6f, 150f }
 	};
 
-	private float[,] arenaParam_MoveAroundAspFrameLevel = new float[,]
+	private readonly float[,] arenaParam_MoveAroundAspFrameLevel = new float[,]
 	{
 		{ 0.2f, 0.8f },
 		{ 0.3f, 0.7f },
@@ -199,7 +223,7 @@ public partial class Manager : MonoBehaviour
 
 	private float opponentScreenLimitLeft = screenLimitCenter;
 
-	public List<Defender> opponents = new List<Defender>();
+	private List<Defender> opponents = new List<Defender>();
 
 	/// <summary>
 	/// The map type is cast to an index into arenaMapId, which holds one entry, so only a type
@@ -843,7 +867,7 @@ public partial class Manager : MonoBehaviour
 			this.dialogDropEggs.Add(dropEgg);
 		}
 		this.bossGauge.OnInitialize();
-		this.dropIconDisableFadeTween.WriteOrgScaleY(this.arenaDeckH);
+		this.dropIconDisableFadeTween.WriteOrgScaleY(arenaDeckH);
 		this.dialogs.Add(this.menuDialog);
 		this.dialogs.Add(this.optionDialog);
 		this.dialogs.Add(this.getItemDialog);

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text;
 using System;
 using System.Globalization;
-using AppNet;
+using static AppNet;
 
 public partial class Manager : MonoBehaviour
 {
@@ -580,7 +580,7 @@ public partial class Manager : MonoBehaviour
                 limitTitleLabel += string.Format(go.homeStringList.GetString(HomeShopDialogEnum.ManagerDialog_BetweenAges),limit[0],limit[1]);
             }else if ( maxCheck || minCheck)
             {
-                string langage = go.homeStringList.GetString(minCheck ? HomeShopDialogEnum.ManagerDialog_UnderAge : HomeShopDialogEnum.ManagerDialog_OverAge);
+                string langage = go.homeStringList.GetString(minCheck ? HomeShopDialogEnum.ManagerDialog_LessOrGreaterAge : HomeShopDialogEnum.ManagerDialog_LessOrGreaterAge_2);
                 // With only the lower bound set, the label shows lower+1; for example, a row of
                 // {-1, 12, x} shows 13.
                 limitTitleLabel += string.Format(langage, minCheck? limit[1] + 1: limit[0]);
@@ -786,7 +786,7 @@ public partial class Manager : MonoBehaviour
         // depending on how give-up was reached.
         switch (errorDungeonDialogType)
         {
-            case ErrorDungeon.Continue:
+            case ErrorDungeonDialog.Type.ErrorContinue:
                 continueDialog.isOn = true;
                 continueDialog.type = Tween.Type.Left;
                 break;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using SgLib;
 using System.Linq;
 
 public partial class Manager : MonoBehaviour {

@@ -7,8 +7,6 @@ using System.IO;
 
 public partial class Manager : MonoBehaviour
 {
-    private List<MapItem> mapItems;
-
     RiseLabel CreateBoundLabel(Vector3 position, string text, Color color, Dir16 dir16, float scale, RiseLabel.ScaleType scaleType = RiseLabel.ScaleType.Normal)
     {
         RiseLabel riseLabel = GameObjectExtension.Instantiate<RiseLabel>(riseLabelPrefab, riseLabelRoot, position);
@@ -650,13 +648,13 @@ public partial class Manager : MonoBehaviour
                 // The mark icon type is derived from type with an offset. For example type 1 gives
                 // icon 6 and type 2 gives icon 7.
                 newAttacker.markIcon.type = (MarkIcon.Type)(6 + (newAttacker.type - 1));
-                newAttacker.auraEffect = CreateCharaAnimEffect(newAttacker.mapPosition, (int)CharaAnimEffect.ID.AURA, new Color(0.0f, 0.0f, 0.0f, 0.0f), 15.0f);
+                newAttacker.auraEffect = CreateCharaAnimEffect(newAttacker.mapPosition, (int)CharaAnimEffect.ID.Aura, new Color(0.0f, 0.0f, 0.0f, 0.0f), 15.0f);
                 if (newAttacker.auraEffect)
                 {
                     newAttacker.auraEffect.SetRandomFrame();
                     newAttacker.auraEffect.isAutoRemove = false;
                 }
-                newAttacker.chargeEffect = CreateCharaAnimEffect(newAttacker.mapPosition, (int)CharaAnimEffect.ID.CHARGE_ICON, new Color(0.0f, 0.0f, 0.0f, 0.0f), 15.0f);
+                newAttacker.chargeEffect = CreateCharaAnimEffect(newAttacker.mapPosition, (int)CharaAnimEffect.ID.SkillCharge, new Color(0.0f, 0.0f, 0.0f, 0.0f), 15.0f);
                 if (newAttacker.chargeEffect)
                 {
                     newAttacker.chargeEffect.SetRandomFrame();
@@ -682,7 +680,7 @@ public partial class Manager : MonoBehaviour
                 int waitFrame = 0;
 
                 // アニメのエンターエフェクト表示と壁の有無
-                var enterAnimId = waveInfo.enterType == 1 ? CharaAnimEffect.ID.ENTER_SKY_B : CharaAnimEffect.ID.ENTER_FIELD;
+                var enterAnimId = waveInfo.enterType == 1 ? CharaAnimEffect.ID.ENTER_SKY_B : CharaAnimEffect.ID.Enter;
                 var enterAnimLoop = waveInfo.enterType == 1 ? "idle2" : "idle";
 
                 // An attacker moved off the map plays its enter effect 32 units back inward from

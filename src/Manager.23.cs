@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text;
-using BehaviorParameter;
 using CYSAREX;
 #if UNITY_IPHONE
 #endif
@@ -737,7 +736,7 @@ public partial class Manager : MonoBehaviour
 		{
 			unit = go.GetUnit(sub.unitId);
 		}
-        defender.markIcon.type = (MarkIcon.Type)(MarkIcon.Type.Attacker + (unit.type - 1));
+        defender.markIcon.type = (MarkIcon.Type)(MarkIcon.Type.Type1 + (unit.type - 1));
         SetCardImage(defender);
         
         // キャラクター交代

@@ -588,7 +588,7 @@ public partial class Manager : MonoBehaviour
 		}
 	}
 
-	int FloatToInt(float v)
+	static int FloatToInt(float v)
 	{
 		// Rounds half up: 2.5 gives 3 and -2.5 gives -2, unlike Mathf.RoundToInt, which rounds
 		// halves to even.

@@ -409,7 +409,7 @@ public partial class Manager : MonoBehaviour {
     }
     
     /* 対象のタイプと属性に合っているか調べるよ */
-    static bool IsSkillTarget( Defender defender, int typeMask, int attrMask ) {
+    static bool IsSkillTarget( Defender defender, int typeMask, int attrMask = 0 ) {
         // A target matches if either its primary type or its nonzero secondary type has its bit
         // set in typeMask. A type2 of 0 means there is no secondary type.
         if( ( typeMask & ( 1 << defender.type ) ) == 0 ) {
@@ -427,7 +427,7 @@ public partial class Manager : MonoBehaviour {
     }
     
     /* 対象のタイプと属性に合っているか調べるよ */
-    static bool IsSkillTarget( Attacker attacker, int typeMask, int attrMask ) {
+    static bool IsSkillTarget( Attacker attacker, int typeMask, int attrMask = 0 ) {
         if( ( typeMask & ( 1 << attacker.type ) ) == 0 ) {
             if( attacker.type2 == 0 || ( typeMask & ( 1 << attacker.type2 ) ) == 0 ) {
                 return false;
@@ -508,8 +508,8 @@ public partial class Manager : MonoBehaviour {
         }
         var col = Color.white;
         switch( paramType ) {
-        case Chara.ParamType.HpMax:
-        case Chara.ParamType.MpMax:
+        case Chara.ParamType.Hp:
+        case Chara.ParamType.SkillPoint:
         case Chara.ParamType.Atk:
         case Chara.ParamType.Def:
             col = paramSign >= 0 ? new Color( 0.5f, 1.0f, 1.0f ) : new Color( 1.0f, 0.5f, 0.5f );
@@ -534,8 +534,8 @@ public partial class Manager : MonoBehaviour {
         }
         var col = Color.white;
         switch( paramType ) {
-        case Chara.ParamType.HpMax:
-        case Chara.ParamType.MpMax:
+        case Chara.ParamType.Hp:
+        case Chara.ParamType.SkillPoint:
         case Chara.ParamType.Atk:
         case Chara.ParamType.Def:
             col = paramSign >= 0 ? new Color( 0.5f, 1.0f, 1.0f ) : new Color( 1.0f, 0.5f, 0.5f );

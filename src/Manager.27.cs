@@ -3,7 +3,6 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
-using CallbackDefinitions;
 
 public partial class Manager : MonoBehaviour
 {

@@ -11,43 +11,6 @@ using System.Linq;
 /// </summary>
 public partial class Manager : MonoBehaviour
 {
-	public CutIn cutIn;
-	List<Attacker> attackers = new List<Attacker>();
-	List<Defender> defenders = new List<Defender>();
-	Defender selectDefender;
-
-	Phase phase;
-	TouchMode touchMode;
-	bool isAutoBattle;
-	
-	public int waitCount=0;
-
-	ReserveMultiDeckController reserveController = new ReserveMultiDeckController();
-
-	int moveDeckCount;
-	int attackDefenderCount;
-	int attackAttackerCount;
-	int deadDefenderCount;
-	int deadAttackerCount;
-	int deadBossCount;
-
-	float deckY
-	{
-		get
-		{
-			// When the swap dialog is absent, the offset falls back to 0.
-			return DeckSwapDialog.isInstanceAlive ? DeckSwapDialog.instance.area.current.deckY : 0;
-		}
-	}
-
-	public bool isPhaseClear
-	{
-		get
-		{
-			return clearDeck.useNormalClear || clearDeck.useNormalInfinityClear;
-		}
-	}
-
 	private class DefenderVector
 	{
 		public Vector2 moveVector;
@@ -195,49 +158,6 @@ public partial class Manager : MonoBehaviour
 		}
 	}
 
-	/// <summary>
-	/// Holds battle state for a continue. Clear resets only waveIndex, so the lists keep their
-	/// previous contents until they are replaced.
-	/// </summary>
-	private class ContinueTemporary
-	{
-		public int waveIndex;
-
-		public List<BattleMilestone.DefenderParam> defenders;
-		public BattleMilestone.DefenderParam vip;
-		public BattleMilestone.SortieMember decks;
-		public List<BattleMilestone.ItemParam> items;
-		public int marutaiHP;
-		public List<int> getUnitIds;
-		public List<BattleMilestone.GemParam> gems;
-		public List<BattleMilestone.TutorialParam> tutorials;
-		public List<BattleMilestone.DestroyObjectParam> destroyedObjects;
-		public List<BattleMilestone.WaveListDataParam> loopList;
-
-		public ContinueTemporary()
-		{
-			
-		}
-
-		public void Clear()
-		{
-			waveIndex = 0;
-		}
-
-		/// <summary>
-		/// This returns the first entry whose dx equals deckIndex, or null if there is none. The
-		/// defenders list must already be set.
-		/// </summary>
-		public BattleMilestone.DefenderParam Search(int deckIndex)
-		{
-			foreach(var i in defenders)
-			{
-				if(i.dx == deckIndex)
-					return i;
-			}
-			return null;
-		}
-	}
 	ContinueTemporary continueVars = new ContinueTemporary();
 
 	private class BossDeadEffect
@@ -838,10 +758,10 @@ public partial class Manager : MonoBehaviour
 			// not keep its old state.
 			defender.ResetState();
 			// The revived partner comes back with 1 HP.
-			defender.ChangeHP(1, true);
+			defender.ReviveHp(1, true);
 			defender.deckIcon.ChangeColor(DeckIcon.AnimState.Play);
 			defender.ViewHP();
-			RefreshDefender(defender, false, true);
+			RefreshDefender(defender);
 			defender.SetDead(false);
 
 			// 追加ウェイト、６面対応で暴発する場合がある？！！

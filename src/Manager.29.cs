@@ -976,14 +976,6 @@ public partial class Manager : MonoBehaviour {
   private partial class TreasureBoxController {
     public const int DELAY_TIME = 3;
     //----
-    public enum State {
-      Init,
-      ActingIn,
-      Wait,
-      ActingOut,
-      End,
-    }
-    //----
     public State state;
     //----
     public TreasureBoxInfoPanel panel;

@@ -103,13 +103,6 @@ public partial class Manager : MonoBehaviour
 		Max
 	}
 
-	public enum AddSkillResult
-	{
-		Success,
-		Resist,
-		Reflect
-	}
-
 	/// <summary>
 	/// Steps through one scripted talk sequence, chosen by sub id from _talkData, applying stat and
 	/// command events and showing a panel for each displayable event.
@@ -562,16 +555,6 @@ public partial class Manager : MonoBehaviour
 	{
 		SkillPoison,
 		MapAttrPoison,
-	}
-
-	private enum EscapeType
-	{
-		None,
-		Dialog,
-		Maintenance,
-		GenericDialog,
-		Menu,
-		ChangeDeck,
 	}
 
 	public enum SkillNoActuate

@@ -84,7 +84,7 @@ public partial class Manager : MonoBehaviour {
 				}
 				defender.IsMovingDelay ((defenderVector.aimVector + defenderVector.moveVector).sqrMagnitude > 0f);
 			}
-		} else if (defender.actionStat == Defender.ActionStat.None) {
+		} else if (defender.actionStat == Defender.ActionStat.Stop) {
 			defender.isMoving = false;
 		}
 
@@ -763,7 +763,7 @@ public partial class Manager : MonoBehaviour {
 		bool flag = defender.deckIcon && defender.deckIcon.isFront;
 		if (flag) {
 			this.CreateBoundLabel (defender.transform.localPosition, damage.ToString (), this.poisonColor, Dir16.Up, this.GetDamageScale (damage), RiseLabel.ScaleType.Normal);
-			if (cause == Manager.DamageCause.Attack) {
+			if (cause == Manager.DamageCause.SkillPoison) {
 				this.CreateCharaAnimEffect (defender.mapEffectPosition, 5040, "Progress", 50f);
 			} else if (cause == Manager.DamageCause.MapAttrPoison) {
 				this.CreateCharaAnimEffect (defender.mapEffectPosition, 5049, 50f);

@@ -390,7 +390,7 @@ public partial class Manager : MonoBehaviour
 					// without underflowing the counter.
 					if (current2.skillExecDelayFrame <= 0 || ((current2.skillExecDelayFrame -= 1) <= 0))
 					{
-						if (current2.phase == DefenderPhase.Start)
+						if (current2.phase == Chara.Phase.Idle)
 						{
 							Defender partnerDefenderInArena = this.GetPartnerDefenderInArena(current2);
 							bool flag = false;

@@ -648,7 +648,8 @@ LoadAllMap()
 	HashSet<MapInfo.Marutai> marutaiSet = new HashSet<MapInfo.Marutai>();
 	foreach (var mapId in stageInfo.mapList)
 	{
-		var mapInfo = go.GetMapInfo(mapId);
+		MapInfo mapInfo = null;
+		yield return StartCoroutine(go.LoadMapInfo(mapId, m => mapInfo = m));
 		if (mapInfo == null)
 		{
 			Debug.LogWarning("マップ情報の取得に失敗しています。マップID=" + mapId);

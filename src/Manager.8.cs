@@ -5,6 +5,10 @@ using System.Collections.Generic;
 
 public partial class Manager : MonoBehaviour {
 
+	/// <summary>
+	/// Holds battle state for a continue. Clear resets only waveIndex, so the lists keep their
+	/// previous contents until they are replaced.
+	/// </summary>
 	private class ContinueTemporary {
 		public class TutorialParam {
 
@@ -42,6 +46,10 @@ public partial class Manager : MonoBehaviour {
 		public List<BattleMilestone.DestroyObjectParam> destroyedObjects;
 		public List<BattleMilestone.WaveListDataParam> loopList;
 		public BattleMilestone.SortieMember decks;
+
+		public void Clear() {
+			waveIndex = 0;
+		}
 
 		public BattleMilestone.DefenderParam Search(int deckIndex) {
 			foreach (BattleMilestone.DefenderParam dp in defenders) {
@@ -648,7 +656,7 @@ public partial class Manager : MonoBehaviour {
 				} else if (target != null) {
 					target.SendMessage(buttonMessage.functionName, buttonMessage.gameObject, SendMessageOptions.DontRequireReceiver);
 				}
-				if (buttonMessage.seName != SeName.None) {
+				if (buttonMessage.seName != SeName.none) {
 					go.PlaySe1Shot(buttonMessage.seName);
 				}
 			}

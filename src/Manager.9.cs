@@ -4,16 +4,8 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using XmlUtility;
-using MapChipMoveDirectionEnum = MapChip.MoveDirectionEnum;
-using KiraraEffectT = KiraraEffect.Effect;
-using KiraraEffectF = KiraraEffect.Function;
 using TreasureHunter;
-using IData = TreasureHunter.IData;
-using Bug = WMG.Bug;
-using BattleMilestone;
-using static FormatExpression;
-using SkillType = SkillInfo.Type;
+using static BattleMilestone;
 
 public partial class Manager : MonoBehaviour
 {
@@ -350,9 +342,9 @@ public partial class Manager : MonoBehaviour
         deckIcons.Add(defender.deckIcon);
         deckIconOrders.Add(defender.deckIcon);
         defender.markIcon = GameObjectExtension.Instantiate(markIconPrefab, markRoot);
-        // This assumes the MarkIcon types from Hp onward follow the defender type order, with type
-        // 1 mapping to Hp.
-        defender.markIcon.type = (MarkIcon.Type)((int)MarkIcon.Type.Hp + (defender.type - 1));
+        // This assumes the MarkIcon types from Type1 onward follow the defender type order, with type
+        // 1 mapping to Type1.
+        defender.markIcon.type = (MarkIcon.Type)((int)MarkIcon.Type.Type1 + (defender.type - 1));
         defender.actionStatIcon = GameObjectExtension.Instantiate(markIconPrefab, markRoot);
         defender.actionStatIcon.type = MarkIcon.Type.Assault;
         defender.actionStatIcon.sprite.transform.localPosition += Chara.ActionStatIconPosition;

@@ -80,7 +80,7 @@ public partial class Manager : MonoBehaviour
 		SetSkillPosition(Map.ToPosition(new IVector2(5, 5)), _skillChara, _skill);
 
 		// Attackers and defenders use separate confirm phases.
-		ChangePhase(skillChara.isAttacker ? Phase.ConfirmSkillAttacker : Phase.ConfirmSkill);
+		ChangePhase(skillChara.isAttacker ? Phase.ConfirmSkill : Phase.ConfirmSkill);
 
 		// 合体キャラとパートナーがどちらもスキル発動可能なら合体スキルに切り替える
 		if (_skillChara.isDefender)

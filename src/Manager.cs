@@ -56,26 +56,7 @@ public partial class Manager : MonoBehaviour
 
 	public ArenaObjectsInGame arenaObjects;
 
-	private int[] arenaMapId;
-
 	private int arenaTime;
-
-	/// <summary>
-	/// Declared readonly but given no initializer here, so these tuning tables can only be assigned
-	/// in a constructor. Later code may still change their elements, but cannot replace the arrays.
-	/// </summary>
-	private readonly int[] arenaParam_LockonWait;
-
-	private readonly int[] arenaParam_AttackPercent;
-
-	private readonly float[] arenaParam_KeepDistanceAspFrameLevel;
-
-	/// <summary>
-	/// Two-dimensional table. Both indices must stay within the bounds it is built with.
-	/// </summary>
-	private readonly float[,] arenaParam_KeepDistance;
-
-	private readonly float[,] arenaParam_MoveAroundAspFrameLevel;
 
 	private int arenaTacticsDisableFrames;
 
@@ -87,12 +68,6 @@ public partial class Manager : MonoBehaviour
 
 	private int arenaAIUpdateFrames;
 
-	private float defenderScreenLimitRight;
-
-	private float opponentScreenLimitLeft;
-
-	private List<Defender> opponents;
-
 	private GameObject arenaGameStartPrefab;
 
 	private GameObject arenaWinPrefab;
@@ -101,29 +76,15 @@ public partial class Manager : MonoBehaviour
 
 	private GameObject arenaLosePrefab;
 
-	/// <summary>
-	/// Cache keyed by int. Entries stay valid only while the positions they were computed from are
-	/// unchanged. arenaCacheHitCount counts lookups that were served from it.
-	/// </summary>
-	private Dictionary<int, float> cacheSqrDistance;
-
 	private int arenaCacheHitCount;
 
-	private List<Attacker> dieAttackerList;
-
 	private bool isPauseIn;
-
-	public bool isDeckMoveVerticalOnly;
 
 	public bool isDeleteAllAttackerAtContinue;
 
 	public bool isDispTips;
 
-	public bool isDeployControl;
-
 	public bool isForceDebugHud;
-
-	public Manager.BossGauge bossGauge;
 
 	public MapTimer mapTimer;
 
@@ -510,12 +471,6 @@ public partial class Manager : MonoBehaviour
 
 	private DebugPanel debugPanel;
 
-	public float fingerAbove;
-
-	private int wipeFrame;
-
-	public EnemyRandomDropManager dropManager;
-
 	private Vector3 _mapRootOrgPosition;
 
 	private MapRoot[] mapRoots;
@@ -534,25 +489,11 @@ public partial class Manager : MonoBehaviour
 	/// </summary>
 	private static GenericDialog dialogInstance;
 
-	private List<EnvEffect> mapEffects;
-
-	private List<MapObjSort> mapObjSorts;
-
 	private int getExp;
 
 	private int getRing;
 
 	private int getRealRing;
-
-	private int[] getGem;
-
-	private List<MemberInfo> mainDecks;
-
-	private List<MemberInfo> subDecks;
-
-	private List<MemberInfo> deadDecks;
-
-	private List<UserInfo> summonFriends;
 
 	private int useAuraBookCount;
 
@@ -573,8 +514,6 @@ public partial class Manager : MonoBehaviour
 
 	private int deckIconAnimFrame;
 
-	private int[] attackerCreateCounts;
-
 	private int attackerCreateCount;
 
 	private int attackerDeadCount;
@@ -584,8 +523,6 @@ public partial class Manager : MonoBehaviour
 	private int waveCount;
 
 	private int waveIndex;
-
-	private List<BattleMilestone.DestroyObjectParam> destroyObjects;
 
 	/// <summary>
 	/// Holds state carried across a continue. isDeleteAllAttackerAtContinue decides whether
@@ -602,8 +539,6 @@ public partial class Manager : MonoBehaviour
 	private bool isDisableNextMap;
 
 	private int mapIndex;
-
-	private int stageId;
 
 	private int eggsSeed;
 
@@ -623,25 +558,11 @@ public partial class Manager : MonoBehaviour
 	/// </summary>
 	private int[] waveCreateCount;
 
-	private int _prevMapBgId;
-
-	private List<Manager.BossDeadEffect> bossDeadEffects;
-
-	private List<Attacker> attackers;
-
-	private List<Attacker> waitAttackers;
-
-	private List<Defender> defenders;
-
 	public Defender vip;
-
-	private Dictionary<int, TextAsset> cardAssets;
 
 	public AuraBook.IAuraBookData auraBookData;
 
 	public StageInfo stageInfo;
-
-	private List<Wave> waveList;
 
 	/// <summary>
 	/// Per-wave attacker totals. totalAttackerCount is kept alongside as the overall figure.
@@ -650,19 +571,9 @@ public partial class Manager : MonoBehaviour
 
 	private int totalAttackerCount;
 
-	private List<DeckIcon> deckIcons;
-
-	private List<DeckIcon> deckIconOrders;
-
-	private List<Trap> traps;
-
-	private List<Wall> walls;
-
 	private Defender defenderCursor;
 
 	private Marker allocateMarker;
-
-	private List<UISprite> exitMarkers;
 
 	private Defender selectDefender;
 
@@ -673,28 +584,6 @@ public partial class Manager : MonoBehaviour
 	private int[] mapRings;
 
 	private DistributeMapGems mapGems;
-
-	private List<DropEgg> dropEggs;
-
-	private List<DropRing> dropRings;
-
-	private List<DropGem> dropGems;
-
-	private List<int> dropRingList;
-
-	private List<int> dropRingIndexList;
-
-	private List<int> getUnitIds;
-
-	private List<int> realGetUnitIds;
-
-	private List<Manager.GemDropInfo> getGemInfo;
-
-	private List<Manager.GemDropInfo> realGetGemInfo;
-
-	private List<DropEgg> dialogDropEggs;
-
-	private List<GemButton> gemButtons;
 
 	private int bonusPlayFrame;
 
@@ -716,8 +605,6 @@ public partial class Manager : MonoBehaviour
 
 	private ArenaApi _arenaApi;
 
-	private float fade;
-
 	private float quakePower;
 
 	private int getItemFrame;
@@ -728,8 +615,6 @@ public partial class Manager : MonoBehaviour
 
 	private int alertFrame;
 
-	private int alertPhase;
-
 	private Manager.BossCutInState bossCutInState;
 
 	private int bossCutInCount;
@@ -739,9 +624,6 @@ public partial class Manager : MonoBehaviour
 	private bool secondBossCutinSE;
 
 	private bool thirdBossCutinSE;
-
-	[NonSerialized]
-	public HunterMissionRewardManager hxmRewardMgr;
 
 	private bool isTouchPause;
 
@@ -758,10 +640,6 @@ public partial class Manager : MonoBehaviour
 	private int phaseFrame;
 
 	private float loadingPercent;
-
-	private float loadingDelta;
-
-	private string loadingJob;
 
 	private int gameFrame;
 
@@ -785,8 +663,6 @@ public partial class Manager : MonoBehaviour
 
 	private MapLoader mapLoader;
 
-	private List<int> cacheAttackerImage;
-
 	private Defender progressMapChara;
 
 	private bool isDialogClick;
@@ -797,17 +673,7 @@ public partial class Manager : MonoBehaviour
 
 	public UISprite[] fastForwardSprites;
 
-	/// <summary>
-	/// Speed multiplier step. fastForwardSprites is indexed by this value, so it must stay below
-	/// that array's length.
-	/// </summary>
-	private int fastForwardTimes;
-
 	private bool isApplyAutoSkill;
-
-	public Color poisonColor;
-
-	public Color slipSpColor;
 
 	public GameObject[] doubleFrames;
 
@@ -828,8 +694,6 @@ public partial class Manager : MonoBehaviour
 	public string bossCutinName;
 
 	public GameObject cutInWordPrefab;
-
-	private List<Tween> dialogs;
 
 	public Tween shopInputAgeDialog;
 
@@ -861,8 +725,6 @@ public partial class Manager : MonoBehaviour
 
 	public bool debugSkillIdEnabled;
 
-	public int debugSkillId;
-
 	public Transform blendEffectUnderRoot;
 
 	public Transform additiveEffectUnderRoot;
@@ -885,39 +747,13 @@ public partial class Manager : MonoBehaviour
 
 	public GameObject treasureBoxEffectPrefab;
 
-	private List<EffectBase> effects;
-
-	/// <summary>
-	/// Effects created during an update are collected here rather than added straight to effects,
-	/// so the list being iterated is not modified mid-loop.
-	/// </summary>
-	private List<EffectBase> newEffects;
-
-	private List<RiseLabel> riseLabels;
-
 	private int lastWalkSeFrame;
 
 	private bool isReward;
 
 	private TweenPanel rewardPlayTweenPanel;
 
-	private Dictionary<int, Waves.WaveListData> infinityList;
-
-	private Dictionary<int, EnemySetData> infinityEnemySets;
-
-	private Dictionary<int, AIPattern.AIPatternList> infinityAIPatterns;
-
-	private List<MapItem> mapItems;
-
-	private List<Skill> mapSkillList;
-
 	public int deckFrame;
-
-	public int CreateDefenderFrame;
-
-	public int ChangeDeckFrame;
-
-	public float SlideChangeDeckDisntance;
 
 	public Manager.DeckPhase deckPhase;
 
@@ -925,17 +761,11 @@ public partial class Manager : MonoBehaviour
 
 	public int waitCount;
 
-	private Manager.ReserveMultiDeckController reserveController;
-
 	private bool passedPlayRestoreMember;
-
-	private List<IVector2> escapeZone;
 
 	private bool _isConnecting;
 
 	private Manager.ConnectManager connectManager;
-
-	private Color selectConfirmOkButtonColor;
 
 	private bool _isDoubleSkill;
 
@@ -947,17 +777,11 @@ public partial class Manager : MonoBehaviour
 
 	private int _skillCoop;
 
-	private List<Chara> skillCoopCharas;
-
 	private Manager.SkillNoActuate _skillNoActuate;
 
 	private bool playFirstSkill;
 
 	private bool playSecondSkill;
-
-	private Skill tempSkill;
-
-	private SkillDisease tempDisease;
 
 	private int swapCount;
 
@@ -967,27 +791,17 @@ public partial class Manager : MonoBehaviour
 
 	private CharaAnimEffect skillStartEffect;
 
-	private Dictionary<int, Texture2D> cutInTextures;
-
 	private Manager.PhaseEffectState phaseEffectState;
 
 	private Manager.PhaseSkillState phaseSkillState;
 
 	private int phaseSkillStateTime;
 
-	private Vector2 skillParamEffectPosition;
-
 	private Chara reflectActionChara;
 
 	private int reflectActionDelay;
 
 	private int reflectActionFrame;
-
-	/// <summary>
-	/// Deferred actions that each take an int argument. They are applied as the reflect action
-	/// finishes.
-	/// </summary>
-	private List<Action<int>> reflectActionLastApply;
 
 	private Manager.ReflectActionPhase reflectActionPhase;
 
@@ -1044,5 +858,4 @@ public partial class Manager : MonoBehaviour
 
 	private int deadBossCount;
 
-	private List<Manager.TalkEventEntity> talkEvent;
 }

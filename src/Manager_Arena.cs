@@ -1,8 +1,6 @@
 using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
-using CallbackDefinitions;
-using Transaction_Battle_battleresult;
 
 public partial class Manager : MonoBehaviour
 {

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using CallbackDefinitions;
-using Transaction_Battle_battleresult;
 
 public partial class Manager
 {

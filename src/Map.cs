@@ -663,7 +663,7 @@ public class Map : MonoBehaviour
 			}
 		}
 		attackerSet.Clear();
-		if(driverType == MapLoader.DriverType.Battle)
+		if(driverType == MapLoader.DriverType.Main)
 		{
 			if(enemySetData != null)
 			{
@@ -787,11 +787,11 @@ public class Map : MonoBehaviour
 		{
 			MapObj mapObj = this.mapObjList[i];
 			int y = mapObj.y - 67;
-			mapObjList2.Add(new SortMapObj(7 - 1, y, mapObj));
+			mapObjList2.Add(new SortMapObj(mapObj, i));
 		}
 		// Draws in ascending startY order, so objects lower on screen are painted over those above
 		// them.
-		mapObjList2.Sort((x, y) => x.startY - y.startY);
+		mapObjList2.Sort((x, y) => x.mapObj.y - y.mapObj.y);
 		foreach(SortMapObj source in mapObjList2)
 		{
 			MapObj mapObj = source.mapObj;

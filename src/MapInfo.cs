@@ -157,7 +157,7 @@ public class MapInfo
 		// Only Gil items count, and their money values are summed. An empty list gives 0.
 		int money = 0;
 		foreach( var item in mapItemList ){
-			if( item.item == Item.Type.Gil ){
+			if( item.item == MapItem.Item.Money ){
 				money += item.money;
 			}
 		}

@@ -237,7 +237,8 @@ public partial class MissionTokkouWindow : MonoBehaviour
 		// Picking the tab that is already selected does nothing, so the card is not reloaded.
 		if (m_SelectIndex == index) { return; }
 
-		SetSelectItem(index);
+		m_SelectIndex = index;
+		SetSelectItem(m_TokkoItem[index]);
 		SetInfo(m_SelectTokko.Info);
 		OnLoadCard(SelectedCardImage);
 	}

@@ -743,7 +743,7 @@ public class MissionUIManager : CYSAREX.Singleton<MissionUIManager>
           {
             if (missionCount == 0)
             {
-              List<DungeonData> missions    = GlobalObject.instance.dungeonInfo[(int)DungeonInfo.Type.Special].dungeonList;
+              List<DungeonData> missions    = GlobalObject.instance.dungeonInfo[(int)DungeonInfo.Type.Events].dungeonList;
               missionText   = missions[missionId].title;
               missionDate   = GetDateFromTimeSpan(end);
             }
@@ -977,16 +977,16 @@ public class MissionUIManager : CYSAREX.Singleton<MissionUIManager>
     Vector3 mapSize = m_WorldMapMgr.WorldMapSize;
 
     HMWorldMapSelectUI ui = m_MissionWorldSelectUIList.FindEntityPool();
-    HMWorldMapSelectUI.InfoAnchor infoAnchor = HMWorldMapSelectUI.InfoAnchor.MIDDLE;
+    HMWorldMapSelectUI.InfoAnchor infoAnchor = HMWorldMapSelectUI.InfoAnchor.Center;
     // Markers near the left edge (uv.x below -0.4) anchor their info to the right and markers near
     // the right edge anchor it to the left, so the text stays on the map.
     if (uv.x < -0.4f)
     {
-      infoAnchor = HMWorldMapSelectUI.InfoAnchor.RIGHT;
+      infoAnchor = HMWorldMapSelectUI.InfoAnchor.Right;
     }
     else if(uv.x > 0.4f)
     {
-      infoAnchor = HMWorldMapSelectUI.InfoAnchor.LEFT;
+      infoAnchor = HMWorldMapSelectUI.InfoAnchor.Left;
     }
 
     // uv is scaled by the map size, so with a map width of 1000 a uv.x of 0.3 puts the marker at x

@@ -1,5 +1,5 @@
 using UnityEngine;
-using AppNet;
+using static AppNet;
 
 // Mix画面で利用するMUnit派生のアイコンクラスまとめ
 

@@ -31,6 +31,6 @@ public class OptionTabButton : MonoBehaviour
 	{
 		// Moves the highlight object under the selected button, so the highlight follows the
 		// current tab.
-		Utility.SetParentIdentity(m_SRT.gameObject, hilight);
+		CYSAREX.Utility.SetParentIdentity(m_SRT.gameObject, hilight);
 	}
 }

@@ -11,9 +11,9 @@ public partial class HomeManager
 	private partial class PageConfirmUnit : Home.PageBase
 	{
 		/// <summary>
-		/// ParamBoost mode shows the edit telop; every other type shows the general one.
+		/// Edit mode shows the edit telop; every other type shows the general one.
 		/// </summary>
-		public Type type = Type.ParamBoost;
+		public Type type = Type.Edit;
 
 		public PageConfirmUnit(HomeManager hm, Transform root) : base(hm, root)
 		{
@@ -28,7 +28,7 @@ public partial class HomeManager
 		public override string GetMessage()
 		{
 			// Other types, such as EvoMix, share one telop.
-			if (type == Type.ParamBoost)
+			if (type == Type.Edit)
 			{
 				return go.homeStringList.GetString(HomeUnitConfirmEnum.Telop_Edit);
 			}

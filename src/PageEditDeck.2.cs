@@ -22,7 +22,7 @@ public partial class HomeManager : Singleton<HomeManager>
 			_DataPageEditDeck.teamMarkerSprites = new UISprite[teamCount];
 			for(int i=0 ; i<teamCount ; ++i) {
 				GameObject markerObj = (GameObject) UnityEngine.Object.Instantiate(hm.categoryMarkerPrefab);
-				Utility.SetParentIdentity(_DataPageEditDeck.teamMarkerRoot, markerObj);
+				CYSAREX.Utility.SetParentIdentity(_DataPageEditDeck.teamMarkerRoot, markerObj);
 				_DataPageEditDeck.teamMarkerSprites[i] = markerObj.GetComponentInChildren<UISprite>();
 			}
 		}

@@ -23,8 +23,8 @@ public partial class HomeManager : CYSAREX.Singleton<HomeManager> {
 	} //public class DataPageEditDeck
 
 	public partial class PageEditDeck : Home.PageBase {
-		private Tween.Type		outType				= Tween.Type.OutQuad;
-		private Tween.Type		inType				= Tween.Type.OutQuad;
+		private Tween.Type		outType				= Tween.Type.Right;
+		private Tween.Type		inType				= Tween.Type.Right;
 		/// <summary>
 		/// Delay before a deck swap animation; 0 means no delay.
 		/// </summary>

@@ -10,30 +10,6 @@ public partial class HomeManager : Singleton<HomeManager>
 	 *  - 外部からtypeを切り替えると素材選択に
 	 */
 	public partial class PageViewUnit : Home.PageBase {
-		/// <summary>
-		/// Values are compared individually by the properties and switches below; their numeric
-		/// order is not used in any arithmetic here.
-		/// </summary>
-		public enum Type {
-			View,
-			Select,
-			MultiSelect,
-			Sell,
-			StrMix,
-			EvoMix,
-			StrMix2,
-			DegMix,			// 縮退
-			EvoLimitedMix,
-			NenRenMix,
-			NenHatsuMix,
-			NenRenMix2,
-			NenHatsuMix2,
-			NenTenMix,
-			NenTenMix2,
-			TreasureHunterSelect,
-			TreasureHunterRegular,
-			TreasureHunterReserve,
-		}
 		private const string string10 = "0123456789";
 		private readonly float FILTER_SCALE    = 20.0f;
 		private readonly float NONFILTER_SCALE = 24.8f;

@@ -1,5 +1,5 @@
 using System;
-using Chara;
+using static Chara;
 using UnityEngine;
 
 [Serializable]

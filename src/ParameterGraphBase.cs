@@ -37,7 +37,7 @@ public abstract class ParameterGraphBase : CommonParameterGraphBase
         Initialize();
     }
 
-    public override void SetUnit(MemberInfo member, int deckIndexId, bool isParamBoost = false)
+    public override void SetUnit(MemberInfo member, int deckIndexId = -1, bool isParamBoost = false)
     {
         // SetUnit may run before Awake on an inactive object, so it sets up first.
         InitParam();

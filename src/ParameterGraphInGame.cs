@@ -35,7 +35,7 @@ public class ParameterGraphControllerInGame : ParameterGraphControllerBase
         SetHp((int)defender.maxHp, unit.GetHp(level));
         SetAttackPower(defender.Atk, unit.GetAtk(level), unit.hit);
         SetAttackSpeed(defender.Asp, unit.GetAsp(level));
-        SetAttackRange(defender.Range, unit.GetAtkRange());
+        SetAttackRange(defender.Range, UnitBase.GetAtkRange(unit));
         SetRecoverSpeed(defender.Rsp, unit.GetRsp(level));
     }
 
@@ -50,11 +50,11 @@ public class ParameterGraphControllerInGame : ParameterGraphControllerBase
 
         var level = member.level;
 
-        SetHp(unit.GetHpWithAbilityAndBoost(level, param, member.boost.Hp), unit.GetHp(level), false);
-        SetAttackPower(unit.GetAtkWithAbilityAndBoost(level, param, member.boost.Atk), unit.GetAtk(level), unit.hit, false);
-        SetAttackSpeed(unit.GetAspWithAbilityAndBoost(level, param, member.boost.Asp), unit.GetAsp(level), false);
-        SetAttackRange(unit.GetAtkRangeWithAbilityAndBoost(param, member.boost.Rng), unit.GetAtkRange(), false);
-        SetRecoverSpeed(unit.GetRspWithAbilityAndBoost(level, param, member.boost.Rsp), unit.GetRsp(level), false);
+        SetHp(UnitBase.GetHpWithAbilityAndBoost(unit, level, param, member.boost.Hp), unit.GetHp(level), false);
+        SetAttackPower(UnitBase.GetAtkWithAbilityAndBoost(unit, level, param, member.boost.Atk), unit.GetAtk(level), unit.hit, false);
+        SetAttackSpeed(UnitBase.GetAspWithAbilityAndBoost(unit, level, param, member.boost.Asp), unit.GetAsp(level), false);
+        SetAttackRange(UnitBase.GetAtkRangeWithAbilityAndBoost(unit, param, member.boost.Rng), UnitBase.GetAtkRange(unit), false);
+        SetRecoverSpeed(UnitBase.GetRspWithAbilityAndBoost(unit, level, param, member.boost.Rsp), unit.GetRsp(level), false);
     }
 
     /// <summary>

@@ -285,7 +285,7 @@ public partial class PlayerInfo
 			return deck;
 		}
 		// 新規作成
-		MultiDeck newDeck = MultiDeck.Create((int)MultiDeckType.Treasure, dungeonId, 6, 12, -1);
+		MultiDeck newDeck = MultiDeck.Create((int)BattleType.Treasure, dungeonId, 6, 12, -1);
 		treasureDeck.Add(newDeck);
 		return newDeck;
 	}
@@ -1178,7 +1178,7 @@ public partial class PlayerInfo
 	}
 
 	public class TutorialInfo{
-		public TutorialController.Type type = TutorialController.Type.NoTutorial;
-		public TutorialController.PhaseMain phaseMain = TutorialController.PhaseMain.NULL;
+		public TutorialController.Type type = TutorialController.Type.None;
+		public TutorialController.PhaseMain phaseMain = TutorialController.PhaseMain.None;
 	}
 }

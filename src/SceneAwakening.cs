@@ -4,7 +4,7 @@ using UnityEngine;
 
 using Awakening = LorriRix.Awakening;
 
-using AppNet;
+using static AppNet;
 
 /// <summary>
 /// 覚醒シーンクラス.

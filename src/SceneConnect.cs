@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using CYSAREX;
-using LocalFile;
+using static LocalFile;
 
 
 public class SceneConnect : Singleton<SceneConnect> {

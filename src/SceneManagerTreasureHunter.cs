@@ -1,12 +1,8 @@
 using UnityEngine;
 using System.Collections;
 
-using Master;
-using Store;
 using System.Collections.Generic;
-using Galvitia;
 using TreasureHunter;
-using Mobile;
 
 /// <summary>
 /// Starts the treasure-hunt scene, loading it additively the first time and reusing it afterwards.

@@ -35,7 +35,7 @@ public class ScrollView
 	/// <summary>
 	/// Constructor
 	/// </summary>
-	public ScrollView(Transform target, float viewTop, float viewHeight, float height, float y, float barOffset = 0f)
+	public ScrollView(Transform target, float viewTop, float viewHeight, float height = 0f, float y = 0f, float barOffset = 0f)
 	{
 		targetList.Add(target);
 		this.viewTop = viewTop;

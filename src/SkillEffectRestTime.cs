@@ -1,5 +1,4 @@
 using System;
-using MaxAPI;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using System;
-using MaxAPI;
 
 /// <summary>
 /// A pending reflection of a skill from the target back toward the caster. The Create methods
@@ -105,7 +104,7 @@ public abstract class SkillReflectAction
 		{
 			return null;
 		}
-		if (targetReflecter.filter == SkillEffectReflect.Filter.Common)
+		if (targetReflecter.filter == SkillEffectReflect.Filter.TypeAttack)
 		{
 			return new SkillReflectActionDamage(casterChara, skill, targetChara, targetReflecter, damageAmount);
 		}

@@ -1,4 +1,3 @@
-using MaxAPI;
 
 /// <summary>
 /// Holds precomputed attacks and damage for both directions. The base skill is null, so IsValid

@@ -1,4 +1,3 @@
-using MaxAPI;
 
 /// <summary>
 /// Reflects a disease-type skill. All four references must be set for it to be valid.

@@ -1,4 +1,3 @@
-using MaxAPI;
 
 /// <summary>
 /// Reflects a parameter change. All four references must be set for it to be valid.

@@ -70,8 +70,8 @@ public class TreasureHunterSelector : MonoBehaviour
 		for (int i = 0; i < member.Count; i++)
 		{
 			this.unitDeckIcon[i].SetCharaType(
-				 isDouble: member[i].IsDoubleCharacterSub(),
-				 unitId: member[i].unitId);
+				 isSub: member[i].IsDoubleCharacterSub(),
+				 charaType: member[i].unitId);
 		}
 
 		// 残りはバツアイコン

@@ -920,7 +920,7 @@ public class TutorialController : MonoBehaviour
 			//	実行中のホーム遷移を要約したいかどうか
 			if (net.state == Net.State.Failed || net.phase == AppNet.Phase.Error) {
 				//	そのまま終了
-				if (currentEvent.errorAction == HomeTutorial.ErrorAction.Nothing) {
+				if (currentEvent.errorAction == HomeTutorial.ErrorAction.Default) {
 					//	遷移のためにeventのwhileを止めたりする
 					waitEvent = false;
 					//	HomeTutorial.ErrorHomeをタグで探索し、

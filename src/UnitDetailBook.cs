@@ -298,7 +298,7 @@ public class UnitDetailBook : UnitDetail
         // お気に入りアイコンのマークを表示
         if (IsFavoriteIcon())
         {
-            dispMask |= UnitDetail.DispMask.Favorite;
+            dispMask |= (UnitDetail.DispMask)UnitDetail.MaskFlag.Favorite;
         }
         Unit unit = GlobalObject.instance.GetUnit(unitId);
         // For units that cannot battle, the notice area is removed; which bit is cleared depends
@@ -319,7 +319,7 @@ public class UnitDetailBook : UnitDetail
         // ユニット画面、その他モードでは、「変更」ボタンを表示する
         if (IsChangePage())
         {
-            dispMask |= UnitDetail.DispMask.ChangeBtn;
+            dispMask |= (UnitDetail.DispMask)UnitDetail.MaskFlag.ChangePage;
         }
 
         return dispMask;
@@ -735,6 +735,6 @@ public class UnitDetailBook : UnitDetail
     /// <summary>
     /// Zoom keeps only the change button and hides every other panel.
     /// </summary>
-    private UnitDetail.DispMask ZoomMask => (GetMask() & DispMask.ChangeBtn);
+    private UnitDetail.DispMask ZoomMask => (GetMask() \& (DispMask)MaskFlag.ChangePage);
 
 }

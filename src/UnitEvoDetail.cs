@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using CYSAREX;
 using UnityEngine;
-using AppNet;
+using static AppNet;
 public class UnitEvoDetail : UnitDetail {
 	private System.Action m_update;
 

@@ -84,7 +84,7 @@ public class WebViewPrefabLoader : MonoBehaviour
         if (callback != null) { callback(); }
     }
     //--------------------------------------------
-    public void Return(System.Action callback)
+    public void Return(System.Action callback = null)
     {
         StartCoroutine(ReturnCoroutine(callback));
     }

@@ -615,7 +615,7 @@ namespace AIPattern
         /// コントロール方法を更新する
         /// </summary>
 		private void UpdateAIType(){
-			AIEnum.Type ai = AIEnum.Type.OTHER;
+			AIEnum.Type ai = AIEnum.Type.Default;
 			if( m_CurrentSubState == null ){
 				ai = (AIEnum.Type)GetDefaultAIType();
 			}else{

@@ -43,7 +43,7 @@ namespace Home {
 			
 			// Shows the player's own ID, formatted with its period separators, so it can be
 			// shared.
-			_DataPageFriendSearchId.myUserId.text = go.playerInfo.userId.ToUserId().AddUserIdPeriod();
+			_DataPageFriendSearchId.myUserId.text = PlayerInfo.ToUserId(go.playerInfo.userId).AddUserIdPeriod();
 
 		}
 

@@ -126,7 +126,7 @@ namespace HunterMission {
 		/// and all receive the same disease type.
 		/// </summary>
 		public static SkillEvent CreateCondition (Chara skillChara, List<Manager.SkillTarget> skillTarget, SkillDisease skillDisease) {
-			return CreateInternal( HxMType.UnitConditionType.BadState, skillChara, skillTarget,
+			return CreateInternal( HxMType.UnitConditionType.BadState, skillChara, skillTarget.ConvertAll( _t=>_t.chara ),
 				chara => DataEvent.CreateBadStatus(new DataChara(chara), skillDisease.type)
 			);
 		}

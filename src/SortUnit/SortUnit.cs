@@ -98,11 +98,11 @@ namespace SortUnit
 			this.abilityLevel = mi.abilityLevel;
 			attr     = unit.attr;
 
-			hp       = unit.GetHpWithAbility(level, AssistParam);
-			atk      = unit.GetAtkWithAbility(level, AssistParam);
-			speed    = unit.GetAspWithAbility(level, AssistParam);
-			recovery = unit.GetRspWithAbility(level, AssistParam);
-			range    = unit.GetAtkRangeWithAbility(AssistParam);
+			hp       = UnitBase.GetHpWithAbility(unit, level, AssistParam);
+			atk      = UnitBase.GetAtkWithAbility(unit, level, AssistParam);
+			speed    = UnitBase.GetAspWithAbility(unit, level, AssistParam);
+			recovery = UnitBase.GetRspWithAbility(unit, level, AssistParam);
+			range    = UnitBase.GetAtkRangeWithAbility(unit, AssistParam);
 
 			if (mi.IsDoubleCharacterMain())
 			{
@@ -121,18 +121,18 @@ namespace SortUnit
 			// Adds only the boost to the ability-adjusted attack, without the extra scaling that
 			// allAttack gets from GetAtkWithAbilityAndBoost.
 			this.attackWithoutMultiple = this.atk + mi.boost.Atk;
-			this.allHp = Mathf.Clamp(unit.GetHpWithAbilityAndBoost(mi.level, AssistParam, mi.boost.Hp), 0, 99999);
-			this.allAttack = Mathf.Clamp(unit.GetAtkWithAbilityAndBoost(mi.level, AssistParam, mi.boost.Atk), 0, 99999);
+			this.allHp = Mathf.Clamp(UnitBase.GetHpWithAbilityAndBoost(unit, mi.level, AssistParam, mi.boost.Hp), 0, 99999);
+			this.allAttack = Mathf.Clamp(UnitBase.GetAtkWithAbilityAndBoost(unit, mi.level, AssistParam, mi.boost.Atk), 0, 99999);
 			// Attack speed is held in 1..19 so it never reaches 0. Range and move speed stay in
 			// 0..9, critical in 0..100, and HP and attack are capped at 99999.
-			this.allAttackSpeed = Mathf.Clamp(unit.GetAspWithAbility(mi.level, AssistParam) + mi.boost.Asp, 1, 19);
-			this.allRecoverSpeed = Mathf.Clamp(unit.GetRspWithAbility(mi.level, AssistParam) + mi.boost.Rsp, 0, 9999);
-			this.allAttackRange = Mathf.Clamp(unit.GetAtkRangeWithAbility(AssistParam) + mi.boost.Rng, 0, 9);
-			this.allStunHp = Mathf.Clamp(unit.GetStunHpWithAbility(mi.level, AssistParam) + mi.boost.StunHp, 0, 9999);
-			this.allDefense = Mathf.Clamp(unit.GetDefWithAbility(mi.level, AssistParam) + mi.boost.Def, 0, 9999);
-			this.allMoveSpeed = Mathf.Clamp(unit.GetMoveSpeedWithAbility(mi.level, AssistParam) + mi.boost.Spd, 0, 9);
-			this.allStunAttack = Mathf.Clamp(unit.GetStunAtkWithAbility(mi.level, AssistParam) + mi.boost.StunAtk, 0, 9999);
-			this.allCritical = Mathf.Clamp(unit.GetCriticalWithAbility(mi.level, AssistParam) + mi.boost.Critical, 0, 100);
+			this.allAttackSpeed = Mathf.Clamp(UnitBase.GetAspWithAbility(unit, mi.level, AssistParam) + mi.boost.Asp, 1, 19);
+			this.allRecoverSpeed = Mathf.Clamp(UnitBase.GetRspWithAbility(unit, mi.level, AssistParam) + mi.boost.Rsp, 0, 9999);
+			this.allAttackRange = Mathf.Clamp(UnitBase.GetAtkRangeWithAbility(unit, AssistParam) + mi.boost.Rng, 0, 9);
+			this.allStunHp = Mathf.Clamp(UnitBase.GetStunHpWithAbility(unit, mi.level, AssistParam) + mi.boost.StunHp, 0, 9999);
+			this.allDefense = Mathf.Clamp(UnitBase.GetDefWithAbility(unit, mi.level, AssistParam) + mi.boost.Def, 0, 9999);
+			this.allMoveSpeed = Mathf.Clamp(UnitBase.GetMoveSpeedWithAbility(unit, mi.level, AssistParam) + mi.boost.Spd, 0, 9);
+			this.allStunAttack = Mathf.Clamp(UnitBase.GetStunAtkWithAbility(unit, mi.level, AssistParam) + mi.boost.StunAtk, 0, 9999);
+			this.allCritical = Mathf.Clamp(UnitBase.GetCriticalWithAbility(unit, mi.level, AssistParam) + mi.boost.Critical, 0, 100);
 
 			// This never produces 0: a unit that goes through SetParam is marked 1 even when it is
 			// not a pair main, while isDouble stays false for it.

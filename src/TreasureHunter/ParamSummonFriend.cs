@@ -107,7 +107,7 @@ namespace TreasureHunter {
         /// Kills of other enemy types add no points.
         /// </summary>
         public int DieEnemy(Attacker attacker) {
-            if (attacker.enemyType == WaveInfo.Type.Normal) {
+            if (attacker.enemyType == WaveInfo.Type.Unit) {
                 return m_GetPointTypeUnit;
             } else if (attacker.enemyType == WaveInfo.Type.MBoss) {
                 return m_GetPointTypeMBoss;

@@ -1,0 +1,251 @@
+// Stand-in for the scene and prefab data the engine would deserialize: fills the serialized fields a scene would have set,
+// and copies serialized fields (with references into the copied tree remapped) for Instantiate.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Globalization;
+using System.Runtime.CompilerServices;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+	internal static class SceneData
+	{
+		// Levels at or past FillLimit create no more objects; DataOnly fills strings, lists and plain classes only.
+		internal const int FillLimit = 3, DataOnly = 100, ClassLimit = 7;
+		[ThreadStatic] internal static int ambientLevel;
+		static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
+
+		static FieldInfo[] SerializedFields(Type type)
+		{
+			lock (fieldCache)
+			{
+				if (fieldCache.TryGetValue(type, out FieldInfo[] found)) return found;
+				var list = new List<FieldInfo>();
+				for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(ScriptableObject) && t != typeof(Object) && t != typeof(object); t = t.BaseType)
+				{
+					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					{
+						if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true))) continue;
+						if (IsSerializable(f.FieldType)) list.Add(f);
+					}
+				}
+				return fieldCache[type] = list.ToArray();
+			}
+		}
+
+		static bool IsSerializable(Type t)
+		{
+			if (t.IsArray) return t.GetArrayRank() == 1 && !t.GetElementType().IsArray && IsSerializable(t.GetElementType());
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return IsSerializable(t.GetGenericArguments()[0]);
+			return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || IsPlainClass(t);
+		}
+
+		static bool IsPlainClass(Type t)
+		{
+			return t.IsSerializable && !t.IsPrimitive && !t.IsEnum && !t.IsGenericType && !t.IsAbstract && !t.IsPointer
+				&& !typeof(Delegate).IsAssignableFrom(t) && !typeof(Object).IsAssignableFrom(t)
+				&& t != typeof(string) && !(t.Namespace ?? "").StartsWith("System");
+		}
+
+		static object New(Type t)
+		{
+			try { return Activator.CreateInstance(t, true); }
+			catch (MissingMethodException) { return RuntimeHelpers.GetUninitializedObject(t); }
+		}
+
+		// ---- fill ----
+
+		internal static void Fill(object target, GameObject owner, int level)
+		{
+			foreach (FieldInfo f in SerializedFields(target.GetType()))
+			{
+				Type t = f.FieldType;
+				object v = f.GetValue(target);
+				if (t.IsValueType)
+				{
+					if (IsPlainClass(t) && level % DataOnly < ClassLimit)
+					{
+						Fill(v, owner, level + 1);
+						f.SetValue(target, v);
+					}
+					continue;
+				}
+				if (v != null) continue;
+				v = Make(t, f.Name, owner, level);
+				if (v != null) f.SetValue(target, v);
+			}
+		}
+
+		static object Make(Type t, string name, GameObject owner, int level)
+		{
+			if (t == typeof(string)) return "";
+			if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
+			if (t.IsGenericType) return Activator.CreateInstance(t);
+			if (IsPlainClass(t))
+			{
+				if (level % DataOnly >= ClassLimit) return null;
+				object o = New(t);
+				Fill(o, owner, level + 1);
+				return o;
+			}
+			if (level >= FillLimit || t.IsAbstract) return null;
+			bool detached = owner == null || name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 || name.IndexOf("template", StringComparison.OrdinalIgnoreCase) >= 0;
+			if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
+			{
+				var go = new GameObject(name, detached || owner.isAsset);
+				if (!detached)
+				{
+					go.layer = owner.layer;
+					go.transform.SetParent(owner.transform, false);
+				}
+				if (t == typeof(GameObject)) return go;
+				if (t == typeof(Transform)) return go.transform;
+				int saved = ambientLevel;
+				ambientLevel = level + 1;
+				try { return go.AddComponent(t); }
+				finally { ambientLevel = saved; }
+			}
+			return Placeholder(t, name, level + 1);
+		}
+
+		// A blank asset of type t (texture, material, clip, font, data object...), named after the field or file.
+		internal static Object Placeholder(Type t, string name, int level)
+		{
+			if (t.IsAbstract || typeof(Component).IsAssignableFrom(t) || t == typeof(GameObject)) return null;
+			Object asset;
+			try { asset = (Object)Activator.CreateInstance(t, true); }
+			catch (Exception) { return null; }
+			if (asset is ScriptableObject) Fill(asset, null, level);
+			asset.name = name;
+			return asset;
+		}
+
+		// ---- data objects from JSON: serialized fields by name ----
+
+		internal static void FromJson(object target, JsonElement json)
+		{
+			if (json.ValueKind != JsonValueKind.Object) return;
+			foreach (FieldInfo f in SerializedFields(target.GetType()))
+				if (json.TryGetProperty(f.Name, out JsonElement v)) f.SetValue(target, ReadJson(f.FieldType, v, f.GetValue(target)));
+		}
+
+		static object ReadJson(Type t, JsonElement v, object existing)
+		{
+			if (v.ValueKind == JsonValueKind.Null) return t.IsValueType ? existing : null;
+			if (t == typeof(string)) return v.ValueKind == JsonValueKind.String ? v.GetString() : v.GetRawText();
+			if (t == typeof(bool)) return v.ValueKind == JsonValueKind.True || (v.ValueKind == JsonValueKind.Number && v.GetDouble() != 0);
+			if (t.IsEnum) return v.ValueKind == JsonValueKind.String ? Enum.Parse(t, v.GetString(), true) : Enum.ToObject(t, v.GetInt64());
+			if (t.IsPrimitive) return Convert.ChangeType(v.ValueKind == JsonValueKind.String ? v.GetString() : v.GetRawText(), t, CultureInfo.InvariantCulture);
+			if (t.IsArray || (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)))
+			{
+				if (v.ValueKind != JsonValueKind.Array) return existing;
+				Type elem = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
+				var items = new List<object>();
+				foreach (JsonElement item in v.EnumerateArray()) items.Add(ReadJson(elem, item, null));
+				if (t.IsArray)
+				{
+					Array a = Array.CreateInstance(elem, items.Count);
+					for (int i = 0; i < items.Count; i++) a.SetValue(items[i], i);
+					return a;
+				}
+				var list = (IList)Activator.CreateInstance(t);
+				foreach (object item in items) list.Add(item);
+				return list;
+			}
+			if (!IsPlainClass(t)) return existing;
+			object o = existing ?? New(t);
+			FromJson(o, v);
+			return o;
+		}
+
+		// ---- Instantiate ----
+
+		internal static Object Instantiate(Object original)
+		{
+			if (Object.IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
+			GameObject source = original as GameObject ?? (original as Component)?.gameObject;
+			if (source == null) return original.CloneAsset();
+			var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
+			var clone = new GameObject(source.name + "(Clone)", false);
+			clone.activeFlag = false;
+			CopyTree(source, clone, map);
+			foreach (KeyValuePair<object, object> pair in map)
+			{
+				if (pair.Key is MonoBehaviour from) CopyFields(from, pair.Value, map, 0);
+				else if (pair.Key is Component c && !(c is Transform)) CopyEngineFields(c, pair.Value, map);
+				if (pair.Key is Behaviour b) ((Behaviour)pair.Value).enabledFlag = b.enabledFlag;
+			}
+			Transform st = source.transform, ct = clone.transform;
+			ct.localPosition = st.position;
+			ct.localRotation = st.rotation;
+			ct.localScale = st.localScale;
+			clone.SetActive(source.activeFlag);
+			return (Object)map[original];
+		}
+
+		static void CopyTree(GameObject from, GameObject to, Dictionary<object, object> map)
+		{
+			to.layer = from.layer;
+			to.tag = from.tag;
+			to.isStatic = from.isStatic;
+			map[from] = to;
+			map[from.transform] = to.transform;
+			foreach (Component c in from.components)
+				if (!(c is Transform) && !c.destroyed) map[c] = to.AddComponent(c.GetType(), false);
+			foreach (Transform child in from.transform.children)
+			{
+				if (child.go.destroyed) continue;
+				var copy = new GameObject(child.go.name, false);
+				copy.activeFlag = child.go.activeFlag;
+				copy.transform.SetParent(to.transform, false);
+				copy.transform.localPosition = child.localPosition;
+				copy.transform.localRotation = child.localRotation;
+				copy.transform.localScale = child.localScale;
+				CopyTree(child.go, copy, map);
+			}
+		}
+
+		// Engine components keep their state in private fields; all of them are copied, as the engine copies its native state.
+		static void CopyEngineFields(Component from, object to, Dictionary<object, object> map)
+		{
+			for (Type t = from.GetType(); t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
+			{
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					object v = f.GetValue(from);
+					if (!f.IsInitOnly) f.SetValue(to, v is Object o && map.TryGetValue(o, out object mapped) ? mapped : v);
+				}
+			}
+		}
+
+		static void CopyFields(object from, object to, Dictionary<object, object> map, int level)
+		{
+			foreach (FieldInfo f in SerializedFields(from.GetType())) f.SetValue(to, Copy(f.GetValue(from), map, level));
+		}
+
+		static object Copy(object v, Dictionary<object, object> map, int level)
+		{
+			if (v == null || v is string || v.GetType().IsPrimitive || v.GetType().IsEnum) return v;
+			if (v is Object o) return map.TryGetValue(o, out object mapped) ? mapped : o;
+			if (v is Array a)
+			{
+				Array na = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
+				for (int i = 0; i < a.Length; i++) na.SetValue(Copy(a.GetValue(i), map, level), i);
+				return na;
+			}
+			Type t = v.GetType();
+			if (v is IList list && t.IsGenericType)
+			{
+				var nl = (IList)Activator.CreateInstance(t);
+				foreach (object item in list) nl.Add(Copy(item, map, level));
+				return nl;
+			}
+			if (!IsPlainClass(t) || level >= ClassLimit) return v;
+			object n = New(t);
+			CopyFields(v, n, map, level + 1);
+			return n;
+		}
+	}
+}
