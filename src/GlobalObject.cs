@@ -528,7 +528,7 @@ public partial class GlobalObject : MonoBehaviour
 	{
 		shopData = ShopData.Load();
 
-		LoadIdLists();
+		yield return StartCoroutine(LoadIdListsCoroutine());
 		NextLoadGameDataPhase();
 		yield return StartCoroutine(LoadStringListsCoroutine());
 		NextLoadGameDataPhase();

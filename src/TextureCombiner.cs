@@ -21,6 +21,41 @@ public class TextureCombiner : MonoBehaviour
 	private Dictionary<int, Material> m_MaterialDic = new Dictionary<int, Material>();
 	private Dictionary<int, Vector2> m_UVDic = new Dictionary<int, Vector2>();
 
+	/// <summary>アトラス1枚の幅と高さ (ピクセル)</summary>
+	private const int ATLAS_SIZE = 1024;
+	private Material m_Material;
+	private int m_Count;
+
+	/// <summary>
+	/// アイコン画像をアトラスの次のセルに詰める。セルの幅は最初の画像の幅で、アトラスが一杯なら新しいアトラスを作る
+	/// </summary>
+	public void Add(int id, Texture2D texture)
+	{
+		if (unitWidth <= 0)
+		{
+			unitWidth = texture.width;
+			atlasInvWidth = atlasInvHeight = 1f / ATLAS_SIZE;
+		}
+		int perRow = ATLAS_SIZE / unitWidth;
+		if (m_Material == null || m_Count >= perRow * perRow)
+		{
+			m_Material = new Material(Shader.Find("Unlit/Transparent Colored"));
+			m_Material.mainTexture = new Texture2D(ATLAS_SIZE, ATLAS_SIZE);
+			m_Count = 0;
+		}
+		Texture2D atlas = (Texture2D)m_Material.mainTexture;
+		int x = (m_Count % perRow) * unitWidth;
+		int y = (m_Count / perRow) * unitWidth;
+		for (int i = 0; i < unitWidth * unitWidth; i++)
+		{
+			atlas.SetPixel(x + i % unitWidth, y + i / unitWidth, texture.GetPixelBilinear((i % unitWidth + 0.5f) / unitWidth, (i / unitWidth + 0.5f) / unitWidth));
+		}
+		atlas.Apply();
+		m_MaterialDic[id] = m_Material;
+		m_UVDic[id] = new Vector2(x * atlasInvWidth, y * atlasInvHeight);
+		m_Count++;
+	}
+
 	public Material GetMaterial(int id)
 	{
 		Material material;

@@ -24,13 +24,11 @@ public class UIButtonMessage : MonoBehaviour
 	public dynamic seName = DefaultSeName();
 
 	static object sDefaultSeName;
-	static bool sLookedUp;
 
 	static object DefaultSeName()
 	{
-		if (!sLookedUp)
+		if (sDefaultSeName == null)
 		{
-			sLookedUp = true;
 			foreach (System.Reflection.Assembly a in AppDomain.CurrentDomain.GetAssemblies())
 			{
 				Type t = a.GetType("SeName", false);

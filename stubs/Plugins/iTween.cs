@@ -566,7 +566,7 @@ public class iTween : MonoBehaviour
 			case Kind.Move:
 				if (path != null)
 				{
-					WritePart(Interpolate(path, Mathf.Clamp01(ease(0f, 1f, percentage))));
+					WritePart(Interpolate(path, Mathf.Clamp01(EaseAt(0f, 1f, percentage))));
 				}
 				else
 				{
@@ -596,7 +596,21 @@ public class iTween : MonoBehaviour
 
 	Vector3 EaseVector(float percentage)
 	{
-		return new Vector3(ease(from[0], to[0], percentage), ease(from[1], to[1], percentage), ease(from[2], to[2], percentage));
+		return new Vector3(EaseAt(from[0], to[0], percentage), EaseAt(from[1], to[1], percentage), EaseAt(from[2], to[2], percentage));
+	}
+
+	/// <summary>The eased value, landing exactly on the ends (some curves, such as easeOutExpo, only come near them).</summary>
+	float EaseAt(float start, float end, float percentage)
+	{
+		if (percentage >= 1f)
+		{
+			return end;
+		}
+		if (percentage <= 0f)
+		{
+			return start;
+		}
+		return ease(start, end, percentage);
 	}
 
 	void ApplyValue(float percentage)
@@ -609,7 +623,7 @@ public class iTween : MonoBehaviour
 		float[] current = new float[count];
 		for (int i = 0; i < count; i++)
 		{
-			current[i] = ease(from[i], to[i], percentage);
+			current[i] = EaseAt(from[i], to[i], percentage);
 		}
 		// The current value goes to onupdate as its parameter.
 		args["onupdateparams"] = FromComponents(valueType, current);

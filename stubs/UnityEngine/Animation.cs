@@ -7,7 +7,6 @@ namespace UnityEngine
 		AnimationClip m_Playing;
 
 		public AnimationClip clip { get; set; }
-		public bool playAutomatically { get; set; } = true;
 
 		public bool isPlaying => m_Playing != null && Time.time - m_StartTime < m_Playing.length;
 

@@ -6,6 +6,5 @@ namespace UnityEngine
 		public AnimationClip() { }
 
 		public float length { get; set; }
-		public float frameRate { get; set; } = 60f;
 	}
 }

@@ -1,9 +1,8 @@
-// Stand-in for UnityEngine's AudioListener: the scene's ears, with the global volume and pause settings (no sound is made).
+// Stand-in for UnityEngine's AudioListener: the scene's ears, with the global volume (no sound is made).
 namespace UnityEngine
 {
 	public sealed class AudioListener : Behaviour
 	{
 		public static float volume { get; set; } = 1f;
-		public static bool pause { get; set; }
 	}
 }

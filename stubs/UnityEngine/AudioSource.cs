@@ -10,25 +10,23 @@ namespace UnityEngine
 
 		public AudioClip clip { get; set; }
 		public bool loop { get; set; }
-		public bool mute { get; set; }
-		public bool playOnAwake { get; set; } = true;
 		public float volume { get; set; } = 1f;
 		public float pitch { get; set; } = 1f;
-		public int priority { get; set; } = 128;
 
 		float Length => clip == null || pitch == 0f ? 0f : clip.length / Mathf.Abs(pitch);
+		float Elapsed => m_Paused ? m_PausedAt : Time.time - m_StartTime;
 
-		public bool isPlaying => m_Playing && !m_Paused && (loop ? Length > 0f : Time.time - m_StartTime < Length);
+		public bool isPlaying => m_Playing && !m_Paused && (loop ? Length > 0f : Elapsed < Length);
 
 		public float time
 		{
 			get
 			{
 				if (!m_Playing || clip == null) return 0f;
-				float t = (m_Paused ? m_PausedAt : Time.time - m_StartTime) * Mathf.Abs(pitch);
+				float t = Elapsed * Mathf.Abs(pitch);
 				return loop && clip.length > 0f ? Mathf.Repeat(t, clip.length) : Mathf.Min(t, clip.length);
 			}
-			set { m_StartTime = Time.time - (pitch != 0f ? value / Mathf.Abs(pitch) : 0f); m_PausedAt = Time.time - m_StartTime; }
+			set { m_PausedAt = pitch != 0f ? value / Mathf.Abs(pitch) : 0f; m_StartTime = Time.time - m_PausedAt; }
 		}
 
 		public void Play()
@@ -38,17 +36,11 @@ namespace UnityEngine
 			m_StartTime = Time.time;
 		}
 
-		public void Play(ulong delay) => Play();
 		public void Stop() { m_Playing = false; m_Paused = false; }
 
 		public void Pause()
 		{
 			if (m_Playing && !m_Paused) { m_PausedAt = Time.time - m_StartTime; m_Paused = true; }
-		}
-
-		public void UnPause()
-		{
-			if (m_Paused) { m_StartTime = Time.time - m_PausedAt; m_Paused = false; }
 		}
 
 		public void PlayOneShot(AudioClip clip) { }

@@ -12,7 +12,7 @@ namespace UnityEngine
 			set { m_Mesh = value; m_Instanced = false; }
 		}
 
-		// As in Unity, reading mesh gives this filter its own copy (or a new empty mesh).
+		// As in Unity, reading mesh gives this filter its own copy of the shared mesh (or a new empty one).
 		public Mesh mesh
 		{
 			get
@@ -24,13 +24,9 @@ namespace UnityEngine
 					{
 						copy.name = m_Mesh.name + " Instance";
 						copy.vertices = m_Mesh.vertices;
-						copy.normals = m_Mesh.normals;
 						copy.uv = m_Mesh.uv;
-						copy.uv2 = m_Mesh.uv2;
 						copy.colors32 = m_Mesh.colors32;
-						copy.subMeshCount = m_Mesh.subMeshCount;
 						for (int i = 0; i < m_Mesh.subMeshCount; i++) copy.SetIndices(m_Mesh.GetIndices(i), m_Mesh.GetTopology(i), i);
-						copy.bounds = m_Mesh.bounds;
 					}
 					m_Mesh = copy;
 					m_Instanced = true;

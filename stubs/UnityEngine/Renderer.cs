@@ -9,11 +9,8 @@ namespace UnityEngine
 		bool m_Instanced;
 
 		public bool enabled { get; set; } = true;
-		public bool isVisible => enabled && gameObject != null && gameObject.activeInHierarchy;
 		public bool receiveShadows { get; set; } = true;
 		public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
-		public int sortingOrder { get; set; }
-		public Bounds bounds => new Bounds(transform != null ? transform.position : Vector3.zero, Vector3.zero);
 
 		public Material sharedMaterial
 		{
@@ -35,9 +32,6 @@ namespace UnityEngine
 			}
 			set { m_Shared = value; m_Instanced = true; }
 		}
-
-		public Material[] sharedMaterials { get { return m_Shared == null ? new Material[0] : new[] { m_Shared }; } set { sharedMaterial = value != null && value.Length > 0 ? value[0] : null; } }
-		public Material[] materials { get { return new[] { material }; } set { material = value != null && value.Length > 0 ? value[0] : null; } }
 	}
 
 	public class MeshRenderer : Renderer

@@ -10,8 +10,5 @@ namespace UnityEngine
 		public virtual int height { get { return m_Height; } set { m_Height = value; } }
 		public TextureWrapMode wrapMode { get; set; }
 		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-		public int anisoLevel { get; set; } = 1;
-		public float mipMapBias { get; set; }
-		public Vector2 texelSize => new Vector2(1f / width, 1f / height);
 	}
 }
