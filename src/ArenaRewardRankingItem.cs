@@ -129,6 +129,29 @@ public class ArenaRewardRankingItem : MonoBehaviour
 		Index = index;
 	}
 
+	// 順位範囲、自分の順位の強調、報酬アイコン(ユニット、ジュエル、ジェニー、友情ポイント、ジェムの順)を設定する
+	public void Set(int yourRank, List<ArenaRankingReward> rankingRewards, int index)
+	{
+		ArenaRankingReward arenaReward = rankingRewards[index];
+		bool isEnd = (index == rankingRewards.Count - 1);
+		SetIndex(index);
+		SetRank(arenaReward, isEnd);
+		SetYourRank(arenaReward, yourRank, isEnd);
+
+		ResetRewards();
+		int iconIndex = 0;
+		foreach (ArenaRewardUnit unit in arenaReward.units)
+		{
+			if (iconIndex < m_RewardIconList.Count) this[iconIndex++].SetCardIcon(unit);
+		}
+		if (arenaReward.jewel > 0 && iconIndex < m_RewardIconList.Count) this[iconIndex++].SetJewelIcon(arenaReward.jewel);
+		if (arenaReward.ring > 0 && iconIndex < m_RewardIconList.Count) this[iconIndex++].SetJennyIcon(arenaReward.ring);
+		if (arenaReward.fp > 0 && iconIndex < m_RewardIconList.Count) this[iconIndex++].SetFpIcon(arenaReward.fp);
+		if (arenaReward.gemNormal > 0 && iconIndex < m_RewardIconList.Count) this[iconIndex++].SetNormalGemIcon(arenaReward.gemNormal);
+		if (arenaReward.gemRare > 0 && iconIndex < m_RewardIconList.Count) this[iconIndex++].SetRareGemIcon(arenaReward.gemRare);
+		if (arenaReward.gemSpecial > 0 && iconIndex < m_RewardIconList.Count) this[iconIndex++].SetSpecialGemIcon(arenaReward.gemSpecial);
+	}
+
 	private bool IsChange(int index)
 	{
 		return Index != index;

@@ -581,6 +581,12 @@ public class Attacker : Chara, AIPattern.IAIPatternChara
         }
     }
 
+    // 検査対象キャラ一覧（_SearchType で抽出）
+    public List<AIPattern.IAIPatternChara> GetTargetCharaList
+    {
+        get { return Manager.inctance.GetAIPatternTargetCharaList(this, _SearchType); }
+    }
+
     // **経路探索
     private int currentNavigationIndex
     {

@@ -40,7 +40,7 @@ public class BossCutIn : MonoBehaviour {
 		if (Manager.inctance != null) {
 			Manager o = Manager.inctance;
 			// If Manager.inctance is null, word stays null and Update will throw.
-			word = o.cutInWordPrefab.Instantiate (transform);
+			word = o.cutInWordPrefab.Instantiate<UILabel>(transform);
 
 		}
 	}

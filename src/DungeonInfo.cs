@@ -214,6 +214,14 @@ public class DungeonLimitedList
 
         return data;
     }
+
+    /// <summary>
+    /// 編成制限があるか
+    /// </summary>
+    public bool IsLimited()
+    {
+        return dataList.Count > 0;
+    }
 }
 
 

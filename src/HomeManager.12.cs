@@ -618,7 +618,7 @@ public partial class HomeManager : CYSAREX.Singleton<HomeManager>
         {
             // Each gem button is placed 110 units below the previous one, starting at -10. Its
             // tween is delayed 0.1 s per index so the buttons appear one after another.
-            GemButton gemButton = hm.buyGemButtonPrefab.Instantiate(hm.shopScroll, new Vector3(0f, -10 - (110 * i), 0f));
+            GemButton gemButton = hm.buyGemButtonPrefab.Instantiate<GemButton>(hm.shopScroll, new Vector3(0f, -10 - (110 * i), 0f));
             gemButton.target = hm.gameObject;
             gemButton.tween.delay = i * 0.1f;
             gemButton.gemInfo = gemInfo;

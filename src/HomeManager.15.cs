@@ -143,7 +143,7 @@ public partial class HomeManager : Singleton<HomeManager>
 
 		ContentInfo CreateEtcButton(int i, string text, ContentType type)
 		{
-			var etcButton =  hm.etcButtonPrefab.Instantiate(hm.etcScroll, Vector3Extensions.FlipY(new Vector3(320f, 60 + MENU_BUTTON_SPACE * i, 0f)));
+			var etcButton =  hm.etcButtonPrefab.Instantiate<EtcButton>(hm.etcScroll, Vector3Extensions.FlipY(new Vector3(320f, 60 + MENU_BUTTON_SPACE * i, 0f)));
 			etcButton.target      = ((Component)hm).gameObject;
 			// Odd and even rows tween in differently, alternating between bounce and slide-in.
 			etcButton.tween.type  = (i % 2 != 0) ? Tween.Type.Left : Tween.Type.Right;
@@ -455,7 +455,7 @@ public partial class HomeManager : Singleton<HomeManager>
 
 		NewsButton CreateNewsButton(int i, string text, bool isEnable)
 		{
-			var button =  hm.newsButtonPrefab.Instantiate(hm.newsScrollPanel.objectRoot, Vector3Extensions.FlipY(new Vector3(320f, 60 + MENU_BUTTON_SPACE * i, 0f)));
+			var button =  hm.newsButtonPrefab.Instantiate<NewsButton>(hm.newsScrollPanel.objectRoot, Vector3Extensions.FlipY(new Vector3(320f, 60 + MENU_BUTTON_SPACE * i, 0f)));
 			button.target    = ((Component)hm).gameObject;
 			button.text      = text;
 
@@ -556,7 +556,7 @@ public partial class HomeManager : Singleton<HomeManager>
 		
 		HelpButton CreateHelpButton(int i, string text)
 		{
-			var button		        =	hm.helpButtonPrefab.Instantiate(hm.helpScroll, 
+			var button		        =	hm.helpButtonPrefab.Instantiate<HelpButton>(hm.helpScroll, 
 																			Vector3Extensions.FlipY(new Vector3(320f, 60 + MENU_BUTTON_SPACE * i, 0f)));
 			button.tween.isAutoColors	=	true;
 			button.target		=	((Component)hm).gameObject;

@@ -519,7 +519,7 @@ public partial class Manager : MonoBehaviour
 	/// </summary>
 	private IEnumerator CreateArenaDefender(int deckIndex, MemberInfo memberInfo, Action<Defender> callback)
 	{
-		Defender defender = this.defenderPrefab.Instantiate(this.charaRoot);
+		Defender defender = this.defenderPrefab.Instantiate<Defender>(this.charaRoot);
 		defender.deckIndex = deckIndex;
 		defender.isOnMap = true;
 		// Exit points are spread 100 pixels apart around x = 320; slot 0 is at 70 and slot 5 at
@@ -569,12 +569,12 @@ public partial class Manager : MonoBehaviour
 		// AI type and attribute assume type and attr count from 1 while the enums count from 0.
 		defender.aiType = (Defender.AIType)(defender.type - 1);
 		defender.aiAttr = (Defender.AIAttr)(defender.attr - 1);
-		defender.charaShadow = this.charaShadowPrefab.Instantiate(this.shadowRoot);
+		defender.charaShadow = this.charaShadowPrefab.Instantiate<CharaShadow>(this.shadowRoot);
 		// Ten markers are made per fighter, but only the first one is shown at the start.
 		int i = 0;
 		while (i < 10)
 		{
-			Marker marker = this.markerPrefab.Instantiate(this.markerRoot);
+			Marker marker = this.markerPrefab.Instantiate<Marker>(this.markerRoot);
 			if (i != 0)
 			{
 				marker.markerSprite.enabled = false;
@@ -583,7 +583,7 @@ public partial class Manager : MonoBehaviour
 			defender.markers.Add(marker);
 			i++;
 		}
-		defender.hpBar = this.hpBarPrefab.Instantiate(this.hpBarRoot);
+		defender.hpBar = this.hpBarPrefab.Instantiate<HpBar>(this.hpBarRoot);
 		defender.deckIcon = this.CreateArenaDefenderDeckIcon(deckIndex);
 		defender.deckIcon.defender = defender;
 		defender.deckIcon.SetCharaType(memberInfo.IsDoubleCharacterSub(), defender.charaType);
@@ -593,7 +593,7 @@ public partial class Manager : MonoBehaviour
 		// The icon goes into both lists; deckIconOrders is kept in the same order as deckIcons
 		// from the start.
 		this.deckIconOrders.Add(defender.deckIcon);
-		defender.markIcon = this.markIconPrefab.Instantiate(this.markRoot);
+		defender.markIcon = this.markIconPrefab.Instantiate<MarkIcon>(this.markRoot);
 		// Mark icon types for defenders start at 6, with one per character type.
 		defender.markIcon.type = (MarkIcon.Type)(6 + (defender.type - 1));
 		defender.auraEffect = this.CreateCharaAnimEffect(defender.mapPosition, 5031, new Color(0f, 0f, 0f, 0f), 15f);
@@ -604,7 +604,7 @@ public partial class Manager : MonoBehaviour
 			defender.auraEffect.SetRandomFrame();
 			defender.auraEffect.isAutoRemove = false;
 		}
-		defender.skillEffectRestTime = this.skillEffectRestTimePrefab.Instantiate(this.markRoot);
+		defender.skillEffectRestTime = this.skillEffectRestTimePrefab.Instantiate<SkillEffectRestTime>(this.markRoot);
 		defender.skillExecCount = 0;
 		int spHeal = 0;
 		// An SP heal granted on map clear is given once here at creation, after the starting skill
@@ -623,7 +623,7 @@ public partial class Manager : MonoBehaviour
 	/// </summary>
 	private IEnumerator CreateArenaOpponent(int deckIndex, MemberInfo memberInfo, Action<Defender> callback)
 	{
-		Defender opponent = this.defenderPrefab.Instantiate(this.charaRoot);
+		Defender opponent = this.defenderPrefab.Instantiate<Defender>(this.charaRoot);
 		opponent.deckIndex = deckIndex;
 		opponent.isOnMap = true;
 		opponent.exitPosition = new Vector2(320f + ((float)deckIndex - 2.5f) * 100f, 850f);
@@ -660,11 +660,11 @@ public partial class Manager : MonoBehaviour
 		opponent.defenderType = Chara.DefenderType.ArenaOpponent;
 		opponent.aiType = (Defender.AIType)(opponent.type - 1);
 		opponent.aiAttr = (Defender.AIAttr)(opponent.attr - 1);
-		opponent.charaShadow = this.charaShadowPrefab.Instantiate(this.shadowRoot);
+		opponent.charaShadow = this.charaShadowPrefab.Instantiate<CharaShadow>(this.shadowRoot);
 		int i = 0;
 		while (i < 10)
 		{
-			Marker marker = this.markerPrefab.Instantiate(this.markerRoot);
+			Marker marker = this.markerPrefab.Instantiate<Marker>(this.markerRoot);
 			if (i != 0)
 			{
 				marker.markerSprite.enabled = false;
@@ -673,7 +673,7 @@ public partial class Manager : MonoBehaviour
 			opponent.markers.Add(marker);
 			i++;
 		}
-		opponent.arenaStatus = this.ao.arenaStatusPrefab.Instantiate(this.hpBarRoot);
+		opponent.arenaStatus = this.ao.arenaStatusPrefab.Instantiate<ArenaStatus>(this.hpBarRoot);
 		// The status label is fixed to red "ENEMY" text for every opponent.
 		opponent.arenaStatus.attackPriorityLabel.text = "ENEMY";
 		opponent.arenaStatus.attackPriorityLabel.color = Color.red;
@@ -692,7 +692,7 @@ public partial class Manager : MonoBehaviour
 			opponent.auraEffect.SetRandomFrame();
 			opponent.auraEffect.isAutoRemove = false;
 		}
-		opponent.skillEffectRestTime = this.skillEffectRestTimePrefab.Instantiate(this.markRoot);
+		opponent.skillEffectRestTime = this.skillEffectRestTimePrefab.Instantiate<SkillEffectRestTime>(this.markRoot);
 		opponent.skillExecCount = 0;
 		int spHeal = 0;
 		if (LimitedAuraExecute.CommandSpHealAtClearMap(opponent.limitedAuraAssists, out spHeal))
@@ -852,9 +852,9 @@ public partial class Manager : MonoBehaviour
 			cutInCoop.isOn = false;
 		}
 		this.selectConfirmDialog.gameObject.SetActive(true);
-		this.defenderCursor = this.defenderPrefab.Instantiate(this.overMapRoot);
+		this.defenderCursor = this.defenderPrefab.Instantiate<Defender>(this.overMapRoot);
 		this.defenderCursor.dir = Dir16.Down;
-		this.allocateMarker = this.markerPrefab.Instantiate(this.markerRoot);
+		this.allocateMarker = this.markerPrefab.Instantiate<Marker>(this.markerRoot);
 		this.allocateMarker.SetAimLine(0f, 0);
 		this.allocateMarker.markerColor = new Color(0f, 0f, 0f, 0f);
 		this.getItemDialog.gameObject.SetActive(true);
@@ -862,7 +862,7 @@ public partial class Manager : MonoBehaviour
 		{
 			// Ten reward eggs are laid out in two rows of five, 90 pixels apart and 120 pixels
 			// between rows; egg 7 sits at (0, -120).
-			DropEgg dropEgg = this.dropEggPrefab.Instantiate(this.getItemEggRoot, new Vector3(((float)(i % 5) - 2f) * 90f, (float)(-(float)(i / 5) * 120)), new Vector3(1.5f, 1.5f, 1f));
+			DropEgg dropEgg = this.dropEggPrefab.Instantiate<DropEgg>(this.getItemEggRoot, new Vector3(((float)(i % 5) - 2f) * 90f, (float)(-(float)(i / 5) * 120)), new Vector3(1.5f, 1.5f, 1f));
 			dropEgg.sprite.enabled = false;
 			this.dialogDropEggs.Add(dropEgg);
 		}
@@ -894,7 +894,7 @@ public partial class Manager : MonoBehaviour
 
 	private DeckIcon CreateArenaDefenderDeckIcon(int i)
 	{
-		DeckIcon deckIcon = this.ao.deckIconLeftPrefab.Instantiate(this.ao.deckRoot, Vector3.zero, new Vector3(0.85f, 0.85f, 1f));
+		DeckIcon deckIcon = this.ao.deckIconLeftPrefab.Instantiate<DeckIcon>(this.ao.deckRoot, Vector3.zero, new Vector3(0.85f, 0.85f, 1f));
 		deckIcon.slotIndex = i;
 		// Sets position and targetPosition to the same point, so the icon starts still instead of
 		// sliding in.

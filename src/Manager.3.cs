@@ -6,7 +6,7 @@ public partial class Manager : MonoBehaviour
 {
     private DeckIcon CreateArenaOpponentDeckIcon(int i)
     {
-        DeckIcon result = this.ao.deckIconRightPrefab.Instantiate(this.ao.deckRoot, Vector3.zero, new Vector3(0.85f, 0.85f, 1f));
+        DeckIcon result = this.ao.deckIconRightPrefab.Instantiate<DeckIcon>(this.ao.deckRoot, Vector3.zero, new Vector3(0.85f, 0.85f, 1f));
         result.slotIndex = i;
         // The deck icon starts already at its target slot position, with Y flipped from map to
         // screen space.

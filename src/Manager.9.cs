@@ -295,7 +295,7 @@ public partial class Manager : MonoBehaviour
 
     IEnumerator CreateDefender(int deckIndex, MemberInfo memberInfo, System.Action<Defender> callback, int forceSlotIndex = -1)
     {
-        Defender defender = GameObjectExtension.Instantiate(defenderPrefab, charaRoot);
+        Defender defender = GameObjectExtension.Instantiate<Defender>(defenderPrefab, charaRoot);
         defender.deckIndex = deckIndex;
         // Deck indices 0 to 2 start on the map and 3 and above wait in reserve; a forced slot
         // index always starts off the map.
@@ -319,10 +319,10 @@ public partial class Manager : MonoBehaviour
 
         InitDefenderParam(defender, memberInfo);
 
-        defender.charaShadow = GameObjectExtension.Instantiate(charaShadowPrefab, shadowRoot);
+        defender.charaShadow = GameObjectExtension.Instantiate<CharaShadow>(charaShadowPrefab, shadowRoot);
         for (int i = 0; i < Marker.Max; ++i)
         {
-            Marker marker = GameObjectExtension.Instantiate(markerPrefab, markerRoot);
+            Marker marker = GameObjectExtension.Instantiate<Marker>(markerPrefab, markerRoot);
             // Only the first marker is visible at creation; the others start hidden.
             if (i != 0)
             {
@@ -336,16 +336,16 @@ public partial class Manager : MonoBehaviour
         defender.attackBar.hpBarTexture.transform.localPosition += Chara.AttackBarPosition;
         defender.attackBar.hpBarTexture.color = Chara.AttackBarColor;
 
-        defender.autoMarker = GameObjectExtension.Instantiate(autoMarkerPrefab, markRoot);
+        defender.autoMarker = GameObjectExtension.Instantiate<AutoMarker>(autoMarkerPrefab, markRoot);
         defender.deckIcon = CreateDeckIcon(deckIndex, forceSlotIndex);
         InitDefenderDeckIcon(defender);
         deckIcons.Add(defender.deckIcon);
         deckIconOrders.Add(defender.deckIcon);
-        defender.markIcon = GameObjectExtension.Instantiate(markIconPrefab, markRoot);
+        defender.markIcon = GameObjectExtension.Instantiate<MarkIcon>(markIconPrefab, markRoot);
         // This assumes the MarkIcon types from Type1 onward follow the defender type order, with type
         // 1 mapping to Type1.
         defender.markIcon.type = (MarkIcon.Type)((int)MarkIcon.Type.Type1 + (defender.type - 1));
-        defender.actionStatIcon = GameObjectExtension.Instantiate(markIconPrefab, markRoot);
+        defender.actionStatIcon = GameObjectExtension.Instantiate<MarkIcon>(markIconPrefab, markRoot);
         defender.actionStatIcon.type = MarkIcon.Type.Assault;
         defender.actionStatIcon.sprite.transform.localPosition += Chara.ActionStatIconPosition;
         defender.auraEffect = CreateCharaAnimEffect((Vector3)defender.mapPosition, 5031, new Color(0, 0, 0, 0), 15.0f);
@@ -358,7 +358,7 @@ public partial class Manager : MonoBehaviour
             defender.auraEffect.isAutoRemove = false;
         }
 
-        defender.skillEffectRestTime = GameObjectExtension.Instantiate(skillEffectRestTimePrefab, markRoot);
+        defender.skillEffectRestTime = GameObjectExtension.Instantiate<SkillEffectRestTime>(skillEffectRestTimePrefab, markRoot);
 
         callback(defender);
         yield break;
@@ -488,7 +488,7 @@ public partial class Manager : MonoBehaviour
 
     Defender CreateVIP()
     {
-        vip = GameObjectExtension.Instantiate(defenderPrefab, charaRoot);
+        vip = GameObjectExtension.Instantiate<Defender>(defenderPrefab, charaRoot);
         vip.isVisible = false;
         vip.isOnMap = true;
         vip.isSpecialScaled = true;
@@ -503,7 +503,7 @@ public partial class Manager : MonoBehaviour
 
         for (int i = 0; i < 10; ++i)
         {
-            Marker marker = GameObjectExtension.Instantiate(markerPrefab, markerRoot);
+            Marker marker = GameObjectExtension.Instantiate<Marker>(markerPrefab, markerRoot);
             if (i != 0)
             {
                 marker.markerSprite.enabled = false;
@@ -511,17 +511,17 @@ public partial class Manager : MonoBehaviour
             vip.markers.Add(marker);
         }
 
-        vip.charaShadow = GameObjectExtension.Instantiate(charaShadowPrefab, shadowRoot);
+        vip.charaShadow = GameObjectExtension.Instantiate<CharaShadow>(charaShadowPrefab, shadowRoot);
         vip.hpBar = HpBar.Instantiate();
         vip.attackBar = HpBar.Instantiate();
         vip.attackBar.hpBarTexture.transform.localPosition += Chara.AttackBarPosition;
         vip.attackBar.hpBarTexture.color = Chara.AttackBarColor;
-        vip.markIcon = GameObjectExtension.Instantiate(markIconPrefab, markRoot);
+        vip.markIcon = GameObjectExtension.Instantiate<MarkIcon>(markIconPrefab, markRoot);
         vip.markIcon.type = MarkIcon.Type.Vip;
-        vip.actionStatIcon = GameObjectExtension.Instantiate(markIconPrefab, markRoot);
+        vip.actionStatIcon = GameObjectExtension.Instantiate<MarkIcon>(markIconPrefab, markRoot);
         vip.actionStatIcon.type = MarkIcon.Type.Assault;
         vip.actionStatIcon.sprite.transform.localPosition += Chara.ActionStatIconPosition;
-        vip.skillEffectRestTime = GameObjectExtension.Instantiate(skillEffectRestTimePrefab, markRoot);
+        vip.skillEffectRestTime = GameObjectExtension.Instantiate<SkillEffectRestTime>(skillEffectRestTimePrefab, markRoot);
 
         return vip;
     }
@@ -564,17 +564,17 @@ public partial class Manager : MonoBehaviour
 
         tutorialPanel.GetComponent<UIPanel>().enabled = true;
 
-        defenderCursor = GameObjectExtension.Instantiate(defenderPrefab, overMapRoot);
+        defenderCursor = GameObjectExtension.Instantiate<Defender>(defenderPrefab, overMapRoot);
         defenderCursor.dir = Dir16.Down;
 
-        allocateMarker = GameObjectExtension.Instantiate(markerPrefab, markerRoot);
+        allocateMarker = GameObjectExtension.Instantiate<Marker>(markerPrefab, markerRoot);
         allocateMarker.SetAimLine(0, 0);
         allocateMarker.markerColor = new Color(0, 0, 0, 0);
 
         getItemDialog.gameObject.SetActive(true);
         for (int i = 0; i < 10; ++i)
         {
-            DropEgg dropEgg = GameObjectExtension.Instantiate(
+            DropEgg dropEgg = GameObjectExtension.Instantiate<DropEgg>(
                 dropEggPrefab, getItemEggRoot,
                 new Vector3((i % 5 - 2) * 90, -(i / 5) * 120),
                 new Vector3(1.5f, 1.5f, 1));
@@ -667,7 +667,7 @@ public partial class Manager : MonoBehaviour
 
         var parent = GetDeckIconRoot(DeckIcon.GetPositionEnum(slotIndex));
 
-        DeckIcon deckIcon = GameObjectExtension.Instantiate(deckIconPrefab, parent);
+        DeckIcon deckIcon = GameObjectExtension.Instantiate<DeckIcon>(deckIconPrefab, parent);
         deckIcon.slotIndex = slotIndex;
         deckIcon.position = deckIcon.targetPosition = DeckIcon.GetPosition(deckIcon.slotIndex).FlipY();
         deckIcon.target = gameObject;
@@ -694,7 +694,7 @@ public partial class Manager : MonoBehaviour
     {
         progressMapRoot.gameObject.SetActive(true);
 
-        progressMapChara = GameObjectExtension.Instantiate(defenderPrefab, progressMapCharaRoot);
+        progressMapChara = GameObjectExtension.Instantiate<Defender>(defenderPrefab, progressMapCharaRoot);
         UpdateProgressMapChara();
         progressMapChara.dir = (Dir16)MapChip.MoveDirectionEnum.RightDown;
         progressMapChara.isMoving = true;
@@ -888,7 +888,7 @@ public partial class Manager : MonoBehaviour
             return;
         }
 
-        DropEgg dropEgg = GameObjectExtension.Instantiate(dropEggPrefab, dropRingEggRoot);
+        DropEgg dropEgg = GameObjectExtension.Instantiate<DropEgg>(dropEggPrefab, dropRingEggRoot);
         // Map coordinates are converted to screen space and then to space relative to the shared
         // drop root; z is then zeroed so the egg sits in the UI plane.
         dropEgg.transform.localPosition = MapToScreen(mapPosition).FlipY() - dropRingEggRoot.localPosition;
@@ -908,7 +908,7 @@ public partial class Manager : MonoBehaviour
 
     void AddDropRing(Vector3 mapPosition, int ring)
     {
-        DropRing dropRing = GameObjectExtension.Instantiate(dropRingPrefab, dropRingEggRoot);
+        DropRing dropRing = GameObjectExtension.Instantiate<DropRing>(dropRingPrefab, dropRingEggRoot);
         dropRing.transform.localPosition = MapToScreen(mapPosition).FlipY() - dropRingEggRoot.localPosition;
         dropRing.transform.localPosition = new Vector3(dropRing.transform.localPosition.x, dropRing.transform.localPosition.y, 0);
         dropRing.velocity = new Vector3(0, 0, 0);
@@ -932,7 +932,7 @@ public partial class Manager : MonoBehaviour
     // ジェムドロップマスを入手した場合はこのメソッドが呼ばれる
     void AddDropGem(Vector3 mapPosition, DropGem.Rarity rarity)
     {
-        DropGem dropGem = GameObjectExtension.Instantiate(dropGemPrefab, dropRingEggRoot); // 親は固定
+        DropGem dropGem = GameObjectExtension.Instantiate<DropGem>(dropGemPrefab, dropRingEggRoot); // 親は固定
         dropGem.transform.localPosition = MapToScreen(mapPosition).FlipY() - dropRingEggRoot.localPosition; // 移動はここで
         Vector3 pos = dropGem.transform.localPosition;
         // Gems are pushed slightly forward so they draw in front of eggs and coins under the same

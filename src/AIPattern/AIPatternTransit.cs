@@ -34,6 +34,14 @@ namespace AIPattern
 		public int m_SearchType;
 
 		public List<Transit> m_Next = new List<Transit>();
+
+		/// <summary>
+		/// 遷移先が一つでもあるか
+		/// </summary>
+		public bool IsNext()
+		{
+			return m_Next.Count > 0;
+		}
 		Transit this[int indexer]
 		{
 			get { return m_Next[indexer]; }

@@ -80,7 +80,7 @@ namespace Home
 			for( int n = 0; n < max; n++ )
 			{
 				Vector3 pos = new Vector3 ( 0, -20 - n * 120, 0 );
-				friendPlates[ n ] = _DataPageFriendList.friendPlatePrefab.Instantiate( hm.friendListScrollPanel.objectRoot, pos );
+				friendPlates[ n ] = _DataPageFriendList.friendPlatePrefab.Instantiate<FriendPlate>( hm.friendListScrollPanel.objectRoot, pos );
 				friendPlates[ n ].target = hm.gameObject;
 			}
 

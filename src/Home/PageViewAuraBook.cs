@@ -337,12 +337,12 @@ namespace Home
 				{
 					Vector3 pos = new Vector3(80 + (i % 5) * 120, -(70 + (i / 5) * 120), 0f);
 
-					viewAuraBooks[i] = hm.auraBookEditDeckIcon.Instantiate(hm.viewAuraBookImageScrollPanel.objectRoot, pos);
+					viewAuraBooks[i] = hm.auraBookEditDeckIcon.Instantiate<EditAuraBookIcon>(hm.viewAuraBookImageScrollPanel.objectRoot, pos);
 
-					UITexture icon = hm.auraBookEditDeckIconIcon.Instantiate(hm.viewAuraBookIconScrollPanel.objectRoot, pos, new Vector3(100, 100, 1));
+					UITexture icon = hm.auraBookEditDeckIconIcon.Instantiate<UITexture>(hm.viewAuraBookIconScrollPanel.objectRoot, pos, new Vector3(100, 100, 1));
 					viewAuraBooks[i].SetIconTexture(icon);
 
-					UISprite ground = hm.auraBookEditDeckIconGround.Instantiate(hm.viewAuraBookGroundScrollPanel.objectRoot, pos, new Vector3(100, 100, 1));
+					UISprite ground = hm.auraBookEditDeckIconGround.Instantiate<UISprite>(hm.viewAuraBookGroundScrollPanel.objectRoot, pos, new Vector3(100, 100, 1));
 					viewAuraBooks[i].SetIconGround(ground);
 
 					foreach (UIButtonMessage g in viewAuraBooks[i].GetComponents<UIButtonMessage>())

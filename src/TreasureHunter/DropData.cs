@@ -21,6 +21,12 @@ public class DropData
         public int m_DropPercent;
     }
     public List<ItemData> m_DropList = new List<ItemData>();
+
+    // ドロップするアイテムIDの一覧（テーブル順）
+    public IEnumerable<int> GetItemIds()
+    {
+        return m_DropList.Select(x => x.m_ItemId);
+    }
 }
 
 /// <summary>

@@ -23,18 +23,6 @@ namespace UnityEngine
 		}
 
 		public int length => m_Keys.Count;
-		public Keyframe this[int index] => m_Keys[index];
-
-		public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
-
-		public int AddKey(Keyframe key)
-		{
-			int i = 0;
-			while (i < m_Keys.Count && m_Keys[i].time < key.time) i++;
-			if (i < m_Keys.Count && m_Keys[i].time == key.time) return -1;
-			m_Keys.Insert(i, key);
-			return i;
-		}
 
 		public float Evaluate(float time)
 		{
@@ -51,17 +39,6 @@ namespace UnityEngine
 			float s = (time - k0.time) / dt, s2 = s * s, s3 = s2 * s;
 			return (2f * s3 - 3f * s2 + 1f) * k0.value + (s3 - 2f * s2 + s) * dt * k0.outTangent
 				+ (-2f * s3 + 3f * s2) * k1.value + (s3 - s2) * dt * k1.inTangent;
-		}
-
-		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			float t = (valueEnd - valueStart) / (timeEnd - timeStart);
-			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, t), new Keyframe(timeEnd, valueEnd, t, 0f));
-		}
-
-		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
 		}
 	}
 }

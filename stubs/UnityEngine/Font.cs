@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Font and CharacterInfo: a dynamic font that reports every printable character and simple glyph metrics (nothing is rasterised).
+// Stand-in for UnityEngine's Font and CharacterInfo: a dynamic font that holds every printable character (nothing is rasterised).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -16,9 +16,6 @@ namespace UnityEngine
 		public int index;
 		public int size;
 		public FontStyle style;
-		public int advance;
-		public int glyphWidth;
-		public int glyphHeight;
 	}
 
 	public sealed class Font : Object
@@ -26,12 +23,9 @@ namespace UnityEngine
 		readonly List<CharacterInfo> m_Chars = new List<CharacterInfo>();
 
 		public Font() { }
-		public Font(string name) { this.name = name; }
 
 		public Material material { get; set; }
-		public bool dynamic => true;
 		public int fontSize { get; set; } = 16;
-		public int lineHeight => fontSize;
 
 		public CharacterInfo[] characterInfo
 		{
@@ -47,8 +41,7 @@ namespace UnityEngine
 		public bool GetCharacterInfo(char ch, out CharacterInfo info, int size, FontStyle style)
 		{
 			if (size <= 0) size = fontSize;
-			int w = ch < 0x2E80 ? (size + 1) / 2 : size;
-			info = new CharacterInfo { index = ch, size = size, style = style, advance = w, glyphWidth = w, glyphHeight = size };
+			info = new CharacterInfo { index = ch, size = size, style = style };
 			return HasCharacter(ch);
 		}
 

@@ -3,12 +3,6 @@ using System;
 
 namespace UnityEngine
 {
-	public enum GradientMode
-	{
-		Blend = 0,
-		Fixed = 1
-	}
-
 	[Serializable]
 	public struct GradientColorKey
 	{
@@ -33,24 +27,10 @@ namespace UnityEngine
 		GradientColorKey[] m_ColorKeys = { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 1f) };
 		GradientAlphaKey[] m_AlphaKeys = { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
 
-		public GradientMode mode = GradientMode.Blend;
-
-		public GradientColorKey[] colorKeys
-		{
-			get { return (GradientColorKey[])m_ColorKeys.Clone(); }
-			set { m_ColorKeys = Sorted(value, k => k.time); }
-		}
-
-		public GradientAlphaKey[] alphaKeys
-		{
-			get { return (GradientAlphaKey[])m_AlphaKeys.Clone(); }
-			set { m_AlphaKeys = Sorted(value, k => k.time); }
-		}
-
 		public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys)
 		{
-			this.colorKeys = colorKeys;
-			this.alphaKeys = alphaKeys;
+			m_ColorKeys = Sorted(colorKeys, k => k.time);
+			m_AlphaKeys = Sorted(alphaKeys, k => k.time);
 		}
 
 		public Color Evaluate(float time)
@@ -67,7 +47,7 @@ namespace UnityEngine
 			return copy;
 		}
 
-		V Lookup<T, V>(T[] keys, float time, Func<T, float> timeOf, Func<T, V> valueOf, V none, Func<V, V, float, V> lerp)
+		static V Lookup<T, V>(T[] keys, float time, Func<T, float> timeOf, Func<T, V> valueOf, V none, Func<V, V, float, V> lerp)
 		{
 			if (keys.Length == 0) return none;
 			if (time <= timeOf(keys[0])) return valueOf(keys[0]);
@@ -75,7 +55,6 @@ namespace UnityEngine
 			{
 				float t1 = timeOf(keys[i]);
 				if (time > t1) continue;
-				if (mode == GradientMode.Fixed) return valueOf(keys[i]);
 				float t0 = timeOf(keys[i - 1]);
 				return lerp(valueOf(keys[i - 1]), valueOf(keys[i]), t1 > t0 ? (time - t0) / (t1 - t0) : 1f);
 			}

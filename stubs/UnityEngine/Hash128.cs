@@ -4,7 +4,7 @@ using System;
 namespace UnityEngine
 {
 	[Serializable]
-	public struct Hash128 : IEquatable<Hash128>, IComparable<Hash128>
+	public struct Hash128 : IEquatable<Hash128>
 	{
 		uint m_u32_0;
 		uint m_u32_1;
@@ -35,7 +35,5 @@ namespace UnityEngine
 		public bool Equals(Hash128 other) => m_u32_0 == other.m_u32_0 && m_u32_1 == other.m_u32_1 && m_u32_2 == other.m_u32_2 && m_u32_3 == other.m_u32_3;
 		public override bool Equals(object obj) => obj is Hash128 h && Equals(h);
 		public override int GetHashCode() => (int)(m_u32_0 ^ m_u32_1 ^ m_u32_2 ^ m_u32_3);
-
-		public int CompareTo(Hash128 other) => string.CompareOrdinal(ToString(), other.ToString());
 	}
 }

@@ -31,26 +31,5 @@ namespace UnityEngine
 				return i;
 			}
 		}
-
-		public static string LayerToName(int layer)
-		{
-			if (layer >= 0 && layer < layerNames.Length) return layerNames[layer] ?? string.Empty;
-			lock (userLayers)
-			{
-				foreach (var pair in userLayers) if (pair.Value == layer) return pair.Key;
-			}
-			return string.Empty;
-		}
-
-		public static int GetMask(params string[] layerNames)
-		{
-			int mask = 0;
-			foreach (string n in layerNames)
-			{
-				int layer = NameToLayer(n);
-				if (layer >= 0) mask |= 1 << layer;
-			}
-			return mask;
-		}
 	}
 }

@@ -43,7 +43,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static Matrix4x4 zero => new Matrix4x4();
 		public static Matrix4x4 identity => new Matrix4x4 { m00 = 1f, m11 = 1f, m22 = 1f, m33 = 1f };
 
 		public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
@@ -78,10 +77,5 @@ namespace UnityEngine
 			m00 * v.x + m01 * v.y + m02 * v.z + m03,
 			m10 * v.x + m11 * v.y + m12 * v.z + m13,
 			m20 * v.x + m21 * v.y + m22 * v.z + m23);
-
-		public Vector3 MultiplyVector(Vector3 v) => new Vector3(
-			m00 * v.x + m01 * v.y + m02 * v.z,
-			m10 * v.x + m11 * v.y + m12 * v.z,
-			m20 * v.x + m21 * v.y + m22 * v.z);
 	}
 }

@@ -17,6 +17,8 @@ namespace UnityEngine
 		[ThreadStatic] internal static int ambientLevel;
 		static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
 
+		static readonly HashSet<string> StandIns = new HashSet<string> { "UnityEngine", "NGUI", "Plugins" };
+
 		static FieldInfo[] SerializedFields(Type type)
 		{
 			lock (fieldCache)
@@ -27,7 +29,7 @@ namespace UnityEngine
 				{
 					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					{
-						if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true))) continue;
+						if (f.IsInitOnly || (f.Attributes & FieldAttributes.NotSerialized) != 0 || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true))) continue;
 						if (IsSerializable(f.FieldType)) list.Add(f);
 					}
 				}
@@ -44,7 +46,7 @@ namespace UnityEngine
 
 		static bool IsPlainClass(Type t)
 		{
-			return t.IsSerializable && !t.IsPrimitive && !t.IsEnum && !t.IsGenericType && !t.IsAbstract && !t.IsPointer
+			return (t.Attributes & TypeAttributes.Serializable) != 0 && !t.IsPrimitive && !t.IsEnum && !t.IsGenericType && !t.IsAbstract && !t.IsPointer
 				&& !typeof(Delegate).IsAssignableFrom(t) && !typeof(Object).IsAssignableFrom(t)
 				&& t != typeof(string) && !(t.Namespace ?? "").StartsWith("System");
 		}
@@ -61,6 +63,8 @@ namespace UnityEngine
 		{
 			foreach (FieldInfo f in SerializedFields(target.GetType()))
 			{
+				// The stand-ins' own components (NGUI, plug-ins) keep the defaults their code gives them.
+				if (StandIns.Contains(f.DeclaringType.Assembly.GetName().Name)) continue;
 				Type t = f.FieldType;
 				object v = f.GetValue(target);
 				if (t.IsValueType)

@@ -6,7 +6,6 @@ namespace UnityEngine
 	public sealed class Shader : Object
 	{
 		static readonly Dictionary<string, Shader> shaders = new Dictionary<string, Shader>();
-		static readonly Dictionary<string, int> propertyIds = new Dictionary<string, int>();
 
 		public Shader() { }
 
@@ -20,18 +19,5 @@ namespace UnityEngine
 				return s;
 			}
 		}
-
-		public static int PropertyToID(string name)
-		{
-			lock (propertyIds)
-			{
-				int id;
-				if (!propertyIds.TryGetValue(name, out id)) propertyIds[name] = id = propertyIds.Count + 1;
-				return id;
-			}
-		}
-
-		public bool isSupported => true;
-		public int renderQueue { get; set; } = 2000;
 	}
 }

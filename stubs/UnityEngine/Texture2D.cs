@@ -10,14 +10,14 @@ namespace UnityEngine
 
 		public TextureFormat format { get; private set; } = TextureFormat.RGBA32;
 		public int mipmapCount => m_MipChain ? (int)Math.Floor(Math.Log(Math.Max(Math.Max(m_Width, m_Height), 1), 2)) + 1 : 1;
-		public byte[] imageBytes { get; private set; }
+		internal byte[] imageBytes { get; private set; }
 
 		public Texture2D() { }
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) { Init(width, height, format, mipmap); }
 
-		public override int width { get { return m_Width; } set { throw new NotSupportedException("Texture2D width is read-only; use Resize"); } }
-		public override int height { get { return m_Height; } set { throw new NotSupportedException("Texture2D height is read-only; use Resize"); } }
+		public override int width { get { return m_Width; } set { throw new NotSupportedException("Texture2D width is read-only"); } }
+		public override int height { get { return m_Height; } set { throw new NotSupportedException("Texture2D height is read-only"); } }
 
 		void Init(int w, int h, TextureFormat fmt, bool mipmap)
 		{
@@ -29,9 +29,6 @@ namespace UnityEngine
 		}
 
 		Color32[] Pixels => m_Pixels ?? (m_Pixels = new Color32[m_Width * m_Height]);
-
-		public bool Resize(int width, int height) { Init(width, height, format, m_MipChain); return true; }
-		public bool Resize(int width, int height, TextureFormat format, bool hasMipMap) { Init(width, height, format, hasMipMap); return true; }
 
 		int Wrap(int v, int size)
 		{
@@ -62,7 +59,6 @@ namespace UnityEngine
 		}
 
 		public Color32[] GetPixels32() => (Color32[])Pixels.Clone();
-		public Color32[] GetPixels32(int miplevel) => GetPixels32();
 
 		public void SetPixels32(Color32[] colors)
 		{
@@ -70,24 +66,7 @@ namespace UnityEngine
 			m_Pixels = (Color32[])colors.Clone();
 		}
 
-		public Color[] GetPixels()
-		{
-			Color32[] p = Pixels;
-			Color[] c = new Color[p.Length];
-			for (int i = 0; i < p.Length; i++) c[i] = p[i];
-			return c;
-		}
-
-		public void SetPixels(Color[] colors)
-		{
-			if (colors == null || colors.Length != m_Width * m_Height) throw new ArgumentException("Array size must be at least width*height");
-			Color32[] p = Pixels;
-			for (int i = 0; i < p.Length; i++) p[i] = colors[i];
-		}
-
 		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
-		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
 
 		// Keeps the bytes and takes the size from a PNG or JPEG header; the pixels stay blank.
 		public bool LoadImage(byte[] data)
