@@ -183,14 +183,14 @@ public partial class HomeManager : Singleton<HomeManager>
 				TreasureHunterSelector tr = hm.treasureHunterReserveSelector;
 				switch(type) {
 				case Type.MultiSelect:
-					PageBase.SetActive(ms.costRoot.gameObject, true);
+					Home.PageBase.SetActive(ms.costRoot.gameObject, true);
 					ms.param1NameLabel.text = ms.param2NameLabel.text = ms.param1ValueLabel.text = ms.param2ValueLabel.text = string.Empty;
 					ms.unitRoot.SetActive(true);
 					ts.unitRoot.SetActive(false);
 					tr.unitRoot.SetActive(false);
 					break;
 				case Type.Sell:
-					PageBase.SetActive(ms.costRoot.gameObject, false);
+					Home.PageBase.SetActive(ms.costRoot.gameObject, false);
 					ms.unitRoot.SetActive(false);
 					ms.param1NameLabel.text = go.homeStringList.GetString(HomeUnitViewEnum.Mes_SelecSell);
 					ms.param2NameLabel.text = go.homeStringList.GetString(HomeUnitViewEnum.Mes_SumSell);
@@ -201,21 +201,21 @@ public partial class HomeManager : Singleton<HomeManager>
 				case Type.NenHatsuMix2:
 				case Type.NenTenMix2:
 				case Type.StrMix2:
-					PageBase.SetActive(ms.costRoot.gameObject, false);
+					Home.PageBase.SetActive(ms.costRoot.gameObject, false);
 					ms.unitRoot.SetActive(false);
 					ms.param1NameLabel.text = go.homeStringList.GetString(HomeUnitViewEnum.Mes_SelectStrMix);
 					ts.unitRoot.SetActive(false);
 					tr.unitRoot.SetActive(false);
 					break;
 				case Type.TreasureHunterRegular:
-					PageBase.SetActive(ms.costRoot.gameObject, false);
+					Home.PageBase.SetActive(ms.costRoot.gameObject, false);
 					ms.param1NameLabel.text = ms.param2NameLabel.text = ms.param1ValueLabel.text = ms.param2ValueLabel.text = string.Empty;
 					ms.unitRoot.SetActive(false);
 					ts.unitRoot.SetActive(true);
 					tr.unitRoot.SetActive(false);
 					break;
 				case Type.TreasureHunterReserve:
-					PageBase.SetActive(ms.costRoot.gameObject, false);
+					Home.PageBase.SetActive(ms.costRoot.gameObject, false);
 					ms.param1NameLabel.text = ms.param2NameLabel.text = ms.param1ValueLabel.text = ms.param2ValueLabel.text = string.Empty;
 					ms.unitRoot.SetActive(false);
 					ts.unitRoot.SetActive(false);

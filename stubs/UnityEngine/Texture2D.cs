@@ -7,6 +7,7 @@ namespace UnityEngine
 	{
 		Color32[] m_Pixels;
 		bool m_MipChain;
+		bool m_Unreadable;
 
 		public TextureFormat format { get; private set; } = TextureFormat.RGBA32;
 		public int mipmapCount => m_MipChain ? (int)Math.Floor(Math.Log(Math.Max(Math.Max(m_Width, m_Height), 1), 2)) + 1 : 1;
@@ -26,9 +27,17 @@ namespace UnityEngine
 			format = fmt;
 			m_MipChain = mipmap;
 			m_Pixels = null;
+			m_Unreadable = false;
 		}
 
-		Color32[] Pixels => m_Pixels ?? (m_Pixels = new Color32[m_Width * m_Height]);
+		Color32[] Pixels
+		{
+			get
+			{
+				if (m_Unreadable) throw new InvalidOperationException("Texture '" + name + "' is not readable");
+				return m_Pixels ?? (m_Pixels = new Color32[m_Width * m_Height]);
+			}
+		}
 
 		int Wrap(int v, int size)
 		{
@@ -67,6 +76,12 @@ namespace UnityEngine
 		}
 
 		public void Apply() { }
+
+		// makeNoLongerReadable frees the pixel copy, as Unity does; reading pixels afterwards throws.
+		public void Apply(bool updateMipmaps, bool makeNoLongerReadable)
+		{
+			if (makeNoLongerReadable) { m_Pixels = null; m_Unreadable = true; }
+		}
 
 		// Keeps the bytes and takes the size from a PNG or JPEG header; the pixels stay blank.
 		public bool LoadImage(byte[] data)
