@@ -735,6 +735,6 @@ public class UnitDetailBook : UnitDetail
     /// <summary>
     /// Zoom keeps only the change button and hides every other panel.
     /// </summary>
-    private UnitDetail.DispMask ZoomMask => (GetMask() \& (DispMask)MaskFlag.ChangePage);
+    private UnitDetail.DispMask ZoomMask => (GetMask() & (DispMask)MaskFlag.ChangePage);
 
 }
