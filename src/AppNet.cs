@@ -239,7 +239,8 @@ public class AppNet : Net
         Normal,
         Skill,
         Ability,
-        Param
+        Param,
+        Null,   // 未選択
     }
 
     public enum Phase

@@ -15,6 +15,7 @@ public class BattleMilestone
 	{
 		Home,
 		Main,
+		None,	// 保存元なし（int で保存されるので末尾に置く）
 	}
 
 	// battleType の値（BattleType）

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-public class DeckIcon : DeckIconBase
+public partial class DeckIcon : DeckIconBase
 {
 	public enum Position
 	{

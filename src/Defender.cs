@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-public class Defender : Chara, AIPattern.IAIPatternChara {
+public partial class Defender : Chara, AIPattern.IAIPatternChara {
 	public Texture2D cardTexture;
 	
 	public AutoMarker autoMarker;

@@ -17,7 +17,7 @@ public class EulaWindow : MonoBehaviour
 	/// Birthday and policy handling runs whatever _active is, so both birthday objects end up
 	/// hidden even when showing the window.
 	/// </summary>
-	public void activeChilds( bool _active ){
+	public void activeChilds( bool _active = true ){
 		int childCount = mChild.Count;
 
 		for (int i = 0; i < childCount; i++){

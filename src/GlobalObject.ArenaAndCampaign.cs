@@ -94,4 +94,39 @@ public partial class GlobalObject : MonoBehaviour
 			}
 		}
 	}
+
+	/// <summary>
+	/// 選んでいる対戦相手のデッキ。自分のアリーナデッキ (CreateArenaDeckEx) と同じ並びで、
+	/// 先頭2枠の二人娘は相方を2つ後ろの枠に入れる。相手がいなければ空のデッキ
+	/// </summary>
+	public MemberInfo[] CreateOpponentDeck()
+	{
+		MemberInfo[] memberInfos = new MemberInfo[PlayerInfo.MAX_EDIT_MEMBER];
+		ResArenaOpponent opponent = GetSelectedOpponent();
+		if( opponent == null || opponent.units == null )
+			return memberInfos;
+
+		for( int i = 0; i < memberInfos.Length && i < opponent.units.Length; i++ ) {
+			ResArenaUnit unit = opponent.units[i];
+			if( unit == null || unit.uid <= 0 )
+				continue;
+
+			MemberInfo memberInfo = new MemberInfo(unit.uid, unit.ulv);
+			memberInfo.skillLevel = unit.uslv;
+			memberInfo.abilityLevel = unit.ualv;
+			memberInfo.lpt = unit.lpt;
+			memberInfo.boost = new ParameterBoostData(unit.bst);
+			memberInfos[i] = memberInfo;
+		}
+
+		for( int i = 0; i < 2; i++ ) {
+			if( memberInfos[i] == null )
+				continue;
+			MemberInfo pairInfo = memberInfos[i].CreateSub();
+			if( pairInfo != null )
+				memberInfos[i + 2] = pairInfo;
+		}
+
+		return memberInfos;
+	}
 }

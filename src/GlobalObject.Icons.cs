@@ -68,6 +68,8 @@ public partial class GlobalObject : MonoBehaviour
 	/// </summary>
 	IEnumerator LoadAuraBookIconsImageCoroutine(Action callback)
 	{
+		// AuraBookIconBase reads every aura book icon as a 100 x 100 cell.
+		auraBookTextureCombiner.unitWidth = 100;
 		yield return StartCoroutine(LoadIconsImageCoroutine(TextureNamesType.AuraBookIcon, auraBookTextureCombiner));
 		callback();
 	}

@@ -555,7 +555,7 @@ public partial class HomeManager : Singleton<HomeManager>
             // A blocked mix keeps the button but routes it to "None" with the mistake sound and a
             // gray tint, so tapping does nothing.
             okButtonMessage.functionName = hm.isMixChecker != HomeManager.MixCheck.OK ? "None" : "OnPressEditStrMixOk";
-            okButtonMessage.seName = hm.isMixChecker != HomeManager.MixCheck.OK ? SeName.one_touch_mistake : SeName.one_touch_decide;
+            okButtonMessage.seName = hm.isMixChecker != HomeManager.MixCheck.OK ? SeName.button_cancel : SeName.button_ok;
             hm.strMixData.okButtonSprite.color = hm.isMixChecker != HomeManager.MixCheck.OK ? Color.gray : okButtonColor;
 
             // The callback prices each unit with the same crystal/normal split as above, so its

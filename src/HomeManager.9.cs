@@ -871,6 +871,13 @@ public partial class HomeManager : Singleton<HomeManager>
         {
             go.net.StartRequestGetList(go.IsFriendApi);
         }
+        public override void Finished(HomeManager hm)
+        {
+            // 申請中リストを反映して、申請一覧を開く
+            go.ApplyFriendRequestGetList(go.net.resFriendRequestGetList);
+            hm.pageFriendList.type = Home.PageFriendList.Type.Request;
+            hm.TransitTo(TransitMode.FriendList);
+        }
     }
 
     private class ConnectTypeFriendRequestCancel : ConnectTypeBase

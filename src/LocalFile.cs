@@ -496,6 +496,20 @@ public static class LocalFile
                 memoryCaches.Remove( path );
             }
         }
+
+        /// <summary>
+        /// メモリキャッシュを全て削除
+        /// </summary>
+        public static void DestroyAllMemoryCache( bool unloadAllLoadedObjects )
+        {
+            if( memoryCaches == null ) return;
+
+            // The keys are copied first because DestroyMemoryCache removes entries.
+            foreach( string path in new List<string>( memoryCaches.Keys ) )
+            {
+                DestroyMemoryCache( path, unloadAllLoadedObjects );
+            }
+        }
         #endregion
 
         #region Delegate

@@ -106,7 +106,7 @@ public partial class Manager : MonoBehaviour
 							// also scrolls and zooms toward the chosen skill point.
 							if (isArena && phase == Phase.ConfirmSkill)
 							{
-								mapScrollManager.StartScroll(vector2, 4f / 3f, 10, isSmooth: true);
+								mapScrollManager.StartScroll(vector2, 4f / 3f, 10, isForce: true);
 							}
 						}
 						else if (phase == Phase.Game && !isDisableStat(BattleTutorial.DisableStat.AimDrag) && !isDisableStat(BattleTutorial.DisableStat.StayGame) && !isArena)
@@ -532,7 +532,7 @@ public partial class Manager : MonoBehaviour
 					}
 				}
 			}
-			DispRangeCircle(_skillChara.mapPosition, _skillChara.RangeDistance, _skillChara.rangeDistance, isColor1: true);
+			DispRangeCircle(_skillChara.mapPosition, _skillChara.RangeDistance, _skillChara.rangeDistance, isAttacker: true);
 		}
 		else if (touchMode == TouchMode.MoveDefender || touchMode == TouchMode.MoveAim || touchMode == TouchMode.TouchDefender)
 		{

@@ -577,7 +577,7 @@ public partial class Manager : MonoBehaviour
 
     void SetDefenderAimCharaAI(Defender defender)
     {
-        Attacker target = GetNearestAttacker(defender.mapPosition);
+        Attacker target = GetNearestAttacker(defender.mapPosition, 1000f);
         if (target != null)
         {
             float distance = (target.mapPosition - defender.mapPosition).magnitude;

@@ -480,8 +480,8 @@ public partial class Manager : MonoBehaviour
 										var damage = CalculateDamage(defender,attacker);
 										if (defender.Range >= 2)
 										{
-											AttackEffect.Type attr = (AttackEffect.Type)defender.type;
-											CreateAttackEffect(attr, defender.mapCharaPosition, attacker.mapCharaPosition, defender, attacker, 0);
+											AttackEffect.Type effectType = (AttackEffect.Type)defender.type;
+											CreateAttackEffect(effectType, defender.mapCharaPosition, attacker.mapCharaPosition, defender, attacker, 0);
 										}
 										else
 										{
@@ -497,8 +497,8 @@ public partial class Manager : MonoBehaviour
 											var damage = CalculateDamage(defender, attacker);
 											if (defender.Range >= 2)
 											{
-												AttackEffect.Type attr = (AttackEffect.Type)defender.type;
-												CreateAttackEffect(attr, defender.mapCharaPosition, attacker.mapCharaPosition, defender, attacker, 1);
+												AttackEffect.Type effectType = (AttackEffect.Type)defender.type;
+												CreateAttackEffect(effectType, defender.mapCharaPosition, attacker.mapCharaPosition, defender, attacker, 1);
 											}
 											else
 											{

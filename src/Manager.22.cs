@@ -719,7 +719,7 @@ public partial class Manager : MonoBehaviour
                 }
 
 
-                newAttacker.enterId = waveInfo.enterId;
+                newAttacker.enterID = waveInfo.enterId;
                 newAttacker.isLoop = true;
                 newAttacker.isInfinity = waveData.IsInfinity;
                 newAttacker.waitFrame = waitFrame;

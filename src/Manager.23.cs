@@ -495,7 +495,7 @@ public partial class Manager : MonoBehaviour
 		foreach (Defender defender in aliveDefenders)
 		{
 			int yMin = 0, yMax = 0;
-			Map.ToIntPositionRangeY(defender.mapPosition.y, out yMin, out yMax);
+			Map.ToIntPositionRangeY(defender.mapPosition.y, ref yMin, ref yMax);
 			if(yMin <= intPosition.y && intPosition.y <= yMax)
 			{
 				int x = (defender.mapPosition.x - attacker.mapPosition.x) > 0 ? 10 : 0;
@@ -506,7 +506,7 @@ public partial class Manager : MonoBehaviour
 				}
 			}
 			int xMin = 0, xMax = 0;
-			Map.ToIntPositionRangeX(defender.mapPosition.x, out xMin, out xMax);
+			Map.ToIntPositionRangeX(defender.mapPosition.x, ref xMin, ref xMax);
 			if(xMin <= intPosition.x && intPosition.x <= xMax)
 			{
 				int y = (defender.mapPosition.y - attacker.mapPosition.y) > 0 ? 10 : 0;

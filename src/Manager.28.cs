@@ -711,8 +711,9 @@ public partial class Manager : MonoBehaviour
 
 		foreach(var deck in members)
 		{
-			// キャラを作る
-			var partner = CreateDefender(deck.subMember, 9999 - deck.subMember.dx, GetDeckPositionFront);
+			// キャラを作る（後列、交代する味方の真下のスロット）
+			int partnerSlot = deck.defender.deckIcon.slotIndex + 3;
+			StartCoroutine(CreateDefender(partnerSlot, deck.subMember.CreateSub(), partner => {
 			defenders.Add(partner);
 			SetCardImage(partner);
 			RefreshDefender(partner);
@@ -725,6 +726,7 @@ public partial class Manager : MonoBehaviour
 				// In the Continue phase the partner starts with a full skill gauge.
 				partner.skillPoint = partner.skillLimit;
 			}
+			}, partnerSlot));
 
 			// キャラを増やしてウェイトする
 			waitCount++;

@@ -42,6 +42,28 @@ public partial class Manager : MonoBehaviour {
   }
 
   private class ConnectTypeTreasureHunterClear : ConnectTypeBase {
+    /// <summary>
+    /// Sends treasurehunter/clear for the current dungeon and floor with the unit numbers of the
+    /// main, sub and fallen decks. Empty slots and the sub half of a pair (same unit as its main)
+    /// are sent as 0. The aura book id is sent once per use, as ConnectTypeClear does.
+    /// </summary>
+    public ConnectTypeTreasureHunterClear(System.Collections.Generic.List<MemberInfo> main, System.Collections.Generic.List<MemberInfo> sub, System.Collections.Generic.List<MemberInfo> dead, int useAuraBook) {
+      var auraBookIds = new System.Collections.Generic.List<int>();
+      if (useAuraBook > 0) {
+        var auraBook = go.playerInfo.auraBookInfo;
+        if (auraBook.IsValid()) {
+          for (int i = 0; i < useAuraBook; i++)
+            auraBookIds.Add(auraBook.id);
+        }
+      }
+      go.net.StartTreasureHunterClear(go.dungeonIndex, go.floorIndex, ToUnitNos(main), ToUnitNos(sub), ToUnitNos(dead), auraBookIds.ToArray());
+    }
+
+    static int[] ToUnitNos(System.Collections.Generic.List<MemberInfo> members) {
+      if (members == null) return new int[0];
+      return members.ConvertAll(x => (x == null || x.IsDoubleCharacterSub()) ? 0 : x.no).ToArray();
+    }
+
     public override void Finished(Manager m) {
       ResTreasureHunterClear res_send = go.net.resTreasureHunterClear;
       AppNet.ReturnCode r = (AppNet.ReturnCode)res_send.res;

@@ -48,7 +48,8 @@ public partial class Manager : MonoBehaviour
 		ArenaClear,
 		ArenaResult,
 		ArenaWipe,
-		TreasureBox
+		TreasureBox,
+		None,	// 何もしない（更新を止める）
 	}
 
 	public enum PhaseSkillState

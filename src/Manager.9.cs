@@ -696,7 +696,7 @@ public partial class Manager : MonoBehaviour
 
         progressMapChara = GameObjectExtension.Instantiate<Defender>(defenderPrefab, progressMapCharaRoot);
         UpdateProgressMapChara();
-        progressMapChara.dir = (Dir16)MapChip.MoveDirectionEnum.RightDown;
+        progressMapChara.dir = Dir16.DownRight;
         progressMapChara.isMoving = true;
         progressMapChara.transform.localPosition = new Vector3(-1111, 0, 0);
     }

@@ -37,6 +37,14 @@ public class MissionStringWrapper : MonoBehaviour
         Mission_Campain_End,                // MissionBaseクラス内列挙体の最大値を考慮した値.
 
         Mission_Campaign_Nothing,
+
+        /// <summary>
+        /// ワールドのページ名。WorldPage0 + DungeonInfo.Type で引くので、その順 (Normal, Heroic, Events, Hard) に並べる.
+        /// </summary>
+        WorldPage0,                 // 通常
+        WorldPage1,                 // ヒロイック (特設)
+        WorldPage2,                 // イベント (スペシャル)
+        WorldPage3,                 // ハード (スペシャル)
     }
 
     public static string GetString(TEXT_ID id)
@@ -112,6 +120,16 @@ public class MissionStringWrapper : MonoBehaviour
             //初心者ボーナス(資金)
             case TEXT_ID.Reward_Campaign_MoneyUp:
                 return "20%UP!";
+
+            //ワールドのページ名 (DungeonInfo.Type の順)
+            case TEXT_ID.WorldPage0:
+                return globalObject.homeStringList.GetString(HomeMissionEnum.StringWrapper_Normal);
+            case TEXT_ID.WorldPage1:
+                return globalObject.homeStringList.GetString(HomeMissionEnum.StringWrapper_Event);
+            case TEXT_ID.WorldPage2:
+            // Hard has no page name of its own and shares the special one.
+            case TEXT_ID.WorldPage3:
+                return globalObject.homeStringList.GetString(HomeMissionEnum.StringWrapper_Special);
 
             //キャンペーンなし.
             case TEXT_ID.Mission_Campaign_Nothing:

@@ -897,6 +897,38 @@ public class MissionUIManager : CYSAREX.Singleton<MissionUIManager>
   }
 
   /// <summary>
+  /// ミッション選択 (OnUnSelectMission の逆)。選んだUIを強調してカーソルを付け、条件ボタンを出して終了日時を表示する
+  /// </summary>
+  /// <param name="seqId">選んだミッションのシーケンスID</param>
+  /// <param name="closeDate">終了日時 (UTC)</param>
+  public void OnSelectMission(int seqId, int closeDate)
+  {
+    // A previous selection is released first so only one entry stays highlighted.
+    if (m_CurrentSelectedId != INVALID_MISSON_ID && m_CurrentSelectedId != seqId)
+    {
+      HMWorldMapSelectUI prev = m_MissionWorldSelectUIList.FindSeqId(m_CurrentSelectedId);
+      if (prev != null)
+      {
+        prev.UnSelectTween();
+      }
+    }
+
+    m_CurrentSelectedId   = seqId;
+    m_EndDate             = closeDate;
+
+    HMWorldMapSelectUI ui = m_MissionWorldSelectUIList.FindSeqId(seqId);
+    if (ui != null)
+    {
+      ui.SelectTween();
+      m_WorldMapMgr.ShowSelectCursor(ui.transform);
+    }
+
+    m_MissionConditionButtons.OnShow();
+    OnHideNavigator();
+    UpdateEndDate();
+  }
+
+  /// <summary>
   /// WorldMapSelectをもとに戻す
   /// </summary>
   /// <param name="ui">もとに戻すUI</param>

@@ -291,11 +291,11 @@ public class SerialCodeManager : MonoBehaviour {
 		// returns an empty string, which callers can treat as "button disabled".
 		get{
 			string inputText = string.Empty;
-			foreach(var field in InputFields){
-				if(field.text.Length < 4){
+			foreach(var inputField in InputFields){
+				if(inputField.text.Length < 4){
 					return string.Empty;
 				}
-				inputText += field.text;
+				inputText += inputField.text;
 			}
 			return inputText;
 		}

@@ -15,6 +15,14 @@ public class Skill {
 		Recover,
 		Special,
 	}
+	// 状態異常のビット（cure のマスクと同じ並び）
+	[System.Flags]
+	public enum Mask {
+		Poison		= 1,
+		Paralyze	= 2,
+		Curse		= 4,
+		Seal		= 8,
+	}
 	public int id;
 	public int maxLevel = 10;
 	public int series;

@@ -27,15 +27,15 @@ public class TextureCombiner : MonoBehaviour
 	private int m_Count;
 
 	/// <summary>
-	/// アイコン画像をアトラスの次のセルに詰める。セルの幅は最初の画像の幅で、アトラスが一杯なら新しいアトラスを作る
+	/// アイコン画像をアトラスの次のセルに詰める。セルの幅は unitWidth (未設定なら最初の画像の幅) で、アトラスが一杯なら新しいアトラスを作る
 	/// </summary>
 	public void Add(int id, Texture2D texture)
 	{
 		if (unitWidth <= 0)
 		{
 			unitWidth = texture.width;
-			atlasInvWidth = atlasInvHeight = 1f / ATLAS_SIZE;
 		}
+		atlasInvWidth = atlasInvHeight = 1f / ATLAS_SIZE;
 		int perRow = ATLAS_SIZE / unitWidth;
 		if (m_Material == null || m_Count >= perRow * perRow)
 		{

@@ -28,6 +28,17 @@ public class UnitDetail : UnitInfoBase
 		/// Zero sets no bits, so every registered panel is hidden.
 		/// </summary>
 		Zoom = 0,
+		/// <summary>
+		/// The level text of the info panel; a unit not owned (no member number) shows none.
+		/// </summary>
+		ShowLevel = (int)MaskFlag.Lv,
+		/// <summary>
+		/// 通知情報・「はずす」ボタン: this screen has no panel for them, so they set no bit and
+		/// clearing them changes nothing.
+		/// </summary>
+		NoticeList = 0,
+		NoticeListEvo2Material = 0,
+		Item = 0,
 	}
 
     /// <summary>

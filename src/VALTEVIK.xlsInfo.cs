@@ -203,7 +203,7 @@ public class BattleTutorial
 				path += ".unity3d";
 			}
 			LocalFile.AssetBundleCtl.Download(path, (UnityEngine.Object ui)=> {
-				AssetBundle bundle = ui as AssetBundle;
+				UnityEngine.AssetBundle bundle = ui as UnityEngine.AssetBundle;
 				if( bundle != null ) {
 					foreach(string file in bundle.GetAllAssetNames()) {
 						// If the bundle holds several assets, the last texture loaded is the one

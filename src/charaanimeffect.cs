@@ -16,6 +16,8 @@ public class CharaAnimEffect : EffectBase
 		Smoke0=5014, Smoke1=5015, Ripple=5016, GionDon=5017, GionBan=5018, GionBo=5019, GionDoka=5020, GionBaki=5021, GionZudo=5032,
 		GionGan=5033, MapFootPrint=5048, MapPoison=5049, MapSlow=5050, CutIn6Link=5051, WhiteCircle=5052, GemDrop=5053,
 		GonBo=5057, Treasure=5068,
+		// 登場エフェクトの別名（"idle2" が空からの登場）
+		DevilWing=5038, ENTER_SKY_B=5038,
 
 		// キャラエフェクト
 		Hit=5045, GetPoison=5040, GetParalyzed=5042, GetCursed=5041,

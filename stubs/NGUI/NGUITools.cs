@@ -3,14 +3,14 @@ using UnityEngine;
 
 public static class NGUITools
 {
-	public static GameObject AddChild(GameObject parent)
+	public static GameObject AddChild(this GameObject parent)
 	{
 		GameObject go = new GameObject();
 		Attach(parent, go);
 		return go;
 	}
 
-	public static GameObject AddChild(GameObject parent, GameObject prefab)
+	public static GameObject AddChild(this GameObject parent, GameObject prefab)
 	{
 		GameObject go = Object.Instantiate(prefab) as GameObject;
 		if (go != null) Attach(parent, go);
@@ -73,7 +73,7 @@ public static class NGUITools
 		return box;
 	}
 
-	public static T FindInParents<T>(GameObject go) where T : Component
+	public static T FindInParents<T>(this GameObject go) where T : Component
 	{
 		if (go == null) return null;
 		Transform t = go.transform;
