@@ -711,8 +711,8 @@ public partial class Manager : MonoBehaviour
 
 		foreach(var deck in members)
 		{
-			// キャラを作る（後列、交代する味方の真下のスロット）
-			int partnerSlot = deck.defender.deckIcon.slotIndex + 3;
+			// キャラを作る（交代する味方と上下に並ぶスロット）
+			int partnerSlot = deck.defender.deckIcon.slotIndex + (deck.defender.deckIcon.isFront ? 3 : -3);
 			StartCoroutine(CreateDefender(partnerSlot, deck.subMember.CreateSub(), partner => {
 			defenders.Add(partner);
 			SetCardImage(partner);

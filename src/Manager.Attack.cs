@@ -18,7 +18,7 @@ public partial class Manager : MonoBehaviour
 	/// 反射・無敵・ダメージ返し・スタン・吸収・爆発・撃破までをここでまとめて行い、
 	/// 実際に与えたダメージと、スキル反射になったかを返す。
 	/// </summary>
-	private Manager.AttackResult AttackChara(Chara attackChara, Chara damageChara, AttackHit attackHit, SkillAttack skillAttack, int hitIndex, bool disableReturn, bool showPopup, bool isReflect, SkillEffect.AutoType isAuto)
+	private Manager.AttackResult AttackChara(Chara attackChara, Chara damageChara, AttackHit attackHit, SkillAttack skillAttack = null, int hitIndex = 0, bool disableReturn = false, bool showPopup = true, bool isReflect = false, SkillEffect.AutoType isAuto = SkillEffect.AutoType.None)
 	{
 		if (damageChara == null || attackHit == null)
 		{
@@ -35,6 +35,9 @@ public partial class Manager : MonoBehaviour
 		{
 			return new Manager.AttackResult(0, true);
 		}
+
+		// 通常攻撃（属性計算したダメージ）か。ダメージ返し・爆発・固定ダメージは含まない
+		bool isNormalAttack = skillAttack == null && attackHit.DmgType == AttackHit.DamageType.Attr;
 
 		// 通常攻撃の反射 : 攻撃者へ跳ね返し、残りを受ける
 		attackHit = this.ReflectNormalAttack(attackChara, damageChara, attackHit, skillAttack, hitIndex, showPopup, isReflect);
@@ -70,17 +73,20 @@ public partial class Manager : MonoBehaviour
 				damageChara.hasReturnDamage = true;
 			}
 
-			this.ApplyAttackStun(attackChara, damageChara, attackHit, skillAttack, isAuto);
 			this.ApplyAttackDrain(attackChara, damageChara, skillAttack, damage);
 
-			if (skillAttack == null)
+			if (isNormalAttack)
 			{
+				this.ApplyAttackStun(attackChara, damageChara, isAuto);
 				this.ApplyAttackAbsorb(attackChara, damage);
 				this.AddExplosion(attackChara, damageChara, attackHit, damage, hitIndex);
 
 				// ハンターミッションの攻撃イベント
-				attackChara.AddAttackDamage(damageChara, damage);
-				this.SendEventAttack(attackChara);
+				if (this.IsHxMEvent)
+				{
+					attackChara.AddAttackDamage(damageChara, damage);
+					this.SendEventAttack(attackChara);
+				}
 
 				if (attackChara.isDefender && damageChara.isAttacker)
 				{
@@ -107,7 +113,7 @@ public partial class Manager : MonoBehaviour
 	/// 攻撃の命中処理（アリーナ）。敵味方ともに Defender。
 	/// 撃破・復活は DamageOpponent と同じ扱い、ダメージ返しはその場で周囲へ爆発として返す。
 	/// </summary>
-	private Manager.AttackResult AttackOpponent(Defender attackChara, Defender damageChara, AttackHit attackHit, SkillAttack skillAttack, int hitIndex, bool showPopup, bool isReflect, SkillEffect.AutoType isAuto)
+	private Manager.AttackResult AttackOpponent(Defender attackChara, Defender damageChara, AttackHit attackHit, SkillAttack skillAttack = null, int hitIndex = 0, bool showPopup = true, bool isReflect = false, SkillEffect.AutoType isAuto = SkillEffect.AutoType.None)
 	{
 		if (damageChara == null || attackHit == null)
 		{
@@ -122,6 +128,7 @@ public partial class Manager : MonoBehaviour
 		{
 			return new Manager.AttackResult(0, true);
 		}
+		bool isNormalAttack = skillAttack == null && attackHit.DmgType == AttackHit.DamageType.Attr;
 		attackHit = this.ReflectNormalAttack(attackChara, damageChara, attackHit, skillAttack, hitIndex, showPopup, isReflect);
 
 		int hp = damageChara.hp;
@@ -144,10 +151,10 @@ public partial class Manager : MonoBehaviour
 			{
 				this.ReturnAttackOpponents(damageChara, damage);
 			}
-			this.ApplyAttackStun(attackChara, damageChara, attackHit, skillAttack, isAuto);
 			this.ApplyAttackDrain(attackChara, damageChara, skillAttack, damage);
-			if (skillAttack == null)
+			if (isNormalAttack)
 			{
+				this.ApplyAttackStun(attackChara, damageChara, isAuto);
 				this.ApplyAttackAbsorb(attackChara, damage);
 				this.AddExplosion(attackChara, damageChara, attackHit, damage, hitIndex);
 				if (hitIndex == 0)
@@ -320,16 +327,12 @@ public partial class Manager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// スタンゲージ（stunHp）を攻撃者のスタン攻撃力だけ減らし、尽きたらスタンさせる。
-	/// 固定ダメージ（爆発など）とスキルの damage では減らない。スタン明けの無効時間中も減らない。
+	/// 通常攻撃が当たると、スタンゲージ（stunHp）を攻撃者のスタン攻撃力だけ減らし、尽きたらスタンさせる。
+	/// スタン中とスタン明けの無効時間中は減らない。
 	/// </summary>
-	private void ApplyAttackStun(Chara attackChara, Chara damageChara, AttackHit attackHit, SkillAttack skillAttack, SkillEffect.AutoType isAuto)
+	private void ApplyAttackStun(Chara attackChara, Chara damageChara, SkillEffect.AutoType isAuto)
 	{
 		if (!damageChara.isAlive)
-		{
-			return;
-		}
-		if (skillAttack is SkillDamage)
 		{
 			return;
 		}

@@ -31,7 +31,7 @@ public partial class Manager : MonoBehaviour
 	/// <summary>
 	/// スキルスクリプトの発動（Exec）部分を1フレーム分進める。まだ再生中なら true。
 	/// 最初のフレームで、回復・蘇生・SP回復・ディスペル・移動・罠・壁の即時効果を適用し、
-	/// 対象エフェクトとスキル名ラベルを出す。ダメージや状態変化は続く Apply（ApplySkillInternal）で行う。
+	/// 対象エフェクトを出す。ダメージや状態変化（とそのラベル）は続く Apply（ApplySkillInternal）で行う。
 	/// 自動発動（特攻・マップスキル）は1回の呼び出しで終わる。
 	/// </summary>
 	private bool ExecSkillInternal(Chara skillChara, List<SkillTarget> targets, Skill skill, int skillCoop, bool isSecond, SkillEffect.AutoType isAuto)
@@ -59,12 +59,6 @@ public partial class Manager : MonoBehaviour
 					CreateSkillParamEffects(targets, execSkill);
 					break;
 				}
-			}
-
-			// スキル名ラベル（状態変化系は Apply 側で出す）
-			if (!isAutoSkill)
-			{
-				RiseSkillLabelInternal(skillChara, targets, skill, skillCoop, isSecond);
 			}
 		}
 
@@ -138,7 +132,8 @@ public partial class Manager : MonoBehaviour
 				{
 					defender.deckIcon.spGaugeEffect = true;
 				}
-				CreateSkillEffectRiseLabel(defender, "SP+" + v.ToString(), Chara.ParamType.SkillPoint, isSecond);
+				// マイナスは SP を減らす
+				CreateSkillEffectRiseLabel(defender, (v >= 0 ? "SP+" : "SP") + v.ToString(), Chara.ParamType.SkillPoint, isSecond, v >= 0 ? 1f : -1f);
 			}
 			break;
 		}

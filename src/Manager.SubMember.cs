@@ -14,29 +14,19 @@ public partial class Manager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// 全滅しそうなときの自動交代。倒れた前列の味方を、出せる控えメンバーの先頭から順に入れ替える。
-	/// 合体キャラ（ダブル）の片割れは交代先に選ばない。
+	/// 全滅したときの自動交代。倒れた味方（前列を先に）を、出せる控えメンバーの先頭から順に入れ替える。
 	/// </summary>
 	private void ChangeSubMember()
 	{
 		List<MemberInfo> subMembers = SubDeckDialog.ExtractValidMembers(subDecks);
+		List<Defender> deadMembers = defenders.FindAll(d => !d.isVip && !d.isAlive && d.deckIcon != null);
+		// 前列を先にする（並びは元のまま）
+		List<Defender> targets = deadMembers.FindAll(d => d.deckIcon.isFront);
+		targets.AddRange(deadMembers.FindAll(d => !d.deckIcon.isFront));
 		reserveController.Initialize(ReserveMultiDeckController.Phase.Over);
-		int subIndex = 0;
-		foreach (Defender defender in defenders)
+		for (int i = 0; i < targets.Count && i < subMembers.Count; i++)
 		{
-			if (defender.isVip || defender.isAlive) continue;
-			if (defender.deckIcon == null || !defender.deckIcon.isFront) continue;
-			MemberInfo member = null;
-			while (subIndex < subMembers.Count && member == null)
-			{
-				MemberInfo candidate = subMembers[subIndex++];
-				if (!candidate.IsDoubleCharacterSub())
-				{
-					member = candidate;
-				}
-			}
-			if (member == null) break;
-			reserveController.Add(defender, member);
+			reserveController.Add(targets[i], subMembers[i]);
 		}
 		if (reserveController.members.Count == 0)
 		{

@@ -786,6 +786,8 @@ public class Map : MonoBehaviour
 		for(i = 0; i < count; i++)
 		{
 			MapObj mapObj = this.mapObjList[i];
+			// エフェクトとソート対象は MapLoader が別オブジェクトとして置くので、背景には焼き込まない
+			if (mapObj.isEffect || mapObj.layer == (int)MapObj.Layer.Sort || mapObj.layer == (int)MapObj.Layer.BackSort) continue;
 			int y = mapObj.y - 67;
 			mapObjList2.Add(new SortMapObj(mapObj, i));
 		}

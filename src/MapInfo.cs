@@ -52,6 +52,9 @@ public class MapInfo
 	
 	/// <summary>丸タイ</summary>
 	public int marutai = (int)Marutai.Goal;
+
+	/// <summary>丸タイの種類の取得</summary>
+	public Marutai GetMarutaiType(){ return (Marutai)marutai; }
 	
 	// *****************************************
 	// *************** VIP要素  ***************

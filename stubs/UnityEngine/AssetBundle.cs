@@ -1,7 +1,9 @@
 // Stand-in for UnityEngine's AssetBundle and AssetBundleManifest, in a plain file format of our own:
 // - A bundle file is a ZIP archive. Each entry is one asset; the entry name is the asset name. LoadAsset(name) matches
 //   an entry name case-insensitively, with or without its extension and folder. An asset asked for as TextAsset, as
-//   Object or with no type is a TextAsset holding the entry's bytes; other types are made as Resources.Load makes them.
+//   Object or with no type is a TextAsset holding the entry's bytes, but a .png/.jpg entry is a Texture2D and a .prefab
+//   entry is a GameObject (a blank prefab carrying the components whose type names its lines hold); other types are
+//   made as Resources.Load makes them.
 // - The manifest bundle is a bundle with an entry named "AssetBundleManifest" whose text holds one line per bundle:
 //   "bundleName<TAB>hash" (hash: 32 hex digits, as Hash128.ToString prints it).
 //   LoadAsset<AssetBundleManifest>("AssetBundleManifest") returns the AssetBundleManifest.
@@ -83,7 +85,7 @@ namespace UnityEngine
 		{
 			string key = entries[i].Key + "|" + type.FullName;
 			if (loaded.TryGetValue(key, out Object asset) && asset != null) return asset;
-			asset = Resources.MakeAsset(type, Path.GetFileNameWithoutExtension(entries[i].Key), entries[i].Value);
+			asset = Resources.MakeAsset(type, Path.GetFileNameWithoutExtension(entries[i].Key), entries[i].Value, Path.GetExtension(entries[i].Key));
 			if (asset != null && !type.IsInstanceOfType(asset)) asset = null;
 			loaded[key] = asset;
 			return asset;

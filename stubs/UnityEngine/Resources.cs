@@ -5,6 +5,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Text;
 using System.Text.Json;
 
 namespace UnityEngine
@@ -31,7 +32,7 @@ namespace UnityEngine
 			if (file == null) return null;
 			string key = file + "|" + systemTypeInstance.FullName;
 			if (loaded.TryGetValue(key, out Object asset) && asset != null) return asset;
-			asset = MakeAsset(systemTypeInstance, Path.GetFileNameWithoutExtension(file), File.ReadAllBytes(file));
+			asset = MakeAsset(systemTypeInstance, Path.GetFileNameWithoutExtension(file), File.ReadAllBytes(file), Path.GetExtension(file));
 			if (asset != null && !systemTypeInstance.IsInstanceOfType(asset)) asset = null;
 			if (asset != null) loaded[key] = asset;
 			return asset;
@@ -60,10 +61,34 @@ namespace UnityEngine
 				if (ReferenceEquals(kv.Value, assetToUnload)) loaded.Remove(kv.Key);
 		}
 
+		static Type FindType(string typeName)
+		{
+			if (typeName.Length == 0) return null;
+			foreach (System.Reflection.Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+			{
+				Type t = a.GetType(typeName);
+				if (t != null && typeof(Component).IsAssignableFrom(t)) return t;
+			}
+			return null;
+		}
+
 		// Makes the asset of the type asked for from a file's bytes; shared with AssetBundle.
-		internal static Object MakeAsset(Type type, string name, byte[] bytes)
+		internal static Object MakeAsset(Type type, string name, byte[] bytes, string ext = null)
 		{
 			Object asset;
+			ext = (ext ?? "").ToLowerInvariant();
+			if (ext == ".prefab" && (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)))
+			{
+				var prefab = new GameObject(name, true);
+				foreach (string line in Encoding.UTF8.GetString(bytes).Split('\n'))
+				{
+					Type t = FindType(line.Trim());
+					if (t != null) prefab.AddComponent(t);
+				}
+				if (type == typeof(Object) || type == typeof(GameObject)) return prefab;
+				return prefab.GetComponent(type);
+			}
+			if (type == typeof(Object) && (ext == ".png" || ext == ".jpg")) type = typeof(Texture2D);
 			if (type == typeof(Object) || type == typeof(TextAsset)) asset = new TextAsset(bytes);
 			else if (type == typeof(AssetBundleManifest)) asset = new AssetBundleManifest(bytes);
 			else if (type == typeof(Texture2D) || type == typeof(Texture))
