@@ -11,7 +11,7 @@ public partial class PlayerInfo
 
 	public string ckey{ get; private set;}
 
-	public static readonly int MAX_EDIT_MEMBER = 5;
+	public static int MAX_EDIT_MEMBER { get { return 5; } }
 
 	public string version;
 	public int userId;

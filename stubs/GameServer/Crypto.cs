@@ -74,12 +74,14 @@ namespace GameServer
 			return crc ^ 0xFFFFFFFFu;
 		}
 
-		// The client's AppNet.MakeKey: every param but "key", names sorted with List<string>.Sort(),
+		// The client's AppNet.MakeKey: every param but "key" (and "hkey"), names sorted with List<string>.Sort(),
 		// joined as name=value with no separator, ASCII bytes, CRC32 as upper-case hex (big-endian bytes).
 		public static string MakeKey(Dictionary<string, string> param)
 		{
 			var keys = new List<string>(param.Keys);
 			keys.Remove("key");
+			// login/auth adds its cheat report "hkey" after the key is made (AppNet.StartAuth)
+			keys.Remove("hkey");
 			keys.Sort();
 			var sb = new StringBuilder();
 			foreach (string k in keys)

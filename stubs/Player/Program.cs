@@ -20,24 +20,39 @@ public static class Program
 		for (int i = 0; i < TestSettings.GetLength(0); i++)
 			if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable(TestSettings[i, 0])))
 				Environment.SetEnvironmentVariable(TestSettings[i, 0], TestSettings[i, 1]);
+		// The game's built-in resources (the Resources folders of the build) ship with the player.
+		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_RESOURCES_DIR")))
+			Environment.SetEnvironmentVariable("GAME_RESOURCES_DIR", System.IO.Path.Combine(AppContext.BaseDirectory, "Resources"));
+	}
+
+	// Scene name -> its manager, the target of the player's taps.
+	public static readonly System.Collections.Generic.Dictionary<string, Type> Managers = new System.Collections.Generic.Dictionary<string, Type>();
+
+	static void RegisterScene(string name, Type loader, params Type[] roots)
+	{
+		Managers[name] = roots[0];
+		var all = new Type[roots.Length + 1];
+		all[0] = loader;
+		roots.CopyTo(all, 1);
+		PlayerLoop.RegisterScene(name, all);
 	}
 
 	public static void RegisterScenes()
 	{
 		Type loader = typeof(GlobalObjectLoader);
-		PlayerLoop.RegisterScene("Boot", loader, typeof(BootManager));
-		PlayerLoop.RegisterScene("VersionCheck", loader, typeof(SceneConnect));
-		PlayerLoop.RegisterScene("SceneConnector", loader, typeof(SceneConnectManager));
-		PlayerLoop.RegisterScene("NetSwitcher", loader, typeof(NetSwitcher));
-		PlayerLoop.RegisterScene("Home", loader, typeof(HomeManager));
-		PlayerLoop.RegisterScene("Arena", loader, typeof(SceneManagerArena), typeof(HomeManagerArena));
-		PlayerLoop.RegisterScene("HunterMission", loader, typeof(SceneHunterMission), typeof(HomeManagerHunterMission));
-		PlayerLoop.RegisterScene("TreasureHunter", loader, typeof(SceneManagerTreasureHunter), typeof(HomeManagerTreasureHunter));
-		PlayerLoop.RegisterScene("Gacha", loader, typeof(GachaScene));
-		PlayerLoop.RegisterScene("Training", loader, typeof(SceneTraining));
-		PlayerLoop.RegisterScene("Awakening", loader, typeof(SceneAwakening));
-		PlayerLoop.RegisterScene("StoryEvent", loader, typeof(StoryEventPlayer));
-		PlayerLoop.RegisterScene("Main", loader, typeof(Manager));
+		RegisterScene("Boot", loader, typeof(BootManager), typeof(BannerManager));
+		RegisterScene("VersionCheck", loader, typeof(SceneConnect));
+		RegisterScene("SceneConnector", loader, typeof(SceneConnectManager));
+		RegisterScene("NetSwitcher", loader, typeof(NetSwitcher));
+		RegisterScene("Home", loader, typeof(HomeManager));
+		RegisterScene("Arena", loader, typeof(SceneManagerArena), typeof(HomeManagerArena));
+		RegisterScene("HunterMission", loader, typeof(SceneHunterMission), typeof(HomeManagerHunterMission));
+		RegisterScene("TreasureHunter", loader, typeof(SceneManagerTreasureHunter), typeof(HomeManagerTreasureHunter));
+		RegisterScene("Gacha", loader, typeof(GachaScene));
+		RegisterScene("Training", loader, typeof(SceneTraining));
+		RegisterScene("Awakening", loader, typeof(SceneAwakening));
+		RegisterScene("StoryEvent", loader, typeof(StoryEventPlayer));
+		RegisterScene("Main", loader, typeof(Manager));
 	}
 
 	public static int Main(string[] args)
@@ -53,7 +68,9 @@ public static class Program
 			Console.WriteLine("[Player] server stand-in at " + server.ApiUrl);
 		}
 		RegisterScenes();
+		PlayerLoop.Paced = Environment.GetEnvironmentVariable("GAME_UNPACED") != "1";
 		Application.LoadLevel("Boot");
+		PlayerTaps.Start(Environment.GetEnvironmentVariable("GAME_TAPS"));
 		int ran = PlayerLoop.Run(frames);
 		Console.WriteLine("[Player] stopped after " + ran + " frames");
 		if (server != null)

@@ -10,6 +10,9 @@ namespace UnityEngine
 
 		internal readonly List<Component> components = new List<Component>();
 		internal bool activeFlag = true, keepOnLoad, isAsset;
+		// A blank object the scene filler made: it carries whichever engine, NGUI or plug-in component the game asks of it,
+		// as the scene's object would.
+		internal bool sceneBlank;
 		readonly Transform tr;
 
 		public GameObject() : this("New Game Object", false) { }
@@ -90,13 +93,20 @@ namespace UnityEngine
 		public Component GetComponent(Type type)
 		{
 			foreach (Component c in components) if (type.IsInstanceOfType(c)) return c;
-			return null;
+			return Grow(type);
 		}
 
 		public T GetComponent<T>()
 		{
 			foreach (Component c in components) if (c is T t) return t;
-			return default(T);
+			return Grow(typeof(T)) is T grown ? grown : default(T);
+		}
+
+		Component Grow(Type type)
+		{
+			if (!sceneBlank || destroyed || type.IsAbstract || !typeof(Component).IsAssignableFrom(type)
+				|| !SceneData.IsStandIn(type)) return null;
+			return AddComponent(type, true);
 		}
 
 		public T[] GetComponents<T>()
@@ -110,7 +120,7 @@ namespace UnityEngine
 		{
 			var list = new List<T>();
 			Collect(this, list, includeInactive, true);
-			return list.Count > 0 ? list[0] : default(T);
+			return list.Count > 0 ? list[0] : Grow(typeof(T)) is T grown ? grown : default(T);
 		}
 
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)

@@ -19,6 +19,8 @@ namespace UnityEngine
 
 		static readonly HashSet<string> StandIns = new HashSet<string> { "UnityEngine", "NGUI", "Plugins" };
 
+		internal static bool IsStandIn(Type t) { return StandIns.Contains(t.Assembly.GetName().Name); }
+
 		static FieldInfo[] SerializedFields(Type type)
 		{
 			lock (fieldCache)
@@ -94,11 +96,19 @@ namespace UnityEngine
 				Fill(o, owner, level + 1);
 				return o;
 			}
-			if (level >= FillLimit || t.IsAbstract) return null;
+			if (t.IsAbstract) return null;
+			// Past the limit only what fills nothing further is made: a bare object or a stand-in's own component.
+			bool leaf = t == typeof(GameObject) || (typeof(Component).IsAssignableFrom(t) && StandIns.Contains(t.Assembly.GetName().Name));
+			if (level >= FillLimit && (level >= DataOnly || !leaf)) return null;
 			bool detached = owner == null || name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 || name.IndexOf("template", StringComparison.OrdinalIgnoreCase) >= 0;
+			// A field of one of the game's own components that the object or a parent already carries refers to it,
+			// as a scene's back-reference to its manager does.
+			if (!detached && typeof(MonoBehaviour).IsAssignableFrom(t) && !StandIns.Contains(t.Assembly.GetName().Name))
+				for (Transform p = owner.transform; p != null; p = p.parentT)
+					if (p.go.GetComponent(t) is Component found) return found;
 			if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
 			{
-				var go = new GameObject(name, detached || owner.isAsset);
+				var go = new GameObject(name, detached || owner.isAsset) { sceneBlank = true };
 				if (!detached)
 				{
 					go.layer = owner.layer;
@@ -194,6 +204,7 @@ namespace UnityEngine
 			to.layer = from.layer;
 			to.tag = from.tag;
 			to.isStatic = from.isStatic;
+			to.sceneBlank = from.sceneBlank;
 			map[from] = to;
 			map[from.transform] = to.transform;
 			foreach (Component c in from.components)
