@@ -13,7 +13,8 @@ namespace GameServer
 	public class Assets
 	{
 		// bundle name ("UnitDataBin.unity3d", "ArenaDataBin/ArenaList.unity3d", "android.unity3d") -> bytes
-		readonly Dictionary<string, byte[]> bundles = new Dictionary<string, byte[]>();
+		// looked up ignoring case: the client asks for bundle names in lower case, as Unity names them
+		readonly Dictionary<string, byte[]> bundles = new Dictionary<string, byte[]>(StringComparer.OrdinalIgnoreCase);
 		Func<byte[], uint, byte[]> encoder;
 		readonly Action<string> log;
 
@@ -22,7 +23,8 @@ namespace GameServer
 		//   &X/Y.ext       -> bundle "X.unity3d" holding the asset "Y" (one bundle for the whole folder)
 		// by extension: .json/.txt/.tsv are text, encoded with the client's ObfuscatedText writer;
 		// .table.tsv is a table converted to the client's binary row format (Tables.cs), then encoded;
-		// .bytes is stored as it is.
+		// .bytes is stored as it is; .png (a Texture2D) and .prefab (a prefab carrying the components named on its lines)
+		// are stored as they are under their file name.
 		public Assets(string dataDir, Action<string> log)
 		{
 			this.log = log;
@@ -44,7 +46,8 @@ namespace GameServer
 						bundle = (dir.Length > 0 ? dir + "/" : "") + assetName + ".unity3d";
 					if (!contents.ContainsKey(bundle))
 						contents[bundle] = new SortedDictionary<string, byte[]>(StringComparer.Ordinal);
-					contents[bundle][assetName] = Load(file, fileName, assetName);
+					// an image or a prefab keeps its extension, by which the engine stand-in knows its type
+					contents[bundle][Raw(fileName) && !fileName.EndsWith(".bytes") ? fileName : assetName] = Load(file, fileName, assetName);
 				}
 			}
 			var manifest = new StringBuilder();
@@ -68,13 +71,18 @@ namespace GameServer
 
 		byte[] Load(string file, string fileName, string assetName)
 		{
-			if (fileName.EndsWith(".bytes"))
+			if (Raw(fileName))
 				return File.ReadAllBytes(file);
 			byte[] plain = fileName.EndsWith(".table.tsv") ? Tables.ToBinary(assetName, File.ReadAllText(file)) : File.ReadAllBytes(file);
 			if (encoder == null)
 				return plain;
 			// a fixed seed per asset keeps the bundle bytes, and so the manifest hashes, the same from run to run
 			return encoder(plain, Crypto.Crc32(Encoding.UTF8.GetBytes(assetName)));
+		}
+
+		static bool Raw(string fileName)
+		{
+			return fileName.EndsWith(".bytes") || fileName.EndsWith(".png") || fileName.EndsWith(".prefab");
 		}
 
 		static byte[] Zip(SortedDictionary<string, byte[]> entries)

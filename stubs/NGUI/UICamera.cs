@@ -2,6 +2,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
+[RequireComponent(typeof(Camera))]
 public class UICamera : MonoBehaviour
 {
 	public enum ClickNotification

@@ -1,6 +1,7 @@
 // The player's hand: the few taps the boot flow waits for, since no screen is drawn. Setting GAME_TAPS lists the steps,
 // "frame:Message" presses a button that sends Message to the loaded scene's manager (as the scene's UIButtonMessage
-// would) and "frame:=text" types text into the input fields on screen.
+// would), "frame:Type.Message" one that sends it to the object of that type, and "frame:=text" types text into the
+// input fields on screen.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -24,11 +25,8 @@ public class PlayerTaps : MonoBehaviour
 		}
 	}
 
-	string lastMode;
 	void Update()
 	{
-		var bmx = FindObjectOfType(typeof(BootManager));
-		if (bmx != null) { var m = typeof(BootManager).GetField("transitMode", System.Reflection.BindingFlags.NonPublic|System.Reflection.BindingFlags.Instance).GetValue(bmx).ToString(); if (m != lastMode) { lastMode = m; Debug.Log("DBG frame " + Time.frameCount + " mode " + m); } }
 		while (steps.Count > 0 && steps[0].Key <= Time.frameCount)
 		{
 			string step = steps[0].Value;
@@ -41,7 +39,13 @@ public class PlayerTaps : MonoBehaviour
 				continue;
 			}
 			Type manager;
-			Component target = Program.Managers.TryGetValue(Application.loadedLevelName, out manager) ? FindObjectOfType(manager) as Component : null;
+			int dot = step.IndexOf('.');
+			if (dot > 0)
+				manager = typeof(GlobalObject).Assembly.GetType(step.Substring(0, dot));
+			else
+				Program.Managers.TryGetValue(Application.loadedLevelName, out manager);
+			step = step.Substring(dot + 1);
+			Component target = manager != null ? FindObjectOfType(manager) as Component : null;
 			if (target == null) continue;
 			button.target = target.gameObject;
 			button.functionName = step;

@@ -15,6 +15,11 @@ public static class Program
 		{ "GAME_PLAYER_INFO_IV", "TestPlayerIv0016" },
 	};
 
+	// The taps of a first start at 30 frames a second: agree to the terms, press start on the title, enter the name
+	// (setting GAME_PLAYER_NAME), close the notice page and the login bonus.
+	const string NewPlayerTaps = "200:OnButtonConfirmEulaAgree 300:OnButtonTitleStart 400:={0} 420:OnButtonEnterNameApply"
+		+ " 500:WebViewWindow.CloseURL 560:SceneConnect.OnButtonLoginBonus";
+
 	public static void Configure()
 	{
 		for (int i = 0; i < TestSettings.GetLength(0); i++)
@@ -28,20 +33,22 @@ public static class Program
 	// Scene name -> its manager, the target of the player's taps.
 	public static readonly System.Collections.Generic.Dictionary<string, Type> Managers = new System.Collections.Generic.Dictionary<string, Type>();
 
+	// Every scene also holds its NGUI camera.
 	static void RegisterScene(string name, Type loader, params Type[] roots)
 	{
 		Managers[name] = roots[0];
-		var all = new Type[roots.Length + 1];
+		var all = new Type[roots.Length + 2];
 		all[0] = loader;
 		roots.CopyTo(all, 1);
+		all[roots.Length + 1] = typeof(UICamera);
 		PlayerLoop.RegisterScene(name, all);
 	}
 
 	public static void RegisterScenes()
 	{
 		Type loader = typeof(GlobalObjectLoader);
-		RegisterScene("Boot", loader, typeof(BootManager), typeof(BannerManager));
-		RegisterScene("VersionCheck", loader, typeof(SceneConnect));
+		RegisterScene("Boot", loader, typeof(BootManager), typeof(BannerManager), typeof(LoadingPanel));
+		RegisterScene("VersionCheck", loader, typeof(SceneConnect), typeof(WebViewPrefabLoader), typeof(WebViewWindow));
 		RegisterScene("SceneConnector", loader, typeof(SceneConnectManager));
 		RegisterScene("NetSwitcher", loader, typeof(NetSwitcher));
 		RegisterScene("Home", loader, typeof(HomeManager));
@@ -70,7 +77,7 @@ public static class Program
 		RegisterScenes();
 		PlayerLoop.Paced = Environment.GetEnvironmentVariable("GAME_UNPACED") != "1";
 		Application.LoadLevel("Boot");
-		PlayerTaps.Start(Environment.GetEnvironmentVariable("GAME_TAPS"));
+		PlayerTaps.Start(Environment.GetEnvironmentVariable("GAME_TAPS") ?? string.Format(NewPlayerTaps, Environment.GetEnvironmentVariable("GAME_PLAYER_NAME") ?? "Hunter"));
 		int ran = PlayerLoop.Run(frames);
 		Console.WriteLine("[Player] stopped after " + ran + " frames");
 		if (server != null)

@@ -10,8 +10,7 @@ namespace UnityEngine
 
 		internal readonly List<Component> components = new List<Component>();
 		internal bool activeFlag = true, keepOnLoad, isAsset;
-		// A blank object the scene filler made: it carries whichever engine, NGUI or plug-in component the game asks of it,
-		// as the scene's object would.
+		// A blank object the scene filler made: it carries whichever component the game asks of it, as the scene's object would.
 		internal bool sceneBlank;
 		readonly Transform tr;
 
@@ -104,8 +103,7 @@ namespace UnityEngine
 
 		Component Grow(Type type)
 		{
-			if (!sceneBlank || destroyed || type.IsAbstract || !typeof(Component).IsAssignableFrom(type)
-				|| !SceneData.IsStandIn(type)) return null;
+			if (!sceneBlank || destroyed || type.IsAbstract || !typeof(Component).IsAssignableFrom(type)) return null;
 			return AddComponent(type, true);
 		}
 
@@ -127,6 +125,7 @@ namespace UnityEngine
 		{
 			var list = new List<T>();
 			Collect(this, list, includeInactive, false);
+			if (list.Count == 0 && Grow(typeof(T)) is T grown) list.Add(grown);
 			return list.ToArray();
 		}
 

@@ -19,8 +19,6 @@ namespace UnityEngine
 
 		static readonly HashSet<string> StandIns = new HashSet<string> { "UnityEngine", "NGUI", "Plugins" };
 
-		internal static bool IsStandIn(Type t) { return StandIns.Contains(t.Assembly.GetName().Name); }
-
 		static FieldInfo[] SerializedFields(Type type)
 		{
 			lock (fieldCache)
