@@ -17,7 +17,7 @@ public static class Program
 
 	// The taps of a first start at 30 frames a second: agree to the terms, press start on the title, enter the name
 	// (setting GAME_PLAYER_NAME), close the notice page and the login bonus.
-	const string NewPlayerTaps = "200:OnButtonConfirmEulaAgree 300:OnButtonTitleStart 400:={0} 420:OnButtonEnterNameApply"
+	public const string NewPlayerTaps = "200:OnButtonConfirmEulaAgree 300:OnButtonTitleStart 400:={0} 420:OnButtonEnterNameApply"
 		+ " 500:WebViewWindow.CloseURL 560:SceneConnect.OnButtonLoginBonus";
 
 	public static void Configure()

@@ -30,10 +30,10 @@ public class SaveDataTests
 	{
 		World.Global();
 		var p = PlayerInfo.Load(31);
-		p.name = "Gon";
+		p.name = "Mira";
 		p.Save();
-		Assert.Equal("Gon", PlayerInfo.Load(31).name);
-		Assert.NotEqual("Gon", PlayerInfo.Load(32).name);
+		Assert.Equal("Mira", PlayerInfo.Load(31).name);
+		Assert.NotEqual("Mira", PlayerInfo.Load(32).name);
 	}
 
 	[Fact]
