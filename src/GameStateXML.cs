@@ -103,6 +103,8 @@ public static class GameStateXML
     /// </summary>
     private static string EncryptRJ(string prmText, string prmKey, string prmIv, int size)
     {
+        if (size == 256)
+            return Convert.ToBase64String(Rijndael256(true, prmKey, prmIv, Encoding.UTF8.GetBytes(prmText)));
         var rijndael = new RijndaelManaged();
 
         rijndael.Padding = PaddingMode.Zeros;
@@ -150,12 +152,26 @@ public static class GameStateXML
     }
 
     /// <summary>
+    /// .NET の Rijndael はブロック長 128 のみなので、ブロック長 256 は BouncyCastle の Rijndael で同じ CBC・ゼロ埋めを行う
+    /// </summary>
+    private static byte[] Rijndael256(bool encrypt, string prmKey, string prmIv, byte[] data)
+    {
+        var cipher = new Org.BouncyCastle.Crypto.BufferedBlockCipher(new Org.BouncyCastle.Crypto.Modes.CbcBlockCipher(new Org.BouncyCastle.Crypto.Engines.RijndaelEngine(256)));
+        cipher.Init(encrypt, new Org.BouncyCastle.Crypto.Parameters.ParametersWithIV(new Org.BouncyCastle.Crypto.Parameters.KeyParameter(Encoding.UTF8.GetBytes(prmKey)), Encoding.UTF8.GetBytes(prmIv)));
+        byte[] input = new byte[(data.Length + 31) / 32 * 32];
+        Array.Copy(data, input, data.Length);
+        return cipher.DoFinal(input);
+    }
+
+    /// <summary>
     /// デコード（複合化）
     /// </summary>
     /// <param name="prmText">暗号化された文字列</param>
     /// <returns>復号化された文字列</returns>
     private static string DecryptRJ(string prmText, string prmKey, string prmIv, int size)
     {
+        if (size == 256)
+            return Encoding.UTF8.GetString(Rijndael256(false, prmKey, prmIv, Convert.FromBase64String(prmText)));
         var rijndael = new RijndaelManaged();
 
         rijndael.Padding = PaddingMode.Zeros;

@@ -37,6 +37,16 @@ public class SaveDataTests
 	}
 
 	[Fact]
+	public void SystemDataKeepsTheConsumeKeyOfItsSlot()
+	{
+		World.Global();
+		var p = PlayerInfo.Load(34);
+		Assert.True(p.SavePlayerSystemData("ck-34"));
+		Assert.Equal("ck-34", PlayerInfo.Load(34).ckey);
+		Assert.NotEqual("ck-34", PlayerInfo.Load(36).ckey);
+	}
+
+	[Fact]
 	public void StaminaGrowsByWholeIntervalsUpToTheCap()
 	{
 		World.Global(stamina: 20, secondPerStamina: 180);
