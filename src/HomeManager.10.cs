@@ -623,6 +623,9 @@ public partial class HomeManager : CYSAREX.Singleton<HomeManager> {
 			var result = (AppNet.ReturnCode)go.net.resArenaMatching.res;
 			switch (result)
 			{
+			case AppNet.ReturnCode.Succeess:
+				go.ApplyArenaMatching(go.net.resArenaMatching);
+			break;
 			case AppNet.ReturnCode.ArenaFailedSneak:
 				hm.pageGenericDialog.Open(TransitMode.Home, go.homeStringList.GetString(HomeGenericDialogEnum.Title_Arena_Failed), go.homeStringList.GetString(HomeGenericDialogEnum.Mes_Arena_Failed), Color.yellow);
 			break;

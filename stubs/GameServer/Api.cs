@@ -410,7 +410,8 @@ namespace GameServer
 			{
 				q.acc.inheritInfo = q.S("info").Length > 0 ? q.S("info") : q.acc.inheritInfo;
 				string code;
-				do code = rnd.Next(10000000, 99999999).ToString(); while (Exists(a => a.inheritCode == code));
+				// the client shows the code in four groups of four characters (HomeManager.7.cs TransferYesProxy)
+				do code = NewKey(16); while (Exists(a => a.inheritCode == code));
 				q.acc.inheritCode = code;
 				var until = DateTime.UtcNow.AddDays(m.Conf("inheritDays", 30));
 				return Res(0, "code", code, "date", until.Year * 10000 + until.Month * 100 + until.Day);

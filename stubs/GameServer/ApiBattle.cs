@@ -425,9 +425,11 @@ namespace GameServer
 				for (int d = 0; d < m.hxmDungeons[type].Count; d++)
 					for (int s = 0; s < m.hxmDungeons[type][d].Length; s++)
 					{
-						int bits;
+						int bits, prog;
 						a.hxm.TryGetValue(type + "/" + d + "/" + s, out bits);
-						list.Add(new[] { d, s, bits });
+						a.hxm.TryGetValue(type + "/" + d + "/" + s + "/prog", out prog);
+						// [dungeon, stage, maps cleared, reward bits, open time, close time] (GlobalObject.ApplyHxMListData)
+						list.Add(new[] { d, s, prog, bits, 0, 0 });
 					}
 			return list;
 		}
@@ -453,7 +455,7 @@ namespace GameServer
 					if (a.sta < stamina) return Res(602);
 					a.sta -= stamina;
 					a.battle = new Battle { kind = "hxm", type = type, dungeon = d, stage = s, hash = NewKey() };
-					return Res(0, "sta", a.sta, "sta_time", a.staTime, "hash", a.battle.hash, "fp", a.fp, "coin", 0, "sets", sm == null ? new int[0] : sm.sets, "hxr_clear_subj", 0);
+					return Res(0, "sta", a.sta, "sta_time", a.staTime, "hash", a.battle.hash, "fp", a.fp, "coin", a.ring, "sets", sm == null ? new int[0] : sm.sets, "hxr_clear_subj", 0);
 				});
 			}
 			R("huntermission/clear", q =>
@@ -467,6 +469,9 @@ namespace GameServer
 				a.hxm.TryGetValue(key, out old);
 				int achieve = old | q.I("achieve");
 				a.hxm[key] = achieve;
+				int oldProg;
+				a.hxm.TryGetValue(key + "/prog", out oldProg);
+				a.hxm[key + "/prog"] = Math.Max(oldProg, q.I("prog"));
 				StageMaster sm;
 				m.stages.TryGetValue(m.hxmDungeons[b.type][b.dungeon][b.stage], out sm);
 				int gainexp = sm == null ? 0 : sm.exp;
@@ -512,7 +517,7 @@ namespace GameServer
 			{
 				var info = new List<object>();
 				foreach (var d in m.treasureDungeons)
-					info.Add(O("dungeon", d[0], "release", 1, "expire", 0));
+					info.Add(O("dungeon", d[0], "release", 1, "expire", Now() + 30 * 86400));
 				return Res(0, "info", info, "campaign", new object[0], "data", TreasureData(q.acc));
 			});
 			R("shop/treasurehunter/recover", q =>
@@ -535,7 +540,8 @@ namespace GameServer
 				if (d == null) return Res(601);
 				var t = Treasure(a, d[0]);
 				if (t[0] > Now()) return Res(601);
-				int floor = q.I("floor");
+				// the client sends floors from 1 (GlobalObject.floorIndex = stageIndex + 1)
+				int floor = q.I("floor") - 1;
 				if (floor < 0 || floor >= d[1] || floor > t[2]) return Res(1700);
 				a.battle = new Battle { kind = "treasure", dungeon = d[0], stage = floor, hash = NewKey() };
 				return Res(0, "next_time", t[0], "hash", a.battle.hash, "sets", new int[0], "treasure", TreasureBox(), "hxr_clear_subj", 0);
@@ -701,6 +707,16 @@ namespace GameServer
 					if (q.path.EndsWith("/level")) unit.ulv = v;
 					else if (q.path.EndsWith("skilllevel")) unit.uslv = v;
 					else unit.ablv = v;
+					break;
+				case "debug/addmail":
+					a.AddMail("Present", "", q.S("kind"), q.I("item"), q.I("amount", 1), q.I("bonusId"));
+					break;
+				case "debug/friend/request":
+					// another account (fid) asks the player to be friends; with out=1 the player's request to it waits instead
+					var other = st.ByUid(q.I("fid"));
+					if (other == null || other == a) return Res(1);
+					if (q.I("out") == 1) { a.requestsOut.Add(other.uid); other.requestsIn.Add(a.uid); }
+					else { other.requestsOut.Add(a.uid); a.requestsIn.Add(other.uid); }
 					break;
 				default:
 					return Res(1);

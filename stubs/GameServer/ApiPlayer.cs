@@ -91,7 +91,7 @@ namespace GameServer
 			R("player/dungeonlist", q => Res(0, "ndun", DungeonProgress(q.acc, 0), "sdun", SpecialDungeons(q.acc), "hdun", DungeonProgress(q.acc, 3)));
 			R("player/dungeonlist/normal", q => Res(0, "ndun", DungeonProgress(q.acc, 0)));
 			R("player/dungeonlist/special", q => Res(0, "sdun", SpecialDungeons(q.acc)));
-			R("player/huntermissionlist", q => Res(0, "smission", HxmList(q.acc, 0), "dmission", HxmList(q.acc, 1), "bmission", HxmList(q.acc, 2), "lmission", HxmList(q.acc, 3)));
+			R("player/huntermissionlist", q => Res(0, "smission", HxmList(q.acc, 0), "bmission", HxmList(q.acc, 1), "dmission", HxmList(q.acc, 2), "lmission", HxmList(q.acc, 3)));
 			R("player/subject/getlist", q => Res(0, "missions", new object[0], "clearIds", new int[0], "new_mail", Unread(q.acc), "hxr_clear_subj", 0));
 			R("player/purchasehistory", q => Res(0, "paid", 0, "free", q.acc.jewel));
 			R("gacha/normal", q => Gacha(q, "normal", q.I("mode") == 2 ? 10 : 1, false));

@@ -1,0 +1,193 @@
+using Xunit;
+
+// Quests: the stage list, the helper pick, the sortie (token + sneak), continue, give up, clear and the
+// battle milestone resume, driven as the Home and Main connect types send them.
+public class QuestJobTests
+{
+	static GlobalObject Go { get { return Client.Go; } }
+
+	// HM.10 ConnectTypeCreateToken(0) -> ConnectTypeDungeonSneak on the first stage of the first dungeon.
+	static ResDungeonSneak Sortie(int fid = -1)
+	{
+		Go.playerInfo.SetBattleType(BattleType.Mission);
+		Go.dungeonTypeIndex = 0;
+		Go.dungeonIndex = 0;
+		Go.stageIndex = 0;
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartDungeonToken(0)));
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartDungeonSneak(Go.dungeonIndex, Go.stageIndex, fid)));
+		ResDungeonSneak res = Go.net.resDungeonSneak;
+		if (res.res == 0)
+		{
+			Go.playerInfo.stamina = res.sta;
+			Go.playerInfo.lastStaminaTime = res.sta_time;
+			Go.ClearRetryToken();
+		}
+		return res;
+	}
+
+	// Main's token request before continue (1), give up (2) or clear (3), M.28 ConnectTypeCreateToken.
+	static void Token(int type)
+	{
+		Go.tokenType = type;
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartDungeonToken(type)));
+		Assert.False(string.IsNullOrEmpty(Go.retryToken));
+	}
+
+	// The stamina shop (HM.9), used to refill after a test drains stamina.
+	static void RefillStamina()
+	{
+		Client.Connect(() => Go.net.StartShop(AppNet.ShopType.Recover));
+		if (Go.net.resShop.res == 0)
+		{
+			Go.playerInfo.gem = Go.net.resShop.jewel;
+			Go.playerInfo.stamina = Go.net.resShop.sta;
+			Go.playerInfo.lastStaminaTime = Go.net.resShop.sta_time;
+		}
+	}
+
+	[Fact]
+	public void StageListShowsTheFirstDungeon()
+	{
+		Client.Boot();
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartDungeonList(AppNet.DungeonType.All)));
+		Assert.True(Client.Logged("player/dungeonlist -> res 0"));
+		Assert.Equal(0, Go.missionInfo.normalDungeonCurrent.dungeonId);
+		Assert.InRange(Go.missionInfo.normalDungeonCurrent.stageId, 0, 1);
+	}
+
+	[Fact]
+	public void HelperPickListsOtherPlayers()
+	{
+		Client.Boot();
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartHelpers(Go.GetStageId(0, 0, 0, 0))));
+		Go.ApplyHelpers(Go.net.resHelpers);
+		Assert.True(Client.Logged("friend/helpers -> res 0"));
+		Assert.NotEmpty(Go.newUserList);
+		Assert.DoesNotContain(Go.newUserList, f => f.userId == Go.net.userId);
+	}
+
+	[Fact]
+	public void SortieWithAHelperSpendsStaminaAndFixesTheEnemySets()
+	{
+		Client.Boot();
+		RefillStamina();
+		Client.Connect(() => Go.net.StartHelpers(1));
+		Go.ApplyHelpers(Go.net.resHelpers);
+		int before = Go.playerInfo.stamina;
+		int fpBefore = Go.playerInfo.friendPoint;
+		ResDungeonSneak res = Sortie(Go.newUserList[0].userId);
+		Assert.Equal(0, res.res);
+		Assert.True(Client.Logged("dungeon/sneakdungeon -> res 0"));
+		Assert.Equal(before - 3, Go.playerInfo.stamina);
+		Assert.True(res.fp > fpBefore);
+		Assert.Equal(new[] { 1 }, res.sets);
+		Assert.False(string.IsNullOrEmpty(Go.net.hash));
+	}
+
+	[Fact]
+	public void ContinueSpendsAGem()
+	{
+		Client.Boot();
+		RefillStamina();
+		Assert.Equal(0, Sortie().res);
+		int gems = Go.playerInfo.gem;
+		Token(1);
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartDungeonContinue(Go.dungeonIndex, Go.stageIndex, Go.net.hash)));
+		Assert.Equal(0, Go.net.resDungeonContinue.res);
+		Go.ClearRetryToken();
+		Assert.True(Client.Logged("dungeon/continue -> res 0"));
+		Assert.Equal(gems - 1, Go.net.resDungeonContinue.jewel);
+	}
+
+	[Fact]
+	public void GiveUpEndsTheBattleAndItsMilestoneGoesStale()
+	{
+		Client.Boot();
+		RefillStamina();
+		Assert.Equal(0, Sortie().res);
+		string hash = Go.net.hash;
+		Token(2);
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartResDungeonGiveUp(Go.dungeonIndex, Go.stageIndex)));
+		Assert.Equal(0, Go.net.resResDungeonGiveUp.res);
+		Go.ClearRetryToken();
+		Go.ClearHash();
+		Assert.True(Client.Logged("dungeon/giveupdungeon -> res 0"));
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartBattleMilestone(hash)));
+		Assert.Equal((int)AppNet.ReturnCode.BMHashExpired, Go.net.resBattleMilestone.res);
+	}
+
+	[Fact]
+	public void BattleMilestoneResumesTheBattleInProgress()
+	{
+		Client.Boot();
+		RefillStamina();
+		Assert.Equal(0, Sortie().res);
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartBattleMilestone(Go.net.hash)));
+		Assert.Equal(0, Go.net.resBattleMilestone.res);
+		Assert.True(Client.Logged("dungeon/battlemilestone -> res 0"));
+	}
+
+	[Fact]
+	public void ClearAppliesExpMoneyDropsAndOpensTheNextStage()
+	{
+		Client.Boot();
+		RefillStamina();
+		Assert.Equal(0, Sortie().res);
+		int money = Go.playerInfo.money;
+		Token(3);
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartDungeonClear(Go.dungeonIndex, Go.stageIndex, 200,
+			new[] { new ResUnit(1) }, new int[0], new int[0], false, false, false)));
+		// ConnectTypeClear.Finished, then Manager.ClearGame
+		Assert.Equal(0, Go.net.resDungeonClear.res);
+		Go.playerInfo.SetStageClearInfo(Go.GetStageId(0, 0, 0, 0), 1);
+		Go.ClearRetryToken();
+		Go.ResetDungeonListUpdateTimers();
+		Go.ApplyDungeonClear(Go.net.resDungeonClear);
+		Assert.True(Client.Logged("dungeon/cleardungeon -> res 0"));
+		Assert.Equal(30, Go.rewardExp);
+		Assert.Equal(money + 200, Go.playerInfo.money);
+		Assert.Single(Go.rewardUnits);
+		Assert.Equal(1, Go.playerInfo.GetStageClearInfo(Go.GetStageId(0, 0, 0, 0)).star);
+		Client.Connect(() => Go.net.StartDungeonList(AppNet.DungeonType.All));
+		Assert.Equal(1, Go.missionInfo.normalDungeonCurrent.stageId);
+	}
+
+	[Fact]
+	public void SortieWithoutEnoughStaminaIsRefused()
+	{
+		Client.Boot();
+		RefillStamina();
+		while (Go.playerInfo.stamina >= 3)
+			Assert.Equal(0, Sortie().res);
+		int left = Go.playerInfo.stamina;
+		Assert.Equal((int)AppNet.ReturnCode.StaminaError, Sortie().res);
+		Assert.True(Client.Logged("dungeon/sneakdungeon -> res 602"));
+		Assert.Equal(left, Go.net.resDungeonSneak.sta);
+		RefillStamina();
+	}
+
+	[Fact]
+	public void SneakWithAUsedTokenAsksForANewOne()
+	{
+		Client.Boot();
+		RefillStamina();
+		Go.dungeonTypeIndex = 0;
+		Client.Connect(() => Go.net.StartDungeonToken(0));
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartDungeonSneak(0, 0, -1)));
+		Assert.Equal(0, Go.net.resDungeonSneak.res);
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartDungeonSneak(0, 0, -1)));
+		Assert.Equal((int)AppNet.ReturnCode.RetryDungeonToken, Go.net.resDungeonSneak.res);
+		Go.ClearRetryToken();
+	}
+
+	[Fact]
+	public void SneakIntoAStageNotReachedIsRefused()
+	{
+		Client.Boot();
+		Go.dungeonTypeIndex = 0;
+		Client.Connect(() => Go.net.StartDungeonToken(0));
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartDungeonSneak(0, 5, -1)));
+		Assert.Equal((int)AppNet.ReturnCode.FailedSneakDungeon, Go.net.resDungeonSneak.res);
+		Go.ClearRetryToken();
+	}
+}

@@ -1,0 +1,171 @@
+using System;
+using System.Linq;
+using Xunit;
+
+// Gacha and the shop: scouting for units, buying gems with real money (refused), spending gems, the friend-point exchange.
+public class ShopJobTests
+{
+	static PlayerInfo Player { get { return Client.Go.playerInfo; } }
+
+	[Fact]
+	public void ScoutGachaAddsAUnitForFriendPoints()
+	{
+		Client.Boot();
+		Setup.Server(a => a.fp = Math.Max(a.fp, 200));
+		Setup.Sync();
+		int units = Player.members.Count, fp = Player.friendPoint;
+
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartGacha(AppNet.GachaMode.Point1)));
+		Assert.Equal(0, Client.Go.net.resGacha.res);
+		Client.Go.ApplyGacha(Client.Go.net.resGacha);
+
+		Assert.True(Client.Logged("gacha/normal -> res 0"));
+		Assert.Equal(units + 1, Player.members.Count);
+		Assert.Equal(fp - 200, Player.friendPoint);
+	}
+
+	[Fact]
+	public void GachaWithoutATableAnswers1300AndAddsNothing()
+	{
+		Client.Boot();
+		Setup.Sync();
+		int units = Player.members.Count, gem = Player.gem;
+
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartGacha(AppNet.GachaMode.Event)));
+		Assert.Equal((int)AppNet.ReturnCode.GachaNotTableError, Client.Go.net.resGacha.res);
+		Setup.Sync();
+
+		Assert.Equal(units, Player.members.Count);
+		Assert.Equal(gem, Player.gem);
+	}
+
+	[Fact]
+	public void BuyingGemsIsRefusedAndCreditsNothing()
+	{
+		Client.Boot();
+		Setup.Sync();
+		int gem = Player.gem;
+		var manager = PurchaseManager.instance;
+
+		// the pre-check the purchase button sends before the store opens: the server never says go
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartPurchaseLANDALIN("gem_001")));
+		Assert.Equal(50005, Client.Go.net.resPurchaseLANDALIN.res);
+		// nothing pending, so the end of an order sends no receipt
+		HomeManager.EndPurchaseOrder(manager.purchaseParam);
+		// and the store itself answers unpaid
+		GoogleIAB.purchaseProduct("gem_001", Player.userId.ToString());
+		Client.RunUntil(() => false, 10);
+		Setup.Sync();
+
+		Assert.True(Client.Logged("shop/paymentinfo/getstatus -> res 50005"));
+		Assert.False(Client.Logged("shop/purchase/"));
+		Assert.Null(manager.purchaseParam);
+		Assert.True(manager.isBuy);
+		Assert.DoesNotContain(GoogleIAB.Requests, r => r.StartsWith("consumeProduct"));
+		Assert.Equal(gem, Player.gem);
+	}
+
+	[Fact]
+	public void RecoveringStaminaSpendsAGem()
+	{
+		Client.Boot();
+		Setup.Server(a => { a.sta = 0; a.jewel = Math.Max(a.jewel, 1); });
+		Setup.Sync();
+		int gem = Player.gem;
+
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartShop(AppNet.ShopType.Recover)));
+		Assert.Equal(0, Client.Go.net.resShop.res);
+		Player.gem = Client.Go.net.resShop.jewel;
+		Player.stamina = Client.Go.net.resShop.sta;
+		Player.lastStaminaTime = Client.Go.net.resShop.sta_time;
+
+		Assert.True(Client.Logged("shop/Recover -> res 0"));
+		Assert.Equal(gem - 1, Player.gem);
+		Assert.True(Player.stamina > 0);
+	}
+
+	[Fact]
+	public void RecoveringFullStaminaAnswers800AndTakesNoGem()
+	{
+		Client.Boot();
+		Setup.Server(a => { a.sta = 999; a.jewel = Math.Max(a.jewel, 1); });
+		Setup.Sync();
+		int gem = Player.gem;
+
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartShop(AppNet.ShopType.Recover)));
+		Assert.Equal((int)AppNet.ReturnCode.ShopMax, Client.Go.net.resShop.res);
+		Setup.Sync();
+
+		Assert.Equal(gem, Player.gem);
+	}
+
+	[Fact]
+	public void SpendingGemsWithoutGemsIsRefused()
+	{
+		Client.Boot();
+		int jewel = 0;
+		Setup.Server(a => { jewel = a.jewel; a.jewel = 0; });
+		Setup.Sync();
+		int slots = Player.memberSlotCount;
+
+		Assert.Equal(AppNet.Phase.Error, Client.Connect(() => Client.Go.net.StartShop(AppNet.ShopType.ExtendUnitList)));
+		Assert.True(Client.Logged("shop/ExtendUnitList -> res 801"));
+		Setup.Server(a => a.jewel = jewel);
+		Setup.Sync();
+		Assert.Equal(slots, Player.memberSlotCount);
+	}
+
+	[Fact]
+	public void ExtendingTheUnitBoxSpendsAGem()
+	{
+		Client.Boot();
+		Setup.Server(a => a.jewel = Math.Max(a.jewel, 1));
+		Setup.Sync();
+		int gem = Player.gem, slots = Player.memberSlotCount;
+
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartShop(AppNet.ShopType.ExtendUnitList)));
+		Assert.Equal(0, Client.Go.net.resShop.res);
+		Player.gem = Client.Go.net.resShop.jewel;
+		Player.memberSlotCount = Client.Go.net.resShop.umax;
+
+		Assert.True(Client.Logged("shop/ExtendUnitList -> res 0"));
+		Assert.Equal(gem - 1, Player.gem);
+		Assert.True(Player.memberSlotCount > slots);
+	}
+
+	[Fact]
+	public void ExchangingGemsListsTheOffersAndTrades()
+	{
+		Client.Boot();
+		Setup.Server(a => { a.norGem = Math.Max(a.norGem, 5); a.gemTrades.Remove(1); });
+		Setup.Sync();
+		int gems = Player.normalGem;
+
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartInfoBiscuitShop()));
+		Assert.NotEmpty(Client.Go.net.resInfoBiscuitShop.infos);
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartTradeBiscuitShop(1, 1)));
+		Assert.Equal(0, Client.Go.net.resTradeBiscuitShop.res);
+		Client.Go.ApplyTradeBiscuitGemShop(Client.Go.net.resTradeBiscuitShop);
+
+		Assert.True(Client.Logged("gem/exchange/getlist -> res 0"));
+		Assert.True(Client.Logged("gem/exchange -> res 0"));
+		Assert.Equal(gems - 5, Player.normalGem);
+		Assert.True(Player.numNewMails > 0);
+	}
+
+	[Fact]
+	public void ExchangingWithoutEnoughGemsAnswers801()
+	{
+		Client.Boot();
+		Setup.Server(a => { a.rareGem = 0; a.gemTrades.Remove(2); });
+		Setup.Sync();
+		int units = Player.members.Count;
+
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartTradeBiscuitShop(2, 1)));
+		Assert.Equal((int)AppNet.ReturnCode.NotEnoughGem, Client.Go.net.resTradeBiscuitShop.res);
+		Setup.Sync();
+
+		Assert.Equal(units, Player.members.Count);
+		Assert.Equal(0, Player.rareGem);
+	}
+}

@@ -1,0 +1,294 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Xunit;
+
+// Units: deck edit (quest and arena), aura books (equip, remove, sell), power-up and Nen mix, evolution, selling units.
+public class UnitJobTests
+{
+	static PlayerInfo Player { get { return Client.Go.playerInfo; } }
+
+	[Fact]
+	public void SavingTheDeckStoresTheNewOrder()
+	{
+		Client.Boot();
+		Setup.Sync();
+		int[] deck = Player.deck[Player.teamIndex].deck;
+		int[] wanted = { deck[1], deck[0], deck[2], deck[3], deck[4] };
+		Player.deck[Player.teamIndex].deck = (int[])wanted.Clone();
+
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => new HomeManager.ConnectTypeSaveDeck()));
+		Assert.Equal(0, Client.Go.net.resSaveDeck.res);
+		Player.Save();
+		Setup.Sync();
+
+		Assert.True(Client.Logged("player/savedeck -> res 0"));
+		Assert.Equal(wanted, Player.deck[Player.teamIndex].deck);
+	}
+
+	[Fact]
+	public void SavingTheArenaDeckStoresIt()
+	{
+		Client.Boot();
+		Setup.Sync();
+		int[] wanted = { Setup.Unit(3), Setup.Unit(1), 0, 0, 0 };
+		Player.arenaDeck[Player.arenaTeamIndex].deck = (int[])wanted.Clone();
+
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => new HomeManager.ConnectTypeSaveArenaDeck()));
+		Assert.Equal(0, Client.Go.net.resSaveDeck.res);
+		Setup.Sync();
+
+		Assert.True(Client.Logged("player/savearenadeck -> res 0"));
+		Assert.Equal(wanted, Player.arenaDeck[Player.arenaTeamIndex].deck);
+	}
+
+	[Fact]
+	public void DeckWithoutLeaderIsRefusedWith103AndNotStored()
+	{
+		Client.Boot();
+		Setup.Sync();
+		int[] before = (int[])Player.deck[Player.teamIndex].deck.Clone();
+		Player.deck[Player.teamIndex].deck = new[] { 0, Setup.Unit(2), 0, 0, 0 };
+
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => new HomeManager.ConnectTypeSaveDeck()));
+		Assert.Equal((int)AppNet.ReturnCode.DeckNoneLeader, Client.Go.net.resSaveDeck.res);
+		Setup.Sync();
+
+		Assert.Equal(before, Player.deck[Player.teamIndex].deck);
+	}
+
+	[Fact]
+	public void DeckOverCostIsRefusedWith102AndNotStored()
+	{
+		Client.Boot();
+		// five "Master Hunter"s (cost 6 each) are past the cost limit of a rank below 5
+		var heavy = Setup.Units(5, 5);
+		Setup.Sync();
+		int[] before = (int[])Player.deck[Player.teamIndex].deck.Clone();
+		Player.deck[Player.teamIndex].deck = heavy.ToArray();
+
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => new HomeManager.ConnectTypeSaveDeck()));
+		Assert.Equal((int)AppNet.ReturnCode.DeckCostError, Client.Go.net.resSaveDeck.res);
+		Assert.True(Client.Logged("player/savedeck -> res 102"));
+		Setup.Sync();
+
+		Assert.Equal(before, Player.deck[Player.teamIndex].deck);
+	}
+
+	[Fact]
+	public void EquippingAndRemovingAnAuraBook()
+	{
+		Client.Boot();
+		Setup.Server(a => a.books[20001] = Math.Max(1, a.books.GetValueOrDefault(20001)));
+		Setup.Sync();
+
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartSaveAuraBook(20001)));
+		Player.SetAuraBook(20001);
+		Assert.Equal(20001, Player.auraBookInfo.id);
+		Setup.Sync();
+		Assert.Equal(20001, Player.auraBookInfo.id);
+
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.EjectSaveAuraDeck()));
+		Player.EjectAuraBook();
+		Setup.Sync();
+		Assert.Equal(-1, Player._auraBookInfo);
+	}
+
+	[Fact]
+	public void EquippingAnAuraBookNotOwnedIsRefused()
+	{
+		Client.Boot();
+		Setup.Server(a => a.books.Remove(20009));
+
+		Assert.Equal(AppNet.Phase.Error, Client.Connect(() => Client.Go.net.StartSaveAuraBook(20009)));
+		Assert.True(Client.Logged("player/saveaurabook -> res 1600"));
+	}
+
+	[Fact]
+	public void SellingAnAuraBookPaysAndLowersTheCount()
+	{
+		Client.Boot();
+		Setup.Server(a => { a.books[20002] = 2; if (a.bid == 20002) a.bid = 0; });
+		Setup.Sync();
+		int money = Player.money;
+
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartSellAuraBook(20002, 1)));
+		Client.Go.ApplySellAuraBook(Client.Go.net.resSellAuraBook);
+
+		Assert.True(Client.Logged("mix/aurabooksell -> res 0"));
+		Assert.True(Player.money > money);
+		Assert.Equal(1, Player.FindAuraBook(20002).possess);
+	}
+
+	[Fact]
+	public void SellingTheLastCopyOfTheEquippedAuraBookIsRefused()
+	{
+		Client.Boot();
+		Setup.Server(a => { a.books[20003] = 1; a.bid = 20003; });
+		Setup.Sync();
+		int money = Player.money;
+
+		Assert.Equal(AppNet.Phase.Error, Client.Connect(() => Client.Go.net.StartSellAuraBook(20003, 1)));
+		Assert.True(Client.Logged("mix/aurabooksell -> res 1601"));
+		Setup.Sync();
+		Assert.Equal(money, Player.money);
+		Assert.Equal(1, Player.FindAuraBook(20003).possess);
+		Setup.Server(a => a.bid = 0);
+	}
+
+	[Fact]
+	public void PowerUpRaisesTheBaseAndConsumesTheMaterial()
+	{
+		Client.Boot();
+		var nos = Setup.Units(2, 2);
+		Setup.Sync();
+		MemberInfo before = Player.GetMember(nos[0]).Clone();
+
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartPowerUp(nos[0], new[] { nos[1] })));
+		Assert.Equal(0, Client.Go.net.resPowerUp.res);
+		Client.Go.ApplyPowerUp(Client.Go.net.resPowerUp, before);
+
+		Assert.True(Client.Logged("mix/powerup -> res 0"));
+		Assert.True(Player.GetMember(nos[0]).exp > before.exp);
+		Assert.True(Player.GetMember(nos[0]).mixCount > before.mixCount);
+		Assert.Null(Player.GetMember(nos[1]));
+	}
+
+	[Fact]
+	public void NenMixRaisesTheSkillLevel()
+	{
+		Client.Boot();
+		var nos = Setup.Units(2, 2);
+		Setup.Sync();
+		MemberInfo before = Player.GetMember(nos[0]).Clone();
+
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartSkillUp(nos[0], new[] { nos[1] })));
+		Assert.Equal(0, Client.Go.net.resPowerUp.res);
+		Client.Go.ApplyPowerUp(Client.Go.net.resPowerUp, before);
+
+		Assert.True(Client.Logged("mix/skillup -> res 0"));
+		Assert.Equal(before.skillLevel + 1, Player.GetMember(nos[0]).skillLevel);
+		Assert.Null(Player.GetMember(nos[1]));
+	}
+
+	[Fact]
+	public void NenMixOnAMaxedSkillAnswers1500AndKeepsTheMaterial()
+	{
+		Client.Boot();
+		var nos = Setup.Units(2, 2);
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartDebug("modunit/skilllevel",
+			new Dictionary<string, string> { { "no", nos[0].ToString() }, { "level", "10" } })));
+		Setup.Sync();
+
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartSkillUp(nos[0], new[] { nos[1] })));
+		Assert.Equal((int)AppNet.ReturnCode.AlreadySkillMax, Client.Go.net.resPowerUp.res);
+		Setup.Sync();
+		Assert.NotNull(Player.GetMember(nos[1]));
+	}
+
+	[Fact]
+	public void JobChangeEvolvesTheBaseWithItsMaterials()
+	{
+		Client.Boot();
+		// "Hunter" (1) evolves to "Master Hunter" (5) with a "Fighter" (2) and an "Archer" (3)
+		int baseNo = Setup.Units(1, 1)[0], fighter = Setup.Units(2, 1)[0], archer = Setup.Units(3, 1)[0];
+		Setup.Sync();
+
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartJobChange(baseNo, new[] { fighter, archer })));
+		Client.Go.ApplyJobChange(Client.Go.net.resJobChange);
+
+		Assert.True(Client.Logged("mix/jobchange -> res 0"));
+		Assert.Equal(5, Player.GetMember(baseNo).unitId);
+		Assert.Null(Player.GetMember(fighter));
+		Assert.Null(Player.GetMember(archer));
+	}
+
+	[Fact]
+	public void JobChangeWithWrongMaterialsIsRefused()
+	{
+		Client.Boot();
+		int baseNo = Setup.Units(1, 1)[0], healer = Setup.Units(4, 1)[0];
+		Setup.Sync();
+
+		Assert.Equal(AppNet.Phase.Error, Client.Connect(() => Client.Go.net.StartJobChange(baseNo, new[] { healer })));
+		Assert.True(Client.Logged("mix/jobchange -> res 1502"));
+		Setup.Sync();
+		Assert.Equal(1, Player.GetMember(baseNo).unitId);
+		Assert.NotNull(Player.GetMember(healer));
+	}
+
+	[Fact]
+	public void SellingUnitsRemovesThemAndPays()
+	{
+		Client.Boot();
+		var nos = Setup.Units(4, 2);
+		Setup.Sync();
+		int money = Player.money;
+
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartSellUnit(nos.ToArray())));
+		Client.Go.ApplySellUnit(Client.Go.net.resSell);
+
+		Assert.True(Client.Logged("mix/sell -> res 0"));
+		Assert.True(Player.money > money);
+		Assert.All(nos, no => Assert.Null(Player.GetMember(no)));
+	}
+
+	[Fact]
+	public void SellingAUnitInTheDeckIsRefused()
+	{
+		Client.Boot();
+		Setup.Sync();
+		int leader = Player.deck[Player.teamIndex].deck[0];
+		int money = Player.money;
+
+		Assert.Equal(AppNet.Phase.Error, Client.Connect(() => Client.Go.net.StartSellUnit(new[] { leader })));
+		Setup.Sync();
+
+		Assert.True(Client.Logged("mix/sell -> res 1"));
+		Assert.NotNull(Player.GetMember(leader));
+		Assert.Equal(money, Player.money);
+	}
+}
+
+// Test setup: arranges the player's state on the server stand-in (what only battles or the store would give), adds units
+// through the game's own debug path, and reloads the player data as ConnectTypeGetPlayerData does.
+static class Setup
+{
+	public static void Server(Action<GameServer.Account> change)
+	{
+		const BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
+		object api = typeof(GameServer.Server).GetField("api", flags).GetValue(Client.Server);
+		var state = (GameServer.State)api.GetType().GetField("st", flags).GetValue(api);
+		change(state.accounts[Client.Go.net.userId]);
+	}
+
+	public static void Sync()
+	{
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartGetPlayerData()));
+		Client.Go.ApplyPlayerData(Client.Go.net.resGetPlayerData);
+	}
+
+	// Adds count new units of a kind and returns their numbers.
+	public static List<int> Units(int unitId, int count)
+	{
+		var added = new List<int>();
+		for (int i = 0; i < count; i++)
+		{
+			int last = 0;
+			Server(a => last = a.units.Count == 0 ? 0 : a.units.Max(u => u.no));
+			Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartDebug("addUnit",
+				new Dictionary<string, string> { { "unitId", unitId.ToString() } })));
+			Server(a => added.Add(a.units.Where(u => u.no > last && u.uid == unitId).Max(u => u.no)));
+		}
+		return added;
+	}
+
+	// The number of a unit of that kind the player holds.
+	public static int Unit(int unitId)
+	{
+		int no = 0;
+		Server(a => no = a.units.First(u => u.uid == unitId).no);
+		return no;
+	}
+}
