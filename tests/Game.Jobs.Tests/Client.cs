@@ -35,6 +35,9 @@ public static class Client
 		Application.LoadLevel("Boot");
 		PlayerTaps.Start(string.Format(Program.NewPlayerTaps, "Mira"));
 		RunUntil(() => UnityEngine.Object.FindObjectOfType(typeof(HomeManager)) != null, 1500, true);
+		// Gems come only from clears and purchases; the jobs that spend them (continue, refills, unlocks) share one stock.
+		Setup.Server(a => a.jewel = 1000);
+		Setup.Sync();
 	}
 
 	// Runs frames until done() holds or maxFrames have passed; paced frames keep the 30 a second the taps count on.
