@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -64,5 +66,47 @@ public static class Client
 	public static bool Logged(string text)
 	{
 		lock (ServerLog) return ServerLog.Exists(l => l.Contains(text));
+	}
+}
+
+// Test setup: arranges the player's state on the server stand-in (what only battles or the store would give), adds units
+// through the game's own debug path, and reloads the player data as ConnectTypeGetPlayerData does.
+static class Setup
+{
+	public static void Server(Action<GameServer.Account> change)
+	{
+		const BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
+		object api = typeof(GameServer.Server).GetField("api", flags).GetValue(Client.Server);
+		var state = (GameServer.State)api.GetType().GetField("st", flags).GetValue(api);
+		change(state.accounts[Client.Go.net.userId]);
+	}
+
+	public static void Sync()
+	{
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartGetPlayerData()));
+		Client.Go.ApplyPlayerData(Client.Go.net.resGetPlayerData);
+	}
+
+	// Adds count new units of a kind and returns their numbers.
+	public static List<int> Units(int unitId, int count)
+	{
+		var added = new List<int>();
+		for (int i = 0; i < count; i++)
+		{
+			int last = 0;
+			Server(a => last = a.units.Count == 0 ? 0 : a.units.Max(u => u.no));
+			Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartDebug("addUnit",
+				new Dictionary<string, string> { { "unitId", unitId.ToString() } })));
+			Server(a => added.Add(a.units.Where(u => u.no > last && u.uid == unitId).Max(u => u.no)));
+		}
+		return added;
+	}
+
+	// The number of a unit of that kind the player holds.
+	public static int Unit(int unitId)
+	{
+		int no = 0;
+		Server(a => no = a.units.First(u => u.uid == unitId).no);
+		return no;
 	}
 }
