@@ -75,6 +75,7 @@ public static class Program
 			Console.WriteLine("[Player] server stand-in at " + server.ApiUrl);
 		}
 		RegisterScenes();
+		PlayerLoop.SceneLoaded = (name, additive) => Console.WriteLine("[Player] scene " + name + (additive ? " loaded additively" : " loaded"));
 		PlayerLoop.Paced = Environment.GetEnvironmentVariable("GAME_UNPACED") != "1";
 		Application.LoadLevel("Boot");
 		PlayerTaps.Start(Environment.GetEnvironmentVariable("GAME_TAPS") ?? string.Format(NewPlayerTaps, Environment.GetEnvironmentVariable("GAME_PLAYER_NAME") ?? "Hunter"));

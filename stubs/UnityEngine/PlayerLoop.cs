@@ -262,6 +262,9 @@ namespace UnityEngine
 			}
 		}
 
+		// Told of each scene once its root objects are in place (the start program prints it).
+		public static Action<string, bool> SceneLoaded;
+
 		static void LoadNow(string name, bool additive)
 		{
 			if (!additive)
@@ -279,6 +282,7 @@ namespace UnityEngine
 				roots.Add(g);
 			}
 			foreach (GameObject g in roots) g.SetActive(true);
+			if (SceneLoaded != null) SceneLoaded(name, additive);
 		}
 
 		// ---- messages by reflection ----
