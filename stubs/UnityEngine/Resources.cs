@@ -61,7 +61,7 @@ namespace UnityEngine
 				if (ReferenceEquals(kv.Value, assetToUnload)) loaded.Remove(kv.Key);
 		}
 
-		static Type FindType(string typeName)
+		internal static Type FindType(string typeName)
 		{
 			if (typeName.Length == 0) return null;
 			foreach (System.Reflection.Assembly a in AppDomain.CurrentDomain.GetAssemblies())

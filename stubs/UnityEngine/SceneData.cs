@@ -14,10 +14,53 @@ namespace UnityEngine
 	{
 		// Levels at or past FillLimit create no more objects; DataOnly fills strings, lists and plain classes only.
 		internal const int FillLimit = 3, DataOnly = 100, ClassLimit = 7;
+		// Blank elements of a serialized array or list of objects: as many as the code reads by constant index (the
+		// login bonus's ten days).
+		internal const int ArrayCount = 10;
 		[ThreadStatic] internal static int ambientLevel;
 		static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
 
 		static readonly HashSet<string> StandIns = new HashSet<string> { "UnityEngine", "NGUI", "Plugins" };
+
+		// The inner parts the game's code reads of a prefab by position or by name, as the prefab file would hold them, in
+		// this one place: the prefab ("Owner.field", the field's declaring type and name) -> its parts, each
+		// "path:Component,Component" (an empty path is the prefab's root object). A blank prefab carries exactly these
+		// parts, blank objects with the listed components, and nothing more.
+		internal static readonly Dictionary<string, string[]> PrefabParts = new Dictionary<string, string[]>
+		{
+			// CategoryButtonBase.SetButton: the button's message and its sprites, [1] the icon and [2] the text.
+			{ "HomeManager.categoryButtonPrefab", new[] { ":UIButtonMessage", "base:UISprite", "icon:UISprite", "font:UISprite" } },
+		};
+
+		// Gives a blank prefab the parts the table lists for it.
+		static void AddParts(GameObject prefab, string key)
+		{
+			if (!PrefabParts.TryGetValue(key, out string[] parts)) return;
+			foreach (string part in parts)
+			{
+				int colon = part.IndexOf(':');
+				string path = colon < 0 ? part : part.Substring(0, colon);
+				Transform at = prefab.transform;
+				if (path.Length > 0)
+					foreach (string step in path.Split('/'))
+					{
+						Transform next = at.Find(step);
+						if (next == null)
+						{
+							next = new GameObject(step, prefab.isAsset) { sceneBlank = true }.transform;
+							next.SetParent(at, false);
+						}
+						at = next;
+					}
+				if (colon < 0) continue;
+				foreach (string typeName in part.Substring(colon + 1).Split(','))
+				{
+					Type t = Resources.FindType(typeName.Trim());
+					if (t == null) Debug.LogError("Prefab part " + key + " " + part + ": no component " + typeName);
+					else if (at.go.components.Find(c => t.IsInstanceOfType(c)) == null) at.go.AddComponent(t);
+				}
+			}
+		}
 
 		static FieldInfo[] SerializedFields(Type type)
 		{
@@ -76,10 +119,41 @@ namespace UnityEngine
 					}
 					continue;
 				}
-				if (v != null) continue;
-				v = Make(t, f.Name, owner, level);
+				string key = f.DeclaringType.Name + "." + f.Name;
+				if (t.IsArray || t.IsGenericType) v = Elements(t, v, f.Name, key, owner, level);
+				else if (v == null) v = Parts(Make(t, f.Name, owner, level), key);
 				if (v != null) f.SetValue(target, v);
 			}
+		}
+
+		// A serialized array or list of objects holds ArrayCount blank elements, as a scene's would; one an initializer
+		// sized keeps its length and gets its empty slots filled. Past the depth limits it stays as it is.
+		static object Elements(Type t, object v, string name, string key, GameObject owner, int level)
+		{
+			Type elem = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
+			if (!typeof(Object).IsAssignableFrom(elem)) return v ?? Make(t, name, owner, level);
+			var items = (IList)v;
+			if (items == null || items.Count == 0)
+			{
+				items = t.IsArray ? Array.CreateInstance(elem, ArrayCount) : (IList)Activator.CreateInstance(t);
+				if (!t.IsArray) for (int i = 0; i < ArrayCount; i++) items.Add(null);
+			}
+			for (int i = 0; i < items.Count; i++)
+			{
+				if (!Object.IsNull(items[i] as Object)) continue;
+				object made = Parts(Make(elem, name, owner, level), key);
+				if (made == null) return v ?? Make(t, name, owner, level);
+				items[i] = made;
+			}
+			return items;
+		}
+
+		// A prefab made for a field gets the parts the table lists for that field.
+		static object Parts(object made, string key)
+		{
+			GameObject go = made as GameObject ?? (made as Component)?.gameObject;
+			if (go != null && go.transform.parentT == null) AddParts(go, key);
+			return made;
 		}
 
 		static object Make(Type t, string name, GameObject owner, int level)
