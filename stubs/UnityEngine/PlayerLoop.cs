@@ -276,7 +276,9 @@ namespace UnityEngine
 			var roots = new List<GameObject>();
 			foreach (Type t in scenes[name])
 			{
-				var g = new GameObject(t.Name);
+				// The scene's root objects are as blank as the rest of the scene: each carries its registered component
+				// and grows what the code asks of it.
+				var g = new GameObject(t.Name) { sceneBlank = true };
 				g.activeFlag = false;
 				g.AddComponent(t);
 				roots.Add(g);

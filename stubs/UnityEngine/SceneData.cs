@@ -15,8 +15,8 @@ namespace UnityEngine
 		// Levels at or past FillLimit create no more objects; DataOnly fills strings, lists and plain classes only.
 		internal const int FillLimit = 3, DataOnly = 100, ClassLimit = 7;
 		// Blank elements of a serialized array or list of objects: as many as the code reads by constant index (the
-		// login bonus's ten days).
-		internal const int ArrayCount = 10;
+		// treasure deck window's twelve waiting members, the login bonus's ten days).
+		internal const int ArrayCount = 12;
 		[ThreadStatic] internal static int ambientLevel;
 		static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
 
@@ -177,7 +177,7 @@ namespace UnityEngine
 			// as a scene's back-reference to its manager does.
 			if (!detached && typeof(MonoBehaviour).IsAssignableFrom(t) && !StandIns.Contains(t.Assembly.GetName().Name))
 				for (Transform p = owner.transform; p != null; p = p.parentT)
-					if (p.go.GetComponent(t) is Component found) return found;
+					if (p.go.components.Find(c => t.IsInstanceOfType(c) && !c.destroyed) is Component found) return found;
 			if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
 			{
 				var go = new GameObject(name, detached || owner.isAsset) { sceneBlank = true };
