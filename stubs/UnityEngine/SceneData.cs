@@ -138,10 +138,11 @@ namespace UnityEngine
 				items = t.IsArray ? Array.CreateInstance(elem, ArrayCount) : (IList)Activator.CreateInstance(t);
 				if (!t.IsArray) for (int i = 0; i < ArrayCount; i++) items.Add(null);
 			}
+			Transform panel = null;
 			for (int i = 0; i < items.Count; i++)
 			{
 				if (!Object.IsNull(items[i] as Object)) continue;
-				object made = Parts(Make(elem, name, owner, level), key);
+				object made = Parts(Make(elem, name, owner, level, ref panel), key);
 				if (made == null) return v ?? Make(t, name, owner, level);
 				items[i] = made;
 			}
@@ -157,6 +158,14 @@ namespace UnityEngine
 		}
 
 		static object Make(Type t, string name, GameObject owner, int level)
+		{
+			Transform panel = null;
+			return Make(t, name, owner, level, ref panel);
+		}
+
+		// An object made for a field sits in a blank panel of its own under the field's owner (the elements of one array
+		// share theirs), as a scene's objects sit in their panels, so what the code asks of its parent is answered too.
+		static object Make(Type t, string name, GameObject owner, int level, ref Transform panel)
 		{
 			if (t == typeof(string)) return "";
 			if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
@@ -183,8 +192,13 @@ namespace UnityEngine
 				var go = new GameObject(name, detached || owner.isAsset) { sceneBlank = true };
 				if (!detached)
 				{
+					if (panel == null)
+					{
+						panel = new GameObject(name, owner.isAsset) { sceneBlank = true, layer = owner.layer }.transform;
+						panel.SetParent(owner.transform, false);
+					}
 					go.layer = owner.layer;
-					go.transform.SetParent(owner.transform, false);
+					go.transform.SetParent(panel, false);
 				}
 				if (t == typeof(GameObject)) return go;
 				if (t == typeof(Transform)) return go.transform;

@@ -100,6 +100,12 @@ namespace UnityEngine
 			{
 				Transform next = null;
 				foreach (Transform c in t.children) if (c.go.name == part) { next = c; break; }
+				// Under a blank object of the scene the child asked for is there, blank too.
+				if (next == null && t.go.sceneBlank && !t.go.destroyed)
+				{
+					next = new GameObject(part, t.go.isAsset) { sceneBlank = true, layer = t.go.layer }.transform;
+					next.SetParent(t, false);
+				}
 				if (next == null) return null;
 				t = next;
 			}
