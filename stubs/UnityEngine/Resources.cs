@@ -85,6 +85,7 @@ namespace UnityEngine
 					Type t = FindType(line.Trim());
 					if (t != null) prefab.AddComponent(t);
 				}
+				SceneData.AddParts(prefab, name);
 				if (type == typeof(Object) || type == typeof(GameObject)) return prefab;
 				return prefab.GetComponent(type);
 			}

@@ -23,9 +23,10 @@ namespace UnityEngine
 		static readonly HashSet<string> StandIns = new HashSet<string> { "UnityEngine", "NGUI", "Plugins" };
 
 		// The inner parts the game's code reads of a prefab by position or by name, as the prefab file would hold them, in
-		// this one place: the prefab ("Owner.field", the field's declaring type and name) -> its parts, each
-		// "path:Component,Component" (an empty path is the prefab's root object). A blank prefab carries exactly these
-		// parts, blank objects with the listed components, and nothing more.
+		// this one place: the prefab ("Owner.field" for a prefab a field holds, the field's declaring type and name; the
+		// file name for a .prefab of the resources or an asset bundle) -> its parts, each "path:Component,Component" (an
+		// empty path is the prefab's root object). A prefab carries exactly these parts, blank objects with the listed
+		// components, and nothing more.
 		internal static readonly Dictionary<string, string[]> PrefabParts = new Dictionary<string, string[]>
 		{
 			// CategoryButtonBase.SetButton: the button's message and its sprites, [1] the icon and [2] the text.
@@ -33,7 +34,7 @@ namespace UnityEngine
 		};
 
 		// Gives a blank prefab the parts the table lists for it.
-		static void AddParts(GameObject prefab, string key)
+		internal static void AddParts(GameObject prefab, string key)
 		{
 			if (!PrefabParts.TryGetValue(key, out string[] parts)) return;
 			foreach (string part in parts)
