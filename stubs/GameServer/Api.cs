@@ -348,7 +348,8 @@ namespace GameServer
 			});
 			R("login/loginbonus/info", q => Res(0, "tbonus", O("index", Math.Max(0, q.acc.loginDays - 1) % 7, "bonus", LoginBonusList(),
 				"text", O("subject", "", "body", "")), "tlogincount", q.acc.loginDays));
-			R("login/auth/checkinherit", q => Res(0, "inherit", 0));
+			// the client reads the answer as whether the transfer is open (BootManager.CheckInheritSuccess)
+			R("login/auth/checkinherit", q => Res(0, "inherit", m.Conf("openInherit", 1)));
 			R("login/auth/{p}inherit", q =>
 			{
 				string code = q.S("secret_code");
@@ -358,6 +359,12 @@ namespace GameServer
 						a = x;
 				if (a == null)
 					return Res(9);
+				// a code taken on the device that issued it: owner failure; the code stays
+				var holder = st.ByCkey(q.S("consume_key"));
+				if (holder == a)
+					return Res(1003);
+				if (holder != null)
+					holder.ckey = "";
 				a.inheritCode = "";
 				a.ckey = q.S("consume_key");
 				a.akey = NewKey();

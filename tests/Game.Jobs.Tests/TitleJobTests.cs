@@ -1,0 +1,165 @@
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// The title's own jobs: the transfer code, and the choice between this device's data and the server's. Each goes back to
+// the title the game's own way (NetSwitcher), taps its buttons on BootManager, and comes back to Home as the player.
+public class TitleJobTests
+{
+	static BootManager Boot { get { return Object.FindObjectOfType(typeof(BootManager)) as BootManager; } }
+
+	static BootManager.BootTransitMode Mode
+	{
+		get { return (BootManager.BootTransitMode)typeof(BootManager).GetField("transitMode", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Boot); }
+	}
+
+	// The message a button of the title sends to BootManager, as its UIButtonMessage does.
+	static void Tap(string message)
+	{
+		var go = new GameObject("Button");
+		var button = go.AddComponent<UIButtonMessage>();
+		button.target = Boot.gameObject;
+		button.functionName = message;
+		go.SendMessage("OnClick");
+		Object.Destroy(go);
+	}
+
+	static bool Idle() { return Boot != null && Client.Go != null && Client.Go.net.isDone; }
+
+	static void RunTo(BootManager.BootTransitMode mode)
+	{
+		Assert.True(Client.RunUntil(() => Idle() && Mode == mode, 1500), "waiting for " + mode);
+	}
+
+	// As the game's "back to title" does.
+	static void ToTitle()
+	{
+		Application.LoadLevel("NetSwitcher");
+		RunTo(BootManager.BootTransitMode.Title);
+	}
+
+	// Start on the title, then the notice page and the login bonus are closed whenever they are up.
+	static void StartToHome()
+	{
+		Tap("OnButtonTitleStart");
+		Assert.True(Client.RunUntil(() =>
+		{
+			if (Time.frameCount % 15 == 0)
+			{
+				var notice = Object.FindObjectOfType(typeof(WebViewWindow)) as WebViewWindow;
+				if (notice != null)
+					notice.CloseURL();
+				if (SceneConnect.Instance != null)
+				{
+					SceneConnect.Instance.SendMessage("OnButtonLoginBonus");
+					SceneConnect.Instance.SendMessage("OnButtonFriend");
+				}
+			}
+			return Object.FindObjectOfType(typeof(HomeManager)) != null && Client.Go.net.isDone;
+		}, 3000), "waiting for Home");
+	}
+
+	// The server stand-in's state: another player's account, on a device of its own.
+	static GameServer.State State()
+	{
+		const BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
+		object api = typeof(GameServer.Server).GetField("api", flags).GetValue(Client.Server);
+		return (GameServer.State)api.GetType().GetField("st", flags).GetValue(api);
+	}
+
+	static GameServer.Account Other(string name)
+	{
+		GameServer.State st = State();
+		GameServer.Account a = st.ByName(name);
+		if (a == null)
+		{
+			a = new GameServer.Account { uid = st.nextUid++, name = name, akey = name + "-akey" };
+			st.accounts[a.uid] = a;
+		}
+		a.ckey = name + "-device";
+		return a;
+	}
+
+	// The transfer page's four input fields (held by its scene) and the player typing a code into them, four letters each.
+	static void TypeCode(string code)
+	{
+		var fields = (List<UILabel>)typeof(InheritManager).GetField("InputFields", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Boot.inheritManager);
+		while (fields.Count < 4)
+		{
+			var input = new GameObject("Input").AddComponent<UIInput>();
+			input.label = input.gameObject.AddComponent<UILabel>();
+			fields.Add(input.label);
+		}
+		for (int i = 0; i < 4; i++)
+			fields[i].GetComponent<UIInput>().text = code.Substring(i * 4, 4);
+	}
+
+	// From the title: the transfer button, the warning closed (which asks whether the transfer is open), the code, yes.
+	static void TakeOver(string code)
+	{
+		Tap("OnPressInheritButton");
+		RunTo(BootManager.BootTransitMode.Inherit);
+		Tap("OnPressTransferCloseWarning");
+		Assert.True(Client.RunUntil(() => Idle() && Boot.inheritManager.GetEvent() == InheritManager.eInheritEvent.Top, 600));
+		TypeCode(code);
+		Tap("OnPressInheritStart");
+		Assert.Equal(InheritManager.eInheritEvent.Confirm, Boot.inheritManager.GetEvent());
+		Tap("OnPressUserInheritYes");
+		Assert.True(Client.RunUntil(() => Idle() && Mode == BootManager.BootTransitMode.Inherit
+			&& Boot.inheritManager.GetEvent() >= InheritManager.eInheritEvent.Success, 600));
+	}
+
+	[Fact]
+	public void TransferCodeOfAnotherPlayerTakesTheirDataOverAndTheOwnCodeIsRefused()
+	{
+		Client.Boot();
+		int uid = Client.Go.playerInfo.userId;
+		string device = Client.Go.authckey;
+		GameServer.Account rowan = Other("Rowan");
+		// each player issues a code on their own device, as the menu's transfer does
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartInherit(Client.Go.net.akey, uid)));
+		string own = Client.Go.net.resInherit.code;
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartInherit(rowan.akey, rowan.uid)));
+		string code = Client.Go.net.resInherit.code;
+		ToTitle();
+
+		// the device's own code is refused with the owner failure, and nothing changes
+		TakeOver(own);
+		Assert.True(Client.Logged("login/auth/checkinherit -> res 0"));
+		Assert.True(Client.Logged("inherit -> res 1003"));
+		Assert.Equal(InheritManager.eInheritEvent.Failed, Boot.inheritManager.GetEvent());
+		Assert.Equal(uid, Client.Go.playerInfo.userId);
+		Assert.Equal(device, State().ByUid(uid).ckey);
+		Tap("OnPressInheritTitleBack");
+		RunTo(BootManager.BootTransitMode.Title);
+
+		// the other player's code moves their data to this device
+		TakeOver(code);
+		Assert.Equal(InheritManager.eInheritEvent.Success, Boot.inheritManager.GetEvent());
+		Assert.Equal(rowan.uid, Client.Go.playerInfo.userId);
+		Assert.Equal(device, rowan.ckey);
+		Assert.Equal("", State().ByUid(uid).ckey);
+		Tap("OnPressUserInheritReturn");
+		RunTo(BootManager.BootTransitMode.Title);
+
+		// and back with the player's own code, now another device's, to Home
+		TakeOver(own);
+		Assert.Equal(uid, Client.Go.playerInfo.userId);
+		Tap("OnPressUserInheritReturn");
+		RunTo(BootManager.BootTransitMode.Title);
+		StartToHome();
+		Assert.Equal(uid, Client.Go.net.userId);
+		Assert.Equal("Mira", Client.Go.playerInfo.name);
+	}
+
+	[Fact]
+	public void TitleToHome()
+	{
+		Client.Boot();
+		int uid = Client.Go.playerInfo.userId;
+		ToTitle();
+		StartToHome();
+		Assert.Equal(uid, Client.Go.playerInfo.userId);
+	}
+}
