@@ -110,7 +110,8 @@ namespace GameServer
 					return Res(1);
 				}
 			}
-			if (param.ContainsKey("akey"))
+			// the data choice comes before any login: there the device key (ckey, consume_key) stands for the akey
+			if (param.ContainsKey("akey") && path != "inherit/resetselectdata" && path != "inherit/dataselect")
 			{
 				q.acc = st.ByUid(q.I("uid"));
 				if (q.acc == null)
@@ -400,6 +401,8 @@ namespace GameServer
 			});
 			R("inherit/resetselectdata", q =>
 			{
+				if (q.acc == null)
+					return Res(2);
 				var bound = st.ByCkey(q.S("ckey"));
 				return Res(0, "local", UserView(q.acc), "server", bound == null || bound == q.acc ? null : UserView(bound));
 			});
@@ -407,6 +410,8 @@ namespace GameServer
 			{
 				// the device keeps the account it asked for (uid); the other one (tuid) lets go of the device key
 				var keep = q.acc;
+				if (keep == null)
+					return Res(2);
 				var other = st.ByUid(q.I("tuid"));
 				if (other != null && other != keep && other.ckey == q.S("consume_key"))
 					other.ckey = "";

@@ -29,7 +29,8 @@ public class TitleJobTests
 
 	static void RunTo(BootManager.BootTransitMode mode)
 	{
-		Assert.True(Client.RunUntil(() => Idle() && Mode == mode, 1500), "waiting for " + mode);
+		Assert.True(Client.RunUntil(() => Idle() && Mode == mode, 1500), "waiting for " + mode + " at " + Mode + ": "
+			+ string.Join("\n", Client.ServerLog.GetRange(System.Math.Max(0, Client.ServerLog.Count - 30), System.Math.Min(30, Client.ServerLog.Count))));
 	}
 
 	// As the game's "back to title" does.
@@ -154,12 +155,43 @@ public class TitleJobTests
 	}
 
 	[Fact]
-	public void TitleToHome()
+	public void DataChoiceKeepsThisDevicesPlayerAndABackupIsBoundToTheDevice()
 	{
 		Client.Boot();
 		int uid = Client.Go.playerInfo.userId;
+		string device = Client.Go.authckey;
+		GameServer.Account mira = State().ByUid(uid);
+		GameServer.Account sage = Other("Sage");
 		ToTitle();
-		StartToHome();
+
+		// the server holds another player on this device's key, and this device's player on another device
+		mira.ckey = "another-device";
+		sage.ckey = device;
+		Tap("OnButtonTitleStart");
+		RunTo(BootManager.BootTransitMode.AuthResetSelect);
+		Assert.True(Client.Logged("login/pre/auth -> res 7"));
+		Assert.True(Client.Logged("inherit/resetselectdata -> res 0"));
+		Assert.Equal(uid, Client.Go.local.uid);
+		Assert.Equal(sage.uid, Client.Go.server.uid);
+		Tap("OnPresslocalslot");
+		RunTo(BootManager.BootTransitMode.AuthResetConfirm);
+		Tap("OnPressResetYes");
+		// the choice is sent, and the game starts again from the title (NetSwitcher)
+		RunTo(BootManager.BootTransitMode.Title);
+		Assert.True(Client.Logged("inherit/dataselect -> res 0"));
+		Assert.Equal(device, mira.ckey);
+		Assert.Equal("", sage.ckey);
 		Assert.Equal(uid, Client.Go.playerInfo.userId);
+
+		// this device's player is on another device and none on this one: the backup id is taken on
+		mira.ckey = "another-device";
+		Tap("OnButtonTitleStart");
+		RunTo(BootManager.BootTransitMode.PreAccount);
+		Assert.True(Client.Logged("login/pre/account -> res 6"));
+		Tap("OnPressPreAccountYes");
+		StartToHome();
+		Assert.Equal(device, mira.ckey);
+		Assert.Equal(uid, Client.Go.net.userId);
+		Assert.Equal("Mira", Client.Go.playerInfo.name);
 	}
 }
