@@ -30,7 +30,7 @@ public class TitleJobTests
 	static void RunTo(BootManager.BootTransitMode mode)
 	{
 		Assert.True(Client.RunUntil(() => Idle() && Mode == mode, 1500), "waiting for " + mode + " at " + Mode + ": "
-			+ string.Join("\n", Client.ServerLog.GetRange(System.Math.Max(0, Client.ServerLog.Count - 30), System.Math.Min(30, Client.ServerLog.Count))));
+			+ string.Join("\n", Client.ServerLog.GetRange(System.Math.Max(0, Client.ServerLog.Count - 8), System.Math.Min(8, Client.ServerLog.Count))));
 	}
 
 	// As the game's "back to title" does.
