@@ -22,7 +22,8 @@ public class UILabel : UIWidget
 
 	public UIFont font
 	{
-		get { return mFont; }
+		// A label on a scene carries its font; where none was set, a blank one (the font art is missing).
+		get { if (mFont == null) mFont = new GameObject("Font").AddComponent<UIFont>(); return mFont; }
 		set { mFont = value; mChanged = true; }
 	}
 

@@ -13,7 +13,8 @@ namespace UnityEngine
 		public static void LogWarning(object message, Object context) { Write(LogType.Warning, message, null); }
 		public static void LogError(object message) { Write(LogType.Error, message, Environment.StackTrace); }
 		public static void LogError(object message, Object context) { Write(LogType.Error, message, Environment.StackTrace); }
-		public static void LogException(Exception exception) { Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? ""); }
+		public static void LogException(Exception exception) { Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, (exception.StackTrace ?? "")
+			+ (exception.InnerException != null ? Environment.NewLine + "---> " + exception.InnerException : "")); }
 		public static void LogException(Exception exception, Object context) { LogException(exception); }
 
 		static void Write(LogType type, object message, string stackTrace)

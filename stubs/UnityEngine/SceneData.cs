@@ -76,6 +76,9 @@ namespace UnityEngine
 					}
 					continue;
 				}
+				// A data class the code already made (a field initializer) is still filled from the scene, as Unity does.
+				if (v != null && IsPlainClass(t) && level % DataOnly < ClassLimit)
+					Fill(v, owner, level + 1);
 				if (v != null) continue;
 				v = Make(t, f.Name, owner, level);
 				if (v != null) f.SetValue(target, v);
@@ -103,7 +106,7 @@ namespace UnityEngine
 			// as a scene's back-reference to its manager does.
 			if (!detached && typeof(MonoBehaviour).IsAssignableFrom(t) && !StandIns.Contains(t.Assembly.GetName().Name))
 				for (Transform p = owner.transform; p != null; p = p.parentT)
-					if (p.go.GetComponent(t) is Component found) return found;
+					if (p.go.components.Find(t.IsInstanceOfType) is Component found) return found;
 			if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
 			{
 				var go = new GameObject(name, detached || owner.isAsset) { sceneBlank = true };
