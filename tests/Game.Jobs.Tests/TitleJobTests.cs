@@ -40,11 +40,10 @@ public class TitleJobTests
 		RunTo(BootManager.BootTransitMode.Title);
 	}
 
-	// Start on the title, then the notice page and the login bonus are closed whenever they are up.
-	static void StartToHome()
+	// Runs frames until done() holds, closing the notice page and the login bonus whenever they are up.
+	static bool RunClosingNotices(System.Func<bool> done, int maxFrames)
 	{
-		Tap("OnButtonTitleStart");
-		Assert.True(Client.RunUntil(() =>
+		return Client.RunUntil(() =>
 		{
 			if (Time.frameCount % 15 == 0)
 			{
@@ -57,8 +56,17 @@ public class TitleJobTests
 					SceneConnect.Instance.SendMessage("OnButtonFriend");
 				}
 			}
-			return Object.FindObjectOfType(typeof(HomeManager)) != null && Client.Go.net.isDone;
-		}, 3000), "waiting for Home");
+			return done();
+		}, maxFrames);
+	}
+
+	static bool AtHome() { return Object.FindObjectOfType(typeof(HomeManager)) != null && Client.Go.net.isDone; }
+
+	// Start on the title, on to Home.
+	static void StartToHome()
+	{
+		Tap("OnButtonTitleStart");
+		Assert.True(RunClosingNotices(AtHome, 3000), "waiting for Home");
 	}
 
 	// The server stand-in's state: another player's account, on a device of its own.
@@ -193,5 +201,47 @@ public class TitleJobTests
 		Assert.Equal(device, mira.ckey);
 		Assert.Equal(uid, Client.Go.net.userId);
 		Assert.Equal("Mira", Client.Go.playerInfo.name);
+	}
+
+	[Fact]
+	public void TutorialStartsWithTheOpeningStoryAndItsFirstStepIsKept()
+	{
+		Client.Boot();
+		GameServer.Account me = State().ByUid(Client.Go.playerInfo.userId);
+		ToTitle();
+		// the step a new account has with GAME_SERVER_TUTORIAL=0
+		me.tutorial = 0;
+		try
+		{
+			Tap("OnButtonTitleStart");
+			StoryEventPlayer player = null;
+			Assert.True(RunClosingNotices(() =>
+			{
+				player = Object.FindObjectOfType(typeof(StoryEventPlayer)) as StoryEventPlayer;
+				return player != null && player.phase == StoryEventPlayer.Phase.Playing && player.state == StoryEventPlayer.State.Wait;
+			}, 3000), "waiting for the opening story");
+			Assert.True(Client.Logged("POST hnt/tutorial -> res 0"));
+			Assert.True(TutorialController.instance.isTutorial);
+			Assert.Equal(TutorialController.PhaseMain.None, TutorialController.instance.phaseMain);
+			Assert.Equal("Boot", Application.loadedLevelName);
+			Assert.Equal("story_t100_name_1", player.subPlayers.text.uiLabelName.text);
+			// the story's skip button; the first step (name entered) is sent before Home
+			var button = player.gameObject.AddComponent<UIButtonMessage>();
+			button.target = player.gameObject;
+			button.functionName = "OnButtonSkip";
+			button.SendMessage("OnClick");
+			Assert.True(Client.RunUntil(AtHome, 1500), "waiting for Home");
+			Assert.True(Client.Logged("tutorial/progress/1 -> res 0"));
+			Assert.Equal(1, me.tutorial);
+			Assert.True(TutorialController.instance.isTutorial);
+		}
+		finally
+		{
+			// the next steps run on Home's pages: the player's tutorial is put back to its end
+			me.tutorial = 8;
+			ToTitle();
+			StartToHome();
+		}
+		Assert.False(TutorialController.instance.isTutorial);
 	}
 }
