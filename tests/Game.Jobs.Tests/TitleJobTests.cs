@@ -90,18 +90,13 @@ public class TitleJobTests
 		return a;
 	}
 
-	// The transfer page's four input fields (held by its scene) and the player typing a code into them, four letters each.
+	// The player types a code into the transfer page's four fields, four letters each.
 	static void TypeCode(string code)
 	{
 		var fields = (List<UILabel>)typeof(InheritManager).GetField("InputFields", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Boot.inheritManager);
-		while (fields.Count < 4)
-		{
-			var input = new GameObject("Input").AddComponent<UIInput>();
-			input.label = input.gameObject.AddComponent<UILabel>();
-			fields.Add(input.label);
-		}
+		Assert.Equal(4, fields.Count);
 		for (int i = 0; i < 4; i++)
-			fields[i].GetComponent<UIInput>().text = code.Substring(i * 4, 4);
+			fields[i].text = code.Substring(i * 4, 4);
 	}
 
 	// From the title: the transfer button, the warning closed (which asks whether the transfer is open), the code, yes.
