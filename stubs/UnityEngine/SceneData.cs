@@ -37,6 +37,8 @@ namespace UnityEngine
 		{
 			// InheritManager.getInputCode: the transfer code's four fields of four letters.
 			{ "InheritManager.InputFields", 4 },
+			// StoryEventCharacterPlayer.CreateUnit: a story's characters are made as it plays; the scene holds none.
+			{ "StoryEventCharacterPlayer.units", 0 },
 		};
 
 		// Gives a blank prefab the parts the table lists for it.
