@@ -3,8 +3,9 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// The title's own jobs: the transfer code, and the choice between this device's data and the server's. Each goes back to
-// the title the game's own way (NetSwitcher), taps its buttons on BootManager, and comes back to Home as the player.
+// The title's own jobs: the transfer code, the choice between this device's data and the server's, and the start of the
+// tutorial. Each goes back to the title the game's own way (NetSwitcher), taps its buttons on BootManager, and comes back
+// to Home as the player.
 public class TitleJobTests
 {
 	static BootManager Boot { get { return Object.FindObjectOfType(typeof(BootManager)) as BootManager; } }
