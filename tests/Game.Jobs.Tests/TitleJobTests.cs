@@ -30,8 +30,13 @@ public class TitleJobTests
 
 	static void RunTo(BootManager.BootTransitMode mode)
 	{
-		Assert.True(Client.RunUntil(() => Idle() && Mode == mode, 1500), "waiting for " + mode + " at " + Mode + ": "
-			+ string.Join("\n", Client.ServerLog.GetRange(System.Math.Max(0, Client.ServerLog.Count - 8), System.Math.Min(8, Client.ServerLog.Count))));
+		Assert.True(Client.RunUntil(() => Idle() && Mode == mode, 1500), "waiting for " + mode + " at " + Mode + ": " + LastRequests());
+	}
+
+	static string LastRequests()
+	{
+		lock (Client.ServerLog)
+			return string.Join("\n", Client.ServerLog.GetRange(System.Math.Max(0, Client.ServerLog.Count - 8), System.Math.Min(8, Client.ServerLog.Count)));
 	}
 
 	// As the game's "back to title" does.
@@ -215,7 +220,7 @@ public class TitleJobTests
 			{
 				player = Object.FindObjectOfType(typeof(StoryEventPlayer)) as StoryEventPlayer;
 				return player != null && player.phase == StoryEventPlayer.Phase.Playing && player.state == StoryEventPlayer.State.Wait;
-			}, 3000), "waiting for the opening story");
+			}, 3000), "waiting for the opening story in " + Application.loadedLevelName + ": " + LastRequests());
 			Assert.True(Client.Logged("POST hnt/tutorial -> res 0"));
 			Assert.True(TutorialController.instance.isTutorial);
 			Assert.Equal(TutorialController.PhaseMain.None, TutorialController.instance.phaseMain);
