@@ -50,7 +50,8 @@ namespace UnityEngine
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject ?? (target is Component c ? c.gameObject : null);
-			if (go != null) go.transform.root.gameObject.keepOnLoad = true;
+			// Only a root object is kept (with what hangs under it); on a child object Unity ignores the call.
+			if (go != null && go.transform.parentT == null) go.keepOnLoad = true;
 		}
 
 		public static Object Instantiate(Object original) { return SceneData.Instantiate(original); }
