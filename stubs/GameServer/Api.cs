@@ -110,7 +110,8 @@ namespace GameServer
 					return Res(1);
 				}
 			}
-			if (param.ContainsKey("akey"))
+			// the data choice comes before any login: there the device key (ckey, consume_key) stands for the akey
+			if (param.ContainsKey("akey") && path != "inherit/resetselectdata" && path != "inherit/dataselect")
 			{
 				q.acc = st.ByUid(q.I("uid"));
 				if (q.acc == null)
@@ -348,7 +349,8 @@ namespace GameServer
 			});
 			R("login/loginbonus/info", q => Res(0, "tbonus", O("index", Math.Max(0, q.acc.loginDays - 1) % 7, "bonus", LoginBonusList(),
 				"text", O("subject", "", "body", "")), "tlogincount", q.acc.loginDays));
-			R("login/auth/checkinherit", q => Res(0, "inherit", 0));
+			// the client reads the answer as whether the transfer is open (BootManager.CheckInheritSuccess)
+			R("login/auth/checkinherit", q => Res(0, "inherit", m.Conf("openInherit", 1)));
 			R("login/auth/{p}inherit", q =>
 			{
 				string code = q.S("secret_code");
@@ -358,6 +360,12 @@ namespace GameServer
 						a = x;
 				if (a == null)
 					return Res(9);
+				// a code taken on the device that issued it: owner failure; the code stays
+				var holder = st.ByCkey(q.S("consume_key"));
+				if (holder == a)
+					return Res(1003);
+				if (holder != null)
+					holder.ckey = "";
 				a.inheritCode = "";
 				a.ckey = q.S("consume_key");
 				a.akey = NewKey();
@@ -393,6 +401,8 @@ namespace GameServer
 			});
 			R("inherit/resetselectdata", q =>
 			{
+				if (q.acc == null)
+					return Res(2);
 				var bound = st.ByCkey(q.S("ckey"));
 				return Res(0, "local", UserView(q.acc), "server", bound == null || bound == q.acc ? null : UserView(bound));
 			});
@@ -400,6 +410,8 @@ namespace GameServer
 			{
 				// the device keeps the account it asked for (uid); the other one (tuid) lets go of the device key
 				var keep = q.acc;
+				if (keep == null)
+					return Res(2);
 				var other = st.ByUid(q.I("tuid"));
 				if (other != null && other != keep && other.ckey == q.S("consume_key"))
 					other.ckey = "";

@@ -33,6 +33,15 @@ namespace UnityEngine
 			{ "HomeManager.categoryButtonPrefab", new[] { ":UIButtonMessage", "base:UISprite", "icon:UISprite", "font:UISprite" } },
 		};
 
+		// Where the code reads a list by its length, the scene's list holds that many ("Owner.field" -> count).
+		internal static readonly Dictionary<string, int> ElementCounts = new Dictionary<string, int>
+		{
+			// InheritManager.getInputCode: the transfer code's four fields of four letters.
+			{ "InheritManager.InputFields", 4 },
+			// StoryEventCharacterPlayer.CreateUnit: a story's characters are made as it plays; the scene holds none.
+			{ "StoryEventCharacterPlayer.units", 0 },
+		};
+
 		// Gives a blank prefab the parts the table lists for it.
 		internal static void AddParts(GameObject prefab, string key)
 		{
@@ -123,6 +132,8 @@ namespace UnityEngine
 				string key = f.DeclaringType.Name + "." + f.Name;
 				if (t.IsArray || t.IsGenericType) v = Elements(t, v, f.Name, key, owner, level);
 				else if (v == null) v = Parts(Make(t, f.Name, owner, level), key);
+				// A data class the code already made (a field initializer) is still filled from the scene, as Unity does.
+				else if (IsPlainClass(t) && level % DataOnly < ClassLimit) Fill(v, owner, level + 1);
 				if (v != null) f.SetValue(target, v);
 			}
 		}
@@ -136,8 +147,9 @@ namespace UnityEngine
 			var items = (IList)v;
 			if (items == null || items.Count == 0)
 			{
-				items = t.IsArray ? Array.CreateInstance(elem, ArrayCount) : (IList)Activator.CreateInstance(t);
-				if (!t.IsArray) for (int i = 0; i < ArrayCount; i++) items.Add(null);
+				int count = ElementCounts.TryGetValue(key, out int n) ? n : ArrayCount;
+				items = t.IsArray ? Array.CreateInstance(elem, count) : (IList)Activator.CreateInstance(t);
+				if (!t.IsArray) for (int i = 0; i < count; i++) items.Add(null);
 			}
 			Transform panel = null;
 			for (int i = 0; i < items.Count; i++)
