@@ -439,9 +439,9 @@ public partial class Manager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Returns false on a null or invalid milestone. If saveFrom is None it also returns false, but
-	/// only after stage, decks, friends, treasure and enemy seed are already applied, so callers
-	/// see a partly applied state.
+	/// Returns false on a null or invalid milestone. A milestone saved at Home (before the battle)
+	/// also returns false, after the stage, decks, friends, treasure and enemy seed it holds are
+	/// applied; only one saved in battle goes on to the battle state.
 	/// </summary>
 	bool RestoreBattleMilestone(BattleMilestone bm) {
 		if ((bm == null) || (bm.IsValid() == false)) {
@@ -469,7 +469,7 @@ public partial class Manager : MonoBehaviour {
 		go.dungeonTreasure = bm.treasureParam;
 		
 		enemySeed = bm.enemySeed;
-		if (bm.saveFrom == BattleMilestone.SaveFrom.None) {
+		if (bm.saveFrom == BattleMilestone.SaveFrom.Home) {
 				return false;
 		}
 		
