@@ -646,6 +646,8 @@ LoadAllMap()
 	mapLoader = new MapLoader(new MapLoaderAdaptor(this));
 	isFinishedLoadMap = false;
 	HashSet<MapInfo.Marutai> marutaiSet = new HashSet<MapInfo.Marutai>();
+	mapInfos = new MapInfo[stageInfo.mapList.Count];
+	enemySets = new EnemySetData[stageInfo.mapList.Count];
 	foreach (var mapId in stageInfo.mapList)
 	{
 		MapInfo mapInfo = null;
@@ -655,6 +657,9 @@ LoadAllMap()
 			Debug.LogWarning("マップ情報の取得に失敗しています。マップID=" + mapId);
 			continue;
 		}
+		// Each map fights the enemy set the sortie's answer fixed for it.
+		mapInfos[mapIndex] = mapInfo;
+		yield return StartCoroutine(go.LoadEnemySetData(go.enemySetIds[mapIndex], x => enemySets[mapIndex] = x));
 
 		var marutai = mapInfo.GetMarutaiType();
 		if (!marutaiSet.Contains(marutai))
