@@ -122,6 +122,8 @@ namespace UnityEngine
 				string key = f.DeclaringType.Name + "." + f.Name;
 				if (t.IsArray || t.IsGenericType) v = Elements(t, v, f.Name, key, owner, level);
 				else if (v == null) v = Parts(Make(t, f.Name, owner, level), key);
+				// A plain class the code already made still gets its serialized fields from the scene.
+				else if (IsPlainClass(t) && level % DataOnly < ClassLimit) Fill(v, owner, level + 1);
 				if (v != null) f.SetValue(target, v);
 			}
 		}
