@@ -64,6 +64,13 @@ namespace UnityEngine
 
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 
-		public static Object[] FindObjectsOfType(Type type) { return new List<Object>(PlayerLoop.FindAll(type)).ToArray(); }
+		// As the engine does, the array is of the type asked for, so a caller may cast it to that type's array.
+		public static Object[] FindObjectsOfType(Type type)
+		{
+			var found = new List<Object>(PlayerLoop.FindAll(type));
+			var array = (Object[])Array.CreateInstance(type, found.Count);
+			found.CopyTo(array);
+			return array;
+		}
 	}
 }
