@@ -276,7 +276,8 @@ namespace UnityEngine
 			var roots = new List<GameObject>();
 			foreach (Type t in scenes[name])
 			{
-				var g = new GameObject(t.Name);
+				// The scene's own objects are blank but for their root component: they grow what the code asks of them.
+				var g = new GameObject(t.Name) { sceneBlank = true };
 				g.activeFlag = false;
 				g.AddComponent(t);
 				roots.Add(g);

@@ -179,7 +179,7 @@ namespace UnityEngine
 			// as a scene's back-reference to its manager does.
 			if (!detached && typeof(MonoBehaviour).IsAssignableFrom(t) && !StandIns.Contains(t.Assembly.GetName().Name))
 				for (Transform p = owner.transform; p != null; p = p.parentT)
-					if (p.go.GetComponent(t) is Component found) return found;
+					if (p.go.components.Find(c => t.IsInstanceOfType(c) && !c.destroyed) is Component found) return found;
 			if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
 			{
 				var go = new GameObject(name, detached || owner.isAsset) { sceneBlank = true };
