@@ -647,6 +647,7 @@ LoadAllMap()
 	isFinishedLoadMap = false;
 	HashSet<MapInfo.Marutai> marutaiSet = new HashSet<MapInfo.Marutai>();
 	mapInfos = new MapInfo[stageInfo.mapList.Count];
+	aiPatterns = new Dictionary<int, AIPattern.AIPatternList>();
 	enemySets = new EnemySetData[stageInfo.mapList.Count];
 	foreach (var mapId in stageInfo.mapList)
 	{
@@ -660,6 +661,13 @@ LoadAllMap()
 		// Each map fights the enemy set the sortie's answer fixed for it.
 		mapInfos[mapIndex] = mapInfo;
 		yield return StartCoroutine(go.LoadEnemySetData(go.enemySetIds[mapIndex], x => enemySets[mapIndex] = x));
+		// and the AI pattern of each kind of enemy in it (GetAIPattern)
+		foreach (WaveInfo wave in enemySets[mapIndex].enemySet)
+		{
+			Unit unit = go.GetUnit(wave.id);
+			if (unit != null && !aiPatterns.ContainsKey(unit.aiid))
+				yield return StartCoroutine(go.LoadAIData(unit.aiid, x => aiPatterns[unit.aiid] = x));
+		}
 
 		var marutai = mapInfo.GetMarutaiType();
 		if (!marutaiSet.Contains(marutai))
