@@ -243,6 +243,7 @@ namespace GameServer
 			int rankup = GainExp(a, gainexp);
 			int maxRing = sm == null ? 0 : Math.Max(sm.ring, 0);
 			int ring = Math.Clamp(q.I("ring"), 0, maxRing);
+			server.Log("[GameServer] dungeon/cleardungeon stage " + b.dungeon + "/" + b.stage + " ring=" + q.S("ring") + " units=" + q.S("units") + " gems=" + q.S("gems") + " -> ring +" + ring + ", exp +" + gainexp);
 			a.ring = Math.Min(m.Conf("maxMoney", 99999999), a.ring + ring);
 			var got = new List<Unit>();
 			foreach (int id in q.Csv("units"))
