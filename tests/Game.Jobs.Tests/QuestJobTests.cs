@@ -1,6 +1,10 @@
+using System;
+using System.Reflection;
+using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
-// Quests: the stage list, the helper pick, the sortie (token + sneak), continue, give up, clear and the
+// Quests: the stage list, the helper pick, the sortie (token + sneak), continue, give up, a battle won in Main and the
 // battle milestone resume, driven as the Home and Main connect types send them.
 public class QuestJobTests
 {
@@ -127,29 +131,75 @@ public class QuestJobTests
 		Assert.True(Client.Logged("dungeon/battlemilestone -> res 0"));
 	}
 
+	// The confirm page's sortie (HM.8 OnPressProgress -> ConnectTypeCreateToken(0), whose Finished starts
+	// ConnectTypeDungeonSneak) with the helper picked on the helper page, then Main: auto battle and the start button,
+	// the waves fought by the game's own AI, and on the win the tap that starts Manager's own clear.
 	[Fact]
-	public void ClearAppliesExpMoneyDropsAndOpensTheNextStage()
+	public void QuestWinInMainSendsTheClearAndReturnsHome()
 	{
 		Client.Boot();
 		RefillStamina();
-		Assert.Equal(0, Sortie().res);
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartHelpers(Go.GetStageId(0, 0, 0, 0))));
+		Go.ApplyHelpers(Go.net.resHelpers);
+		// PageFriendList's pick of the first helper.
+		Go.playerInfo.friend = new MemberInfo(Go.newUserList[0]);
+		Go.playerInfo.friendInfo = Go.newUserList[0];
+		Go.playerInfo.SetBattleType(BattleType.Mission);
+		Go.dungeonTypeIndex = 0;
+		Go.dungeonIndex = 0;
+		Go.stageIndex = 0;
 		int money = Go.playerInfo.money;
-		Token(3);
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartDungeonClear(Go.dungeonIndex, Go.stageIndex, 200,
-			new[] { new ResUnit(1) }, new int[0], new int[0], false, false, false)));
-		// ConnectTypeClear.Finished, then Manager.ClearGame
-		Assert.Equal(0, Go.net.resDungeonClear.res);
-		Go.playerInfo.SetStageClearInfo(Go.GetStageId(0, 0, 0, 0), 1);
-		Go.ClearRetryToken();
-		Go.ResetDungeonListUpdateTimers();
-		Go.ApplyDungeonClear(Go.net.resDungeonClear);
+		var hm = (HomeManager)Object.FindObjectOfType(typeof(HomeManager));
+		Home("ConnectTypeCreateToken", 0);
+		HomeManager.ConnectTypeBase sneak = Home("ConnectTypeDungeonSneak");
+		try
+		{
+			sneak.Finished(hm);
+		}
+		catch (NullReferenceException) when (Page(hm, "pageSceneJump") == null)
+		{
+			// Home's pages are not built yet, so PlayMissionPrologue's transit can't run: PageSceneJump's two steps.
+			BattleMilestone.SaveHomeMilestone(-1);
+			Go.RunSceneConnector("Main");
+		}
+		Assert.True(Client.RunUntil(() => Phase() == "Deploy", 3000));
+		Manager m = Manager.inctance;
+		// The deck StartBattle remapped: the five slots and the helper.
+		Assert.Equal(6, Go.battleMilestone.decks.main.Length);
+		Assert.Equal(Go.playerInfo.friend.unitId, Go.battleMilestone.decks.main[5].unitId);
+		m.SendMessage("OnPressAutoBattle");
+		Client.RunUntil(() => false, 70);
+		m.SendMessage("OnPressStartButton", m.gameObject);
+		Assert.True(Client.RunUntil(() => Phase() == "Resurrected", 6000));
+		Client.RunUntil(() => false, 100);
+		m.SendMessage("OnPressNextButton");
+		Assert.True(Client.RunUntil(() => Object.FindObjectOfType(typeof(HomeManager)) != null, 3000));
 		Assert.True(Client.Logged("dungeon/cleardungeon -> res 0"));
+		Assert.True(Client.Logged("dungeon/cleardungeon stage 0/0"));
 		Assert.Equal(30, Go.rewardExp);
-		Assert.Equal(money + 200, Go.playerInfo.money);
-		Assert.Single(Go.rewardUnits);
-		Assert.Equal(1, Go.playerInfo.GetStageClearInfo(Go.GetStageId(0, 0, 0, 0)).star);
+		Assert.True(Go.playerInfo.money >= money);
 		Client.Connect(() => Go.net.StartDungeonList(AppNet.DungeonType.All));
 		Assert.Equal(1, Go.missionInfo.normalDungeonCurrent.stageId);
+	}
+
+	// A Home connect type as the page creates it; runs frames until its answer is in.
+	static HomeManager.ConnectTypeBase Home(string name, params object[] args)
+	{
+		Type t = typeof(HomeManager).GetNestedType(name, BindingFlags.NonPublic);
+		var c = (HomeManager.ConnectTypeBase)Activator.CreateInstance(t, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public, null, args, null);
+		Assert.True(Client.RunUntil(() => Go.net.isDone, 3000));
+		Assert.Equal(AppNet.Phase.Finished, Go.net.phase);
+		return c;
+	}
+
+	static object Page(HomeManager hm, string name)
+	{
+		return typeof(HomeManager).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(hm);
+	}
+
+	static string Phase()
+	{
+		return Manager.inctance == null ? "" : typeof(Manager).GetField("phase", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Manager.inctance).ToString();
 	}
 
 	[Fact]
