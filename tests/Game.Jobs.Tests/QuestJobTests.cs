@@ -177,7 +177,7 @@ public class QuestJobTests
 		Assert.True(Client.Logged("dungeon/cleardungeon -> res 0"));
 		Assert.True(Client.Logged("dungeon/cleardungeon stage 0/0"));
 		Assert.Equal(30, Go.rewardExp);
-		Assert.True(Go.playerInfo.money >= money);
+		Assert.True(Go.playerInfo.money > money);
 		Client.Connect(() => Go.net.StartDungeonList(AppNet.DungeonType.All));
 		Assert.Equal(1, Go.missionInfo.normalDungeonCurrent.stageId);
 	}
