@@ -15,17 +15,18 @@ namespace UnityEngine
 		// Levels at or past FillLimit create no more objects; DataOnly fills strings, lists and plain classes only.
 		internal const int FillLimit = 3, DataOnly = 100, ClassLimit = 7;
 		// Blank elements of a serialized array or list of objects: as many as the code reads by constant index (the
-		// login bonus's ten days).
-		internal const int ArrayCount = 10;
+		// treasure deck window's twelve waiting members, the login bonus's ten days).
+		internal const int ArrayCount = 12;
 		[ThreadStatic] internal static int ambientLevel;
 		static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
 
 		static readonly HashSet<string> StandIns = new HashSet<string> { "UnityEngine", "NGUI", "Plugins" };
 
 		// The inner parts the game's code reads of a prefab by position or by name, as the prefab file would hold them, in
-		// this one place: the prefab ("Owner.field", the field's declaring type and name) -> its parts, each
-		// "path:Component,Component" (an empty path is the prefab's root object). A blank prefab carries exactly these
-		// parts, blank objects with the listed components, and nothing more.
+		// this one place: the prefab ("Owner.field" for a prefab a field holds, the field's declaring type and name; the
+		// file name for a .prefab of the resources or an asset bundle) -> its parts, each "path:Component,Component" (an
+		// empty path is the prefab's root object). A prefab carries exactly these parts, blank objects with the listed
+		// components, and nothing more.
 		internal static readonly Dictionary<string, string[]> PrefabParts = new Dictionary<string, string[]>
 		{
 			// CategoryButtonBase.SetButton: the button's message and its sprites, [1] the icon and [2] the text.
@@ -33,7 +34,7 @@ namespace UnityEngine
 		};
 
 		// Gives a blank prefab the parts the table lists for it.
-		static void AddParts(GameObject prefab, string key)
+		internal static void AddParts(GameObject prefab, string key)
 		{
 			if (!PrefabParts.TryGetValue(key, out string[] parts)) return;
 			foreach (string part in parts)
@@ -140,10 +141,11 @@ namespace UnityEngine
 				items = t.IsArray ? Array.CreateInstance(elem, ArrayCount) : (IList)Activator.CreateInstance(t);
 				if (!t.IsArray) for (int i = 0; i < ArrayCount; i++) items.Add(null);
 			}
+			Transform panel = null;
 			for (int i = 0; i < items.Count; i++)
 			{
 				if (!Object.IsNull(items[i] as Object)) continue;
-				object made = Parts(Make(elem, name, owner, level), key);
+				object made = Parts(Make(elem, name, owner, level, ref panel), key);
 				if (made == null) return v ?? Make(t, name, owner, level);
 				items[i] = made;
 			}
@@ -159,6 +161,14 @@ namespace UnityEngine
 		}
 
 		static object Make(Type t, string name, GameObject owner, int level)
+		{
+			Transform panel = null;
+			return Make(t, name, owner, level, ref panel);
+		}
+
+		// An object made for a field sits in a blank panel of its own under the field's owner (the elements of one array
+		// share theirs), as a scene's objects sit in their panels, so what the code asks of its parent is answered too.
+		static object Make(Type t, string name, GameObject owner, int level, ref Transform panel)
 		{
 			if (t == typeof(string)) return "";
 			if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
@@ -185,8 +195,13 @@ namespace UnityEngine
 				var go = new GameObject(name, detached || owner.isAsset) { sceneBlank = true };
 				if (!detached)
 				{
+					if (panel == null)
+					{
+						panel = new GameObject(name, owner.isAsset) { sceneBlank = true, layer = owner.layer }.transform;
+						panel.SetParent(owner.transform, false);
+					}
 					go.layer = owner.layer;
-					go.transform.SetParent(owner.transform, false);
+					go.transform.SetParent(panel, false);
 				}
 				if (t == typeof(GameObject)) return go;
 				if (t == typeof(Transform)) return go.transform;
