@@ -150,18 +150,9 @@ public class QuestJobTests
 		Go.stageIndex = 0;
 		int money = Go.playerInfo.money;
 		var hm = (HomeManager)Object.FindObjectOfType(typeof(HomeManager));
-		Home("ConnectTypeCreateToken", 0);
-		HomeManager.ConnectTypeBase sneak = Home("ConnectTypeDungeonSneak");
-		try
-		{
-			sneak.Finished(hm);
-		}
-		catch (NullReferenceException) when (Page(hm, "pageSceneJump") == null)
-		{
-			// Home's pages are not built yet, so PlayMissionPrologue's transit can't run: PageSceneJump's two steps.
-			BattleMilestone.SaveHomeMilestone(-1);
-			Go.RunSceneConnector("Main");
-		}
+		// HomeManager.StartConnecting -> PageConnecting -> the token's Finished -> the sneak -> PlayMissionPrologue -> PageSceneJump -> Main
+		Type token = typeof(HomeManager).GetNestedType("ConnectTypeCreateToken", BindingFlags.NonPublic);
+		hm.StartConnecting((HomeManager.ConnectTypeBase)Activator.CreateInstance(token, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public, null, new object[] { 0 }, null));
 		Assert.True(Client.RunUntil(() => Phase() == "Deploy", 3000));
 		Manager m = Manager.inctance;
 		// The deck StartBattle remapped: the five slots and the helper.
@@ -180,21 +171,6 @@ public class QuestJobTests
 		Assert.True(Go.playerInfo.money > money);
 		Client.Connect(() => Go.net.StartDungeonList(AppNet.DungeonType.All));
 		Assert.Equal(1, Go.missionInfo.normalDungeonCurrent.stageId);
-	}
-
-	// A Home connect type as the page creates it; runs frames until its answer is in.
-	static HomeManager.ConnectTypeBase Home(string name, params object[] args)
-	{
-		Type t = typeof(HomeManager).GetNestedType(name, BindingFlags.NonPublic);
-		var c = (HomeManager.ConnectTypeBase)Activator.CreateInstance(t, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public, null, args, null);
-		Assert.True(Client.RunUntil(() => Go.net.isDone, 3000));
-		Assert.Equal(AppNet.Phase.Finished, Go.net.phase);
-		return c;
-	}
-
-	static object Page(HomeManager hm, string name)
-	{
-		return typeof(HomeManager).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(hm);
 	}
 
 	static string Phase()
