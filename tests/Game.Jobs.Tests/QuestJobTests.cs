@@ -103,18 +103,28 @@ public class QuestJobTests
 		Assert.Equal(gems - 1, Go.net.resDungeonContinue.jewel);
 	}
 
+	// Give up from the battle's own menu: menu, exit, yes -> Main's ConnectTypeCreateToken(2) -> dungeon/giveupdungeon,
+	// the mission-failed screen's tap back to Home, and the battle's milestone goes stale.
 	[Fact]
-	public void GiveUpEndsTheBattleAndItsMilestoneGoesStale()
+	public void GiveUpFromTheBattleMenuEndsTheBattleAndReturnsHome()
 	{
 		Client.Boot();
 		RefillStamina();
-		Assert.Equal(0, Sortie().res);
+		SortieToMain();
 		string hash = Go.net.hash;
-		Token(2);
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartResDungeonGiveUp(Go.dungeonIndex, Go.stageIndex)));
-		Assert.Equal(0, Go.net.resResDungeonGiveUp.res);
-		Go.ClearRetryToken();
-		Go.ClearHash();
+		Manager m = Manager.inctance;
+		m.SendMessage("OnPressStartButton", m.gameObject);
+		Assert.True(Client.RunUntil(() => Phase() == "Game", 600));
+		m.SendMessage("OnPressMenu");
+		Client.RunUntil(() => false, 30);
+		m.SendMessage("OnPressMenuExit", m.menuDialog.gameObject);
+		Client.RunUntil(() => false, 30);
+		m.SendMessage("OnPressExitYes", m.exitDialog.gameObject);
+		// The mission-failed screen, then its full-screen tap.
+		Assert.True(Client.RunUntil(() => Phase() == "Over", 600));
+		Client.RunUntil(() => false, 200);
+		m.SendMessage("OnPressMissionFailedFullscreenTap");
+		Assert.True(Client.RunUntil(() => Object.FindObjectOfType(typeof(HomeManager)) != null, 3000));
 		Assert.True(Client.Logged("dungeon/giveupdungeon -> res 0"));
 		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartBattleMilestone(hash)));
 		Assert.Equal((int)AppNet.ReturnCode.BMHashExpired, Go.net.resBattleMilestone.res);
@@ -139,21 +149,8 @@ public class QuestJobTests
 	{
 		Client.Boot();
 		RefillStamina();
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartHelpers(Go.GetStageId(0, 0, 0, 0))));
-		Go.ApplyHelpers(Go.net.resHelpers);
-		// PageFriendList's pick of the first helper.
-		Go.playerInfo.friend = new MemberInfo(Go.newUserList[0]);
-		Go.playerInfo.friendInfo = Go.newUserList[0];
-		Go.playerInfo.SetBattleType(BattleType.Mission);
-		Go.dungeonTypeIndex = 0;
-		Go.dungeonIndex = 0;
-		Go.stageIndex = 0;
 		int money = Go.playerInfo.money;
-		var hm = (HomeManager)Object.FindObjectOfType(typeof(HomeManager));
-		// HomeManager.StartConnecting -> PageConnecting -> the token's Finished -> the sneak -> PlayMissionPrologue -> PageSceneJump -> Main
-		Type token = typeof(HomeManager).GetNestedType("ConnectTypeCreateToken", BindingFlags.NonPublic);
-		hm.StartConnecting((HomeManager.ConnectTypeBase)Activator.CreateInstance(token, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public, null, new object[] { 0 }, null));
-		Assert.True(Client.RunUntil(() => Phase() == "Deploy", 3000));
+		SortieToMain();
 		Manager m = Manager.inctance;
 		// The deck StartBattle remapped: the five slots and the helper.
 		Assert.Equal(6, Go.battleMilestone.decks.main.Length);
@@ -171,6 +168,26 @@ public class QuestJobTests
 		Assert.True(Go.playerInfo.money > money);
 		Client.Connect(() => Go.net.StartDungeonList(AppNet.DungeonType.All));
 		Assert.Equal(1, Go.missionInfo.normalDungeonCurrent.stageId);
+	}
+
+	// The sortie of the first stage with the first helper, up to Main's deploy phase: the helper page's pick, then the
+	// confirm page's HomeManager.StartConnecting(ConnectTypeCreateToken(0)) -> PageConnecting -> the token's Finished ->
+	// ConnectTypeDungeonSneak -> PlayMissionPrologue -> PageSceneJump -> Main.
+	static void SortieToMain()
+	{
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartHelpers(Go.GetStageId(0, 0, 0, 0))));
+		Go.ApplyHelpers(Go.net.resHelpers);
+		// PageFriendList's pick of the first helper.
+		Go.playerInfo.friend = new MemberInfo(Go.newUserList[0]);
+		Go.playerInfo.friendInfo = Go.newUserList[0];
+		Go.playerInfo.SetBattleType(BattleType.Mission);
+		Go.dungeonTypeIndex = 0;
+		Go.dungeonIndex = 0;
+		Go.stageIndex = 0;
+		var hm = (HomeManager)Object.FindObjectOfType(typeof(HomeManager));
+		Type token = typeof(HomeManager).GetNestedType("ConnectTypeCreateToken", BindingFlags.NonPublic);
+		hm.StartConnecting((HomeManager.ConnectTypeBase)Activator.CreateInstance(token, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public, null, new object[] { 0 }, null));
+		Assert.True(Client.RunUntil(() => Phase() == "Deploy", 3000));
 	}
 
 	static string Phase()
