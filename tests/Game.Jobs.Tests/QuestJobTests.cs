@@ -1,6 +1,10 @@
+using System;
+using System.Reflection;
+using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
-// Quests: the stage list, the helper pick, the sortie (token + sneak), continue, give up, clear and the
+// Quests: the stage list, the helper pick, the sortie (token + sneak), continue, give up, a battle won in Main and the
 // battle milestone resume, driven as the Home and Main connect types send them.
 public class QuestJobTests
 {
@@ -99,18 +103,28 @@ public class QuestJobTests
 		Assert.Equal(gems - 1, Go.net.resDungeonContinue.jewel);
 	}
 
+	// Give up from the battle's own menu: menu, exit, yes -> Main's ConnectTypeCreateToken(2) -> dungeon/giveupdungeon,
+	// the mission-failed screen's tap back to Home, and the battle's milestone goes stale.
 	[Fact]
-	public void GiveUpEndsTheBattleAndItsMilestoneGoesStale()
+	public void GiveUpFromTheBattleMenuEndsTheBattleAndReturnsHome()
 	{
 		Client.Boot();
 		RefillStamina();
-		Assert.Equal(0, Sortie().res);
+		SortieToMain();
 		string hash = Go.net.hash;
-		Token(2);
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartResDungeonGiveUp(Go.dungeonIndex, Go.stageIndex)));
-		Assert.Equal(0, Go.net.resResDungeonGiveUp.res);
-		Go.ClearRetryToken();
-		Go.ClearHash();
+		Manager m = Manager.inctance;
+		m.SendMessage("OnPressStartButton", m.gameObject);
+		Assert.True(Client.RunUntil(() => Phase() == "Game", 600));
+		m.SendMessage("OnPressMenu");
+		Client.RunUntil(() => false, 30);
+		m.SendMessage("OnPressMenuExit", m.menuDialog.gameObject);
+		Client.RunUntil(() => false, 30);
+		m.SendMessage("OnPressExitYes", m.exitDialog.gameObject);
+		// The mission-failed screen, then its full-screen tap.
+		Assert.True(Client.RunUntil(() => Phase() == "Over", 600));
+		Client.RunUntil(() => false, 200);
+		m.SendMessage("OnPressMissionFailedFullscreenTap");
+		Assert.True(Client.RunUntil(() => Object.FindObjectOfType(typeof(HomeManager)) != null, 3000));
 		Assert.True(Client.Logged("dungeon/giveupdungeon -> res 0"));
 		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartBattleMilestone(hash)));
 		Assert.Equal((int)AppNet.ReturnCode.BMHashExpired, Go.net.resBattleMilestone.res);
@@ -127,29 +141,58 @@ public class QuestJobTests
 		Assert.True(Client.Logged("dungeon/battlemilestone -> res 0"));
 	}
 
+	// The confirm page's sortie (HM.8 OnPressProgress -> ConnectTypeCreateToken(0), whose Finished starts
+	// ConnectTypeDungeonSneak) with the helper picked on the helper page, then Main: auto battle and the start button,
+	// the waves fought by the game's own AI, and on the win the tap that starts Manager's own clear.
 	[Fact]
-	public void ClearAppliesExpMoneyDropsAndOpensTheNextStage()
+	public void QuestWinInMainSendsTheClearAndReturnsHome()
 	{
 		Client.Boot();
 		RefillStamina();
-		Assert.Equal(0, Sortie().res);
 		int money = Go.playerInfo.money;
-		Token(3);
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartDungeonClear(Go.dungeonIndex, Go.stageIndex, 200,
-			new[] { new ResUnit(1) }, new int[0], new int[0], false, false, false)));
-		// ConnectTypeClear.Finished, then Manager.ClearGame
-		Assert.Equal(0, Go.net.resDungeonClear.res);
-		Go.playerInfo.SetStageClearInfo(Go.GetStageId(0, 0, 0, 0), 1);
-		Go.ClearRetryToken();
-		Go.ResetDungeonListUpdateTimers();
-		Go.ApplyDungeonClear(Go.net.resDungeonClear);
+		SortieToMain();
+		Manager m = Manager.inctance;
+		// The deck StartBattle remapped: the five slots and the helper.
+		Assert.Equal(6, Go.battleMilestone.decks.main.Length);
+		Assert.Equal(Go.playerInfo.friend.unitId, Go.battleMilestone.decks.main[5].unitId);
+		m.SendMessage("OnPressAutoBattle");
+		Client.RunUntil(() => false, 70);
+		m.SendMessage("OnPressStartButton", m.gameObject);
+		Assert.True(Client.RunUntil(() => Phase() == "Resurrected", 6000));
+		Client.RunUntil(() => false, 100);
+		m.SendMessage("OnPressNextButton");
+		Assert.True(Client.RunUntil(() => Object.FindObjectOfType(typeof(HomeManager)) != null, 3000));
 		Assert.True(Client.Logged("dungeon/cleardungeon -> res 0"));
+		Assert.True(Client.Logged("dungeon/cleardungeon stage 0/0"));
 		Assert.Equal(30, Go.rewardExp);
-		Assert.Equal(money + 200, Go.playerInfo.money);
-		Assert.Single(Go.rewardUnits);
-		Assert.Equal(1, Go.playerInfo.GetStageClearInfo(Go.GetStageId(0, 0, 0, 0)).star);
+		Assert.True(Go.playerInfo.money > money);
 		Client.Connect(() => Go.net.StartDungeonList(AppNet.DungeonType.All));
 		Assert.Equal(1, Go.missionInfo.normalDungeonCurrent.stageId);
+	}
+
+	// The sortie of the first stage with the first helper, up to Main's deploy phase: the helper page's pick, then the
+	// confirm page's HomeManager.StartConnecting(ConnectTypeCreateToken(0)) -> PageConnecting -> the token's Finished ->
+	// ConnectTypeDungeonSneak -> PlayMissionPrologue -> PageSceneJump -> Main.
+	static void SortieToMain()
+	{
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartHelpers(Go.GetStageId(0, 0, 0, 0))));
+		Go.ApplyHelpers(Go.net.resHelpers);
+		// PageFriendList's pick of the first helper.
+		Go.playerInfo.friend = new MemberInfo(Go.newUserList[0]);
+		Go.playerInfo.friendInfo = Go.newUserList[0];
+		Go.playerInfo.SetBattleType(BattleType.Mission);
+		Go.dungeonTypeIndex = 0;
+		Go.dungeonIndex = 0;
+		Go.stageIndex = 0;
+		var hm = (HomeManager)Object.FindObjectOfType(typeof(HomeManager));
+		Type token = typeof(HomeManager).GetNestedType("ConnectTypeCreateToken", BindingFlags.NonPublic);
+		hm.StartConnecting((HomeManager.ConnectTypeBase)Activator.CreateInstance(token, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public, null, new object[] { 0 }, null));
+		Assert.True(Client.RunUntil(() => Phase() == "Deploy", 3000));
+	}
+
+	static string Phase()
+	{
+		return Manager.inctance == null ? "" : typeof(Manager).GetField("phase", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Manager.inctance).ToString();
 	}
 
 	[Fact]
