@@ -1,56 +1,125 @@
-// The player's hand: the few taps the boot flow waits for, since no screen is drawn. Setting GAME_TAPS lists the steps,
-// "frame:Message" presses a button that sends Message to the loaded scene's manager (as the scene's UIButtonMessage
-// would), "frame:Type.Message" one that sends it to the object of that type, and "frame:=text" types text into the
-// input fields on screen.
+// The player's hand: the taps a user gives, since no screen is drawn. Setting GAME_TAPS lists the steps in order, each
+// "screen:Message" (presses a button that sends Message to the loaded scene's manager, as the scene's UIButtonMessage
+// would), "screen:Type.Message" (one that sends it to the object of that type) or "screen:=text" (types text into the
+// input fields on screen). A step waits for its screen: the screen named (the mode a scene's manager shows: BootManager's
+// transit mode, SceneConnect's phase, Home's transit mode), its target present and active, input open (no NGUI camera
+// held off, Home's front collider off), the screen still and the client not waiting on a request. A number in place of the screen is the
+// earliest frame, and the screen may be left out. The Player also logs each page of Home that opens.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 
 public class PlayerTaps : MonoBehaviour
 {
-	readonly List<KeyValuePair<int, string>> steps = new List<KeyValuePair<int, string>>();
+	const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+	readonly List<KeyValuePair<string, string>> steps = new List<KeyValuePair<string, string>>();
+	readonly HashSet<Home.PageBase> opened = new HashSet<Home.PageBase>();
 	UIButtonMessage button;
 
 	public static void Start(string taps)
 	{
-		if (string.IsNullOrEmpty(taps)) return;
 		var go = new GameObject("PlayerTaps");
 		DontDestroyOnLoad(go);
 		PlayerTaps hand = go.AddComponent<PlayerTaps>();
 		hand.button = go.AddComponent<UIButtonMessage>();
-		foreach (string step in taps.Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries))
+		foreach (string step in (taps ?? string.Empty).Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries))
 		{
 			int colon = step.IndexOf(':');
-			hand.steps.Add(new KeyValuePair<int, string>(int.Parse(step.Substring(0, colon)), step.Substring(colon + 1)));
+			hand.steps.Add(new KeyValuePair<string, string>(colon < 0 ? string.Empty : step.Substring(0, colon), step.Substring(colon + 1)));
 		}
 	}
 
 	void Update()
 	{
-		while (steps.Count > 0 && steps[0].Key <= Time.frameCount)
+		LogPages();
+		if (steps.Count == 0 || !Idle())
+			return;
+		string when = steps[0].Key, step = steps[0].Value;
+		int frame;
+		if (int.TryParse(when, out frame) ? Time.frameCount < frame : when.Length > 0 && !Shown(when))
+			return;
+		if (step.StartsWith("="))
 		{
-			string step = steps[0].Value;
+			bool typed = false;
+			foreach (UIInput input in FindObjectsOfType(typeof(UIInput)))
+				if (input.gameObject.activeInHierarchy)
+				{
+					input.text = step.Substring(1);
+					typed = true;
+				}
+			if (!typed) return;
 			steps.RemoveAt(0);
-			if (step.StartsWith("="))
+			Debug.Log("[Player] typed \"" + step.Substring(1) + "\"");
+			return;
+		}
+		Type manager;
+		int dot = step.IndexOf('.');
+		if (dot > 0)
+			manager = typeof(GlobalObject).Assembly.GetType(step.Substring(0, dot));
+		else
+			Program.Managers.TryGetValue(Application.loadedLevelName, out manager);
+		Behaviour target = manager != null ? FindObjectOfType(manager) as Behaviour : null;
+		if (target == null || !target.enabled || !target.gameObject.activeInHierarchy)
+			return;
+		steps.RemoveAt(0);
+		button.target = target.gameObject;
+		button.functionName = step.Substring(dot + 1);
+		button.SendMessage("OnClick");
+		Debug.Log("[Player] tapped " + button.functionName + " on " + manager.Name + (when.Length > 0 ? " (" + when + ")" : string.Empty));
+	}
+
+	// The client takes a tap: it has started, no request is on its way or shown as connecting, input is open and the
+	// screen has stopped moving (no tween of the game's is on its way in or out).
+	static bool Idle()
+	{
+		GlobalObject go = GlobalObject.instance;
+		if (go == null || go.net == null || !go.net.isDone)
+			return false;
+		foreach (UICamera camera in FindObjectsOfType(typeof(UICamera)))
+			if (!camera.enabled) return false;
+		foreach (Tween tween in FindObjectsOfType(typeof(Tween)))
+			if (tween.IsActive) return false;
+		var connect = FindObjectOfType(typeof(SceneConnect)) as SceneConnect;
+		if (connect != null)
+		{
+			object page = typeof(SceneConnect).GetField("pageConnecting", Fields).GetValue(connect);
+			if ((bool)page.GetType().GetProperty("IsConnect").GetValue(page)) return false;
+		}
+		var home = FindObjectOfType(typeof(HomeManager)) as HomeManager;
+		return home == null || !home.isConnecting && !home.frontCollider.enabled;
+	}
+
+	// The screen is shown when a scene's manager is in the mode of that name.
+	static bool Shown(string screen)
+	{
+		foreach (Type type in Program.Managers.Values)
+		{
+			var manager = FindObjectOfType(type) as Component;
+			if (manager == null) continue;
+			object mode = manager is HomeManager ? GlobalObject.instance.transitMode : null;
+			foreach (string name in new[] { "transitMode", "currentPhase" })
 			{
-				foreach (UIInput input in FindObjectsOfType(typeof(UIInput)))
-					if (input.gameObject.activeInHierarchy) input.text = step.Substring(1);
-				Debug.Log("[Player] typed \"" + step.Substring(1) + "\"");
-				continue;
+				FieldInfo field = type.GetField(name, Fields);
+				if (field != null) mode = field.GetValue(manager);
 			}
-			Type manager;
-			int dot = step.IndexOf('.');
-			if (dot > 0)
-				manager = typeof(GlobalObject).Assembly.GetType(step.Substring(0, dot));
-			else
-				Program.Managers.TryGetValue(Application.loadedLevelName, out manager);
-			step = step.Substring(dot + 1);
-			Component target = manager != null ? FindObjectOfType(manager) as Component : null;
-			if (target == null) continue;
-			button.target = target.gameObject;
-			button.functionName = step;
-			button.SendMessage("OnClick");
-			Debug.Log("[Player] tapped " + step + " in " + Application.loadedLevelName);
+			if (mode != null && mode.ToString() == screen) return true;
+		}
+		return false;
+	}
+
+	// One line for each page of Home that opens.
+	void LogPages()
+	{
+		var home = FindObjectOfType(typeof(HomeManager)) as HomeManager;
+		if (home == null) return;
+		foreach (Home.PageBase page in home.pages)
+		{
+			if (!page.isOn)
+				opened.Remove(page);
+			else if (opened.Add(page))
+				Debug.Log("[Player] page " + page.GetType().Name + " opened");
 		}
 	}
 }

@@ -15,10 +15,10 @@ public static class Program
 		{ "GAME_PLAYER_INFO_IV", "TestPlayerIv0016" },
 	};
 
-	// The taps of a first start at 30 frames a second: agree to the terms, press start on the title, enter the name
+	// The taps of a first start, each on its screen: agree to the terms, press start on the title, enter the name
 	// (setting GAME_PLAYER_NAME), close the notice page and the login bonus.
-	public const string NewPlayerTaps = "200:OnButtonConfirmEulaAgree 300:OnButtonTitleStart 400:={0} 420:OnButtonEnterNameApply"
-		+ " 500:WebViewWindow.CloseURL 560:SceneConnect.OnButtonLoginBonus";
+	public const string NewPlayerTaps = "ConfirmEula:OnButtonConfirmEulaAgree Title:OnButtonTitleStart EnterName:={0}"
+		+ " EnterName:OnButtonEnterNameApply Information:WebViewWindow.CloseURL LoginBonus:SceneConnect.OnButtonLoginBonus";
 
 	public static void Configure()
 	{
