@@ -1855,7 +1855,7 @@ public partial class GlobalObject : MonoBehaviour
 	void LoadIdLists()
 	{
 		List<string> list = new List<string>()
-			{ "SeList" };
+			{ "SeList", IdListPath + "BgmList" };
 
 		foreach( string name in list ) {
 			TextAsset textAsset = (TextAsset)Resources.Load(name, typeof(TextAsset));
@@ -4275,6 +4275,8 @@ public partial class GlobalObject : MonoBehaviour
 		LoadIdLists();
 
 		LoadSeClips();
+
+		LoadBgmNames();
 		
 		AddPushProxy();
 
@@ -4438,7 +4440,7 @@ public partial class GlobalObject : MonoBehaviour
 			
 			string key = fields[0];
 			string value = fields[1];
-			bgmNames.Add(key, value);
+			bgmNames[key] = value;
 		}
 	}
 
