@@ -1,10 +1,11 @@
-// The player's hand: the taps a user gives, since no screen is drawn. Setting GAME_TAPS lists the steps in order, each
-// "screen:Message" (presses a button that sends Message to the loaded scene's manager, as the scene's UIButtonMessage
-// would), "screen:Type.Message" (one that sends it to the object of that type) or "screen:=text" (types text into the
-// input fields on screen). A step waits for its screen: the screen named (the mode a scene's manager shows: BootManager's
-// transit mode, SceneConnect's phase, Home's transit mode), its target present and active, input open (no NGUI camera
-// held off, Home's front collider off), the screen still and the client not waiting on a request. A number in place of the screen is the
-// earliest frame, and the screen may be left out. The Player also logs each page of Home that opens.
+// The player's hand: the taps a user gives, since no screen is drawn. Setting GAME_TAPS lists the steps in order:
+// "screen:Message" presses the button on screen that the code built with that message, or else one that sends Message
+// to the loaded scene's manager (as the scene's UIButtonMessage would); "screen:Type.Message" one that sends it to the
+// object of that type; "screen:=text" types text into the input fields on screen. A step waits for its screen: the
+// screen named (the mode a scene's manager shows: BootManager's transit mode, SceneConnect's phase, Home's transit
+// mode), its target present and active, input open (no NGUI camera held off, Home's front collider off), the screen
+// still and the client not waiting on a request. A number in place of the screen is the earliest frame, and the
+// screen may be left out. The Player also logs each page of Home that opens.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -54,6 +55,15 @@ public class PlayerTaps : MonoBehaviour
 			Debug.Log("[Player] typed \"" + step.Substring(1) + "\"");
 			return;
 		}
+		// A button the code built with that message is pressed itself.
+		foreach (UIButtonMessage built in FindObjectsOfType(typeof(UIButtonMessage)))
+			if (built.functionName == step && built.target != null && built.enabled && built.gameObject.activeInHierarchy)
+			{
+				steps.RemoveAt(0);
+				built.SendMessage("OnClick");
+				Debug.Log("[Player] tapped " + step + " on the button " + built.name + (when.Length > 0 ? " (" + when + ")" : string.Empty));
+				return;
+			}
 		Type manager;
 		int dot = step.IndexOf('.');
 		if (dot > 0)

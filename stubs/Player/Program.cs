@@ -20,6 +20,10 @@ public static class Program
 	public const string NewPlayerTaps = "ConfirmEula:OnButtonConfirmEulaAgree Title:OnButtonTitleStart EnterName:={0}"
 		+ " EnterName:OnButtonEnterNameApply Information:WebViewWindow.CloseURL LoginBonus:SceneConnect.OnButtonLoginBonus";
 
+	// Then each footer tab and the menu once: Unit, Gacha, Shop, Friend, back Home, and the menu of the home page.
+	public const string HomeTaps = "Home:OnPressTab1 Unit:OnPressTab2 Gacha:OnPressTab4 Shop:OnPressTab5 Friend:OnPressTab3"
+		+ " Home:OnClickButtonMenu";
+
 	public static void Configure()
 	{
 		for (int i = 0; i < TestSettings.GetLength(0); i++)
@@ -78,7 +82,7 @@ public static class Program
 		PlayerLoop.SceneLoaded = (name, additive) => Console.WriteLine("[Player] scene " + name + (additive ? " loaded additively" : " loaded"));
 		PlayerLoop.Paced = Environment.GetEnvironmentVariable("GAME_UNPACED") != "1";
 		Application.LoadLevel("Boot");
-		PlayerTaps.Start(Environment.GetEnvironmentVariable("GAME_TAPS") ?? string.Format(NewPlayerTaps, Environment.GetEnvironmentVariable("GAME_PLAYER_NAME") ?? "Hunter"));
+		PlayerTaps.Start(Environment.GetEnvironmentVariable("GAME_TAPS") ?? string.Format(NewPlayerTaps + " " + HomeTaps, Environment.GetEnvironmentVariable("GAME_PLAYER_NAME") ?? "Hunter"));
 		int ran = PlayerLoop.Run(frames);
 		Console.WriteLine("[Player] stopped after " + ran + " frames");
 		if (server != null)
