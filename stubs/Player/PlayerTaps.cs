@@ -57,7 +57,7 @@ public class PlayerTaps : MonoBehaviour
 		}
 		// A button the code built with that message is pressed itself.
 		foreach (UIButtonMessage built in FindObjectsOfType(typeof(UIButtonMessage)))
-			if (built.functionName == step && built.target != null && built.enabled && built.gameObject.activeInHierarchy)
+			if (built != button && built.functionName == step && built.target != null && built.enabled && built.gameObject.activeInHierarchy)
 			{
 				steps.RemoveAt(0);
 				built.SendMessage("OnClick");
