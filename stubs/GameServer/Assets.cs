@@ -44,6 +44,8 @@ namespace GameServer
 						bundle = dir.Replace("&", "") + ".unity3d";
 					else
 						bundle = (dir.Length > 0 ? dir + "/" : "") + assetName + ".unity3d";
+					// bundle names are lower case, as the engine writes them in its manifest
+					bundle = bundle.ToLowerInvariant();
 					if (!contents.ContainsKey(bundle))
 						contents[bundle] = new SortedDictionary<string, byte[]>(StringComparer.Ordinal);
 					// an image or a prefab keeps its extension, by which the engine stand-in knows its type
