@@ -15,10 +15,14 @@ public static class Program
 		{ "GAME_PLAYER_INFO_IV", "TestPlayerIv0016" },
 	};
 
-	// The taps of a first start at 30 frames a second: agree to the terms, press start on the title, enter the name
+	// The taps of a first start, each on its screen: agree to the terms, press start on the title, enter the name
 	// (setting GAME_PLAYER_NAME), close the notice page and the login bonus.
-	public const string NewPlayerTaps = "200:OnButtonConfirmEulaAgree 300:OnButtonTitleStart 400:={0} 420:OnButtonEnterNameApply"
-		+ " 500:WebViewWindow.CloseURL 560:SceneConnect.OnButtonLoginBonus";
+	public const string NewPlayerTaps = "ConfirmEula:OnButtonConfirmEulaAgree Title:OnButtonTitleStart EnterName:={0}"
+		+ " EnterName:OnButtonEnterNameApply Information:WebViewWindow.CloseURL LoginBonus:SceneConnect.OnButtonLoginBonus";
+
+	// Then each footer tab and the menu once: Unit, Gacha, Shop, Friend, back Home, and the menu of the home page.
+	public const string HomeTaps = "Home:OnPressTab1 Unit:OnPressTab2 Gacha:OnPressTab4 Shop:OnPressTab5 Friend:OnPressTab3"
+		+ " Home:OnClickButtonMenu";
 
 	public static void Configure()
 	{
@@ -78,7 +82,7 @@ public static class Program
 		PlayerLoop.SceneLoaded = (name, additive) => Console.WriteLine("[Player] scene " + name + (additive ? " loaded additively" : " loaded"));
 		PlayerLoop.Paced = Environment.GetEnvironmentVariable("GAME_UNPACED") != "1";
 		Application.LoadLevel("Boot");
-		PlayerTaps.Start(Environment.GetEnvironmentVariable("GAME_TAPS") ?? string.Format(NewPlayerTaps, Environment.GetEnvironmentVariable("GAME_PLAYER_NAME") ?? "Hunter"));
+		PlayerTaps.Start(Environment.GetEnvironmentVariable("GAME_TAPS") ?? string.Format(NewPlayerTaps + " " + HomeTaps, Environment.GetEnvironmentVariable("GAME_PLAYER_NAME") ?? "Hunter"));
 		int ran = PlayerLoop.Run(frames);
 		Console.WriteLine("[Player] stopped after " + ran + " frames");
 		if (server != null)
