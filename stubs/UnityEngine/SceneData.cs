@@ -18,6 +18,7 @@ namespace UnityEngine
 		// treasure deck window's twelve waiting members, the login bonus's ten days).
 		internal const int ArrayCount = 12;
 		[ThreadStatic] internal static int ambientLevel;
+		[ThreadStatic] static int classDepth;
 		static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
 
 		static readonly HashSet<string> StandIns = new HashSet<string> { "UnityEngine", "NGUI", "Plugins" };
@@ -138,12 +139,12 @@ namespace UnityEngine
 			}
 		}
 
-		// A serialized array or list of objects holds ArrayCount blank elements, as a scene's would; one an initializer
+		// A serialized array or list of objects or plain classes holds ArrayCount blank elements, as a scene's would; one an initializer
 		// sized keeps its length and gets its empty slots filled. Past the depth limits it stays as it is.
 		static object Elements(Type t, object v, string name, string key, GameObject owner, int level)
 		{
 			Type elem = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
-			if (!typeof(Object).IsAssignableFrom(elem)) return v ?? Make(t, name, owner, level);
+			if (!typeof(Object).IsAssignableFrom(elem) && (elem.IsValueType || !IsPlainClass(elem))) return v ?? Make(t, name, owner, level);
 			var items = (IList)v;
 			if (items == null || items.Count == 0)
 			{
@@ -183,11 +184,14 @@ namespace UnityEngine
 			if (t == typeof(string)) return "";
 			if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
 			if (t.IsGenericType) return Activator.CreateInstance(t);
+			// A plain class is data inline in its owner: its objects are made at the owner's depth; ClassLimit stops nesting.
 			if (IsPlainClass(t))
 			{
-				if (level % DataOnly >= ClassLimit) return null;
+				if (classDepth >= ClassLimit) return null;
 				object o = New(t);
-				Fill(o, owner, level + 1);
+				classDepth++;
+				try { Fill(o, owner, level); }
+				finally { classDepth--; }
 				return o;
 			}
 			if (t.IsAbstract) return null;
