@@ -44,8 +44,8 @@ public static class TimeUtil
 		{
 			return false;
 		}
-		//turn [52] {"2023-01-01 00:00:00","1672498800"}
-		if (unixTime > 1672498800)
+		// 2038-01-01 00:00:00 UTC, the last new year an int unix time reaches.
+		if (unixTime > 2145916800)
 		{
 			return false;
 		}

@@ -55,7 +55,8 @@ namespace GameServer
 			{
 				byte[] zip = Zip(pair.Value);
 				bundles[pair.Key] = zip;
-				manifest.Append(pair.Key).Append('\t').Append(Convert.ToHexString(MD5.HashData(zip)).ToLowerInvariant()).Append('\n');
+				// bundle names are lower case, as the engine names them when it builds them
+				manifest.Append(pair.Key.ToLowerInvariant()).Append('\t').Append(Convert.ToHexString(MD5.HashData(zip)).ToLowerInvariant()).Append('\n');
 			}
 			var manifestEntry = new SortedDictionary<string, byte[]> { { "AssetBundleManifest", Encoding.UTF8.GetBytes(manifest.ToString()) } };
 			bundles["android.unity3d"] = Zip(manifestEntry);

@@ -60,7 +60,7 @@ public class CacheAndTimeTests
 		Assert.Equal(t, TimeUtil.GetDateTimeUTC(1582977605));
 		Assert.True(TimeUtil.isValidTime(1356966000));
 		Assert.False(TimeUtil.isValidTime(1356965999));
-		Assert.True(TimeUtil.isValidTime(1672498800));
-		Assert.False(TimeUtil.isValidTime(1672498801));
+		Assert.True(TimeUtil.isValidTime(2145916800));
+		Assert.False(TimeUtil.isValidTime(2145916801));
 	}
 }
