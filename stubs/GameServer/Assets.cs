@@ -46,8 +46,9 @@ namespace GameServer
 						bundle = (dir.Length > 0 ? dir + "/" : "") + assetName + ".unity3d";
 					if (!contents.ContainsKey(bundle))
 						contents[bundle] = new SortedDictionary<string, byte[]>(StringComparer.Ordinal);
-					// an image or a prefab keeps its extension, by which the engine stand-in knows its type
-					contents[bundle][Raw(fileName) && !fileName.EndsWith(".bytes") ? fileName : assetName] = Load(file, fileName, assetName);
+					// a raw file keeps its whole name: an image or a prefab by its extension is known to the engine stand-in
+					// as what it is, and "a.ca.bytes" is the asset "a.ca" beside the image "a.png"
+					contents[bundle][Raw(fileName) ? fileName : assetName] = Load(file, fileName, assetName);
 				}
 			}
 			var manifest = new StringBuilder();

@@ -178,6 +178,12 @@ namespace UnityEngine
 				Fill(o, owner, level + 1);
 				return o;
 			}
+			// A field of an abstract component holds the one concrete kind of it its namespace has, as the scene's would.
+			if (t.IsAbstract && typeof(Component).IsAssignableFrom(t))
+			{
+				Type[] kinds = Array.FindAll(t.Assembly.GetTypes(), k => !k.IsAbstract && t.IsAssignableFrom(k) && k.Namespace == t.Namespace);
+				if (kinds.Length == 1) t = kinds[0];
+			}
 			if (t.IsAbstract) return null;
 			// Past the limit only what fills nothing further is made: a bare object or a stand-in's own component.
 			bool leaf = t == typeof(GameObject) || (typeof(Component).IsAssignableFrom(t) && StandIns.Contains(t.Assembly.GetName().Name));
