@@ -121,7 +121,7 @@ namespace UnityEngine
 					continue;
 				}
 				string key = f.DeclaringType.Name + "." + f.Name;
-				if (t.IsArray || t.IsGenericType) v = Elements(t, v, f.Name, key, owner, level);
+				if (t.IsArray || t.IsGenericType) v = Elements(t, v, f.Name, key, owner, level, Named(target));
 				else if (v == null) v = Parts(Make(t, f.Name, owner, level), key);
 				if (v != null) f.SetValue(target, v);
 			}
@@ -129,7 +129,9 @@ namespace UnityEngine
 
 		// A serialized array or list of objects holds ArrayCount blank elements, as a scene's would; one an initializer
 		// sized keeps its length and gets its empty slots filled. Past the depth limits it stays as it is.
-		static object Elements(Type t, object v, string name, string key, GameObject owner, int level)
+		// A list of an abstract kind first holds the objects of that kind the owner's own fields name, as a scene's list of
+		// all its effects holds the ones it also names one by one.
+		static object Elements(Type t, object v, string name, string key, GameObject owner, int level, List<Object> named)
 		{
 			Type elem = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
 			if (!typeof(Object).IsAssignableFrom(elem)) return v ?? Make(t, name, owner, level);
@@ -138,6 +140,11 @@ namespace UnityEngine
 			{
 				items = t.IsArray ? Array.CreateInstance(elem, ArrayCount) : (IList)Activator.CreateInstance(t);
 				if (!t.IsArray) for (int i = 0; i < ArrayCount; i++) items.Add(null);
+				if (elem.IsAbstract)
+				{
+					List<Object> own = named.FindAll(o => elem.IsInstanceOfType(o));
+					for (int i = 0; i < own.Count && i < items.Count; i++) items[i] = own[i];
+				}
 			}
 			Transform panel = null;
 			for (int i = 0; i < items.Count; i++)
@@ -148,6 +155,14 @@ namespace UnityEngine
 				items[i] = made;
 			}
 			return items;
+		}
+
+		static List<Object> Named(object target)
+		{
+			var named = new List<Object>();
+			foreach (FieldInfo f in SerializedFields(target.GetType()))
+				if (f.GetValue(target) is Object o && !Object.IsNull(o)) named.Add(o);
+			return named;
 		}
 
 		// A prefab made for a field gets the parts the table lists for that field.
