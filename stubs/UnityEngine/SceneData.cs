@@ -131,7 +131,7 @@ namespace UnityEngine
 					continue;
 				}
 				string key = f.DeclaringType.Name + "." + f.Name;
-				if (t.IsArray || t.IsGenericType) v = Elements(t, v, f.Name, key, owner, level);
+				if (t.IsArray || t.IsGenericType) v = Elements(t, v, f.Name, key, owner, level, Named(target));
 				else if (v == null) v = Parts(Make(t, f.Name, owner, level), key);
 				// A data class the code already made (a field initializer) is still filled from the scene, as Unity does.
 				else if (IsPlainClass(t) && level % DataOnly < ClassLimit) Fill(v, owner, level + 1);
@@ -141,7 +141,9 @@ namespace UnityEngine
 
 		// A serialized array or list of objects or plain classes holds ArrayCount blank elements, as a scene's would; one an initializer
 		// sized keeps its length and gets its empty slots filled. Past the depth limits it stays as it is.
-		static object Elements(Type t, object v, string name, string key, GameObject owner, int level)
+		// A list of an abstract kind first holds the objects of that kind the owner's own fields name, as a scene's list of
+		// all its effects holds the ones it also names one by one.
+		static object Elements(Type t, object v, string name, string key, GameObject owner, int level, List<Object> named)
 		{
 			Type elem = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
 			if (!typeof(Object).IsAssignableFrom(elem) && (elem.IsValueType || !IsPlainClass(elem))) return v ?? Make(t, name, owner, level);
@@ -151,6 +153,11 @@ namespace UnityEngine
 				int count = ElementCounts.TryGetValue(key, out int n) ? n : ArrayCount;
 				items = t.IsArray ? Array.CreateInstance(elem, count) : (IList)Activator.CreateInstance(t);
 				if (!t.IsArray) for (int i = 0; i < count; i++) items.Add(null);
+				if (elem.IsAbstract)
+				{
+					List<Object> own = named.FindAll(o => elem.IsInstanceOfType(o));
+					for (int i = 0; i < own.Count && i < items.Count; i++) items[i] = own[i];
+				}
 			}
 			Transform panel = null;
 			for (int i = 0; i < items.Count; i++)
@@ -161,6 +168,14 @@ namespace UnityEngine
 				items[i] = made;
 			}
 			return items;
+		}
+
+		static List<Object> Named(object target)
+		{
+			var named = new List<Object>();
+			foreach (FieldInfo f in SerializedFields(target.GetType()))
+				if (f.GetValue(target) is Object o && !Object.IsNull(o)) named.Add(o);
+			return named;
 		}
 
 		// A prefab made for a field gets the parts the table lists for that field.
@@ -193,6 +208,12 @@ namespace UnityEngine
 				try { Fill(o, owner, level); }
 				finally { classDepth--; }
 				return o;
+			}
+			// A field of an abstract component holds the one concrete kind of it its namespace has, as the scene's would.
+			if (t.IsAbstract && typeof(Component).IsAssignableFrom(t))
+			{
+				Type[] kinds = Array.FindAll(t.Assembly.GetTypes(), k => !k.IsAbstract && t.IsAssignableFrom(k) && k.Namespace == t.Namespace);
+				if (kinds.Length == 1) t = kinds[0];
 			}
 			if (t.IsAbstract) return null;
 			// Past the limit only what fills nothing further is made: a bare object or a stand-in's own component.
