@@ -41,6 +41,8 @@ namespace UnityEngine
 			{ "InheritManager.InputFields", 4 },
 			// StoryEventCharacterPlayer.CreateUnit: a story's characters are made as it plays; the scene holds none.
 			{ "StoryEventCharacterPlayer.units", 0 },
+			// BootManager.PageLogo.Run: each logo page holds four seconds; the scene shows one.
+			{ "PageLogo.logoList", 1 },
 		};
 
 		// Gives a blank prefab the parts the table lists for it.
