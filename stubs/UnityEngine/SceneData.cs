@@ -4,6 +4,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Reflection.Emit;
 using System.Globalization;
 using System.Runtime.CompilerServices;
 using System.Text.Json;
@@ -90,6 +91,61 @@ namespace UnityEngine
 			}
 		}
 
+		// The fields the game's own code stores into and the component types it instantiates from prefabs (Instantiate<T>),
+		// found by reading its methods' IL once.
+		static HashSet<FieldInfo> codeSet;
+		static readonly HashSet<Type> codeMade = new HashSet<Type>();
+		static readonly Dictionary<short, OpCode> opCodes = new Dictionary<short, OpCode>();
+
+		// A field of one of the game's components that the code itself stores an instantiated component of its type in.
+		static bool SetByCode(FieldInfo f)
+		{
+			lock (fieldCache)
+			{
+				if (codeSet == null)
+				{
+					codeSet = new HashSet<FieldInfo>();
+					foreach (FieldInfo o in typeof(OpCodes).GetFields(BindingFlags.Public | BindingFlags.Static))
+						if (o.GetValue(null) is OpCode op) opCodes[op.Value] = op;
+					foreach (Type t in f.DeclaringType.Assembly.GetTypes())
+						foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+							ReadStores(m);
+				}
+				return codeMade.Contains(f.FieldType) && codeSet.Contains(f);
+			}
+		}
+
+		static void ReadStores(MethodBase m)
+		{
+			byte[] il;
+			try { il = m.GetMethodBody()?.GetILAsByteArray(); }
+			catch (Exception) { return; }
+			if (il == null) return;
+			for (int i = 0; i < il.Length;)
+			{
+				short value = il[i] == 0xFE ? (short)(0xFE00 | il[i + 1]) : il[i];
+				if (!opCodes.TryGetValue(value, out OpCode op)) return;
+				i += op.Size;
+				try
+				{
+					if (op == OpCodes.Stfld) codeSet.Add(m.Module.ResolveField(BitConverter.ToInt32(il, i)));
+					else if ((op == OpCodes.Call || op == OpCodes.Callvirt) && m.Module.ResolveMethod(BitConverter.ToInt32(il, i)) is MethodInfo called
+						&& called.IsGenericMethod && called.Name == "Instantiate")
+						codeMade.Add(called.GetGenericArguments()[0]);
+				}
+				catch (Exception) { }
+				switch (op.OperandType)
+				{
+					case OperandType.InlineNone: break;
+					case OperandType.ShortInlineBrTarget: case OperandType.ShortInlineI: case OperandType.ShortInlineVar: i += 1; break;
+					case OperandType.InlineVar: i += 2; break;
+					case OperandType.InlineI8: case OperandType.InlineR: i += 8; break;
+					case OperandType.InlineSwitch: i += 4 + 4 * BitConverter.ToInt32(il, i); break;
+					default: i += 4; break;
+				}
+			}
+		}
+
 		static bool IsSerializable(Type t)
 		{
 			if (t.IsArray) return t.GetArrayRank() == 1 && !t.GetElementType().IsArray && IsSerializable(t.GetElementType());
@@ -131,7 +187,9 @@ namespace UnityEngine
 				}
 				string key = f.DeclaringType.Name + "." + f.Name;
 				if (t.IsArray || t.IsGenericType) v = Elements(t, v, f.Name, key, owner, level);
-				else if (v == null) v = Parts(Make(t, f.Name, owner, level), key);
+				// One of the game's components the code itself puts in the field is left to the code, as a scene leaves it.
+				else if (v == null && !(typeof(MonoBehaviour).IsAssignableFrom(t) && !StandIns.Contains(t.Assembly.GetName().Name) && SetByCode(f)))
+					v = Parts(Make(t, f.Name, owner, level), key);
 				// A data class the code already made (a field initializer) is still filled from the scene, as Unity does.
 				else if (IsPlainClass(t) && level % DataOnly < ClassLimit) Fill(v, owner, level + 1);
 				if (v != null) f.SetValue(target, v);

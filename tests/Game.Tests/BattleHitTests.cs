@@ -26,6 +26,8 @@ public class BattleHitTests
 		c.level = 1;
 		c.maxHp = hp;
 		c.hp = hp;
+		// The deck icon Manager.CreateDefender gives each defender.
+		if (c is Defender d) d.deckIcon = new GameObject().AddComponent<DeckIcon>();
 		return c;
 	}
 
