@@ -614,9 +614,10 @@ public partial class HomeManager : CYSAREX.Singleton<HomeManager> {
 			}
 		}
 		public override void Finished( HomeManager hm ) {
-			// When matching was skipped, no callback or transition happens here.
+			// When matching was skipped, the opponents already matched are shown again.
 			if (!isConnect)
 			{
+				hm.TransitTo(TransitMode.ArenaConfirm);
 				return;
 			}
 
@@ -625,6 +626,7 @@ public partial class HomeManager : CYSAREX.Singleton<HomeManager> {
 			{
 			case AppNet.ReturnCode.Succeess:
 				go.ApplyArenaMatching(go.net.resArenaMatching);
+				hm.TransitTo(TransitMode.ArenaConfirm);
 			break;
 			case AppNet.ReturnCode.ArenaFailedSneak:
 				hm.pageGenericDialog.Open(TransitMode.Home, go.homeStringList.GetString(HomeGenericDialogEnum.Title_Arena_Failed), go.homeStringList.GetString(HomeGenericDialogEnum.Mes_Arena_Failed), Color.yellow);

@@ -1,6 +1,7 @@
 // Stand-in for the game's server: friends and helpers, dungeons, arena, hunter mission, treasure hunter, campaigns and the debug paths.
 using System;
 using System.Collections.Generic;
+using System.Security.Cryptography;
 using LitJson;
 
 namespace GameServer
@@ -393,7 +394,8 @@ namespace GameServer
 				if (Array.IndexOf(a.matched, q.I("ouid")) < 0) return Res(1401);
 				if (a.bt >= BtMax()) a.btTime = Now();
 				a.bt--;
-				a.battle = new Battle { kind = "arena", dungeon = q.I("aid"), opponent = q.I("ouid"), hash = NewKey() };
+				// the client reads the hash as a hex int and answers with a check hash built from it (ArenaApi.CreateArenaHash)
+				a.battle = new Battle { kind = "arena", dungeon = q.I("aid"), opponent = q.I("ouid"), hash = RandomNumberGenerator.GetInt32(int.MaxValue).ToString("X8") };
 				a.matched = new int[0];
 				return Res(0, "bt", a.bt, "bt_time", a.btTime, "hash", a.battle.hash, "hxr_clear_subj", 0);
 			});
@@ -402,19 +404,34 @@ namespace GameServer
 			{
 				var a = q.acc;
 				var b = a.battle;
-				if (b == null || b.kind != "arena" || b.hash != q.S("hash")) return Res(1401);
+				if (b == null || b.kind != "arena") return Res(1401);
 				if (b.ended) return Res(1402);
 				b.ended = true;
-				// the result is posted only for a finished battle: it counts as a win
-				a.wnum++;
-				a.apt += m.Conf("arenaWinPoint", 10);
-				if (a.wnum % 3 == 0) a.floor++;
+				// the check hash's digit sum has the battle hash's parity on a win, the other on a loss
+				bool win = (DigitSum(Convert.ToInt32(b.hash, 16) % 65536) + DigitSum(Convert.ToInt32(q.S("hash"), 16))) % 2 == 0;
 				var o = st.ByUid(b.opponent);
-				if (o != null) o.lnum++;
+				if (win)
+				{
+					a.wnum++;
+					a.apt += m.Conf("arenaWinPoint", 10);
+					if (a.wnum % 3 == 0) a.floor++;
+					if (o != null) o.lnum++;
+				}
+				else
+				{
+					a.lnum++;
+					if (o != null) o.wnum++;
+				}
+				server.Log("[GameServer] arena/endbattle " + (win ? "win" : "loss") + " against " + b.opponent);
 				a.arenaRecord.Insert(0, new[] { b.dungeon, b.opponent });
 				return Res(0, "floor", a.floor, "apt", a.apt, "wnum", a.wnum, "lnum", a.lnum, "bt", a.bt, "bt_time", a.btTime, "new_mail", Unread(a),
 					"bonus", O("point", a.apt, "nowbonus", new int[0], "newbonus", new int[0], "achievedbonus", new int[0]), "deckunits", ArenaUnits(a), "hxr_clear_subj", 0);
 			});
+		}
+
+		static int DigitSum(int hex)
+		{
+			return (hex >> 12 & 0xF) + (hex >> 8 & 0xF) + (hex >> 4 & 0xF) + (hex & 0xF);
 		}
 
 		// ---- hunter mission ----
