@@ -347,7 +347,7 @@ public partial class HomeManager : CYSAREX.Singleton<HomeManager>
 				go.playerInfo.Save();
 
 				// ステージ情報取得.
-				int stageId	= go.GetStageId( 2, go.dungeonTypeIndex, go.dungeonIndex, go.stageIndex );
+				int stageId	= go.GetStageId( (int)BattleType.HxM, go.dungeonTypeIndex, go.dungeonIndex, go.stageIndex );
 				StageInfo info				= go.LoadStageInfo( stageId );
 
 				// ★開始したステージIDを設定.
