@@ -440,7 +440,7 @@ public partial class HomeManager : CYSAREX.Singleton<HomeManager> {
 				go.ApplyTreasureSneakFloor( go.dungeonIndex, go.floorIndex );
 				go.playerInfo.numHxRClearSubjects = resTreasureHunterSneak.hxr_clear_subj;
 				go.playerInfo.Save();
-				StageInfo stageInfo = go.GetStageInfo( 3, go.dungeonTypeIndex, go.dungeonIndex, go.stageIndex );
+				StageInfo stageInfo = go.GetStageInfo( (int)BattleType.Treasure, go.dungeonTypeIndex, go.dungeonIndex, go.stageIndex );
 				go.ClearRetryToken();
 				hm.PlayMissionPrologue( stageInfo );
 				return;

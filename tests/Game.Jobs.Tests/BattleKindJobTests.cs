@@ -84,6 +84,32 @@ public class BattleKindJobTests
 		Assert.True(Client.Logged("huntermission/clear -> res 0"));
 	}
 
+	// The tower's first floor from its confirm page (HomeManager.ConnectTypeTreasureHunterCreateToken(0), whose Finished
+	// starts ConnectTypeTreasureHunterSneak) with the treasure deck, the floor won with auto battle, and the win's tap that
+	// sends treasurehunter/clear through Manager's ConnectTypeTreasureHunterClear, which opens the next floor.
+	[Fact]
+	public void TreasureFloorWinInMainSendsTheClear()
+	{
+		Client.Boot();
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartTxHInfo()));
+		Go.playerInfo.SetBattleType(BattleType.Treasure);
+		Go.dungeonIndex = 1;
+		Go.stageIndex = 0;
+		Start("ConnectTypeTreasureHunterCreateToken", 0);
+		Assert.True(Client.RunUntil(() => Phase() == "Deploy", 3000), Where());
+		Assert.True(Client.Logged("treasurehunter/sneak -> res 0"));
+		Manager m = Manager.inctance;
+		m.SendMessage("OnPressAutoBattle");
+		Client.RunUntil(() => false, 70);
+		m.SendMessage("OnPressStartButton", m.gameObject);
+		Assert.True(Client.RunUntil(() => Phase() == "Resurrected", 6000), Where());
+		Client.RunUntil(() => false, 100);
+		m.SendMessage("OnPressNextButton");
+		Assert.True(Client.RunUntil(() => Client.Logged("treasurehunter/clear"), 3000), Where());
+		Assert.True(Client.Logged("treasurehunter/clear -> res 0"));
+		Assert.Equal(2, Go.GetTreasureDeepSneakFloor(1));
+	}
+
 	// HomeManager's own connect type, as the confirm page starts it.
 	static void Start(string connectType, int arg)
 	{
