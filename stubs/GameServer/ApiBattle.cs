@@ -523,6 +523,11 @@ namespace GameServer
 			return list;
 		}
 
+		static int[] FloorSets(int[] dungeon, int floor)
+		{
+			return floor + 2 < dungeon.Length ? new[] { dungeon[floor + 2] } : new int[0];
+		}
+
 		void RouteTreasure()
 		{
 			string[] tokenKinds = { "sneak", "continue", "giveup", "clear" };
@@ -562,7 +567,7 @@ namespace GameServer
 				int floor = q.I("floor") - 1;
 				if (floor < 0 || floor >= d[1] || floor > t[2]) return Res(1700);
 				a.battle = new Battle { kind = "treasure", dungeon = d[0], stage = floor, hash = NewKey() };
-				return Res(0, "next_time", t[0], "hash", a.battle.hash, "sets", new int[0], "treasure", TreasureBox(), "hxr_clear_subj", 0);
+				return Res(0, "next_time", t[0], "hash", a.battle.hash, "sets", FloorSets(d, floor), "treasure", TreasureBox(), "hxr_clear_subj", 0);
 			});
 			R("treasurehunter/continue", q =>
 			{
@@ -615,7 +620,7 @@ namespace GameServer
 					a.battle = null;
 					a.AddMail("Treasure", "", "ring", 0, m.Conf("treasureRing", 1000), m.Conf("bonusIdRing", 2));
 				}
-				return Res(0, "hash", hash, "new_mail", Unread(a), "books", books, "sets", new int[0], "treasure", TreasureBox(), "hxr_clear_subj", 0);
+				return Res(0, "hash", hash, "new_mail", Unread(a), "books", books, "sets", d == null ? new int[0] : FloorSets(d, next), "treasure", TreasureBox(), "hxr_clear_subj", 0);
 			});
 			R("treasurehunter/battlemilestone", q => Res(Active(q.acc, "treasure", q.S("hash")) ? 0 : 603));
 		}

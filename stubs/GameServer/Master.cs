@@ -29,7 +29,7 @@ namespace GameServer
 		public readonly List<List<int[]>> dungeons = new List<List<int[]>>();
 		public readonly List<List<int[]>> hxmDungeons = new List<List<int[]>>();
 		public readonly Dictionary<int, StageMaster> stages = new Dictionary<int, StageMaster>();
-		public readonly List<int[]> treasureDungeons = new List<int[]>();   // [id, floors]
+		public readonly List<int[]> treasureDungeons = new List<int[]>();   // [id, floors, set of each floor]
 		public readonly List<int> arenas = new List<int>();
 
 		public Master(string dataDir)
@@ -74,10 +74,23 @@ namespace GameServer
 			var th = JsonMapper.ToObject(File.ReadAllText(Path.Combine(assets, "TreasureHunterDataBin", "Dungeons.json")));
 			if (th.Keys.Contains("m_DungeonList"))
 				foreach (JsonData d in th["m_DungeonList"])
-					treasureDungeons.Add(new int[] { Get(d, "id"), Get(d, "m_NumLayer", 20) });
+				{
+					// then the enemy set of each floor's map, as the sneak and the clear hand them on
+					var t = new List<int> { Get(d, "id"), Get(d, "m_NumLayer", 20) };
+					if (d.Keys.Contains("m_FloorList"))
+						foreach (JsonData f in d["m_FloorList"]["m_LayerTable"])
+							t.Add(MapSet(assets, Get(f["m_BossFloor"], "m_MapId")));
+					treasureDungeons.Add(t.ToArray());
+				}
 			var arenaList = JsonMapper.ToObject(File.ReadAllText(Path.Combine(assets, "ArenaDataBin", "ArenaList.json")));
 			foreach (JsonData a in arenaList["arenaLists"])
 				arenas.Add(Get(a["arenaData"], "arenaId"));
+		}
+
+		static int MapSet(string assets, int mapId)
+		{
+			var map = JsonMapper.ToObject(File.ReadAllText(Path.Combine(assets, "&MapDataBin", "Map_" + mapId + ".json")));
+			return Get(map["enemySetList"][0], "enemySetId");
 		}
 
 		static void ReadDungeons(string file, List<List<int[]>> into)
