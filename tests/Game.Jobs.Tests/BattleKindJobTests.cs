@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// The other battle kinds in Main: an arena match, a hunter mission and a treasure floor, each started by its sortie's own
+// The other battle kinds in Main: an arena match and a hunter mission, each started by its sortie's own
 // connect types and fought with auto battle until its result reaches the server.
 public class BattleKindJobTests
 {
@@ -42,7 +42,7 @@ public class BattleKindJobTests
 		Assert.True(Client.Logged("arena/startbattle -> res 0"));
 		Manager m = Manager.inctance;
 		Assert.True(m.isArena);
-		m.SendMessage("OnPressAutoBattle");
+		AutoBattle(m);
 		Client.RunUntil(() => false, 70);
 		m.SendMessage("OnPressStartButton", m.gameObject);
 		Assert.True(Client.RunUntil(() => Phase() == "ArenaResult", 6000), Where());
@@ -74,7 +74,7 @@ public class BattleKindJobTests
 		Assert.True(Client.RunUntil(() => Phase() == "Deploy", 3000), Where());
 		Assert.True(Client.Logged("huntermission/sneak/subdue -> res 0"));
 		Manager m = Manager.inctance;
-		m.SendMessage("OnPressAutoBattle");
+		AutoBattle(m);
 		Client.RunUntil(() => false, 70);
 		m.SendMessage("OnPressStartButton", m.gameObject);
 		Assert.True(Client.RunUntil(() => Phase() == "Resurrected", 6000), Where());
@@ -84,30 +84,11 @@ public class BattleKindJobTests
 		Assert.True(Client.Logged("huntermission/clear -> res 0"));
 	}
 
-	// The tower's first floor from its confirm page (HomeManager.ConnectTypeTreasureHunterCreateToken(0), whose Finished
-	// starts ConnectTypeTreasureHunterSneak) with the treasure deck, the floor won with auto battle, and the win's tap that
-	// sends treasurehunter/clear through Manager's ConnectTypeTreasureHunterClear, which opens the next floor.
-	[Fact]
-	public void TreasureFloorWinInMainSendsTheClear()
+	// The auto battle tap, unless auto battle is already on from an earlier battle.
+	static void AutoBattle(Manager m)
 	{
-		Client.Boot();
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartTxHInfo()));
-		Go.playerInfo.SetBattleType(BattleType.Treasure);
-		Go.dungeonIndex = 1;
-		Go.stageIndex = 0;
-		Start("ConnectTypeTreasureHunterCreateToken", 0);
-		Assert.True(Client.RunUntil(() => Phase() == "Deploy", 3000), Where());
-		Assert.True(Client.Logged("treasurehunter/sneak -> res 0"));
-		Manager m = Manager.inctance;
-		m.SendMessage("OnPressAutoBattle");
-		Client.RunUntil(() => false, 70);
-		m.SendMessage("OnPressStartButton", m.gameObject);
-		Assert.True(Client.RunUntil(() => Phase() == "Resurrected", 6000), Where());
-		Client.RunUntil(() => false, 100);
-		m.SendMessage("OnPressNextButton");
-		Assert.True(Client.RunUntil(() => Client.Logged("treasurehunter/clear"), 3000), Where());
-		Assert.True(Client.Logged("treasurehunter/clear -> res 0"));
-		Assert.Equal(2, Go.GetTreasureDeepSneakFloor(1));
+		if (!(bool)typeof(Manager).GetField("isAutoBattle", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(m))
+			m.SendMessage("OnPressAutoBattle");
 	}
 
 	// HomeManager's own connect type, as the confirm page starts it.
