@@ -6,6 +6,6 @@ public enum BattleType
 {
 	Mission,
 	Arena,
-	Treasure,
 	HxM,
+	Treasure,
 }
