@@ -51,6 +51,7 @@ public class BattleKindJobTests
 		Assert.True(Client.RunUntil(() => Client.Logged("arena/endbattle"), 3000), Where());
 		Assert.True(Client.Logged("arena/endbattle -> res 0"));
 		Assert.True(Client.Logged("arena/endbattle win") || Client.Logged("arena/endbattle loss"));
+		Assert.True(Client.RunUntil(() => Home != null && Go.net.isDone, 3000), Where());
 	}
 
 	// The first subdue mission's sortie from its confirm page (HomeManager.ConnectTypeHxMCreateToken(0), whose Finished starts
@@ -82,6 +83,7 @@ public class BattleKindJobTests
 		m.SendMessage("OnPressNextButton");
 		Assert.True(Client.RunUntil(() => Client.Logged("huntermission/clear"), 3000), Where());
 		Assert.True(Client.Logged("huntermission/clear -> res 0"));
+		Assert.True(Client.RunUntil(() => Home != null && Go.net.isDone, 3000), Where());
 	}
 
 	// The auto battle tap, unless auto battle is already on from an earlier battle.

@@ -175,6 +175,8 @@ public class QuestJobTests
 	// ConnectTypeDungeonSneak -> PlayMissionPrologue -> PageSceneJump -> Main.
 	static void SortieToMain()
 	{
+		// The battle before may still be on its way back to Home.
+		Assert.True(Client.RunUntil(() => Object.FindObjectOfType(typeof(HomeManager)) != null && Go.net.isDone, 3000));
 		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartHelpers(Go.GetStageId(0, 0, 0, 0))));
 		Go.ApplyHelpers(Go.net.resHelpers);
 		// PageFriendList's pick of the first helper.
