@@ -2,6 +2,13 @@ using System.Linq;
 using Xunit;
 
 // Arena: the top, matching and the battle start (a ticket spent), the battle end (points applied) and the ranking.
+// Each starts with the Home category button OnClickButtonArena -> PageArenaLoading -> the Arena scene, whose
+// HomeManagerArena.StartArenaTop sends ConnectTypeArenaInfo -> Finished -> PageArenaTop; then the top's buttons, sent to
+// HomeManagerArena:
+//  matching    OnPressArenaOk -> ConnectTypeArenaMatching -> Finished -> PageArenaConfirm (no ticket: the ticket shop);
+//              OnPressArenaStart -> ConnectTypeArenaStartBattle -> Finished -> the battle start, then Main. The battle
+//              and its end (PageArenaResult -> ConnectTypeArenaEndBattle) are played in Main.
+//  ranking     OnPressArenaRanking -> ArenaApi -> ConnectTypeArenaRankingAll -> Finished -> PageArenaRanking.
 public class ArenaJobTests
 {
 	static GlobalObject Go { get { return Client.Go; } }

@@ -2,6 +2,18 @@ using System.Collections.Generic;
 using Xunit;
 
 // Friends: search and request, sent requests and their cancel, incoming requests (accept, reject, reject all), removal.
+// Each starts with the footer's OnPressTab5 -> PageFriend and the tap on the page's button, sent to HomeManager:
+//  search      OnPressFriendSearchId -> PageFriendSearchId; the id typed in its UIInput; OnPressStartSearchId ->
+//              ConnectTypeSearchId -> Finished -> PageFriendConfirm(Propose), or the unknown-id dialog;
+//              OnPressFriendConfirmOk -> ConnectTypeFriendRequest -> Finished.
+//  sent        OnPressFriendRequestList -> ConnectTypeFriendRequestGetList -> PageFriendList(Request);
+//              OnClickFriendReqCancel (a FriendPlate) -> PageFriendConfirm(ReqCancel) -> OnPressFriendConfirmOk ->
+//              ConnectTypeFriendRequestCancel -> Finished.
+//  incoming    OnPressFriendMailBox -> PageFriendList(Mail); OnClickFriendReceive / OnClickFriendReject (a FriendPlate)
+//              -> PageFriendConfirm(Accept / Reject) -> OnPressFriendConfirmOk -> ConnectTypeFriendAccept / Reject;
+//              OnPressFriendRejectAll -> PageFriendDialog -> OnPressFriendDialogOk -> ConnectTypeFriendRejectAll.
+//  remove      OnPressFriendList -> PageFriendList(Friend); OnClickFriendPlate -> PageFriendDetail ->
+//              PageFriendDialog -> OnPressFriendDialogOk -> ConnectTypeFriendRemove -> Finished.
 public class FriendJobTests
 {
 	// The server stand-in's accounts to befriend come first: Aster, Birch, Cedar, Dahlia.

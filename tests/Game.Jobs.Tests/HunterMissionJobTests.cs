@@ -1,6 +1,13 @@
 using Xunit;
 
 // Hunter Mission: the mission list, the sortie (token + sneak) and the clear with its progress and rewards.
+// Each starts with the Home category button OnClickButtonHunter -> PageHunterMissionLoading -> the HunterMission scene,
+// whose HomeManagerHunterMission.StartHxMTop sends ConnectTypeHunterMissionInfo -> Finished -> PageHunterMissionTop; then
+// the page's buttons, sent to HomeManagerHunterMission:
+//  list        OnPressSelectDungeon (a HunterMissionDungeonCategoryButton) -> PageHunterMissionSelect.
+//  sortie      OnPressMissionDecide (a mission button) -> HomeManager.StartConnectingHelpers -> ConnectTypeHelpers ->
+//              PageFriendList(Select) -> PageMissionConfirm; OnPressProgress -> ConnectTypeHxMCreateToken(0) ->
+//              ConnectTypeHxMDungeonSneak -> Finished -> Main. The clear is sent from Main.
 public class HunterMissionJobTests
 {
 	static GlobalObject Go { get { return Client.Go; } }

@@ -2,6 +2,12 @@ using System.Collections.Generic;
 using Xunit;
 
 // The Home header buttons: the mail box (list, open one, take all) and the hunter report.
+// Each starts with the header button's tap, sent to HomeManager:
+//  mail box    OnPressPresent -> ConnectTypeMails -> Finished -> PageMailViewer; OnClickMailViewPlate (a MailPlate) ->
+//              ConnectTypeMailDetails -> Finished -> PageMailDetail(One); OnPressReceiveAllMails (the warning) ->
+//              OnPressWarningMailGetAllYes -> ConnectTypeMailGetAll -> Finished -> PageMailDetail(All), or the "no
+//              presents" dialog when nothing was taken.
+//  report      OnPressHunterReport -> ConnectTypeHunterReportGetList -> Finished -> PageHunterReport.
 public class MailJobTests
 {
 	// A present put in the mail box through the game's debug channel; the client reloads the player data after it.

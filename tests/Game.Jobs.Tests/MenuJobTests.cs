@@ -3,6 +3,17 @@ using UnityEngine;
 using Xunit;
 
 // The menu: rename, transfer code, login-day count, serial code and invitation, options.
+// Each starts with the Home category button OnClickButtonMenu -> PageEtc and the tap on a menu entry, OnClickEtcButton
+// (an EtcButton, PageEtc.OnClick), sent to HomeManager:
+//  rename      UserRename -> PageUserRename; the name typed in its UIInput; OnPressUserRenameStart ->
+//              OnPressUserRenameYes -> ConnectTypeUserRename -> Finished (the name kept, or the refusal shown).
+//  transfer    Transfer -> PageTransfer; OnPressTransferYes -> ConnectTypeInherit -> Finished (the code shown).
+//  login days  LoginCountDialog -> ConnectTypeLoginInfo -> Finished -> PageLoginCountViewer.
+//  serial      (no menu entry is built for it: the Home banner's OnBanner(Serial)) -> ConnectTypeInviteGetData -> PageSerial; OnInviteInputSerialCode -> ConnectTypeSerialPreEntry;
+//              the code typed; OnPressInputSerialCode -> ConnectTypeSerialEntry -> Finished (reward to the mail box).
+//              Invite: OnInviteOutCode -> ConnectTypeInvitePublish; OnInviteInPutCode -> ConnectTypeInviteAckEntry;
+//              OnPressSerialStart -> ConnectTypeInviteEntry.
+//  options     Option -> PageOption; OptionDialog's buttons (OnPressHpOff...); OnPressOptionBack saves the player info.
 public class MenuJobTests
 {
 	// as ConnectTypeUserRename: the name the server returns is kept on success

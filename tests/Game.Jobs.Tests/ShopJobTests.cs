@@ -3,6 +3,19 @@ using System.Linq;
 using Xunit;
 
 // Gacha and the shop: scouting for units, buying gems with real money (refused), spending gems, the friend-point exchange.
+// Each job starts with the tap on its button, sent to HomeManager, and goes through HomeManager.StartConnecting, PageConnecting
+// and the connect type's Finished to the page that shows the result:
+//  gacha       OnPressTab2 -> PageGacha; OnPressPointGacha -> PageConfirmGacha; OnPressPointGachaOne ->
+//              ConnectTypeGacha(Point1) -> Finished -> PageEventGacha (Gacha scene) -> PageResultGacha; a table the
+//              server lacks (OnPressSpecialGacha, OnPressEventGachaExec) -> the 1300 dialog, nothing added.
+//  gems        OnPressTab4 -> PageShop; OnPressGemShop -> ConnectTypeBirthDayCheck -> PageShopConfirmAge ->
+//              ConnectTypeSetBirthDay -> ConnectTypeGetProductIds* -> PageGemShop; GemButton.OnClickGemButton ->
+//              ConnectTypePurchaseLANDALIN: the server never says go (50005), no receipt is sent, no gem is credited.
+//  stamina     OnPressStaminaShop -> PageStaminaShop; OnPressStaminaShopOk -> OnPressGenericConfirmDialogYes ->
+//              ConnectTypeShop(Recover) -> Finished -> the shop dialog; full stamina -> the max dialog; no gems ->
+//              the no-jewel page. Slots: OnPressUnitSlotShop -> OnPressUnitSlotShopOk, the same way.
+//  exchange    OnPressBiscuitGemShop -> ConnectTypeInfoBiscuitGemShop -> PageBiscuitGemShop; OnClickBiscuitGemButton
+//              (a plate) -> OnPressDecideTradeGemShop -> ConnectTypeTradeBiscuitGemShop -> Finished.
 public class ShopJobTests
 {
 	static PlayerInfo Player { get { return Client.Go.playerInfo; } }

@@ -2,6 +2,14 @@ using Xunit;
 
 // Treasure Hunter: the top, the sortie on a floor (token + sneak), the clear that goes on to the next floor,
 // and the unlock with a gem after a give-up.
+// Each starts with the Home category button OnClickButtonTreasure -> PageTreasureHunterLoading -> the TreasureHunter scene,
+// whose HomeManagerTreasureHunter.StartTreasureHunterTop sends ConnectTypeTreasureHunterInfo -> Finished ->
+// PageTreasureHunterTop; then the page's buttons, sent to HomeManagerTreasureHunter:
+//  unlock      OnPressUnLockDungeon -> OnPressUnLockOK -> OnPressGenericConfirmDialogYes (HomeManager) ->
+//              ConnectTypeTreasureUnLock -> Finished -> Home.
+//  sortie      OnPressTreasureMissionEnter -> TreasureHunterConfirm; OnPressProgress (HomeManager) ->
+//              ConnectTypeTreasureHunterCreateToken(0) -> ConnectTypeTreasureHunterSneak -> Finished -> Main. The floor
+//              clear and the give-up are sent from Main.
 public class TreasureJobTests
 {
 	const int Tower = 1;
