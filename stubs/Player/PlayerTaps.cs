@@ -82,7 +82,7 @@ public class PlayerTaps : MonoBehaviour
 
 	// The client takes a tap: it has started, no request is on its way or shown as connecting, input is open and the
 	// screen has stopped moving (no tween of the game's is on its way in or out).
-	static bool Idle()
+	public static bool Idle()
 	{
 		GlobalObject go = GlobalObject.instance;
 		if (go == null || go.net == null || !go.net.isDone)
@@ -102,7 +102,7 @@ public class PlayerTaps : MonoBehaviour
 	}
 
 	// The screen is shown when a scene's manager is in the mode of that name.
-	static bool Shown(string screen)
+	public static bool Shown(string screen)
 	{
 		foreach (Type type in Program.Managers.Values)
 		{

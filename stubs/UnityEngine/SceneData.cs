@@ -41,6 +41,15 @@ namespace UnityEngine
 			{ "InheritManager.InputFields", 4 },
 			// StoryEventCharacterPlayer.CreateUnit: a story's characters are made as it plays; the scene holds none.
 			{ "StoryEventCharacterPlayer.units", 0 },
+			// BootManager.PageLogo.Run: each logo page holds four seconds; the scene shows one.
+			{ "PageLogo.logoList", 1 },
+		};
+
+		// The fields of the stand-ins' own components that the game's code reads as the scene set them ("Type.field").
+		internal static readonly HashSet<string> StandInSceneFields = new HashSet<string>
+		{
+			// MailWindow.Reset and the other text windows show or hide their panel's scroll bar.
+			"UIDraggablePanel.verticalScrollBar",
 		};
 
 		// Gives a blank prefab the parts the table lists for it.
@@ -117,8 +126,9 @@ namespace UnityEngine
 		{
 			foreach (FieldInfo f in SerializedFields(target.GetType()))
 			{
-				// The stand-ins' own components (NGUI, plug-ins) keep the defaults their code gives them.
-				if (StandIns.Contains(f.DeclaringType.Assembly.GetName().Name)) continue;
+				// The stand-ins' own components (NGUI, plug-ins) keep the defaults their code gives them, but for the fields listed.
+				string key = f.DeclaringType.Name + "." + f.Name;
+				if (StandIns.Contains(f.DeclaringType.Assembly.GetName().Name) && !StandInSceneFields.Contains(key)) continue;
 				Type t = f.FieldType;
 				object v = f.GetValue(target);
 				if (t.IsValueType)
@@ -130,7 +140,6 @@ namespace UnityEngine
 					}
 					continue;
 				}
-				string key = f.DeclaringType.Name + "." + f.Name;
 				if (t.IsArray || t.IsGenericType) v = Elements(t, v, f.Name, key, owner, level, Named(target));
 				else if (v == null) v = Parts(Make(t, f.Name, owner, level), key);
 				// A data class the code already made (a field initializer) is still filled from the scene, as Unity does.

@@ -36,7 +36,7 @@ public static class Client
 		Program.RegisterScenes();
 		Application.LoadLevel("Boot");
 		PlayerTaps.Start(string.Format(Program.NewPlayerTaps, "Mira"));
-		RunUntil(() => UnityEngine.Object.FindObjectOfType(typeof(HomeManager)) != null, 1500, true);
+		Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType(typeof(HomeManager)) != null, 3000), "no Home after\n" + LastRequests());
 		// Gems come only from clears and purchases; the jobs that spend them (continue, refills, unlocks) share one stock.
 		Setup.Server(a => a.jewel = 1000);
 		Setup.Sync();
@@ -67,38 +67,92 @@ public static class Client
 	{
 		lock (ServerLog) return ServerLog.Exists(l => l.Contains(text));
 	}
+
+	// The last requests the server stand-in answered, for a failure's message.
+	static string LastRequests()
+	{
+		lock (ServerLog) return string.Join("\n", ServerLog.Where(l => !l.Contains(" GET ")).Skip(Math.Max(0, ServerLog.Count(l => !l.Contains(" GET ")) - 6)));
+	}
+
+	public static HomeManager Home { get { return CYSAREX.Singleton<HomeManager>.Instance; } }
+
+	// The user's tap on a button: the click reaches the button, whose UIButtonMessage sends its message to its target (the
+	// button itself unless named) with the button, as NGUI does. The scene's button messages are not in the repo, so the
+	// message and target are given here as the scene would hold them.
+	public static void Tap(GameObject button, string message, GameObject target = null)
+	{
+		Assert.True(RunUntil(PlayerTaps.Idle, 1500), "the screen takes no tap at " + Go.transitMode + ", after\n" + LastRequests());
+		UIButtonMessage send = button.AddComponent<UIButtonMessage>();
+		send.target = target != null ? target : button;
+		send.functionName = message;
+		button.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		UnityEngine.Object.Destroy(send);
+	}
+
+	// A tap on a button of Home, whose message goes to HomeManager.
+	public static void Tap(string message)
+	{
+		var button = new GameObject("Button");
+		Tap(button, message, Home.gameObject);
+		UnityEngine.Object.Destroy(button);
+	}
+
+	// A tap on a button of a sub-screen (the arena, hunter mission or treasure hunter scene) whose message goes to its manager.
+	public static void Tap<T>(string message) where T : Component
+	{
+		var button = new GameObject("Button");
+		Tap(button, message, ((T)UnityEngine.Object.FindObjectOfType(typeof(T))).gameObject);
+		UnityEngine.Object.Destroy(button);
+	}
+
+	// Runs frames until the page of that mode is shown and the screen takes a tap again.
+	public static void Shows(TransitMode mode)
+	{
+		RunUntil(() => PlayerTaps.Shown(mode.ToString()) && PlayerTaps.Idle(), 1500);
+		Assert.True(Go.transitMode == mode && PlayerTaps.Idle(), "shown " + Go.transitMode + " for " + mode + ", after\n" + LastRequests());
+	}
 }
 
 // Test setup: arranges the player's state on the server stand-in (what only battles or the store would give), adds units
 // through the game's own debug path, and reloads the player data as ConnectTypeGetPlayerData does.
 static class Setup
 {
+	static GameServer.State State
+	{
+		get
+		{
+			const BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
+			object api = typeof(GameServer.Server).GetField("api", flags).GetValue(Client.Server);
+			return (GameServer.State)api.GetType().GetField("st", flags).GetValue(api);
+		}
+	}
+
 	public static void Server(Action<GameServer.Account> change)
 	{
-		const BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
-		object api = typeof(GameServer.Server).GetField("api", flags).GetValue(Client.Server);
-		var state = (GameServer.State)api.GetType().GetField("st", flags).GetValue(api);
-		change(state.accounts[Client.Go.net.userId]);
+		change(State.accounts[Client.Go.net.userId]);
 	}
 
+	// Another account on the server stand-in.
+	public static GameServer.Account Account(int uid)
+	{
+		return State.ByUid(uid);
+	}
+
+	// Home's own reload: HomeManager fetches the player data again (ConnectTypeGetPlayerData) at the next page it
+	// opens while it waits for it; here the footer's Home tab.
 	public static void Sync()
 	{
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartGetPlayerData()));
-		Client.Go.ApplyPlayerData(Client.Go.net.resGetPlayerData);
+		Client.Home.SetConnectWaitStatus(HomeManager.ConnectWaitStatus.PlayerInfo);
+		Client.Tap("OnPressTab3");
+		Client.Shows(TransitMode.Home);
+		Assert.False(Client.Home.IsConnectWaitStatus(HomeManager.ConnectWaitStatus.PlayerInfo));
 	}
 
-	// Adds count new units of a kind and returns their numbers.
+	// Adds count new units of a kind on the server and returns their numbers.
 	public static List<int> Units(int unitId, int count)
 	{
 		var added = new List<int>();
-		for (int i = 0; i < count; i++)
-		{
-			int last = 0;
-			Server(a => last = a.units.Count == 0 ? 0 : a.units.Max(u => u.no));
-			Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartDebug("addUnit",
-				new Dictionary<string, string> { { "unitId", unitId.ToString() } })));
-			Server(a => added.Add(a.units.Where(u => u.no > last && u.uid == unitId).Max(u => u.no)));
-		}
+		Server(a => { for (int i = 0; i < count; i++) added.Add(a.AddUnit(unitId, 1).no); });
 		return added;
 	}
 

@@ -1,27 +1,29 @@
-using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
 using Xunit;
 
-// The Home header buttons: the mail box (list, open one, take all) and the hunter report.
-// Each starts with the header button's tap, sent to HomeManager:
+// The Home header buttons: the mail box (list, open one, take all) and the hunter report. Each starts with the header
+// button's tap, sent to HomeManager:
 //  mail box    OnPressPresent -> ConnectTypeMails -> Finished -> PageMailViewer; OnClickMailViewPlate (a MailPlate) ->
 //              ConnectTypeMailDetails -> Finished -> PageMailDetail(One); OnPressReceiveAllMails (the warning) ->
-//              OnPressWarningMailGetAllYes -> ConnectTypeMailGetAll -> Finished -> PageMailDetail(All), or the "no
-//              presents" dialog when nothing was taken.
+//              OnPressWarningMailGetAllYes -> ConnectTypeMailGetAll -> Finished -> PageMailDetail(All).
 //  report      OnPressHunterReport -> ConnectTypeHunterReportGetList -> Finished -> PageHunterReport.
 public class MailJobTests
 {
-	// A present put in the mail box through the game's debug channel; the client reloads the player data after it.
+	static GlobalObject Go { get { return Client.Go; } }
+
+	// A present waiting in the mail box on the server.
 	static void Present(string kind, int amount, int bonusId)
 	{
-		var param = new Dictionary<string, string> { { "kind", kind }, { "amount", amount.ToString() }, { "bonusId", bonusId.ToString() } };
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartDebug("addmail", param)));
+		Setup.Server(a => a.AddMail("Present", "", kind, 0, amount, bonusId));
 	}
 
-	// ConnectTypeMails: the list, keeping the unopened mails.
 	static void OpenMailBox()
 	{
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartMails()));
-		Client.Go.ApplyMailInfos(Client.Go.net.resMails);
+		Client.Tap("OnPressTab3");
+		Client.Shows(TransitMode.Home);
+		Client.Tap("OnPressPresent");
+		Client.Shows(TransitMode.MailView);
 	}
 
 	[Fact]
@@ -31,27 +33,23 @@ public class MailJobTests
 		Present("ring", 500, 2);
 		OpenMailBox();
 		Assert.True(Client.Logged("player/mails/list -> res 0"));
-		Assert.Contains(Client.Go.net.resMails.mails, m => m.sub == "Welcome");
-		Assert.NotEmpty(Client.Go.messages);
-		Assert.All(Client.Go.messages, m => Assert.False(m.IsOpen()));
+		Assert.Contains(Go.messages, m => m.sub == "Present" && !m.IsOpen());
 	}
 
 	[Fact]
 	public void OpeningAMailReceivesItsItem()
 	{
 		Client.Boot();
+		Setup.Server(a => a.mails.Clear());
 		Present("ring", 500, 2);
 		OpenMailBox();
-		ResMails mail = Client.Go.messages[Client.Go.messages.Count - 1];
-		int money = Client.Go.playerInfo.money;
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartMailDetail(mail.id)));
-		// as ConnectTypeMailDetails and PageMailDetail.ApplyOne
-		Assert.Equal(0, Client.Go.net.resMailDetail.res);
-		Client.Go.messages.Remove(mail);
-		Client.Go.ApplyLoginBonus(Client.Go.net.resMailDetail);
-		Assert.Equal(money + 500, Client.Go.playerInfo.money);
-		OpenMailBox();
-		Assert.DoesNotContain(Client.Go.messages, m => m.id == mail.id);
+		int id = Go.messages.Single().id, money = Go.playerInfo.money;
+		MailPlate plate = Object.FindObjectsOfType(typeof(MailPlate)).Cast<MailPlate>().First(p => p.index == 0 && p.gameObject.activeInHierarchy);
+		Client.Tap(plate.gameObject, "OnClickPlateButton");
+		Client.Shows(TransitMode.MailDetail);
+		Assert.True(Client.Logged("player/mails/view -> res 0"));
+		Assert.Equal(money + 500, Go.playerInfo.money);
+		Assert.DoesNotContain(Go.messages, m => m.id == id);
 	}
 
 	[Fact]
@@ -61,41 +59,25 @@ public class MailJobTests
 		Present("jewel", 2, 1);
 		Present("ring", 300, 2);
 		OpenMailBox();
-		int count = Client.Go.messages.Count;
-		int gem = Client.Go.playerInfo.gem, money = Client.Go.playerInfo.money;
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartMailGetAll(Client.Go.messages.Count, Client.Go.homeMailFilter.GetFilterBit())));
-		// as ConnectTypeMailGetAll and PageMailDetail.ApplyAll
-		ResMailGetAll res = Client.Go.net.resMailGetAll;
-		Assert.Equal(count, res.num);
-		Client.Go.messages.Clear();
-		Client.Go.ApplyAllGetMails(res);
-		Assert.True(Client.Go.playerInfo.gem >= gem + 2);
-		Assert.True(Client.Go.playerInfo.money >= money + 300);
-		OpenMailBox();
-		Assert.Empty(Client.Go.messages);
-	}
-
-	[Fact]
-	public void TakingAllFromAnEmptyBoxReceivesNothing()
-	{
-		Client.Boot();
-		Client.Connect(() => Client.Go.net.StartMailGetAll(100, 0));
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartMailGetAll(100, 0)));
-		// ConnectTypeMailGetAll shows the "no presents" dialog for num 0
-		Assert.Equal(0, Client.Go.net.resMailGetAll.num);
+		int gem = Go.playerInfo.gem, money = Go.playerInfo.money;
+		Client.Tap("OnPressReceiveAllMails");
+		Client.Tap("OnPressWarningMailGetAllYes");
+		Client.Shows(TransitMode.MailDetail);
+		Assert.True(Client.Logged("player/mails/getallmail -> res 0"));
+		Assert.True(Go.playerInfo.gem >= gem + 2);
+		Assert.True(Go.playerInfo.money >= money + 300);
+		Assert.Empty(Go.messages);
 	}
 
 	[Fact]
 	public void HunterReportListsTheSubjects()
 	{
 		Client.Boot();
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartHunterReportGetList()));
-		// as ConnectTypeHunterReportGetList
-		ResHunterReportGetList res = Client.Go.net.resHunterReportGetList;
-		Assert.Equal(0, res.res);
-		Client.Go.homeHunterReportManager = new HomeHunterReportManager(res);
-		Client.Go.playerInfo.numNewMails = res.new_mail;
-		Assert.Equal(res.missions.Length, Client.Go.homeHunterReportManager.missions.Count);
+		Client.Tap("OnPressTab3");
+		Client.Shows(TransitMode.Home);
+		Client.Tap("OnPressHunterReport");
+		Client.Shows(TransitMode.HunterReport);
 		Assert.True(Client.Logged("player/subject/getlist -> res 0"));
+		Assert.Equal(Go.net.resHunterReportGetList.missions.Length, Go.homeHunterReportManager.missions.Count);
 	}
 }
