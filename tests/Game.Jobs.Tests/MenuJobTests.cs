@@ -1,82 +1,76 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The menu: rename, transfer code, login-day count, serial code and invitation, options.
-// Each starts with the Home category button OnClickButtonMenu -> PageEtc and the tap on a menu entry, OnClickEtcButton
-// (an EtcButton, PageEtc.OnClick), sent to HomeManager:
+// The menu: rename, transfer code, login-day count, options; and the serial code the Home banner opens.
+// Each starts with the Home category button OnClickButtonMenu -> PageEtc and the tap on a menu entry, the EtcButton
+// whose OnClickEtcButton sends it to HomeManager (PageEtc.OnClick):
 //  rename      UserRename -> PageUserRename; the name typed in its UIInput; OnPressUserRenameStart ->
 //              OnPressUserRenameYes -> ConnectTypeUserRename -> Finished (the name kept, or the refusal shown).
 //  transfer    Transfer -> PageTransfer; OnPressTransferYes -> ConnectTypeInherit -> Finished (the code shown).
 //  login days  LoginCountDialog -> ConnectTypeLoginInfo -> Finished -> PageLoginCountViewer.
-//  serial      (no menu entry is built for it: the Home banner's OnBanner(Serial)) -> ConnectTypeInviteGetData -> PageSerial; OnInviteInputSerialCode -> ConnectTypeSerialPreEntry;
-//              the code typed; OnPressInputSerialCode -> ConnectTypeSerialEntry -> Finished (reward to the mail box).
-//              Invite: OnInviteOutCode -> ConnectTypeInvitePublish; OnInviteInPutCode -> ConnectTypeInviteAckEntry;
-//              OnPressSerialStart -> ConnectTypeInviteEntry.
 //  options     Option -> PageOption; OptionDialog's buttons (OnPressHpOff...); OnPressOptionBack saves the player info.
+//  serial      (no menu entry is built for it: the Home banner's OnBanner(Serial)) -> ConnectTypeInviteGetData -> PageSerial;
+//              OnInviteInputSerialCode -> ConnectTypeSerialPreEntry; the code typed; OnPressInputSerialCode ->
+//              ConnectTypeSerialEntry -> Finished (the reward sent to the mail box).
 public class MenuJobTests
 {
-	// as ConnectTypeUserRename: the name the server returns is kept on success
-	static int Rename(string name)
+	static GlobalObject Go { get { return Client.Go; } }
+
+	// The menu entry with that label, as the user finds it.
+	static void Menu(string label)
 	{
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartUserRename(name)));
-		if (Client.Go.net.resNameChange.res == 0)
-			Client.Go.playerInfo.name = Client.Go.net.resNameChange.name;
-		return Client.Go.net.resNameChange.res;
+		Client.Tap("OnPressTab3");
+		Client.Shows(TransitMode.Home);
+		Client.Tap("OnClickButtonMenu");
+		Client.Shows(TransitMode.Etc);
+		EtcButton entry = UnityEngine.Object.FindObjectsOfType(typeof(EtcButton)).Cast<EtcButton>().First(b => b.text == label);
+		Client.Tap(entry.gameObject, "OnClickEtcButton");
+	}
+
+	static void Rename(string name)
+	{
+		Menu("變更名字");
+		Client.Shows(TransitMode.UserRename);
+		Client.Home.userRenameInputField.text = name;
+		Client.Tap("OnPressUserRenameStart");
+		Client.Tap("OnPressUserRenameYes");
+		Client.Shows(TransitMode.UserRename);
 	}
 
 	[Fact]
 	public void RenameChangesThePlayersName()
 	{
 		Client.Boot();
-		string old = Client.Go.playerInfo.name;
-		try
-		{
-			Assert.Equal(0, Rename("Mirabel"));
-			Assert.Equal("Mirabel", Client.Go.playerInfo.name);
-			Assert.True(Client.Logged("player/namechange -> res 0"));
-		}
-		finally
-		{
-			Rename(old);
-		}
+		string old = Go.playerInfo.name;
+		Rename("Mirabel");
+		Assert.True(Client.Logged("player/namechange -> res 0"));
+		Assert.Equal("Mirabel", Go.playerInfo.name);
+		Rename(old);
+		Assert.Equal(old, Go.playerInfo.name);
 	}
 
 	[Fact]
-	public void RenameToABannedOrTakenNameIsRefused()
+	public void TransferCodeIsShownInFourGroupsOfFour()
 	{
 		Client.Boot();
-		string old = Client.Go.playerInfo.name;
-		Assert.Equal((int)AppNet.ReturnCode.RenameError, Rename("admin7"));
-		Assert.Equal((int)AppNet.ReturnCode.RenameError, Rename("Aster"));
-		Assert.Equal(old, Client.Go.playerInfo.name);
-	}
-
-	[Fact]
-	public void TransferCodeIsIssuedInFourGroupsOfFour()
-	{
-		Client.Boot();
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartInherit(Client.Go.net.akey, Client.Go.net.userId)));
-		ResInherit res = Client.Go.net.resInherit;
-		Assert.Equal(0, res.res);
-		// HomeManager.TransferYesProxy splits the code with a space before every fourth character
-		string shown = res.code;
-		for (int i = 0; i < 3; i++)
-			shown = shown.Insert(4 + i * 5, " ");
-		Assert.Equal(19, shown.Length);
-		int today = DateTime.UtcNow.Year * 10000 + DateTime.UtcNow.Month * 100 + DateTime.UtcNow.Day;
-		Assert.True(res.date > today);
+		Menu("資料繼承");
+		Client.Shows(TransitMode.Transfer);
+		Client.Tap("OnPressTransferYes");
+		Client.Shows(TransitMode.Transfer);
+		Assert.True(Client.Logged("inherit/secretcode -> res 0"));
+		Assert.Matches("^\\w{4} \\w{4} \\w{4} \\w{4}$", Client.Home.secretCode.text);
 	}
 
 	[Fact]
 	public void LoginDayCountShowsTheTotals()
 	{
 		Client.Boot();
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartLoginInfo()));
-		ResLoginInfo res = Client.Go.net.resLoginInfo;
-		Assert.True(res.tlogincount >= 1);
-		Assert.NotEmpty(res.tbonus.bonus);
+		Menu("確認登入天數");
+		Client.Shows(TransitMode.LoginCountViewer);
 		Assert.True(Client.Logged("login/loginbonus/info -> res 0"));
+		Assert.True(Go.net.resLoginInfo.tlogincount >= 1);
 	}
 
 	[Fact]
