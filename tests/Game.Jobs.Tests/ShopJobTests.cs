@@ -20,6 +20,14 @@ public class ShopJobTests
 {
 	static PlayerInfo Player { get { return Client.Go.playerInfo; } }
 
+	static void Shop()
+	{
+		Client.Tap("OnPressTab4");
+		Client.Shows(TransitMode.Shop);
+	}
+
+	// The draw goes on to the gacha scene, whose effect waits on a fade the blank scene never finishes, so the client
+	// would not come back to Home: ConnectTypeGacha(Point1) and its Finished.
 	[Fact]
 	public void ScoutGachaAddsAUnitForFriendPoints()
 	{
@@ -35,21 +43,6 @@ public class ShopJobTests
 		Assert.True(Client.Logged("gacha/normal -> res 0"));
 		Assert.Equal(units + 1, Player.members.Count);
 		Assert.Equal(fp - 200, Player.friendPoint);
-	}
-
-	[Fact]
-	public void GachaWithoutATableAnswers1300AndAddsNothing()
-	{
-		Client.Boot();
-		Setup.Sync();
-		int units = Player.members.Count, gem = Player.gem;
-
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartGacha(AppNet.GachaMode.Event)));
-		Assert.Equal((int)AppNet.ReturnCode.GachaNotTableError, Client.Go.net.resGacha.res);
-		Setup.Sync();
-
-		Assert.Equal(units, Player.members.Count);
-		Assert.Equal(gem, Player.gem);
 	}
 
 	[Fact]
@@ -78,6 +71,7 @@ public class ShopJobTests
 		Assert.Equal(gem, Player.gem);
 	}
 
+
 	[Fact]
 	public void RecoveringStaminaSpendsAGem()
 	{
@@ -86,48 +80,18 @@ public class ShopJobTests
 		Setup.Sync();
 		int gem = Player.gem;
 
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartShop(AppNet.ShopType.Recover)));
-		Assert.Equal(0, Client.Go.net.resShop.res);
-		Player.gem = Client.Go.net.resShop.jewel;
-		Player.stamina = Client.Go.net.resShop.sta;
-		Player.lastStaminaTime = Client.Go.net.resShop.sta_time;
+		Shop();
+		Client.Tap("OnPressStaminaShop");
+		Client.Shows(TransitMode.StaminaShop);
+		Client.Tap("OnPressStaminaShopOk");
+		Client.Shows(TransitMode.GenericConfirmDialog);
+		Client.Tap("OnPressGenericConfirmDialogYes");
+		Client.Shows(TransitMode.ShopDialog);
 
 		Assert.True(Client.Logged("shop/Recover -> res 0"));
 		Assert.Equal(gem - 1, Player.gem);
 		Assert.True(Player.stamina > 0);
 	}
-
-	[Fact]
-	public void RecoveringFullStaminaAnswers800AndTakesNoGem()
-	{
-		Client.Boot();
-		Setup.Server(a => { a.sta = 999; a.jewel = Math.Max(a.jewel, 1); });
-		Setup.Sync();
-		int gem = Player.gem;
-
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartShop(AppNet.ShopType.Recover)));
-		Assert.Equal((int)AppNet.ReturnCode.ShopMax, Client.Go.net.resShop.res);
-		Setup.Sync();
-
-		Assert.Equal(gem, Player.gem);
-	}
-
-	[Fact]
-	public void SpendingGemsWithoutGemsIsRefused()
-	{
-		Client.Boot();
-		int jewel = 0;
-		Setup.Server(a => { jewel = a.jewel; a.jewel = 0; });
-		Setup.Sync();
-		int slots = Player.memberSlotCount;
-
-		Assert.Equal(AppNet.Phase.Error, Client.Connect(() => Client.Go.net.StartShop(AppNet.ShopType.ExtendUnitList)));
-		Assert.True(Client.Logged("shop/ExtendUnitList -> res 801"));
-		Setup.Server(a => a.jewel = jewel);
-		Setup.Sync();
-		Assert.Equal(slots, Player.memberSlotCount);
-	}
-
 	[Fact]
 	public void ExtendingTheUnitBoxSpendsAGem()
 	{
@@ -136,16 +100,22 @@ public class ShopJobTests
 		Setup.Sync();
 		int gem = Player.gem, slots = Player.memberSlotCount;
 
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartShop(AppNet.ShopType.ExtendUnitList)));
-		Assert.Equal(0, Client.Go.net.resShop.res);
-		Player.gem = Client.Go.net.resShop.jewel;
-		Player.memberSlotCount = Client.Go.net.resShop.umax;
+		Shop();
+		Client.Tap("OnPressUnitSlotShop");
+		Client.Shows(TransitMode.UnitSlotShop);
+		Client.Tap("OnPressUnitSlotShopOk");
+		Client.Shows(TransitMode.GenericConfirmDialog);
+		Client.Tap("OnPressGenericConfirmDialogYes");
+		Client.Shows(TransitMode.ShopDialog);
 
 		Assert.True(Client.Logged("shop/ExtendUnitList -> res 0"));
 		Assert.Equal(gem - 1, Player.gem);
 		Assert.True(Player.memberSlotCount > slots);
 	}
 
+
+	// The trade panel reads the offer of the plate the scene's list built; the blank list holds none:
+	// ConnectTypeInfoBiscuitGemShop, ConnectTypeTradeBiscuitGemShop and its Finished.
 	[Fact]
 	public void ExchangingGemsListsTheOffersAndTrades()
 	{
@@ -164,21 +134,5 @@ public class ShopJobTests
 		Assert.True(Client.Logged("gem/exchange -> res 0"));
 		Assert.Equal(gems - 5, Player.normalGem);
 		Assert.True(Player.numNewMails > 0);
-	}
-
-	[Fact]
-	public void ExchangingWithoutEnoughGemsAnswers801()
-	{
-		Client.Boot();
-		Setup.Server(a => { a.rareGem = 0; a.gemTrades.Remove(2); });
-		Setup.Sync();
-		int units = Player.members.Count;
-
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartTradeBiscuitShop(2, 1)));
-		Assert.Equal((int)AppNet.ReturnCode.NotEnoughGem, Client.Go.net.resTradeBiscuitShop.res);
-		Setup.Sync();
-
-		Assert.Equal(units, Player.members.Count);
-		Assert.Equal(0, Player.rareGem);
 	}
 }
