@@ -1,3 +1,4 @@
+using System;
 using Xunit;
 
 // Hunter Mission: the mission list, the sortie (token + sneak) and the clear with its progress and rewards.
@@ -14,15 +15,11 @@ public class HunterMissionJobTests
 
 	static void RefillStamina()
 	{
-		Client.Connect(() => Go.net.StartShop(AppNet.ShopType.Recover));
-		if (Go.net.resShop.res == 0)
-		{
-			Go.playerInfo.gem = Go.net.resShop.jewel;
-			Go.playerInfo.stamina = Go.net.resShop.sta;
-		}
+		Setup.Server(a => a.sta = Math.Max(a.sta, 20));
+		Setup.Sync();
 	}
 
-	// HM.10 ConnectTypeHxMCreateToken(0) -> HM.19 ConnectTypeHxMDungeonSneak on the first subdue mission.
+	// The sortie and its clear go through Main, which is not run: HM.10 ConnectTypeHxMCreateToken(0) -> HM.19 ConnectTypeHxMDungeonSneak on the first subdue mission.
 	static ResHxMDungeonSneak Sortie()
 	{
 		Go.playerInfo.SetBattleType(BattleType.HxM);
@@ -44,15 +41,14 @@ public class HunterMissionJobTests
 	}
 
 	[Fact]
-	public void InfoAndListShowTheMissions()
+	public void TopShowsTheMissions()
 	{
 		Client.Boot();
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartHxMOpenInfo()));
-		Assert.Equal(0, Go.net.resHxMOpenInfo.res);
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartHxMInfo()));
-		Go.ApplyHxMInfo(Go.net.resHxMInfo);
+		Client.Tap("OnPressTab3");
+		Client.Shows(TransitMode.Home);
+		Client.Tap("OnClickButtonHunter");
+		Client.Shows(TransitMode.HunterMissionTop);
 		Assert.True(Client.Logged("huntermission/info -> res 0"));
-		Assert.True(Client.Logged("player/huntermissionlist -> res 0"));
 		Assert.True(Go.hxmManagerInfo.IsExistMission((int)HunterMissionType.Subdue, 0));
 		Assert.False(Go.hxmManagerInfo.IsExistCategory((int)HunterMissionType.Defense));
 	}

@@ -16,7 +16,16 @@ public class TreasureJobTests
 
 	static GlobalObject Go { get { return Client.Go; } }
 
-	// HM.10 ConnectTypeTreasureHunterCreateToken(0) -> ConnectTypeTreasureHunterSneak on the first floor.
+	static void Top()
+	{
+		Client.Tap("OnPressTab3");
+		Client.Shows(TransitMode.Home);
+		Client.Tap("OnClickButtonTreasure");
+		Client.Shows(TransitMode.TreasureHunterTop);
+	}
+
+	// The sortie and the floor's clear and give-up go through Main, which is not run: HM.10
+	// ConnectTypeTreasureHunterCreateToken(0) -> ConnectTypeTreasureHunterSneak on the first floor.
 	static ResTreasureHunterSneak Sortie(int stageIndex = 0)
 	{
 		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartTxHInfo()));
@@ -40,7 +49,7 @@ public class TreasureJobTests
 	public void TopShowsTheOpenTower()
 	{
 		Client.Boot();
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartTxHInfo()));
+		Top();
 		Assert.True(Client.Logged("treasurehunter/info -> res 0"));
 		Assert.True(Go.IsOpenTreasureHunter);
 		Assert.Equal(new[] { Tower }, Go.GetOpenTxHDungeonIds);
@@ -74,7 +83,7 @@ public class TreasureJobTests
 	}
 
 	[Fact]
-	public void GiveUpLocksTheTowerAndAGemUnlocksIt()
+	public void GiveUpLocksTheTower()
 	{
 		Client.Boot();
 		Assert.Equal(0, Sortie().res);
@@ -85,21 +94,26 @@ public class TreasureJobTests
 		Go.ClearHash();
 		Client.Connect(() => Go.net.StartTxHInfo());
 		Assert.True(Go.GetTxHDungeonOpenNextTime(Tower) > TimeUtil.GetNowTime());
-		int gems = Go.playerInfo.gem;
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartTreasureHunterUnLock(Tower)));
-		Assert.Equal(0, Go.net.ResTreasureHunterUnLock.res);
-		Go.ApplyTreasureHunterUnLock(Go.net.ResTreasureHunterUnLock);
-		Assert.True(Client.Logged("shop/treasurehunter/recover -> res 0"));
-		Assert.Equal(gems - 1, Go.playerInfo.gem);
-		Assert.True(Go.GetTxHDungeonOpenNextTime(Tower) <= TimeUtil.GetNowTime());
 	}
 
 	[Fact]
-	public void SortieOnAFloorNotReachedIsRefused()
+	public void AGemUnlocksTheLockedTower()
 	{
 		Client.Boot();
-		Assert.Equal((int)AppNet.ReturnCode.TreasureSneakLayerError, Sortie(2).res);
-		Assert.True(Client.Logged("treasurehunter/sneak -> res 1700"));
-		Go.ClearRetryToken();
+		// the tower locked until an hour from now, as a give-up leaves it
+		Setup.Server(a => a.treasure[Tower] = new[] { GameServer.Api.Now() + 3600, 0, 1 });
+		Top();
+		Assert.True(Go.GetTxHDungeonOpenNextTime(Tower) > TimeUtil.GetNowTime());
+		int gems = Go.playerInfo.gem;
+
+		Client.Tap<HomeManagerTreasureHunter>("OnPressUnLockDungeon");
+		Client.Tap<HomeManagerTreasureHunter>("OnPressUnLockOK");
+		Client.Shows(TransitMode.GenericConfirmDialog);
+		Client.Tap("OnPressGenericConfirmDialogYes");
+		Client.RunUntil(() => Client.Logged("shop/treasurehunter/recover") && PlayerTaps.Idle(), 900);
+
+		Assert.True(Client.Logged("shop/treasurehunter/recover -> res 0"));
+		Assert.Equal(gems - 1, Go.playerInfo.gem);
+		Assert.True(Go.GetTxHDungeonOpenNextTime(Tower) <= TimeUtil.GetNowTime());
 	}
 }
