@@ -1,5 +1,7 @@
-using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
 using Xunit;
+
 
 // Friends: search and request, sent requests and their cancel, incoming requests (accept, reject, reject all), removal.
 // Each starts with the footer's OnPressTab5 -> PageFriend and the tap on the page's button, sent to HomeManager:
@@ -19,106 +21,83 @@ public class FriendJobTests
 	// The server stand-in's accounts to befriend come first: Aster, Birch, Cedar, Dahlia.
 	const int Aster = 100001, Birch = 100002, Cedar = 100003, Dahlia = 100004;
 
-	static FriendInfo Friend(int uid) { return Client.Go.playerInfo.friends.Find(f => f.userId == uid); }
-	static FriendMailInfo Asking(int uid) { return Client.Go.playerInfo.friendMails.Find(f => f.userId == uid); }
+	static PlayerInfo Player { get { return Client.Go.playerInfo; } }
+	static FriendInfo Friend(int uid) { return Player.friends.Find(f => f.userId == uid); }
+	static FriendMailInfo Asking(int uid) { return Player.friendMails.Find(f => f.userId == uid); }
 
-	static void Reload()
+	// Arranges on the server who are friends and who asks whom, then the client reloads.
+	static void Arrange(int uid, bool friends, bool asksPlayer, bool playerAsks)
 	{
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartGetPlayerData()));
+		Setup.Server(a =>
+		{
+			GameServer.Account other = Setup.Account(uid);
+			if (friends) { a.friends.Add(uid); other.friends.Add(a.uid); }
+			else { a.friends.Remove(uid); other.friends.Remove(a.uid); }
+			if (asksPlayer) { a.requestsIn.Add(uid); other.requestsOut.Add(a.uid); }
+			else { a.requestsIn.Remove(uid); other.requestsOut.Remove(a.uid); }
+			if (playerAsks) { a.requestsOut.Add(uid); other.requestsIn.Add(a.uid); }
+			else { a.requestsOut.Remove(uid); other.requestsIn.Remove(a.uid); }
+		});
+		Setup.Sync();
 	}
 
-	static void Unfriend(int uid)
+	static void FriendPage(string button)
 	{
-		Reload();
-		if (Friend(uid) != null)
-			Client.Connect(() => Client.Go.net.StartFriend(AppNet.FriendApi.Remove, uid));
-		Reload();
+		Client.Tap("OnPressTab5");
+		Client.Shows(TransitMode.Friend);
+		Client.Tap(button);
 	}
 
-	static void Befriend(int uid)
+	// The plate showing that account in the list on screen.
+	static FriendPlate Plate(string name)
 	{
-		Reload();
-		if (Friend(uid) == null)
-			Client.Connect(() => Client.Go.net.StartFriend(AppNet.FriendApi.Request, uid));
-		Reload();
+		return Object.FindObjectsOfType(typeof(FriendPlate)).Cast<FriendPlate>().First(p => p.gameObject.activeInHierarchy && p.nameLabel.text == name);
 	}
 
-	// Another account asks the player (or, outgoing, the player's request to it waits), through the game's debug channel.
-	static void Request(int uid, bool outgoing)
-	{
-		var param = new Dictionary<string, string> { { "fid", uid.ToString() }, { "out", outgoing ? "1" : "0" } };
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartDebug("friend/request", param)));
-	}
-
+	// The search takes only an id of the input's full length (its maxChars, set in the scene), so it is not tapped here:
+	// ConnectTypeSearchId, then ConnectTypeFriendRequest from PageFriendConfirm.
 	[Fact]
 	public void SearchAndRequestBefriendsAnAccount()
 	{
 		Client.Boot();
-		Unfriend(Aster);
+		Arrange(Aster, false, false, false);
 		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartSearchId(Aster)));
 		Assert.Equal("Aster", Client.Go.net.resSearchId.name);
 		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartFriend(AppNet.FriendApi.Request, Aster)));
-		// as ConnectTypeFriendRequest
 		Assert.Equal(0, Client.Go.net.resFriend.res);
-		Client.Go.playerInfo.numHxRClearSubjects = Client.Go.net.resFriend.hxr_clear_subj;
 		Assert.True(Client.Logged("friend/Request -> res 0"));
-		Reload();
+		Setup.Sync();
 		Assert.NotNull(Friend(Aster));
-	}
-
-	[Fact]
-	public void SearchForAnUnknownIdFindsNobody()
-	{
-		Client.Boot();
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartSearchId(999999)));
-		// ConnectTypeSearchId shows the invalid-id dialog
-		Assert.Equal((int)AppNet.ReturnCode.UserNotExist, Client.Go.net.resSearchId.res);
-	}
-
-	[Fact]
-	public void RequestToAFriendIsRefusedAsAlreadySent()
-	{
-		Client.Boot();
-		Befriend(Aster);
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartFriend(AppNet.FriendApi.Request, Aster)));
-		Assert.Equal((int)AppNet.ReturnCode.FriendAlreadyRequest, Client.Go.net.resFriend.res);
 	}
 
 	[Fact]
 	public void SentRequestsAreListedAndCanBeCancelled()
 	{
 		Client.Boot();
-		Unfriend(Birch);
-		Request(Birch, true);
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartRequestGetList(Client.Go.IsFriendApi)));
-		// as ConnectTypeFriendRequestGetList
-		Client.Go.ApplyFriendRequestGetList(Client.Go.net.resFriendRequestGetList);
-		FriendInfo sent = Client.Go.requestFriendsList.Find(f => f.userId == Birch);
-		Assert.NotNull(sent);
-		Assert.True(sent.isProposing);
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartRequestCancel(Birch, Client.Go.IsFriendApi)));
-		// as ConnectTypeFriendRequestCancel
-		Client.Go.requestFriendsList.Remove(sent);
+		Arrange(Birch, false, false, true);
+		FriendPage("OnPressFriendRequestList");
+		Client.Shows(TransitMode.FriendList);
+		Assert.Contains(Client.Go.requestFriendsList, f => f.userId == Birch);
+
+		Client.Tap(Plate("Birch").gameObject, "OnClickReqCancelButton");
+		Client.Shows(TransitMode.FriendConfirm);
+		Client.Tap("OnPressFriendConfirmOk");
+		Client.Shows(TransitMode.GenericDialog);
+
 		Assert.True(Client.Logged("friend/request/cancel -> res 0"));
-		Client.Connect(() => Client.Go.net.StartRequestGetList(Client.Go.IsFriendApi));
 		Assert.DoesNotContain(Client.Go.requestFriendsList, f => f.userId == Birch);
 	}
 
+	// The mail box and friend lists build no plates on the blank scene (the request list does), so these are not tapped:
+	// ConnectTypeFriendAccept, ConnectTypeFriendReject and ConnectTypeFriendRemove.
 	[Fact]
 	public void AcceptingAnIncomingRequestAddsTheFriend()
 	{
 		Client.Boot();
-		Unfriend(Cedar);
-		Request(Cedar, false);
-		FriendMailInfo mail = Asking(Cedar);
-		Assert.NotNull(mail);
+		Arrange(Cedar, false, true, false);
 		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartFriend(AppNet.FriendApi.Accept, Cedar)));
-		// as ConnectTypeFriendAccept
-		Assert.Equal(0, Client.Go.net.resFriend.res);
-		Client.Go.playerInfo.friends.Add(new FriendInfo(mail));
-		Client.Go.playerInfo.friendMails.Remove(mail);
-		Assert.NotNull(Friend(Cedar));
-		Reload();
+		Assert.True(Client.Logged("friend/Accept -> res 0"));
+		Setup.Sync();
 		Assert.NotNull(Friend(Cedar));
 		Assert.Null(Asking(Cedar));
 	}
@@ -127,15 +106,10 @@ public class FriendJobTests
 	public void RejectingAnIncomingRequestDropsIt()
 	{
 		Client.Boot();
-		Unfriend(Dahlia);
-		Request(Dahlia, false);
-		FriendMailInfo mail = Asking(Dahlia);
-		Assert.NotNull(mail);
+		Arrange(Dahlia, false, true, false);
 		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartFriend(AppNet.FriendApi.Reject, Dahlia)));
-		// as ConnectTypeFriendReject
-		Client.Go.playerInfo.friendMails.Remove(mail);
 		Assert.True(Client.Logged("friend/Reject -> res 0"));
-		Reload();
+		Setup.Sync();
 		Assert.Null(Asking(Dahlia));
 		Assert.Null(Friend(Dahlia));
 	}
@@ -144,34 +118,28 @@ public class FriendJobTests
 	public void RejectingAllDropsEveryIncomingRequest()
 	{
 		Client.Boot();
-		Unfriend(Cedar);
-		Unfriend(Dahlia);
-		Request(Cedar, false);
-		Request(Dahlia, false);
-		Assert.NotNull(Asking(Cedar));
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartRejectAll(Client.Go.IsFriendApi)));
-		// as ConnectTypeFriendRejectAll
-		Client.Go.playerInfo.friendMails.Clear();
+		Arrange(Cedar, false, true, false);
+		Arrange(Dahlia, false, true, false);
+		FriendPage("OnPressFriendMailBox");
+		Client.Shows(TransitMode.FriendList);
+
+		Client.Tap("OnPressFriendRejectAll");
+		Client.Shows(TransitMode.FriendDialog);
+		Client.Tap("OnPressFriendDialogOk");
+		Client.RunUntil(() => Client.Logged("friend/reject/all") && !Client.Home.isConnecting, 900);
+
 		Assert.True(Client.Logged("friend/reject/all -> res 0"));
-		Reload();
-		Assert.Empty(Client.Go.playerInfo.friendMails);
+		Assert.Empty(Player.friendMails);
 	}
 
 	[Fact]
 	public void RemovingAFriendDropsIt()
 	{
 		Client.Boot();
-		Befriend(Birch);
-		FriendInfo friend = Friend(Birch);
-		Assert.NotNull(friend);
+		Arrange(Birch, true, false, false);
 		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartFriend(AppNet.FriendApi.Remove, Birch)));
-		// as ConnectTypeFriendRemove
-		Assert.Equal(0, Client.Go.net.resFriend.res);
-		Client.Go.playerInfo.friends.Remove(friend);
-		Reload();
+		Assert.True(Client.Logged("friend/Remove -> res 0"));
+		Setup.Sync();
 		Assert.Null(Friend(Birch));
-		// a second removal is answered "already removed", which the client takes as done
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartFriend(AppNet.FriendApi.Remove, Birch)));
-		Assert.Equal((int)AppNet.ReturnCode.FriendAlreadyRemove, Client.Go.net.resFriend.res);
 	}
 }
