@@ -46,6 +46,13 @@ namespace UnityEngine
 			{ "PageLogo.logoList", 1 },
 		};
 
+		// The fields of the stand-ins' own components that the game's code reads as the scene set them ("Type.field").
+		internal static readonly HashSet<string> StandInSceneFields = new HashSet<string>
+		{
+			// MailWindow.Reset and the other text windows show or hide their panel's scroll bar.
+			"UIDraggablePanel.verticalScrollBar",
+		};
+
 		// Gives a blank prefab the parts the table lists for it.
 		internal static void AddParts(GameObject prefab, string key)
 		{
@@ -175,8 +182,9 @@ namespace UnityEngine
 		{
 			foreach (FieldInfo f in SerializedFields(target.GetType()))
 			{
-				// The stand-ins' own components (NGUI, plug-ins) keep the defaults their code gives them.
-				if (StandIns.Contains(f.DeclaringType.Assembly.GetName().Name)) continue;
+				// The stand-ins' own components (NGUI, plug-ins) keep the defaults their code gives them, but for the fields listed.
+				string key = f.DeclaringType.Name + "." + f.Name;
+				if (StandIns.Contains(f.DeclaringType.Assembly.GetName().Name) && !StandInSceneFields.Contains(key)) continue;
 				Type t = f.FieldType;
 				object v = f.GetValue(target);
 				if (t.IsValueType)
@@ -188,7 +196,6 @@ namespace UnityEngine
 					}
 					continue;
 				}
-				string key = f.DeclaringType.Name + "." + f.Name;
 				if (t.IsArray || t.IsGenericType) v = Elements(t, v, f.Name, key, owner, level, Named(target));
 				// One of the game's components the code itself puts in the field is left to the code, as a scene leaves it.
 				else if (v == null && !(typeof(MonoBehaviour).IsAssignableFrom(t) && !StandIns.Contains(t.Assembly.GetName().Name) && SetByCode(f)))
