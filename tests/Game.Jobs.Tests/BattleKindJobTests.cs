@@ -87,7 +87,7 @@ public class BattleKindJobTests
 	}
 
 	// The auto battle tap, unless auto battle is already on from an earlier battle.
-	static void AutoBattle(Manager m)
+	internal static void AutoBattle(Manager m)
 	{
 		if (!(bool)typeof(Manager).GetField("isAutoBattle", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(m))
 			m.SendMessage("OnPressAutoBattle");

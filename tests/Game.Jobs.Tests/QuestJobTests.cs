@@ -155,7 +155,7 @@ public class QuestJobTests
 		// The deck StartBattle remapped: the five slots and the helper.
 		Assert.Equal(6, Go.battleMilestone.decks.main.Length);
 		Assert.Equal(Go.playerInfo.friend.unitId, Go.battleMilestone.decks.main[5].unitId);
-		m.SendMessage("OnPressAutoBattle");
+		BattleKindJobTests.AutoBattle(m);
 		Client.RunUntil(() => false, 70);
 		m.SendMessage("OnPressStartButton", m.gameObject);
 		Assert.True(Client.RunUntil(() => Phase() == "Resurrected", 6000));
