@@ -12,16 +12,11 @@ public class BattleKindJobTests
 
 	static HomeManager Home { get { return (HomeManager)Object.FindObjectOfType(typeof(HomeManager)); } }
 
-	static string Phase()
-	{
-		return Manager.inctance == null ? "" : typeof(Manager).GetField("phase", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Manager.inctance).ToString();
-	}
-
 	// Where the client stands, for a wait that runs out: the page, the battle phase and the last requests.
 	static string Where()
 	{
 		lock (Client.ServerLog)
-			return Go.transitMode + " " + Phase() + ": " + string.Join(" | ", Client.ServerLog.GetRange(Math.Max(0, Client.ServerLog.Count - 6), Math.Min(6, Client.ServerLog.Count)));
+			return Go.transitMode + " " + QuestJobTests.Phase() + ": " + string.Join(" | ", Client.ServerLog.GetRange(Math.Max(0, Client.ServerLog.Count - 6), Math.Min(6, Client.ServerLog.Count)));
 	}
 
 	// The arena tab (OnClickButtonArena loads the arena and its top), its start tap (matching) and the confirm page's start tap
@@ -38,14 +33,14 @@ public class BattleKindJobTests
 		hm.hma.SendMessage("OnPressArenaOk", hm.hma.gameObject);
 		Assert.True(Client.RunUntil(() => Go.transitMode == TransitMode.ArenaConfirm, 600), Where());
 		hm.hma.SendMessage("OnPressArenaStart", hm.hma.gameObject);
-		Assert.True(Client.RunUntil(() => Phase() == "Deploy", 3000), Where());
+		Assert.True(Client.RunUntil(() => QuestJobTests.Phase() == "Deploy", 3000), Where());
 		Assert.True(Client.Logged("arena/startbattle -> res 0"));
 		Manager m = Manager.inctance;
 		Assert.True(m.isArena);
 		AutoBattle(m);
 		Client.RunUntil(() => false, 70);
 		m.SendMessage("OnPressStartButton", m.gameObject);
-		Assert.True(Client.RunUntil(() => Phase() == "ArenaResult", 6000), Where());
+		Assert.True(Client.RunUntil(() => QuestJobTests.Phase() == "ArenaResult", 6000), Where());
 		Client.RunUntil(() => false, 100);
 		m.SendMessage("OnPressFullscreenTap");
 		Assert.True(Client.RunUntil(() => Client.Logged("arena/endbattle"), 3000), Where());
@@ -72,13 +67,13 @@ public class BattleKindJobTests
 		Go.dungeonIndex = 0;
 		Go.stageIndex = 0;
 		Start("ConnectTypeHxMCreateToken", 0);
-		Assert.True(Client.RunUntil(() => Phase() == "Deploy", 3000), Where());
+		Assert.True(Client.RunUntil(() => QuestJobTests.Phase() == "Deploy", 3000), Where());
 		Assert.True(Client.Logged("huntermission/sneak/subdue -> res 0"));
 		Manager m = Manager.inctance;
 		AutoBattle(m);
 		Client.RunUntil(() => false, 70);
 		m.SendMessage("OnPressStartButton", m.gameObject);
-		Assert.True(Client.RunUntil(() => Phase() == "Resurrected", 6000), Where());
+		Assert.True(Client.RunUntil(() => QuestJobTests.Phase() == "Resurrected", 6000), Where());
 		Client.RunUntil(() => false, 100);
 		m.SendMessage("OnPressNextButton");
 		Assert.True(Client.RunUntil(() => Client.Logged("huntermission/clear"), 3000), Where());

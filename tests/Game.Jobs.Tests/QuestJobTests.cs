@@ -192,7 +192,7 @@ public class QuestJobTests
 		Assert.True(Client.RunUntil(() => Phase() == "Deploy", 3000));
 	}
 
-	static string Phase()
+	internal static string Phase()
 	{
 		return Manager.inctance == null ? "" : typeof(Manager).GetField("phase", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Manager.inctance).ToString();
 	}
