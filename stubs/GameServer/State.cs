@@ -150,7 +150,7 @@ namespace GameServer
 		public readonly Dictionary<int, Account> accounts = new Dictionary<int, Account>();
 		// sign-up tokens handed out by login/auth: token -> device consume key
 		public readonly Dictionary<string, string> signupTokens = new Dictionary<string, string>();
-		public int nextUid = 100001;
+		public int nextUid = 100000001;
 
 		public Account ByCkey(string ckey)
 		{

@@ -53,6 +53,13 @@ namespace UnityEngine
 			"UIDraggablePanel.verticalScrollBar",
 		};
 
+		// The settings of a stand-in's component that the game's code reads as the scene set them ("Owner.field" -> field, value).
+		internal static readonly Dictionary<string, (string field, object value)> Settings = new Dictionary<string, (string field, object value)>
+		{
+			// HomeManager.GetSearchId: the friend search takes an id of the input's full length, the nine digits of PlayerInfo.ToUserId.
+			{ "DataPageFriendSearchId.searchIdInput", ("maxChars", 9) },
+		};
+
 		// Gives a blank prefab the parts the table lists for it.
 		internal static void AddParts(GameObject prefab, string key)
 		{
@@ -250,6 +257,7 @@ namespace UnityEngine
 		{
 			GameObject go = made as GameObject ?? (made as Component)?.gameObject;
 			if (go != null && go.transform.parentT == null) AddParts(go, key);
+			if (made != null && Settings.TryGetValue(key, out var set)) made.GetType().GetField(set.field).SetValue(made, set.value);
 			return made;
 		}
 

@@ -5,7 +5,8 @@ using Xunit;
 
 // Friends: search and request, sent requests and their cancel, incoming requests (accept, reject, reject all), removal.
 // Each starts with the footer's OnPressTab5 -> PageFriend and the tap on the page's button, sent to HomeManager:
-//  search      OnPressFriendSearchId -> PageFriendSearchId; the id typed in its UIInput; OnPressStartSearchId ->
+//  search      OnPressFriendSearchId -> PageFriendSearchId; the id typed in its UIInput, whose SearchUserId sends
+//              OnChangeInputSearchId with it on submit; OnPressStartSearchId ->
 //              ConnectTypeSearchId -> Finished -> PageFriendConfirm(Propose), or the unknown-id dialog;
 //              OnPressFriendConfirmOk -> ConnectTypeFriendRequest -> Finished.
 //  sent        OnPressFriendRequestList -> ConnectTypeFriendRequestGetList -> PageFriendList(Request);
@@ -19,7 +20,7 @@ using Xunit;
 public class FriendJobTests
 {
 	// The server stand-in's accounts to befriend come first: Aster, Birch, Cedar, Dahlia.
-	const int Aster = 100001, Birch = 100002, Cedar = 100003, Dahlia = 100004;
+	const int Aster = 100000001, Birch = 100000002, Cedar = 100000003, Dahlia = 100000004;
 
 	static PlayerInfo Player { get { return Client.Go.playerInfo; } }
 	static FriendInfo Friend(int uid) { return Player.friends.Find(f => f.userId == uid); }
@@ -48,23 +49,33 @@ public class FriendJobTests
 		Client.Tap(button);
 	}
 
-	// The plate showing that account in the list on screen.
+	// The plate showing that account in the list on screen, once the page has come on and filled its plates.
 	static FriendPlate Plate(string name)
 	{
-		return Object.FindObjectsOfType(typeof(FriendPlate)).Cast<FriendPlate>().First(p => p.gameObject.activeInHierarchy && p.nameLabel.text == name);
+		FriendPlate plate = null;
+		Client.RunUntil(() => (plate = Object.FindObjectsOfType(typeof(FriendPlate)).Cast<FriendPlate>()
+			.FirstOrDefault(p => p.gameObject.activeInHierarchy && p.nameLabel.text == name)) != null, 300);
+		Assert.True(plate != null, "no plate of " + name + " on " + Client.Go.transitMode);
+		return plate;
 	}
 
-	// The search takes only an id of the input's full length (its maxChars, set in the scene), so it is not tapped here:
-	// ConnectTypeSearchId, then ConnectTypeFriendRequest from PageFriendConfirm.
 	[Fact]
 	public void SearchAndRequestBefriendsAnAccount()
 	{
 		Client.Boot();
 		Arrange(Aster, false, false, false);
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartSearchId(Aster)));
-		Assert.Equal("Aster", Client.Go.net.resSearchId.name);
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartFriend(AppNet.FriendApi.Request, Aster)));
-		Assert.Equal(0, Client.Go.net.resFriend.res);
+		FriendPage("OnPressFriendSearchId");
+		Client.Shows(TransitMode.FriendSearchId);
+		UIInput input = Client.Home.dataFriendSearchId.searchIdInput;
+		input.text = PlayerInfo.ToUserId(Aster);
+		Client.Home.SendMessage("OnChangeInputSearchId", input);
+		Client.Tap("OnPressStartSearchId");
+		Client.Shows(TransitMode.FriendConfirm);
+		Assert.Equal("Aster", Client.Home.friendInfo.name);
+
+		Client.Tap("OnPressFriendConfirmOk");
+		Client.Shows(TransitMode.GenericDialog);
+		Assert.True(Client.Logged("friend/Search -> res 0"));
 		Assert.True(Client.Logged("friend/Request -> res 0"));
 		Setup.Sync();
 		Assert.NotNull(Friend(Aster));
@@ -88,18 +99,35 @@ public class FriendJobTests
 		Assert.DoesNotContain(Client.Go.requestFriendsList, f => f.userId == Birch);
 	}
 
-	// The mail box and friend lists build no plates on the blank scene (the request list does), so these are not tapped:
-	// ConnectTypeFriendAccept, ConnectTypeFriendReject and ConnectTypeFriendRemove.
+	// The incoming request's plate in the mail box, its button tapped, and the confirm's OK.
+	static void Answer(string name, string button)
+	{
+		FriendPage("OnPressFriendMailBox");
+		Client.Shows(TransitMode.FriendList);
+		Client.Tap(Plate(name).gameObject, button);
+		Client.Shows(TransitMode.FriendConfirm);
+		Client.Tap("OnPressFriendConfirmOk");
+		BackToList();
+	}
+
+	// The list again once the answer is applied, or, when nothing is left in it, the page's notice that it is empty.
+	static void BackToList()
+	{
+		Assert.True(Client.RunUntil(() => !Client.Home.isConnecting && PlayerTaps.Idle()
+			&& (Client.Go.transitMode == TransitMode.FriendList || Client.Go.transitMode == TransitMode.GenericDialog), 600),
+			"shown " + Client.Go.transitMode);
+	}
+
 	[Fact]
 	public void AcceptingAnIncomingRequestAddsTheFriend()
 	{
 		Client.Boot();
 		Arrange(Cedar, false, true, false);
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartFriend(AppNet.FriendApi.Accept, Cedar)));
+		Answer("Cedar", "OnClickReceiveButton");
 		Assert.True(Client.Logged("friend/Accept -> res 0"));
-		Setup.Sync();
 		Assert.NotNull(Friend(Cedar));
 		Assert.Null(Asking(Cedar));
+		Assert.Contains(Player.userId, Setup.Account(Cedar).friends);
 	}
 
 	[Fact]
@@ -107,11 +135,11 @@ public class FriendJobTests
 	{
 		Client.Boot();
 		Arrange(Dahlia, false, true, false);
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartFriend(AppNet.FriendApi.Reject, Dahlia)));
+		Answer("Dahlia", "OnClickRejectButton");
 		Assert.True(Client.Logged("friend/Reject -> res 0"));
-		Setup.Sync();
 		Assert.Null(Asking(Dahlia));
 		Assert.Null(Friend(Dahlia));
+		Assert.DoesNotContain(Player.userId, Setup.Account(Dahlia).requestsOut);
 	}
 
 	[Fact]
@@ -137,9 +165,17 @@ public class FriendJobTests
 	{
 		Client.Boot();
 		Arrange(Birch, true, false, false);
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartFriend(AppNet.FriendApi.Remove, Birch)));
+		FriendPage("OnPressFriendList");
+		Client.Shows(TransitMode.FriendList);
+		Client.Tap(Plate("Birch").gameObject, "OnClickPlateButton");
+		Client.Shows(TransitMode.FriendDetail);
+		Client.Tap("OnPressFriendDetailDelete");
+		Client.Shows(TransitMode.FriendDialog);
+		Client.Tap("OnPressFriendDialogOk");
+		BackToList();
+
 		Assert.True(Client.Logged("friend/Remove -> res 0"));
-		Setup.Sync();
 		Assert.Null(Friend(Birch));
+		Assert.DoesNotContain(Player.userId, Setup.Account(Birch).friends);
 	}
 }
