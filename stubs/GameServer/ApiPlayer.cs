@@ -67,7 +67,7 @@ namespace GameServer
 				return Res(0, "jewel", a.jewel, "ring", a.ring, "fp", a.fp, "units", got, "books", BookList(a), "nor_gem", a.norGem, "rare_gem", a.rareGem,
 					"sp_gem", a.spGem, "num", num, "hxr_clear_subj", 0);
 			});
-			R("player/setbirth/check", q => Res(0, "birth", q.acc.birth, "agelimits", new int[][] { new[] { 0, 15 }, new[] { 16, 19 }, new[] { 20, 999 } }));
+			R("player/setbirth/check", q => Res(q.acc.birth != 0 ? 0 : 122, "birth", q.acc.birth, "agelimits", new int[][] { new[] { -1, 15, 5000 }, new[] { 16, 19, 10000 }, new[] { 20, -1, -1 } }));
 			R("player/setbirth", q =>
 			{
 				if (q.acc.birth != 0)

@@ -15,8 +15,8 @@ using Xunit;
 //  incoming    OnPressFriendMailBox -> PageFriendList(Mail); OnClickFriendReceive / OnClickFriendReject (a FriendPlate)
 //              -> PageFriendConfirm(Accept / Reject) -> OnPressFriendConfirmOk -> ConnectTypeFriendAccept / Reject;
 //              OnPressFriendRejectAll -> PageFriendDialog -> OnPressFriendDialogOk -> ConnectTypeFriendRejectAll.
-//  remove      OnPressFriendList -> PageFriendList(Friend); OnClickFriendPlate -> PageFriendDetail ->
-//              PageFriendDialog -> OnPressFriendDialogOk -> ConnectTypeFriendRemove -> Finished.
+//  remove      OnPressFriendList -> PageFriendList(Friend); OnClickFriendPlate -> PageFriendDetail;
+//              OnPressFriendDetailDelete -> PageFriendDialog -> OnPressFriendDialogOk -> ConnectTypeFriendRemove -> Finished.
 public class FriendJobTests
 {
 	// The server stand-in's accounts to befriend come first: Aster, Birch, Cedar, Dahlia.

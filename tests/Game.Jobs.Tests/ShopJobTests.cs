@@ -8,14 +8,16 @@ using Xunit;
 //  gacha       OnPressTab2 -> PageGacha; OnPressPointGacha -> PageConfirmGacha; OnPressPointGachaOne ->
 //              ConnectTypeGacha(Point1) -> Finished -> PageEventGacha (Gacha scene) -> PageResultGacha; a table the
 //              server lacks (OnPressSpecialGacha, OnPressEventGachaExec) -> the 1300 dialog, nothing added.
-//  gems        OnPressTab4 -> PageShop; OnPressGemShop -> ConnectTypeBirthDayCheck -> PageShopConfirmAge ->
-//              ConnectTypeSetBirthDay -> ConnectTypeGetProductIds* -> PageGemShop; GemButton.OnClickGemButton ->
+//  gems        OnPressTab4 -> PageShop; OnPressGemShop -> ConnectTypeBirthDayCheck -> PageShopConfirmAge; the birthday
+//              typed, OnPressInputOk -> OnPressGenericConfirmDialogYes -> ConnectTypeSetBirthDay ->
+//              ConnectTypeGetProductIds* -> PageGemShop; GemButton.OnClickGemButton ->
 //              ConnectTypePurchaseLANDALIN: the server never says go (50005), no receipt is sent, no gem is credited.
 //  stamina     OnPressStaminaShop -> PageStaminaShop; OnPressStaminaShopOk -> OnPressGenericConfirmDialogYes ->
 //              ConnectTypeShop(Recover) -> Finished -> the shop dialog; full stamina -> the max dialog; no gems ->
 //              the no-jewel page. Slots: OnPressUnitSlotShop -> OnPressUnitSlotShopOk, the same way.
-//  exchange    OnPressBiscuitGemShop -> ConnectTypeInfoBiscuitGemShop -> PageBiscuitGemShop; OnClickBiscuitGemButton
-//              (a plate) -> OnPressDecideTradeGemShop -> ConnectTypeTradeBiscuitGemShop -> Finished.
+//  exchange    OnPressBiscuitGemShop -> ConnectTypeInfoBiscuitGemShop -> PageBiscuitGemShop; a plate's OnClickGemButton ->
+//              PageBiscuitGemShopSetNum; OnPressDecideTradeGemShop -> OnPressGenericConfirmDialogYes ->
+//              ConnectTypeTradeBiscuitGemShop -> Finished -> the shop dialog.
 public class ShopJobTests
 {
 	static PlayerInfo Player { get { return Client.Go.playerInfo; } }
@@ -49,28 +51,33 @@ public class ShopJobTests
 	public void BuyingGemsIsRefusedAndCreditsNothing()
 	{
 		Client.Boot();
+		Setup.Server(a => a.birth = 0);
 		Setup.Sync();
 		int gem = Player.gem;
-		var manager = PurchaseManager.instance;
+		// The store lists the server's products (by default it lists none and the shop shows no button) and sells none.
+		GoogleIAB.SetStoreAnswerForTests(new[] { "gem_001", "gem_006" }.Select(id => new GoogleSkuInfo { productId = id }), false);
 
-		// the pre-check the purchase button sends before the store opens: the server never says go
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartPurchaseLANDALIN("gem_001")));
-		Assert.Equal(50005, Client.Go.net.resPurchaseLANDALIN.res);
-		// nothing pending, so the end of an order sends no receipt
-		HomeManager.EndPurchaseOrder(manager.purchaseParam);
-		// and the store itself answers unpaid
-		GoogleIAB.purchaseProduct("gem_001", Player.userId.ToString());
-		Client.RunUntil(() => false, 10);
+		Shop();
+		Client.Tap("OnPressGemShop");
+		Client.Shows(TransitMode.ShopConfirmAge);
+		Client.Home.dataPageShopConfirmAge.shopInputAgeLabel.text = "20000315";
+		Client.Tap("OnPressInputOk");
+		Client.Shows(TransitMode.GenericConfirmDialog);
+		Client.Tap("OnPressGenericConfirmDialogYes");
+		Client.Shows(TransitMode.GemShop);
+		Assert.True(Client.Logged("player/setbirth -> res 0"));
+		GemButton button = Enumerable.Range(0, Client.Home.shopScroll.childCount).Select(i => Client.Home.shopScroll.GetChild(i).GetComponent<GemButton>())
+			.First(b => b.gameObject.activeInHierarchy && b.gemInfo.productId == "gem_001");
+		Client.Tap(button.gameObject, "OnClickGemButton");
+		Client.RunUntil(() => Client.Logged("shop/paymentinfo/getstatus") && PlayerTaps.Idle(), 600);
 		Setup.Sync();
 
 		Assert.True(Client.Logged("shop/paymentinfo/getstatus -> res 50005"));
 		Assert.False(Client.Logged("shop/purchase/"));
-		Assert.Null(manager.purchaseParam);
-		Assert.True(manager.isBuy);
-		Assert.DoesNotContain(GoogleIAB.Requests, r => r.StartsWith("consumeProduct"));
+		Assert.DoesNotContain(GoogleIAB.Requests, r => r.StartsWith("purchaseProduct") || r.StartsWith("consumeProduct"));
+		Assert.Null(PurchaseManager.instance.purchaseParam);
 		Assert.Equal(gem, Player.gem);
 	}
-
 
 	[Fact]
 	public void RecoveringStaminaSpendsAGem()
@@ -114,8 +121,6 @@ public class ShopJobTests
 	}
 
 
-	// The trade panel reads the offer of the plate the scene's list built; the blank list holds none:
-	// ConnectTypeInfoBiscuitGemShop, ConnectTypeTradeBiscuitGemShop and its Finished.
 	[Fact]
 	public void ExchangingGemsListsTheOffersAndTrades()
 	{
@@ -124,11 +129,18 @@ public class ShopJobTests
 		Setup.Sync();
 		int gems = Player.normalGem;
 
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartInfoBiscuitShop()));
-		Assert.NotEmpty(Client.Go.net.resInfoBiscuitShop.infos);
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartTradeBiscuitShop(1, 1)));
-		Assert.Equal(0, Client.Go.net.resTradeBiscuitShop.res);
-		Client.Go.ApplyTradeBiscuitGemShop(Client.Go.net.resTradeBiscuitShop);
+		Shop();
+		Client.Tap("OnPressBiscuitGemShop");
+		Client.Shows(TransitMode.BiscuitGemShop);
+		BiscuitGemShopPlate plate = null;
+		Assert.True(Client.RunUntil(() => (plate = UnityEngine.Object.FindObjectsOfType(typeof(BiscuitGemShopPlate)).Cast<BiscuitGemShopPlate>()
+			.FirstOrDefault(p => p.gameObject.activeInHierarchy && p.SeqId == 1)) != null, 300), "no plate of offer 1");
+		Client.Tap(plate.gameObject, "OnClickGemButton");
+		Client.Shows(TransitMode.BiscuitGemShopSetNum);
+		Client.Tap("OnPressDecideTradeGemShop");
+		Client.Shows(TransitMode.GenericConfirmDialog);
+		Client.Tap("OnPressGenericConfirmDialogYes");
+		Client.Shows(TransitMode.ShopDialog);
 
 		Assert.True(Client.Logged("gem/exchange/getlist -> res 0"));
 		Assert.True(Client.Logged("gem/exchange -> res 0"));
