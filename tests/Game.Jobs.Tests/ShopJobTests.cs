@@ -77,6 +77,7 @@ public class ShopJobTests
 		Assert.DoesNotContain(GoogleIAB.Requests, r => r.StartsWith("purchaseProduct") || r.StartsWith("consumeProduct"));
 		Assert.Null(PurchaseManager.instance.purchaseParam);
 		Assert.Equal(gem, Player.gem);
+		GoogleIAB.SetStoreAnswerForTests(null, false);
 	}
 
 	[Fact]
