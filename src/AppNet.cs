@@ -4102,7 +4102,7 @@ public class AppNet : Net
             case Phase.BirthDayCheck:
                 {
                     var res = JsonToRes<ResBirthDayCheck>(false);
-                    var resCodes = new List<int> { (int)ReturnCode.Succeess, (int)ReturnCode.NonRegisteredBirthDay };
+                    var resCodes = new List<int> { (int)ReturnCode.Succeess, (int)ReturnCode.RegisteredBirthDay, (int)ReturnCode.NonRegisteredBirthDay };
 
                     if (res != null)
                     {
