@@ -114,21 +114,40 @@ namespace UnityEngine
 		static readonly HashSet<Type> codeMade = new HashSet<Type>();
 		static readonly Dictionary<short, OpCode> opCodes = new Dictionary<short, OpCode>();
 
+		// The kinds the code casts a field's value to, with the type whose method casts it.
+		static readonly Dictionary<FieldInfo, List<(Type owner, Type kind)>> codeCasts = new Dictionary<FieldInfo, List<(Type, Type)>>();
+
+		static void ReadCode(Assembly game)
+		{
+			if (codeSet != null) return;
+			codeSet = new HashSet<FieldInfo>();
+			foreach (FieldInfo o in typeof(OpCodes).GetFields(BindingFlags.Public | BindingFlags.Static))
+				if (o.GetValue(null) is OpCode op) opCodes[op.Value] = op;
+			foreach (Type t in game.GetTypes())
+				foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					ReadStores(m);
+		}
+
 		// A field of one of the game's components that the code itself stores an instantiated component of its type in.
 		static bool SetByCode(FieldInfo f)
 		{
 			lock (fieldCache)
 			{
-				if (codeSet == null)
-				{
-					codeSet = new HashSet<FieldInfo>();
-					foreach (FieldInfo o in typeof(OpCodes).GetFields(BindingFlags.Public | BindingFlags.Static))
-						if (o.GetValue(null) is OpCode op) opCodes[op.Value] = op;
-					foreach (Type t in f.DeclaringType.Assembly.GetTypes())
-						foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-							ReadStores(m);
-				}
+				ReadCode(f.DeclaringType.Assembly);
 				return codeMade.Contains(f.FieldType) && codeSet.Contains(f);
+			}
+		}
+
+		// Of an abstract field's several kinds, the one the owner's own code casts its value to.
+		static Type CastKind(FieldInfo f, Type owner)
+		{
+			lock (fieldCache)
+			{
+				ReadCode(f.DeclaringType.Assembly);
+				if (codeCasts.TryGetValue(f, out var casts))
+					foreach (var cast in casts)
+						if (cast.owner.IsAssignableFrom(owner) && f.FieldType.IsAssignableFrom(cast.kind)) return cast.kind;
+				return f.FieldType;
 			}
 		}
 
@@ -138,14 +157,23 @@ namespace UnityEngine
 			try { il = m.GetMethodBody()?.GetILAsByteArray(); }
 			catch (Exception) { return; }
 			if (il == null) return;
+			FieldInfo loaded = null;
 			for (int i = 0; i < il.Length;)
 			{
 				short value = il[i] == 0xFE ? (short)(0xFE00 | il[i + 1]) : il[i];
 				if (!opCodes.TryGetValue(value, out OpCode op)) return;
 				i += op.Size;
+				FieldInfo was = loaded;
+				loaded = null;
 				try
 				{
 					if (op == OpCodes.Stfld) codeSet.Add(m.Module.ResolveField(BitConverter.ToInt32(il, i)));
+					else if ((op == OpCodes.Isinst || op == OpCodes.Castclass) && was != null)
+					{
+						if (!codeCasts.TryGetValue(was, out var casts)) codeCasts[was] = casts = new List<(Type, Type)>();
+						casts.Add((m.DeclaringType, m.Module.ResolveType(BitConverter.ToInt32(il, i))));
+					}
+					else if (op == OpCodes.Ldfld) loaded = m.Module.ResolveField(BitConverter.ToInt32(il, i));
 					else if ((op == OpCodes.Call || op == OpCodes.Callvirt) && m.Module.ResolveMethod(BitConverter.ToInt32(il, i)) is MethodInfo called
 						&& called.IsGenericMethod && called.Name == "Instantiate")
 						codeMade.Add(called.GetGenericArguments()[0]);
@@ -206,7 +234,7 @@ namespace UnityEngine
 				if (t.IsArray || t.IsGenericType) v = Elements(t, v, f.Name, key, owner, level, Named(target));
 				// One of the game's components the code itself puts in the field is left to the code, as a scene leaves it.
 				else if (v == null && !(typeof(MonoBehaviour).IsAssignableFrom(t) && !StandIns.Contains(t.Assembly.GetName().Name) && SetByCode(f)))
-					v = Parts(Make(t, f.Name, owner, level), key);
+					v = Parts(Make(t.IsAbstract ? CastKind(f, target.GetType()) : t, f.Name, owner, level), key);
 				// A data class the code already made (a field initializer) is still filled from the scene, as Unity does.
 				else if (IsPlainClass(t) && level % DataOnly < ClassLimit) Fill(v, owner, level + 1);
 				if (v != null) f.SetValue(target, v);
