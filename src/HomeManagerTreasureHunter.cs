@@ -629,7 +629,7 @@ public class HomeManagerTreasureHunter : CYSAREX.Singleton<HomeManagerTreasureHu
 		InitTreasureHunterMember();
 
 		IDungeonData dungeonData = go.txhDungeonInfo.GetDungeonData(go.dungeonIndex);
-		string dungeonName = ((DungeonData)dungeonData).title;
+		string dungeonName = ((TreasureHunter.DungeonData)dungeonData).title;
 		string stageName = string.Format(go.homeStringList.GetString(HomeTreasureHunterEnum.Format_LayerName), (go.stageIndex + 1));
 		int numStageMap = go.txhDungeonInfo.GetDungeonData(go.dungeonIndex).GetNumLayerMap();
 		// Each stage spans numStageMap layers, e.g. stageIndex 1 with 5 maps shows layers 6 to 10.
