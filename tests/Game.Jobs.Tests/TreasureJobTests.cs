@@ -1,15 +1,22 @@
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
-// Treasure Hunter: the top, the sortie on a floor (token + sneak), the clear that goes on to the next floor,
-// and the unlock with a gem after a give-up.
-// Each starts with the Home category button OnClickButtonTreasure -> PageTreasureHunterLoading -> the TreasureHunter scene,
-// whose HomeManagerTreasureHunter.StartTreasureHunterTop sends ConnectTypeTreasureHunterInfo -> Finished ->
-// PageTreasureHunterTop; then the page's buttons, sent to HomeManagerTreasureHunter:
+// Treasure Hunter: the top, the floors fought in Main with their boxes, the give-up, the pick-up rewards and the unlock
+// with a gem. Each starts with the Home category button OnClickButtonTreasure -> PageTreasureHunterLoading -> the
+// TreasureHunter scene, whose HomeManagerTreasureHunter.StartTreasureHunterTop sends ConnectTypeTreasureHunterInfo ->
+// Finished -> PageTreasureHunterTop; then the page's buttons, sent to HomeManagerTreasureHunter:
+//  sortie      OnPressTreasureMissionEnter -> TreasureHunterConfirm; the confirm page's progress button OnPressProgress
+//              (HomeManager), with no waiting units its confirm dialog's yes -> ConnectTypeTreasureHunterCreateToken(0) ->
+//              ConnectTypeTreasureHunterSneak -> Finished -> PlayMissionPrologue -> Main. In Main the win's next button
+//              shows the floor's boxes (OnPressTreasureBox on a box), the full-screen tap sends Manager's
+//              ConnectTypeTreasureHunterCreateToken(3) -> ConnectTypeTreasureHunterClear -> ClearTreasureHunter: Main again
+//              on the next floor, or Home after the last. The battle menu's exit gives up (token 2, giveup).
+//  pick-ups    OnPressPickUpReward -> PageTreasureHunterPickUpReward.
 //  unlock      OnPressUnLockDungeon -> OnPressUnLockOK -> OnPressGenericConfirmDialogYes (HomeManager) ->
 //              ConnectTypeTreasureUnLock -> Finished -> Home.
-//  sortie      OnPressTreasureMissionEnter -> TreasureHunterConfirm; OnPressProgress (HomeManager) ->
-//              ConnectTypeTreasureHunterCreateToken(0) -> ConnectTypeTreasureHunterSneak -> Finished -> Main. The floor
-//              clear and the give-up are sent from Main.
 public class TreasureJobTests
 {
 	const int Tower = 1;
@@ -24,25 +31,44 @@ public class TreasureJobTests
 		Client.Shows(TransitMode.TreasureHunterTop);
 	}
 
-	// The sortie and the floor's clear and give-up go through Main, which is not run: HM.10
-	// ConnectTypeTreasureHunterCreateToken(0) -> ConnectTypeTreasureHunterSneak on the first floor.
-	static ResTreasureHunterSneak Sortie(int stageIndex = 0)
+	// The open tower's sortie from its top, on the floor the top selects, up to Main's deploy phase.
+	static Manager Sortie()
 	{
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartTxHInfo()));
-		Go.playerInfo.SetBattleType(BattleType.Treasure);
-		Go.dungeonIndex = Tower;
-		Go.stageIndex = stageIndex;
-		MultiDeck deck = Go.playerInfo.GetTreasureDeck(Go.dungeonIndex);
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartTreasureHunterToken(0)));
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartTreasureHunterSneak(Go.dungeonIndex, Go.floorIndex, deck.selectionDeckUnits, deck.waitDeckUnits)));
-		ResTreasureHunterSneak res = Go.net.resTreasureHunterSneak;
-		if (res.res == 0)
-		{
-			Go.CreateTreasureBox(res.treasure);
-			Go.ApplyTreasureSneakFloor(Go.dungeonIndex, Go.floorIndex);
-			Go.ClearRetryToken();
-		}
-		return res;
+		Top();
+		Client.Tap<HomeManagerTreasureHunter>("OnPressTreasureMissionEnter");
+		Client.Shows(TransitMode.TreasureHunterConfirm);
+		Client.Tap(Client.Home.mo.progressButton.gameObject, "OnPressProgress", Client.Home.gameObject);
+		Client.Shows(TransitMode.GenericConfirmDialog);
+		Client.Tap("OnPressGenericConfirmDialogYes");
+		Assert.True(Client.RunUntil(() => QuestJobTests.Phase() == "Deploy", 3000), Go.transitMode + " " + QuestJobTests.Phase());
+		return Manager.inctance;
+	}
+
+	// A floor won with auto battle, its next button, a box's tap and the full-screen tap that sends the clear.
+	static void WinAndOpenABox(Manager m)
+	{
+		BattleKindJobTests.AutoBattle(m);
+		Client.Tap(m.gameObject, "OnPressStartButton");
+		Assert.True(Client.RunUntil(() => QuestJobTests.Phase() == "Resurrected", 6000), QuestJobTests.Phase());
+		Client.Tap(m.gameObject, "OnPressNextButton");
+		// A box takes its tap once it has fallen and stands idle.
+		Assert.True(Client.RunUntil(() => QuestJobTests.Phase() == "TreasureBox" && BoxState() == "Ready", 600), QuestJobTests.Phase() + " " + BoxState());
+		TreasureBoxEffect box = Boxes()[0];
+		Client.Tap(box.GetComponentInChildren<BoxCollider>().gameObject, "OnPressTreasureBox", box.gameObject);
+		Assert.True(Client.RunUntil(() => m.pressFullscreenTap.enabled, 600));
+		Client.Tap(m.pressFullscreenTap.gameObject, "OnPressFullscreenTap", m.gameObject);
+	}
+
+	// The state of Main's treasure box play: Init, Fall, Ready (waiting for a tap), PlayBox, PlayItem, End.
+	static string BoxState()
+	{
+		object boxes = typeof(Manager).GetField("treasureController", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Manager.inctance);
+		return boxes == null ? "" : boxes.GetType().GetField("state").GetValue(boxes).ToString();
+	}
+
+	static TreasureBoxEffect[] Boxes()
+	{
+		return Object.FindObjectsOfType(typeof(TreasureBoxEffect)).Cast<TreasureBoxEffect>().ToArray();
 	}
 
 	[Fact]
@@ -55,44 +81,54 @@ public class TreasureJobTests
 		Assert.Equal(new[] { Tower }, Go.GetOpenTxHDungeonIds);
 	}
 
+	// Both floors of the tower: the first floor's clear loads Main again on the next, whose clear ends the tower at Home
+	// with its reward mail.
 	[Fact]
-	public void SortieEntersTheFirstFloor()
+	public void FloorsWonInMainOpenTheirBoxesAndGoOnToTheNextFloor()
 	{
 		Client.Boot();
-		Assert.Equal(0, Sortie().res);
+		Setup.Server(a => a.treasure[Tower] = new[] { 0, 0, 0 });
+		int clears = Clears();
+		Manager m = Sortie();
 		Assert.True(Client.Logged("treasurehunter/sneak -> res 0"));
-		Assert.False(string.IsNullOrEmpty(Go.net.hash));
-		Assert.Equal(1, Go.GetTreasureDeepSneakFloor(Tower));
+		Assert.Equal(0, Go.stageIndex);
+		Assert.NotNull(Go.dungeonTreasure);
+		WinAndOpenABox(m);
+		Assert.True(Client.RunUntil(() => Manager.inctance != m && QuestJobTests.Phase() == "Deploy", 3000), QuestJobTests.Phase());
+		Assert.Equal(clears + 1, Clears());
+		Assert.Equal(1, Go.stageIndex);
+
+		int mails = Go.playerInfo.numNewMails;
+		WinAndOpenABox(Manager.inctance);
+		Assert.True(Client.RunUntil(() => Object.FindObjectOfType(typeof(HomeManager)) != null && Go.net.isDone, 3000), QuestJobTests.Phase());
+		Assert.Equal(clears + 2, Clears());
+		Assert.Equal(mails + 1, Go.playerInfo.numNewMails);
 	}
 
-	[Fact]
-	public void ClearGoesOnToTheNextFloor()
+	static int Clears()
 	{
-		Client.Boot();
-		Assert.Equal(0, Sortie().res);
-		string hash = Go.net.hash;
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartTreasureHunterToken(3)));
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartTreasureHunterClear(Go.dungeonIndex, Go.floorIndex, new int[0], new int[0], new int[0], new int[0])));
-		// M.29 ConnectTypeTreasureHunterClear.Finished, then Manager.ClearTreasureHunter
-		Assert.Equal(0, Go.net.resTreasureHunterClear.res);
-		Go.ClearRetryToken();
-		Go.ApplyTreasureHunterClear(Go.net.resTreasureHunterClear);
-		Assert.True(Client.Logged("treasurehunter/clear -> res 0"));
-		Assert.False(string.IsNullOrEmpty(Go.net.hash));
-		Assert.NotEqual(hash, Go.net.hash);
+		lock (Client.ServerLog) return Client.ServerLog.Count(l => l.Contains("treasurehunter/clear -> res 0"));
 	}
 
+	// The battle menu's exit on the first floor: Main's ConnectTypeTreasureHunterCreateToken(2) -> treasurehunter/giveup,
+	// the mission-failed tap back to Home, and the tower locked until its next opening.
 	[Fact]
 	public void GiveUpLocksTheTower()
 	{
 		Client.Boot();
-		Assert.Equal(0, Sortie().res);
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartTreasureHunterToken(2)));
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartTreasureHunterGiveUp(Go.dungeonIndex, Go.floorIndex)));
-		Assert.Equal(0, Go.net.resTreasureHunterGiveUp.res);
-		Go.ClearRetryToken();
-		Go.ClearHash();
-		Client.Connect(() => Go.net.StartTxHInfo());
+		Setup.Server(a => a.treasure[Tower] = new[] { 0, 0, 0 });
+		Manager m = Sortie();
+		Client.Tap(m.gameObject, "OnPressStartButton");
+		Assert.True(Client.RunUntil(() => QuestJobTests.Phase() == "Game", 600));
+		Client.Tap(m.gameObject, "OnPressMenu");
+		Client.Tap(m.menuDialog.gameObject, "OnPressMenuExit", m.gameObject);
+		Client.Tap(m.exitDialog.gameObject, "OnPressExitYes", m.gameObject);
+		Assert.True(Client.RunUntil(() => QuestJobTests.Phase() == "Over", 600), QuestJobTests.Phase() + " menu " + m.menuDialog.isOn + " exit " + m.exitDialog.isOn + " " + string.Join("|", Client.ServerLog.FindAll(l => !l.Contains(" GET "))));
+		Assert.True(Client.RunUntil(() => m.missionFailedFullscreenTap.enabled, 600));
+		Client.Tap(m.missionFailedFullscreenTap.gameObject, "OnPressMissionFailedFullscreenTap", m.gameObject);
+		Assert.True(Client.RunUntil(() => Object.FindObjectOfType(typeof(HomeManager)) != null && Go.net.isDone, 3000));
+		Assert.True(Client.Logged("treasurehunter/giveup -> res 0"));
+		Top();
 		Assert.True(Go.GetTxHDungeonOpenNextTime(Tower) > TimeUtil.GetNowTime());
 	}
 
