@@ -446,8 +446,9 @@ namespace GameServer
 						int bits, prog;
 						a.hxm.TryGetValue(type + "/" + d + "/" + s, out bits);
 						a.hxm.TryGetValue(type + "/" + d + "/" + s + "/prog", out prog);
-						// [dungeon, stage, maps cleared, reward bits, open time, close time] (GlobalObject.ApplyHxMListData)
-						list.Add(new[] { d, s, prog, bits, 0, 0 });
+						// [dungeon, stage, maps cleared, reward bits, open time, close time] (GlobalObject.ApplyHxMListData): open
+						// for thirty days from now, as the treasure tower
+						list.Add(new[] { d, s, prog, bits, 0, Now() + 30 * 86400 });
 					}
 			return list;
 		}
