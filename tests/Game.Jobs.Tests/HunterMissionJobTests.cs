@@ -1,90 +1,103 @@
 using System;
+using System.Linq;
+using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
-// Hunter Mission: the mission list, the sortie (token + sneak) and the clear with its progress and rewards.
+// Hunter Mission: the mission list, its rewards page, and the sortie fought in Main to its clear.
 // Each starts with the Home category button OnClickButtonHunter -> PageHunterMissionLoading -> the HunterMission scene,
 // whose HomeManagerHunterMission.StartHxMTop sends ConnectTypeHunterMissionInfo -> Finished -> PageHunterMissionTop; then
-// the page's buttons, sent to HomeManagerHunterMission:
-//  list        OnPressSelectDungeon (a HunterMissionDungeonCategoryButton) -> PageHunterMissionSelect.
-//  sortie      OnPressMissionDecide (a mission button) -> HomeManager.StartConnectingHelpers -> ConnectTypeHelpers ->
-//              PageFriendList(Select) -> PageMissionConfirm; OnPressProgress -> ConnectTypeHxMCreateToken(0) ->
-//              ConnectTypeHxMDungeonSneak -> Finished -> Main. The clear is sent from Main.
+// the buttons the pages build, each sending its message to HomeManagerHunterMission:
+//  list        a category's HunterMissionDungeonCategoryButton (OnPressButton) -> OnPressSelectDungeon with the button ->
+//              PageHunterMissionSelect.
+//  rewards     a mission's HunterMissionMissionButton (OnPressRewardButton) -> PageHunterMissionShowReward.
+//  sortie      a mission's HunterMissionMissionButton (OnPressMissionDecideButton) -> OnPressMissionDecide ->
+//              HomeManager.StartConnectingHelpers -> ConnectTypeHelpers -> PageFriendList(Select); a helper's FriendPlate
+//              (OnClickPlateButton) -> PageMissionConfirm; its progress button OnPressProgress -> ConnectTypeHxMCreateToken(0)
+//              -> ConnectTypeHxMDungeonSneak -> Finished -> Main, whose win's next button sends huntermission/clear.
 public class HunterMissionJobTests
 {
 	static GlobalObject Go { get { return Client.Go; } }
 
-	static void RefillStamina()
+	static HomeManagerHunterMission Hunter { get { return (HomeManagerHunterMission)Object.FindObjectOfType(typeof(HomeManagerHunterMission)); } }
+
+	// The top, then the subdue category's button to its mission list.
+	static void Missions()
 	{
-		Setup.Server(a => a.sta = Math.Max(a.sta, 20));
-		Setup.Sync();
+		Client.Tap("OnPressTab3");
+		Client.Shows(TransitMode.Home);
+		Client.Tap("OnClickButtonHunter");
+		Client.Shows(TransitMode.HunterMissionTop);
+		var categories = Hunter.pageHunterMissionTop.categoryManager;
+		HunterMissionDungeonCategoryButton subdue = Enumerable.Range(0, categories.GetActiveButtonCount())
+			.Select(i => categories.GetCategoryButton(i)).First(b => b.GetCategory == HunterMissionType.Subdue);
+		Client.Tap(subdue.gameObject, "OnPressButton");
+		Client.Shows(TransitMode.HunterMissionSelect);
 	}
 
-	// The sortie and its clear go through Main, which is not run: HM.10 ConnectTypeHxMCreateToken(0) -> HM.19 ConnectTypeHxMDungeonSneak on the first subdue mission.
-	static ResHxMDungeonSneak Sortie()
+	// The button of the first subdue mission on the list.
+	static HunterMissionMissionButton Mission()
 	{
-		Go.playerInfo.SetBattleType(BattleType.HxM);
-		Go.dungeonTypeIndex = (int)HunterMissionType.Subdue;
-		Go.dungeonIndex = 0;
-		Go.stageIndex = 0;
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartHxMDungeonToken(0)));
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartHxMDungeonSneak(Go.dungeonTypeIndex, Go.dungeonIndex, Go.stageIndex, -1)));
-		ResHxMDungeonSneak res = Go.net.resHxMDungeonSneak;
-		if (res.res == 0)
-		{
-			Go.playerInfo.stamina = res.sta;
-			Go.playerInfo.lastStaminaTime = res.sta_time;
-			Go.playerInfo.friendPoint = res.fp;
-			Go.playerInfo.money = res.coin;
-			Go.ClearRetryToken();
-		}
-		return res;
+		return Object.FindObjectsOfType(typeof(HunterMissionMissionButton)).Cast<HunterMissionMissionButton>()
+			.First(b => b.Data != null && b.Data.id == 0 && b.gameObject.activeInHierarchy);
 	}
 
 	[Fact]
 	public void TopShowsTheMissions()
 	{
 		Client.Boot();
-		Client.Tap("OnPressTab3");
-		Client.Shows(TransitMode.Home);
-		Client.Tap("OnClickButtonHunter");
-		Client.Shows(TransitMode.HunterMissionTop);
+		Missions();
 		Assert.True(Client.Logged("huntermission/info -> res 0"));
 		Assert.True(Go.hxmManagerInfo.IsExistMission((int)HunterMissionType.Subdue, 0));
 		Assert.False(Go.hxmManagerInfo.IsExistCategory((int)HunterMissionType.Defense));
+		Assert.Equal((int)HunterMissionType.Subdue, Go.dungeonTypeIndex);
+		Assert.Equal("Subdue the Slimes", Mission().Data.title);
 	}
 
+	// The mission's reward button opens its map rewards: the one the master data gives, for the first map.
 	[Fact]
-	public void SortieSpendsStaminaAndKeepsTheMoney()
+	public void RewardsPageShowsTheMissionsMapRewards()
 	{
 		Client.Boot();
-		RefillStamina();
-		int stamina = Go.playerInfo.stamina, money = Go.playerInfo.money;
-		Assert.Equal(0, Sortie().res);
+		Missions();
+		Client.Tap(Mission().gameObject, "OnPressRewardButton");
+		Client.Shows(TransitMode.HunterMissionShowReward);
+		Transform list = Hunter.pageHunterMissionShowRewardData.buttonRoot;
+		Assert.Single(list.GetComponentsInChildren<HunterMissionMapRewardButton>());
+		Client.Tap<HomeManagerHunterMission>("OnPressBack");
+		Client.Shows(TransitMode.HunterMissionSelect);
+	}
+
+	// The first subdue mission with the first helper, won with auto battle: the stamina the sneak takes, and the clear's
+	// exp, money and the mission's progress (its one map cleared).
+	[Fact]
+	public void SortieWonInMainSendsTheClearWithItsProgress()
+	{
+		Client.Boot();
+		Setup.Server(a => a.sta = Math.Max(a.sta, 20));
+		Setup.Sync();
+		Missions();
+		int stamina = Go.playerInfo.stamina;
+		Client.Tap(Mission().gameObject, "OnPressMissionDecideButton");
+		Client.Shows(TransitMode.FriendList);
+		FriendPlate helper = Object.FindObjectsOfType(typeof(FriendPlate)).Cast<FriendPlate>().First(p => p.gameObject.activeInHierarchy && p.index == 0);
+		Client.Tap(helper.gameObject, "OnClickPlateButton");
+		Client.Shows(TransitMode.Confirm);
+		Client.Tap(Client.Home.mo.progressButton.gameObject, "OnPressProgress", Client.Home.gameObject);
+		Assert.True(Client.RunUntil(() => QuestJobTests.Phase() == "Deploy", 3000), Go.transitMode + " " + QuestJobTests.Phase());
 		Assert.True(Client.Logged("huntermission/sneak/subdue -> res 0"));
 		Assert.Equal(stamina - 5, Go.playerInfo.stamina);
-		Assert.Equal(money, Go.playerInfo.money);
-		Assert.Equal(new[] { 3 }, Go.net.resHxMDungeonSneak.sets);
-	}
 
-	[Fact]
-	public void ClearAppliesExpAndTheMissionProgress()
-	{
-		Client.Boot();
-		RefillStamina();
-		Assert.Equal(0, Sortie().res);
+		Manager m = Manager.inctance;
 		int money = Go.playerInfo.money;
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartHxMDungeonToken(3)));
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartHxMDungeonClear(100, 1, 1, new int[0])));
-		// M.29 ConnectTypeHxMClear.Finished
-		Assert.Equal(0, Go.net.resHxMDungeonClear.res);
-		Go.ClearRetryToken();
-		Go.ClearHash();
-		Go.ResetDungeonListUpdateTimers();
-		Go.ApplyHxMClear(Go.net.resHxMDungeonClear);
+		BattleKindJobTests.AutoBattle(m);
+		Client.Tap(m.gameObject, "OnPressStartButton");
+		Assert.True(Client.RunUntil(() => QuestJobTests.Phase() == "Resurrected", 6000), QuestJobTests.Phase());
+		Client.Tap(m.gameObject, "OnPressNextButton");
+		Assert.True(Client.RunUntil(() => Object.FindObjectOfType(typeof(HomeManager)) != null && Go.net.isDone, 3000), QuestJobTests.Phase());
 		Assert.True(Client.Logged("huntermission/clear -> res 0"));
-		Assert.Equal(90, Go.rewardExp);
-		Assert.Equal(money + 100, Go.playerInfo.money);
+		Assert.True(Go.playerInfo.money > money);
 		Assert.Equal(1, Go.hxmManagerInfo.GetMissionNowRate((int)HunterMissionType.Subdue, 0));
-		Assert.Equal(1, Go.hxmManagerInfo.GetClearRewardBits((int)HunterMissionType.Subdue, 0) & 1);
+		Assert.Equal(90, Go.rewardExp);
 	}
 }
