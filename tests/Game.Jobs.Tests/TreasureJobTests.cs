@@ -14,7 +14,7 @@ using Object = UnityEngine.Object;
 //              shows the floor's boxes (OnPressTreasureBox on a box), the full-screen tap sends Manager's
 //              ConnectTypeTreasureHunterCreateToken(3) -> ConnectTypeTreasureHunterClear -> ClearTreasureHunter: Main again
 //              on the next floor, or Home after the last. The battle menu's exit gives up (token 2, giveup).
-//  pick-ups    OnPressPickUpReward -> PageTreasureHunterPickUpReward.
+//  pick-ups    OnPressPickUpReward -> PageTreasureHunterPickUpReward; OnPressBack -> the top.
 //  unlock      OnPressUnLockDungeon -> OnPressUnLockOK -> OnPressGenericConfirmDialogYes (HomeManager) ->
 //              ConnectTypeTreasureUnLock -> Finished -> Home.
 public class TreasureJobTests
@@ -130,6 +130,18 @@ public class TreasureJobTests
 		Assert.True(Client.Logged("treasurehunter/giveup -> res 0"));
 		Top();
 		Assert.True(Go.GetTxHDungeonOpenNextTime(Tower) > TimeUtil.GetNowTime());
+	}
+
+	// The top's pick-up button opens the tower's drop rewards page, and its back button returns to the top.
+	[Fact]
+	public void PickUpRewardsPageOpensFromTheTop()
+	{
+		Client.Boot();
+		Top();
+		Client.Tap<HomeManagerTreasureHunter>("OnPressPickUpReward");
+		Client.Shows(TransitMode.TreasureHunterPickUpReward);
+		Client.Tap<HomeManagerTreasureHunter>("OnPressBack");
+		Client.Shows(TransitMode.TreasureHunterTop);
 	}
 
 	[Fact]
