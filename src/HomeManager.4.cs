@@ -813,6 +813,17 @@ public partial class HomeManager : CYSAREX.Singleton<HomeManager>
 		selectingMembersSecondNameList.Clear();
 	}
 
+	// 決定ボタン: 売却は選んだユニットの警告へ
+	void OnPressMultiSelectOk()
+	{
+		if( !multiSelector.isOkButtonEnabled ) return;
+		if( pageViewUnit.type == PageViewUnit.Type.Sell )
+		{
+			pageWarning.type = PageWarning.Type.Sell;
+			TransitTo( TransitMode.Warning );
+		}
+	}
+
 	#endregion
 
 	#region ユニット画面

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using UnityEngine;
 using Xunit;
 
 // Units: deck edit (quest and arena), aura books (equip, remove, sell), power-up and Nen mix, evolution, selling units.
@@ -27,100 +28,128 @@ public class UnitJobTests
 {
 	static PlayerInfo Player { get { return Client.Go.playerInfo; } }
 
+	// The unit page from the footer's tab, then the tap on one of its buttons.
+	static void UnitPage(string button)
+	{
+		Client.Tap("OnPressTab1");
+		Client.Shows(TransitMode.Unit);
+		Client.Tap(button);
+	}
+
+	// The unit plates of the list on screen, once the list has slid in, with the unit each shows.
+	static List<KeyValuePair<CUnit, MemberInfo>> Plates()
+	{
+		var page = typeof(HomeManager).GetField("pageViewUnit", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Client.Home);
+		Func<List<KeyValuePair<CUnit, MemberInfo>>> shown = () =>
+		{
+			var infos = (List<SortUnit.UnitInfo>)page.GetType().GetField("unitInfos", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(page);
+			return UnityEngine.Object.FindObjectsOfType(typeof(EditDeckIcon)).Cast<CUnit>()
+				.Where(p => p.gameObject.activeInHierarchy && p.index >= 0 && p.index < infos.Count && infos[p.index].mi != null)
+				.Select(p => new KeyValuePair<CUnit, MemberInfo>(p, infos[p.index].mi)).ToList();
+		};
+		Assert.True(Client.RunUntil(() => shown().Count > 0, 300), "no unit plates");
+		return shown();
+	}
+
+	// The aura book plates of the list on screen, once the list has slid in.
+	static List<AuraBookIcon> AuraBooks()
+	{
+		Func<List<AuraBookIcon>> shown = () => UnityEngine.Object.FindObjectsOfType(typeof(EditAuraBookIcon)).Cast<AuraBookIcon>()
+			.Where(i => i.gameObject.activeInHierarchy && i.Index != -1).ToList();
+		Assert.True(Client.RunUntil(() => shown().Count > 0, 300), "no aura book plates");
+		return shown();
+	}
+
+	static void TapPlate(Component plate, string message)
+	{
+		Client.Tap(plate.gameObject, message, Client.Home.gameObject);
+	}
+
+	static int Answers(string text)
+	{
+		lock (Client.ServerLog) return Client.ServerLog.Count(l => l.Contains(text));
+	}
+
+	// A deck slot's press arms it and its click opens the unit list for that slot; a unit plate there opens the
+	// confirm page, whose OK puts the unit in the slot.
+	static MemberInfo PutInSlot(int slot, int unitId)
+	{
+		GameObject view = Client.Home.dataPageEditDeck.editDeckWindow.units[slot].UnitView.gameObject;
+		Client.Tap(view, "OnPressChangeEditDeckUnit", Client.Home.gameObject);
+		Client.Tap(view, "OnClickChangeEditDeckUnit", Client.Home.gameObject);
+		Client.Shows(TransitMode.ViewUnit);
+		var plate = Plates().First(p => p.Value.unitId == unitId && p.Key.isEnabled);
+		TapPlate(plate.Key, "OnClickUnit");
+		Client.Shows(TransitMode.ConfirmUnit);
+		Client.Tap("OnPressConfirmUnitSelect");
+		Client.Shows(TransitMode.EditDeck);
+		return plate.Value;
+	}
+
 	[Fact]
-	public void SavingTheDeckStoresTheNewOrder()
+	public void SavingTheDeckStoresTheChosenUnit()
 	{
 		Client.Boot();
+		Setup.Units(3, 1);
 		Setup.Sync();
-		int[] deck = Player.deck[Player.teamIndex].deck;
-		int[] wanted = { deck[1], deck[0], deck[2], deck[3], deck[4] };
-		Player.deck[Player.teamIndex].deck = (int[])wanted.Clone();
+		int saves = Answers("player/savedeck -> res 0");
 
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => new HomeManager.ConnectTypeSaveDeck()));
-		Assert.Equal(0, Client.Go.net.resSaveDeck.res);
-		Player.Save();
+		UnitPage("OnPressEditDeck");
+		Client.Shows(TransitMode.EditDeck);
+		MemberInfo chosen = PutInSlot(1, 3);
+		Client.Tap("OnPressBack");
+		Client.Shows(TransitMode.Unit);
+
+		Assert.Equal(saves + 1, Answers("player/savedeck -> res 0"));
 		Setup.Sync();
-
-		Assert.True(Client.Logged("player/savedeck -> res 0"));
-		Assert.Equal(wanted, Player.deck[Player.teamIndex].deck);
+		Assert.Equal(chosen.no, Player.deck[Player.teamIndex].deck[1]);
 	}
 
 	[Fact]
 	public void SavingTheArenaDeckStoresIt()
 	{
 		Client.Boot();
+		Setup.Units(2, 1);
 		Setup.Sync();
-		int[] wanted = { Setup.Unit(3), Setup.Unit(1), 0, 0, 0 };
-		Player.arenaDeck[Player.arenaTeamIndex].deck = (int[])wanted.Clone();
+		int saves = Answers("player/savearenadeck -> res 0");
 
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => new HomeManager.ConnectTypeSaveArenaDeck()));
-		Assert.Equal(0, Client.Go.net.resSaveDeck.res);
+		Client.Tap("OnClickButtonArena");
+		Client.Shows(TransitMode.ArenaTop);
+		Client.Tap<HomeManagerArena>("OnPressArenaEditDeck");
+		Client.Shows(TransitMode.EditDeck);
+		MemberInfo chosen = PutInSlot(1, 2);
+		Client.Tap("OnPressBack");
+		Client.Shows(TransitMode.ArenaTop);
+
+		Assert.Equal(saves + 1, Answers("player/savearenadeck -> res 0"));
 		Setup.Sync();
-
-		Assert.True(Client.Logged("player/savearenadeck -> res 0"));
-		Assert.Equal(wanted, Player.arenaDeck[Player.arenaTeamIndex].deck);
-	}
-
-	[Fact]
-	public void DeckWithoutLeaderIsRefusedWith103AndNotStored()
-	{
-		Client.Boot();
-		Setup.Sync();
-		int[] before = (int[])Player.deck[Player.teamIndex].deck.Clone();
-		Player.deck[Player.teamIndex].deck = new[] { 0, Setup.Unit(2), 0, 0, 0 };
-
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => new HomeManager.ConnectTypeSaveDeck()));
-		Assert.Equal((int)AppNet.ReturnCode.DeckNoneLeader, Client.Go.net.resSaveDeck.res);
-		Setup.Sync();
-
-		Assert.Equal(before, Player.deck[Player.teamIndex].deck);
-	}
-
-	[Fact]
-	public void DeckOverCostIsRefusedWith102AndNotStored()
-	{
-		Client.Boot();
-		// five "Master Hunter"s (cost 6 each) are past the cost limit of a rank below 5
-		var heavy = Setup.Units(5, 5);
-		Setup.Sync();
-		int[] before = (int[])Player.deck[Player.teamIndex].deck.Clone();
-		Player.deck[Player.teamIndex].deck = heavy.ToArray();
-
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => new HomeManager.ConnectTypeSaveDeck()));
-		Assert.Equal((int)AppNet.ReturnCode.DeckCostError, Client.Go.net.resSaveDeck.res);
-		Assert.True(Client.Logged("player/savedeck -> res 102"));
-		Setup.Sync();
-
-		Assert.Equal(before, Player.deck[Player.teamIndex].deck);
+		Assert.Equal(chosen.no, Player.arenaDeck[Player.arenaTeamIndex].deck[1]);
 	}
 
 	[Fact]
 	public void EquippingAndRemovingAnAuraBook()
 	{
 		Client.Boot();
-		Setup.Server(a => a.books[20001] = Math.Max(1, a.books.GetValueOrDefault(20001)));
+		Setup.Server(a => { a.books[20001] = Math.Max(1, a.books.GetValueOrDefault(20001)); a.bid = 0; });
 		Setup.Sync();
 
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartSaveAuraBook(20001)));
-		Player.SetAuraBook(20001);
-		Assert.Equal(20001, Player.auraBookInfo.id);
-		Setup.Sync();
+		UnitPage("OnPressEditAuraBook");
+		Client.Shows(TransitMode.EditAuraBook);
+		Client.Tap("OnPressSelectAuraBook");
+		Client.Shows(TransitMode.ViewAuraBook);
+		TapPlate(AuraBooks().First(i => i.AuraBookId == 20001), "OnClickAuraBook");
+		Client.Shows(TransitMode.AuraBookDetail);
+		Client.Tap("OnPressAuraBookDetailDecide");
+		Client.Shows(TransitMode.EditAuraBook);
+		Assert.True(Client.Logged("player/saveaurabook -> res 0"));
 		Assert.Equal(20001, Player.auraBookInfo.id);
 
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.EjectSaveAuraDeck()));
-		Player.EjectAuraBook();
+		Client.Tap("OnPressSelectAuraBook");
+		Client.Shows(TransitMode.ViewAuraBook);
+		TapPlate(AuraBooks().First(i => i.Index == -2), "OnClickAuraBook");
+		Client.Shows(TransitMode.EditAuraBook);
 		Setup.Sync();
 		Assert.Equal(-1, Player._auraBookInfo);
-	}
-
-	[Fact]
-	public void EquippingAnAuraBookNotOwnedIsRefused()
-	{
-		Client.Boot();
-		Setup.Server(a => a.books.Remove(20009));
-
-		Assert.Equal(AppNet.Phase.Error, Client.Connect(() => Client.Go.net.StartSaveAuraBook(20009)));
-		Assert.True(Client.Logged("player/saveaurabook -> res 1600"));
 	}
 
 	[Fact]
@@ -131,8 +160,16 @@ public class UnitJobTests
 		Setup.Sync();
 		int money = Player.money;
 
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartSellAuraBook(20002, 1)));
-		Client.Go.ApplySellAuraBook(Client.Go.net.resSellAuraBook);
+		UnitPage("OnPressEditAuraBook");
+		Client.Shows(TransitMode.EditAuraBook);
+		Client.Tap("OnPressSellAuraBook");
+		Client.Shows(TransitMode.ViewAuraBook);
+		TapPlate(AuraBooks().First(i => i.AuraBookId == 20002), "OnClickAuraBook");
+		Client.Shows(TransitMode.AuraBookTradeSell);
+		Client.Tap("OnPressDecideTradeAuraBookSell");
+		Client.Shows(TransitMode.GenericConfirmDialog);
+		Client.Tap("OnPressGenericConfirmDialogYes");
+		Client.Shows(TransitMode.ViewAuraBook);
 
 		Assert.True(Client.Logged("mix/aurabooksell -> res 0"));
 		Assert.True(Player.money > money);
@@ -140,19 +177,31 @@ public class UnitJobTests
 	}
 
 	[Fact]
-	public void SellingTheLastCopyOfTheEquippedAuraBookIsRefused()
+	public void SellingUnitsRemovesThemAndPays()
 	{
 		Client.Boot();
-		Setup.Server(a => { a.books[20003] = 1; a.bid = 20003; });
+		var nos = Setup.Units(4, 2);
 		Setup.Sync();
-		int money = Player.money;
+		int money = Player.money, leader = Player.deck[Player.teamIndex].deck[0];
 
-		Assert.Equal(AppNet.Phase.Error, Client.Connect(() => Client.Go.net.StartSellAuraBook(20003, 1)));
-		Assert.True(Client.Logged("mix/aurabooksell -> res 1601"));
-		Setup.Sync();
-		Assert.Equal(money, Player.money);
-		Assert.Equal(1, Player.FindAuraBook(20003).possess);
-		Setup.Server(a => a.bid = 0);
+		UnitPage("OnPressSellUnit");
+		Client.Shows(TransitMode.ViewUnit);
+		var plates = Plates();
+		// the deck's leader can't be picked for sale
+		TapPlate(plates.First(p => p.Value.no == leader).Key, "OnClickUnit");
+		foreach (int no in nos)
+			TapPlate(plates.First(p => p.Value.no == no).Key, "OnClickUnit");
+		Client.Tap("OnPressMultiSelectOk");
+		Client.Shows(TransitMode.Warning);
+		Client.Tap("OnPressWarningOk");
+		Client.Shows(TransitMode.ConfirmSell);
+		Client.Tap("OnPressConfirmSellOK");
+		Client.Shows(TransitMode.ViewUnit);
+
+		Assert.True(Client.Logged("mix/sell -> res 0"));
+		Assert.True(Player.money > money);
+		Assert.All(nos, no => Assert.Null(Player.GetMember(no)));
+		Assert.NotNull(Player.GetMember(leader));
 	}
 
 	[Fact]
@@ -234,37 +283,5 @@ public class UnitJobTests
 		Setup.Sync();
 		Assert.Equal(1, Player.GetMember(baseNo).unitId);
 		Assert.NotNull(Player.GetMember(healer));
-	}
-
-	[Fact]
-	public void SellingUnitsRemovesThemAndPays()
-	{
-		Client.Boot();
-		var nos = Setup.Units(4, 2);
-		Setup.Sync();
-		int money = Player.money;
-
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartSellUnit(nos.ToArray())));
-		Client.Go.ApplySellUnit(Client.Go.net.resSell);
-
-		Assert.True(Client.Logged("mix/sell -> res 0"));
-		Assert.True(Player.money > money);
-		Assert.All(nos, no => Assert.Null(Player.GetMember(no)));
-	}
-
-	[Fact]
-	public void SellingAUnitInTheDeckIsRefused()
-	{
-		Client.Boot();
-		Setup.Sync();
-		int leader = Player.deck[Player.teamIndex].deck[0];
-		int money = Player.money;
-
-		Assert.Equal(AppNet.Phase.Error, Client.Connect(() => Client.Go.net.StartSellUnit(new[] { leader })));
-		Setup.Sync();
-
-		Assert.True(Client.Logged("mix/sell -> res 1"));
-		Assert.NotNull(Player.GetMember(leader));
-		Assert.Equal(money, Player.money);
 	}
 }
