@@ -13,8 +13,9 @@ namespace UnityEngine
 {
 	internal static class SceneData
 	{
-		// Levels at or past FillLimit create no more objects; DataOnly fills strings, lists and plain classes only.
-		internal const int FillLimit = 3, DataOnly = 100, ClassLimit = 7;
+		// Levels at or past FillLimit create no more objects (the deck editor's unit cards hold their panels and tweens four
+		// levels under Home); DataOnly fills strings, lists and plain classes only.
+		internal const int FillLimit = 4, DataOnly = 100, ClassLimit = 7;
 		// Blank elements of a serialized array or list of objects: as many as the code reads by constant index (the
 		// treasure deck window's twelve waiting members, the login bonus's ten days).
 		internal const int ArrayCount = 12;

@@ -36,28 +36,29 @@ public class UnitJobTests
 		Client.Tap(button);
 	}
 
-	// The unit plates of the list on screen, once the list has slid in, with the unit each shows.
-	static List<KeyValuePair<CUnit, MemberInfo>> Plates()
+	// The unit plate of the list on screen that shows a unit matching, once the list has slid in and shows it.
+	static CUnit Plate(Func<MemberInfo, CUnit, bool> match)
 	{
 		var page = typeof(HomeManager).GetField("pageViewUnit", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Client.Home);
-		Func<List<KeyValuePair<CUnit, MemberInfo>>> shown = () =>
+		var infos = page.GetType().GetField("unitInfos", BindingFlags.Instance | BindingFlags.NonPublic);
+		CUnit found = null;
+		Assert.True(Client.RunUntil(() =>
 		{
-			var infos = (List<SortUnit.UnitInfo>)page.GetType().GetField("unitInfos", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(page);
-			return UnityEngine.Object.FindObjectsOfType(typeof(EditDeckIcon)).Cast<CUnit>()
-				.Where(p => p.gameObject.activeInHierarchy && p.index >= 0 && p.index < infos.Count && infos[p.index].mi != null)
-				.Select(p => new KeyValuePair<CUnit, MemberInfo>(p, infos[p.index].mi)).ToList();
-		};
-		Assert.True(Client.RunUntil(() => shown().Count > 0, 300), "no unit plates");
-		return shown();
+			var shown = (List<SortUnit.UnitInfo>)infos.GetValue(page);
+			found = UnityEngine.Object.FindObjectsOfType(typeof(EditDeckIcon)).Cast<CUnit>().FirstOrDefault(p => p.gameObject.activeInHierarchy
+				&& p.index >= 0 && p.index < shown.Count && shown[p.index].mi != null && match(shown[p.index].mi, p));
+			return found != null;
+		}, 300), "no such unit plate");
+		return found;
 	}
 
-	// The aura book plates of the list on screen, once the list has slid in.
-	static List<AuraBookIcon> AuraBooks()
+	// The aura book plate of the list on screen that matches, once the list has slid in and shows it.
+	static AuraBookIcon AuraBook(Func<AuraBookIcon, bool> match)
 	{
-		Func<List<AuraBookIcon>> shown = () => UnityEngine.Object.FindObjectsOfType(typeof(EditAuraBookIcon)).Cast<AuraBookIcon>()
-			.Where(i => i.gameObject.activeInHierarchy && i.Index != -1).ToList();
-		Assert.True(Client.RunUntil(() => shown().Count > 0, 300), "no aura book plates");
-		return shown();
+		AuraBookIcon found = null;
+		Assert.True(Client.RunUntil(() => (found = UnityEngine.Object.FindObjectsOfType(typeof(EditAuraBookIcon)).Cast<AuraBookIcon>()
+			.FirstOrDefault(i => i.gameObject.activeInHierarchy && match(i))) != null, 300), "no such aura book plate");
+		return found;
 	}
 
 	static void TapPlate(Component plate, string message)
@@ -78,12 +79,12 @@ public class UnitJobTests
 		Client.Tap(view, "OnPressChangeEditDeckUnit", Client.Home.gameObject);
 		Client.Tap(view, "OnClickChangeEditDeckUnit", Client.Home.gameObject);
 		Client.Shows(TransitMode.ViewUnit);
-		var plate = Plates().First(p => p.Value.unitId == unitId && p.Key.isEnabled);
-		TapPlate(plate.Key, "OnClickUnit");
+		MemberInfo chosen = null;
+		TapPlate(Plate((m, p) => m.unitId == unitId && p.isEnabled && (chosen = m) != null), "OnClickUnit");
 		Client.Shows(TransitMode.ConfirmUnit);
 		Client.Tap("OnPressConfirmUnitSelect");
 		Client.Shows(TransitMode.EditDeck);
-		return plate.Value;
+		return chosen;
 	}
 
 	[Fact]
@@ -137,7 +138,7 @@ public class UnitJobTests
 		Client.Shows(TransitMode.EditAuraBook);
 		Client.Tap("OnPressSelectAuraBook");
 		Client.Shows(TransitMode.ViewAuraBook);
-		TapPlate(AuraBooks().First(i => i.AuraBookId == 20001), "OnClickAuraBook");
+		TapPlate(AuraBook(i => i.Index >= 0 && i.AuraBookId == 20001), "OnClickAuraBook");
 		Client.Shows(TransitMode.AuraBookDetail);
 		Client.Tap("OnPressAuraBookDetailDecide");
 		Client.Shows(TransitMode.EditAuraBook);
@@ -146,7 +147,7 @@ public class UnitJobTests
 
 		Client.Tap("OnPressSelectAuraBook");
 		Client.Shows(TransitMode.ViewAuraBook);
-		TapPlate(AuraBooks().First(i => i.Index == -2), "OnClickAuraBook");
+		TapPlate(AuraBook(i => i.Index == -2), "OnClickAuraBook");
 		Client.Shows(TransitMode.EditAuraBook);
 		Setup.Sync();
 		Assert.Equal(-1, Player._auraBookInfo);
@@ -164,7 +165,7 @@ public class UnitJobTests
 		Client.Shows(TransitMode.EditAuraBook);
 		Client.Tap("OnPressSellAuraBook");
 		Client.Shows(TransitMode.ViewAuraBook);
-		TapPlate(AuraBooks().First(i => i.AuraBookId == 20002), "OnClickAuraBook");
+		TapPlate(AuraBook(i => i.Index >= 0 && i.AuraBookId == 20002), "OnClickAuraBook");
 		Client.Shows(TransitMode.AuraBookTradeSell);
 		Client.Tap("OnPressDecideTradeAuraBookSell");
 		Client.Shows(TransitMode.GenericConfirmDialog);
@@ -186,11 +187,10 @@ public class UnitJobTests
 
 		UnitPage("OnPressSellUnit");
 		Client.Shows(TransitMode.ViewUnit);
-		var plates = Plates();
 		// the deck's leader can't be picked for sale
-		TapPlate(plates.First(p => p.Value.no == leader).Key, "OnClickUnit");
+		TapPlate(Plate((m, p) => m.no == leader), "OnClickUnit");
 		foreach (int no in nos)
-			TapPlate(plates.First(p => p.Value.no == no).Key, "OnClickUnit");
+			TapPlate(Plate((m, p) => m.no == no), "OnClickUnit");
 		Client.Tap("OnPressMultiSelectOk");
 		Client.Shows(TransitMode.Warning);
 		Client.Tap("OnPressWarningOk");
