@@ -45,6 +45,8 @@ namespace UnityEngine
 			{ "StoryEventCharacterPlayer.units", 0 },
 			// BootManager.PageLogo.Run: each logo page holds four seconds; the scene shows one.
 			{ "PageLogo.logoList", 1 },
+			// EditDeckWindow.UpdateAll: one card for each of the deck's five members.
+			{ "EditDeckWindow.units", 5 },
 		};
 
 		// The fields of the stand-ins' own components that the game's code reads as the scene set them ("Type.field").

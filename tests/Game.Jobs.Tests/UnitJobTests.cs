@@ -8,22 +8,28 @@ using Xunit;
 // Units: deck edit (quest and arena), aura books (equip, remove, sell), power-up and Nen mix, evolution, selling units.
 // Each job starts as the user does, with the tap on its button: the button's message sent to HomeManager, the page's
 // handler, HomeManager.StartConnecting, PageConnecting, the connect type's Finished and the page it opens.
-//  deck        OnPressTab1 -> PageUnit; OnPressEditDeck -> PageEditDeck; OnClickChangeEditDeckUnit (a deck slot) ->
-//              PageViewUnit(Edit); OnClickUnit (a unit plate, CUnit) -> OnPressConfirmUnitSelect -> PageEditDeck; leaving
-//              it (OnPressTab3) -> TransitTo sends ConnectTypeSaveDeck -> Finished -> Home. Arena deck: the arena top's
-//              OnPressArenaEditDeck (HomeManagerArena), the same leave -> ConnectTypeSaveArenaDeck.
-//  aura book   OnPressEditAuraBook -> OnPressSelectAuraBook -> PageViewAuraBook(Select); OnClickAuraBook (AuraBookIcon) ->
-//              PageAuraBookDetail; OnPressAuraBookDetailDecide -> ConnectTypeSaveAuraBook -> Finished. Sell:
-//              OnPressSellAuraBook -> OnClickAuraBook -> PageAuraBookTradeSell; OnPressDecideTradeAuraBookSell ->
-//              OnPressGenericConfirmDialogYes -> ConnectTypeSellAuraBook -> Finished -> PageViewAuraBook.
+//  deck        OnPressTab1 -> PageUnit; OnPressEditDeck -> PageEditDeck; a deck slot's press and click
+//              (OnPressChangeEditDeckUnit, OnClickChangeEditDeckUnit) -> PageViewUnit(Select); OnClickUnit (a unit plate) ->
+//              PageConfirmUnit; OnPressConfirmUnitSelect -> PageEditDeck; leaving it (OnPressBack) -> TransitTo sends
+//              ConnectTypeSaveDeck -> Finished. Arena deck: the arena top's OnPressArenaEditDeck (HomeManagerArena), the
+//              same, and leaving it -> ConnectTypeSaveArenaDeck. A leaderless deck is made only by dragging the leader's card
+//              (DragDeckObject), and the list greys out the units past the cost limit, so the server's refusals (103, 102)
+//              are not reached by a tap.
+//  aura book   OnPressEditAuraBook -> PageEditAuraBook; OnPressSelectAuraBook -> PageViewAuraBook(Select); OnClickAuraBook
+//              (AuraBookIcon) -> PageAuraBookDetail; OnPressAuraBookDetailDecide -> ConnectTypeSaveAuraBook -> Finished; the
+//              list's first plate removes the book. Sell: OnPressSellAuraBook -> OnClickAuraBook -> PageAuraBookTradeSell;
+//              OnPressDecideTradeAuraBookSell -> OnPressGenericConfirmDialogYes -> ConnectTypeSellAuraBook -> Finished ->
+//              PageViewAuraBook. The lists hold only the books owned, and the sell panel offers no sale of the equipped
+//              book's last copy.
 //  power-up    OnPressStrMix -> PageViewUnit(StrMix); OnClickUnit (base) -> PageEditStrMix; OnPressEditStrMixAdd ->
 //              OnClickUnit (material) -> OnPressEditStrMixOk -> ConnectTypePowerUp -> Finished -> PageEventMix (Training)
 //              -> PageResultStrMix. Nen mix: OnPressNenStrMix, the same, OnPressEditStrMixOk -> PageWarning ->
 //              OnPressWarningOk -> ConnectTypePowerUp(Skill).
 //  evolution   OnPressEvoMix -> PageViewUnit(EvoMix); OnClickUnit (base) -> OnPressConfirmUnitSelect -> PageEditEvoMix;
 //              OnPressEditEvoMixOk -> ConnectTypeJobChange -> Finished -> PageEventMix (Awakening) -> PageResultEvoMix.
-//  sell        OnPressSellUnit -> PageViewUnit(Sell); OnClickUnit (each unit), the selection's OK -> PageConfirmSell; OnPressConfirmSellOK ->
-//              ConnectTypeSellUnit -> Finished -> PageViewUnit.
+//  sell        OnPressSellUnit -> PageViewUnit(Sell); OnClickUnit (each unit; the deck's units can't be picked), the
+//              selection's OK (OnPressMultiSelectOk) -> PageWarning; OnPressWarningOk -> PageConfirmSell;
+//              OnPressConfirmSellOK -> ConnectTypeSellUnit -> Finished -> PageViewUnit.
 public class UnitJobTests
 {
 	static PlayerInfo Player { get { return Client.Go.playerInfo; } }
