@@ -67,11 +67,13 @@ public class UnitJobTests
 		return found;
 	}
 
+	// A plate's button sends its message to HomeManager with the plate.
 	static void TapPlate(Component plate, string message)
 	{
 		Client.Tap(plate.gameObject, message, Client.Home.gameObject);
 	}
 
+	// How many answers of that kind the server stand-in gave so far.
 	static int Answers(string text)
 	{
 		lock (Client.ServerLog) return Client.ServerLog.Count(l => l.Contains(text));
@@ -139,6 +141,7 @@ public class UnitJobTests
 		Client.Boot();
 		Setup.Server(a => { a.books[20001] = Math.Max(1, a.books.GetValueOrDefault(20001)); a.bid = 0; });
 		Setup.Sync();
+		int saves = Answers("player/saveaurabook -> res 0");
 
 		UnitPage("OnPressEditAuraBook");
 		Client.Shows(TransitMode.EditAuraBook);
@@ -148,13 +151,14 @@ public class UnitJobTests
 		Client.Shows(TransitMode.AuraBookDetail);
 		Client.Tap("OnPressAuraBookDetailDecide");
 		Client.Shows(TransitMode.EditAuraBook);
-		Assert.True(Client.Logged("player/saveaurabook -> res 0"));
+		Assert.Equal(saves + 1, Answers("player/saveaurabook -> res 0"));
 		Assert.Equal(20001, Player.auraBookInfo.id);
 
 		Client.Tap("OnPressSelectAuraBook");
 		Client.Shows(TransitMode.ViewAuraBook);
 		TapPlate(AuraBook(i => i.Index == -2), "OnClickAuraBook");
 		Client.Shows(TransitMode.EditAuraBook);
+		Assert.Equal(saves + 2, Answers("player/saveaurabook -> res 0"));
 		Setup.Sync();
 		Assert.Equal(-1, Player._auraBookInfo);
 	}
@@ -165,7 +169,7 @@ public class UnitJobTests
 		Client.Boot();
 		Setup.Server(a => { a.books[20002] = 2; if (a.bid == 20002) a.bid = 0; });
 		Setup.Sync();
-		int money = Player.money;
+		int money = Player.money, sales = Answers("mix/aurabooksell -> res 0");
 
 		UnitPage("OnPressEditAuraBook");
 		Client.Shows(TransitMode.EditAuraBook);
@@ -178,7 +182,7 @@ public class UnitJobTests
 		Client.Tap("OnPressGenericConfirmDialogYes");
 		Client.Shows(TransitMode.ViewAuraBook);
 
-		Assert.True(Client.Logged("mix/aurabooksell -> res 0"));
+		Assert.Equal(sales + 1, Answers("mix/aurabooksell -> res 0"));
 		Assert.True(Player.money > money);
 		Assert.Equal(1, Player.FindAuraBook(20002).possess);
 	}
@@ -189,7 +193,7 @@ public class UnitJobTests
 		Client.Boot();
 		var nos = Setup.Units(4, 2);
 		Setup.Sync();
-		int money = Player.money, leader = Player.deck[Player.teamIndex].deck[0];
+		int money = Player.money, leader = Player.deck[Player.teamIndex].deck[0], sales = Answers("mix/sell -> res 0");
 
 		UnitPage("OnPressSellUnit");
 		Client.Shows(TransitMode.ViewUnit);
@@ -204,7 +208,7 @@ public class UnitJobTests
 		Client.Tap("OnPressConfirmSellOK");
 		Client.Shows(TransitMode.ViewUnit);
 
-		Assert.True(Client.Logged("mix/sell -> res 0"));
+		Assert.Equal(sales + 1, Answers("mix/sell -> res 0"));
 		Assert.True(Player.money > money);
 		Assert.All(nos, no => Assert.Null(Player.GetMember(no)));
 		Assert.NotNull(Player.GetMember(leader));
