@@ -13,8 +13,9 @@ namespace UnityEngine
 {
 	internal static class SceneData
 	{
-		// Levels at or past FillLimit create no more objects; DataOnly fills strings, lists and plain classes only.
-		internal const int FillLimit = 3, DataOnly = 100, ClassLimit = 7;
+		// Levels at or past FillLimit create no more objects (the deck editor's unit cards hold their panels and tweens four
+		// levels under Home); DataOnly fills strings, lists and plain classes only.
+		internal const int FillLimit = 4, DataOnly = 100, ClassLimit = 7;
 		// Blank elements of a serialized array or list of objects: as many as the code reads by constant index (the
 		// treasure deck window's twelve waiting members, the login bonus's ten days).
 		internal const int ArrayCount = 12;
@@ -44,6 +45,8 @@ namespace UnityEngine
 			{ "StoryEventCharacterPlayer.units", 0 },
 			// BootManager.PageLogo.Run: each logo page holds four seconds; the scene shows one.
 			{ "PageLogo.logoList", 1 },
+			// EditDeckWindow.UpdateAll: one card for each of the deck's five members.
+			{ "EditDeckWindow.units", 5 },
 		};
 
 		// The fields of the stand-ins' own components that the game's code reads as the scene set them ("Type.field").
