@@ -635,7 +635,16 @@ namespace GameServer
 
 		void RouteCampaign()
 		{
-			R("campaign/banner/homebanner", q => Res(0, "update", 0, "banners", new object[0]));
+			R("campaign/banner/homebanner", q =>
+			{
+				var banners = new List<object>();
+				JsonData list = m.ConfList("homeBanners");
+				if (list != null)
+					foreach (JsonData b in list)
+						banners.Add(O("url", server.BaseUrl + "web/" + (string)b["image"], "page", (string)b["page"], "text", (string)b["text"],
+							"info", "", "summary", "", "store", "", "open", 0, "close", int.MaxValue));
+				return Res(0, "update", 0, "banners", banners);
+			});
 			R("campaign/invite/publish", q =>
 			{
 				var a = q.acc;
@@ -673,7 +682,7 @@ namespace GameServer
 				inviter.AddMail("Invitation", "", "jewel", 0, m.Conf("inviteJewel", 5), m.Conf("bonusIdJewel", 1), a.uid);
 				return Res(0);
 			});
-			R("campaign/privilege/getlist", q => Res(0, "code", q.acc.inviteCode, "cnt", q.acc.inviteCount, "bonus", "", "ibonus", "", "obonus", "", "links", new object[0]));
+			R("campaign/privilege/getlist", q => Res(0, "code", q.acc.inviteCode, "cnt", q.acc.inviteCount, "bonus", "", "ibonus", "", "obonus", "", "links", Privilege()));
 			R("campaign/serialcode/preentry", q =>
 			{
 				q.acc.serialToken = NewKey(18);
@@ -696,6 +705,17 @@ namespace GameServer
 				a.AddMail("Serial code", code, (string)found["kind"], Master.Get(found, "item"), Master.Get(found, "amount"), Master.Get(found, "bonusId"));
 				return Res(0);
 			});
+		}
+
+		// the links of the serial page: "@IMO" issues the invite code, "@IIO" takes one, "@SCO" takes a serial code
+		List<object> Privilege()
+		{
+			var links = new List<object>();
+			JsonData list = m.ConfList("privilege");
+			if (list != null)
+				foreach (JsonData l in list)
+					links.Add(O("name", (string)l["name"], "url", (string)l["url"]));
+			return links;
 		}
 
 		// ---- debug paths (plain form, plain JSON) ----

@@ -1,4 +1,5 @@
-// Stand-in for the game's server: HTTP on 127.0.0.1 serving the API under /hnt/ and the asset bundles under /assets/<os>/.
+// Stand-in for the game's server: HTTP on 127.0.0.1 serving the API under /hnt/, the asset bundles under /assets/<os>/ and
+// the banner images under /web/.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -17,6 +18,7 @@ namespace GameServer
 		Crypto crypto;
 		Api api;
 		Assets assets;
+		string webDir;
 		readonly object stateLock = new object();
 
 		public string BaseUrl { get; private set; }
@@ -33,6 +35,7 @@ namespace GameServer
 				dataDir = Path.Combine(AppContext.BaseDirectory, "Data");
 			var master = new Master(dataDir);
 			assets = new Assets(dataDir, Log);
+			webDir = Path.Combine(dataDir, "web");
 			if (port == 0)
 			{
 				var probe = new TcpListener(IPAddress.Loopback, 0);
@@ -79,6 +82,8 @@ namespace GameServer
 					HandleApi(ctx, path.Substring(5));
 				else if (path.StartsWith("/assets/"))
 					HandleAsset(ctx, Uri.UnescapeDataString(path.Substring(8)));
+				else if (path.StartsWith("/web/"))
+					HandleWeb(ctx, Path.GetFileName(Uri.UnescapeDataString(path.Substring(5))));
 				else
 					Send(ctx, 404, "text/plain", Encoding.UTF8.GetBytes("not found"));
 			}
@@ -100,6 +105,18 @@ namespace GameServer
 				Send(ctx, 404, "text/plain", Encoding.UTF8.GetBytes("not found"));
 			else
 				Send(ctx, 200, "application/octet-stream", data);
+		}
+
+		// The web pages and images the links and banners name, from the data folder's web/ (a missing one is a 404).
+		void HandleWeb(HttpListenerContext ctx, string name)
+		{
+			string file = Path.Combine(webDir, name);
+			bool found = name.Length > 0 && File.Exists(file);
+			Log("[GameServer] GET web/" + name + " -> " + (found ? "200" : "404"));
+			if (found)
+				Send(ctx, 200, name.EndsWith(".png") ? "image/png" : "text/html", File.ReadAllBytes(file));
+			else
+				Send(ctx, 404, "text/plain", Encoding.UTF8.GetBytes("not found"));
 		}
 
 		void HandleApi(HttpListenerContext ctx, string path)

@@ -1,9 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// The menu: rename, transfer code, login-day count, options; and the serial code the Home banner opens.
+// The menu: rename, transfer code, login-day count, options; and the serial and invite codes the Home banner opens.
 // Each starts with the Home category button OnClickButtonMenu -> PageEtc and the tap on a menu entry, the EtcButton
 // whose OnClickEtcButton sends it to HomeManager (PageEtc.OnClick):
 //  rename      UserRename -> PageUserRename; the name typed in its UIInput; OnPressUserRenameStart ->
@@ -11,9 +13,11 @@ using Xunit;
 //  transfer    Transfer -> PageTransfer; OnPressTransferYes -> ConnectTypeInherit -> Finished (the code shown).
 //  login days  LoginCountDialog -> ConnectTypeLoginInfo -> Finished -> PageLoginCountViewer.
 //  options     Option -> PageOption; OptionDialog's buttons (OnPressHpOff...); OnPressOptionBack saves the player info.
-//  serial      (no menu entry is built for it: the Home banner's OnBanner(Serial)) -> ConnectTypeInviteGetData -> PageSerial;
-//              OnInviteInputSerialCode -> ConnectTypeSerialPreEntry; the code typed; OnPressInputSerialCode ->
-//              ConnectTypeSerialEntry -> Finished (the reward sent to the mail box).
+//  serial      (the menu builds no entry for it) the Home banner's OnBanner(Serial) -> ConnectTypeInviteGetData -> PageSerial;
+//              its link buttons: OnInviteInputSerialCode -> ConnectTypeSerialPreEntry; the code typed; OnPressInputSerialCode
+//              -> ConnectTypeSerialEntry -> Finished (the reward sent to the mail box, or the refusal shown).
+//  invite      the same page: OnInviteOutCode -> ConnectTypeInvitePublish (the player's code shown); OnInviteInPutCode ->
+//              ConnectTypeInviteAckEntry; the code typed; OnPressSerialStart -> ConnectTypeInviteEntry -> Finished.
 public class MenuJobTests
 {
 	static GlobalObject Go { get { return Client.Go; } }
@@ -73,65 +77,143 @@ public class MenuJobTests
 		Assert.True(Go.net.resLoginInfo.tlogincount >= 1);
 	}
 
+	// The Home banner that opens the serial page (its BannerTransitMode.Serial): HomeBanner.OnBanner -> HomeManager.OnBanner
+	// -> ConnectTypeInviteGetData -> Finished -> PageSerial, whose buttons are built from the served privilege links.
+	static void OpenSerialPage()
+	{
+		Client.Tap("OnPressTab3");
+		Client.Shows(TransitMode.Home);
+		HomeBanner banner = UnityEngine.Object.FindObjectsOfType(typeof(HomeBanner)).Cast<HomeBanner>().First(b => b.GetTransit() == BannerTransitMode.Serial);
+		Client.Tap(banner.gameObject, "OnBanner");
+		Client.Shows(TransitMode.Serial);
+		Assert.True(Client.Logged("campaign/privilege/getlist -> res 0"));
+	}
+
+	// The serial page's button whose link names that handler.
+	static void Link(string handler)
+	{
+		OpenURLButton button = UnityEngine.Object.FindObjectsOfType(typeof(OpenURLButton)).Cast<OpenURLButton>().First(b => b.CallMethod == handler);
+		Client.Tap(button.gameObject, "OnClickOpenURLButton");
+	}
+
+	// Runs frames until the serial page's dialog stands in that phase and takes a tap.
+	static void Dialog(SerialCodeManager.eSerialEvent phase)
+	{
+		Client.RunUntil(() => Client.Home.serialManager.NowPhase == phase && PlayerTaps.Idle(), 600);
+		Assert.Equal(phase, Client.Home.serialManager.NowPhase);
+		Assert.True(PlayerTaps.Idle());
+	}
+
+	static UILabel SerialField(string name)
+	{
+		object field = typeof(SerialCodeManager).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Client.Home.serialManager);
+		return field as UILabel ?? ((List<UILabel>)field)[0];
+	}
+
+	// The serial code typed on the serial input and its send button.
+	static void SendSerial(string code)
+	{
+		SerialField("serialCodeLabel").text = code;
+		Client.Tap("OnPressInputSerialCode");
+	}
+
+	// The page's back button (HomeManager.OnPressBack) until the menu is shown again.
+	static void BackToMenu()
+	{
+		Client.RunUntil(() =>
+		{
+			if (PlayerTaps.Idle() && Go.transitMode == TransitMode.Serial)
+				Client.Tap("OnPressBack");
+			return Go.transitMode == TransitMode.Etc;
+		}, 1500);
+		Client.Shows(TransitMode.Etc);
+	}
+
 	[Fact]
 	public void SerialCodeSendsItsRewardToTheMailBox()
 	{
 		Client.Boot();
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartSerialPreEntry()));
-		Assert.NotEmpty(Client.Go.net.serialToken);
-		// as ConnectTypeSerialEntry, with the token the pre-entry kept
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartSerialEntry("WELCOME", Client.Go.net.serialToken)));
-		Assert.Equal(0, Client.Go.net.resSerialEntry.res);
-		Client.Connect(() => Client.Go.net.StartMails());
-		Assert.Contains(Client.Go.net.resMails.mails, m => m.sub == "Serial code" && !m.IsOpen());
+		OpenSerialPage();
+		Link("OnInviteInputSerialCode");
+		Dialog(SerialCodeManager.eSerialEvent.Serial);
+		Assert.True(Client.Logged("campaign/serialcode/preentry -> res 0"));
+		SendSerial("WELCOME");
+		Dialog(SerialCodeManager.eSerialEvent.Success);
+		Assert.True(Client.Logged("campaign/serialcode/entry -> res 0"));
+		BackToMenu();
+		Client.Tap("OnPressPresent");
+		Client.Shows(TransitMode.MailView);
+		Assert.Contains(Go.messages, m => m.sub == "Serial code" && !m.IsOpen());
 	}
 
+	// An unknown code fails and the back button returns to the input; sent again there, the pre-entry's token is spent.
 	[Fact]
 	public void SerialCodeUnknownOrWithAStaleTokenIsRefused()
 	{
 		Client.Boot();
-		Client.Connect(() => Client.Go.net.StartSerialPreEntry());
-		string token = Client.Go.net.serialToken;
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartSerialEntry("NOSUCHCODE", token)));
-		Assert.Equal((int)AppNet.ReturnCode.FailedSerialUnUseCode, Client.Go.net.resSerialEntry.res);
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartSerialEntry("WELCOME", token)));
-		Assert.Equal((int)AppNet.ReturnCode.FailedSerialToken, Client.Go.net.resSerialEntry.res);
+		OpenSerialPage();
+		Link("OnInviteInputSerialCode");
+		Dialog(SerialCodeManager.eSerialEvent.Serial);
+		SendSerial("NOSUCHCODE");
+		Dialog(SerialCodeManager.eSerialEvent.Failed);
+		Assert.True(Client.Logged("campaign/serialcode/entry -> res 1200"));
+		Client.Tap("OnPressBack");
+		Dialog(SerialCodeManager.eSerialEvent.Serial);
+		SendSerial("WELCOME");
+		Dialog(SerialCodeManager.eSerialEvent.Failed);
+		Assert.True(Client.Logged("campaign/serialcode/entry -> res 1202"));
+		BackToMenu();
 	}
 
+	// The invite link shows the player's code; the code typed on the invite input link is the player's own and refused.
 	[Fact]
 	public void InvitePageShowsTheCodeAndRefusesThePlayersOwn()
 	{
 		Client.Boot();
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartInviteGetData()));
-		Client.Go.infoLinks.SetPrivilage(Client.Go.net.resInviteGetData.links);
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartInvitePublish(Client.Go.net.akey, Client.Go.net.userId)));
-		int code = Client.Go.net.InviteCode;
+		OpenSerialPage();
+		Link("OnInviteOutCode");
+		Dialog(SerialCodeManager.eSerialEvent.Invite);
+		Assert.True(Client.Logged("campaign/invite/publish -> res 0"));
+		int code = Go.net.InviteCode;
 		Assert.True(code > 0);
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartInviteAckEntry(Client.Go.net.akey, Client.Go.net.userId)));
-		Assert.NotEmpty(Client.Go.net.inviteToken);
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartInviteEntry(Client.Go.net.akey, Client.Go.net.userId, code, Client.Go.net.inviteToken)));
-		Assert.Equal((int)AppNet.ReturnCode.FailedInviteOwnCode, Client.Go.net.resCampaignInviteEntry.res);
+		Client.Tap("OnPressInviteClose");
+		Dialog(SerialCodeManager.eSerialEvent.Branch);
+		Link("OnInviteInPutCode");
+		Dialog(SerialCodeManager.eSerialEvent.Top);
+		Assert.True(Client.Logged("campaign/invite/ackentry -> res 0"));
+		SerialField("InputFields").text = code.ToString();
+		Client.Tap("OnPressSerialStart");
+		Dialog(SerialCodeManager.eSerialEvent.Failed);
+		Assert.True(Client.Logged("campaign/invite/entry -> res 1103"));
+		BackToMenu();
 	}
 
+	// The option page's dialog sits on its root in the scene, its manager Home; its back button saves the player info.
 	[Fact]
 	public void OptionsAreSavedOnTheDevice()
 	{
 		Client.Boot();
-		var dialog = new GameObject("OptionDialog").AddComponent<OptionDialog>();
-		Client.RunUntil(() => false, 2);
-		try
+		Option("OnPressHpOff");
+		Assert.False(PlayerInfo.Load(Go.playerInfo.saveSlot).isHpBarOn);
+		Option("OnPressHpOn");
+		Assert.True(PlayerInfo.Load(Go.playerInfo.saveSlot).isHpBarOn);
+	}
+
+	static OptionDialog optionDialog;
+
+	static void Option(string button)
+	{
+		Menu("選項");
+		Client.Shows(TransitMode.Option);
+		Assert.True(Client.RunUntil(() => Client.Home.optionRoot.gameObject.activeInHierarchy, 300));
+		if (optionDialog == null)
 		{
-			dialog.SendMessage("OnPressHpOff");
-			// HomeManager.OnPressOptionBack saves the player info
-			Client.Go.playerInfo.Save();
-			Assert.False(PlayerInfo.Load(Client.Go.playerInfo.saveSlot).isHpBarOn);
+			optionDialog = new GameObject("OptionDialog").AddComponent<OptionDialog>();
+			optionDialog.transform.parent = Client.Home.optionRoot;
+			optionDialog.manager = Client.Home.gameObject;
 		}
-		finally
-		{
-			dialog.SendMessage("OnPressHpOn");
-			Client.Go.playerInfo.Save();
-			UnityEngine.Object.Destroy(dialog.gameObject);
-		}
-		Assert.True(PlayerInfo.Load(Client.Go.playerInfo.saveSlot).isHpBarOn);
+		Client.Tap(optionDialog.gameObject, button);
+		Client.Tap(optionDialog.gameObject, "OnPressOptionBack");
+		Client.Shows(TransitMode.Etc);
 	}
 }
