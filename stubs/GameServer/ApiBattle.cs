@@ -192,6 +192,12 @@ namespace GameServer
 			return a.battle != null && a.battle.kind == kind && !a.battle.ended && a.battle.hash == hash;
 		}
 
+		object Comeback(Account a)
+		{
+			Battle b = a == null ? null : a.battle;
+			return b != null && b.kind == "dungeon" && !b.ended ? O("type", b.type, "dungeon", b.dungeon, "stage", b.stage) : null;
+		}
+
 		Dictionary<string, object> Sneak(Q q, int type)
 		{
 			var a = q.acc;

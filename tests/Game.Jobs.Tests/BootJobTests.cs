@@ -1,7 +1,14 @@
+using System;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
-// Boot: start-up, the terms gate, the title, sign-up of a new player, the login sequence and the asset download.
+// Boot: start-up, the terms gate, the title, sign-up of a new player, the login sequence and the asset download; and the
+// comeback, a sortie left without its clear offered again at the next start:
+//  BootManager.StartComeback (after the download) -> the confirm dialog -> OnPressGenericConfirmYes -> StartComebackYes ->
+//  PageConnecting CreateToken (dungeon/token/create) -> DungeonSneak (dungeon/sneakdungeon) -> StartComebackDungeon ->
+//  PageToMain -> Main.
 public class BootJobTests
 {
 	[Fact]
@@ -16,5 +23,117 @@ public class BootJobTests
 		Assert.Equal("Home", Application.loadedLevelName);
 		Assert.Equal("Mira", Client.Go.playerInfo.name);
 		Assert.True(Client.Go.net.userId > 0);
+	}
+
+	[Fact]
+	public void ASortieLeftWithoutItsClearIsResumedAtTheNextStart()
+	{
+		Client.Boot();
+		// the server still holds the battle of a sortie into the first stage that was neither cleared nor given up
+		Setup.Server(a =>
+		{
+			a.battle = new GameServer.Battle { kind = "dungeon", type = 0, dungeon = 0, stage = 0, hash = "left" };
+			a.sta = Math.Max(a.sta, 10);
+		});
+		Title.ToTitle();
+		Title.Tap("OnButtonTitleStart");
+		Title.RunClosingNotices(() => Title.Idle() && Title.Mode == BootManager.BootTransitMode.GenericConfirmDialog, 3000);
+		Assert.Equal(BootManager.BootTransitMode.GenericConfirmDialog, Title.Mode);
+		Assert.True(Client.Go.CheckReserveDungeon());
+		int sorties = Client.ServerLog.FindAll(l => l.Contains("dungeon/sneakdungeon -> res 0")).Count;
+		Title.Tap("OnPressGenericConfirmYes");
+		Assert.True(Client.RunUntil(() => QuestJobTests.Phase() == "Deploy", 3000), "no battle after the comeback: " + Title.LastRequests());
+		Assert.Equal("Main", Application.loadedLevelName);
+		Assert.True(Client.Logged("dungeon/token/create -> res 0"));
+		Assert.Equal(sorties + 1, Client.ServerLog.FindAll(l => l.Contains("dungeon/sneakdungeon -> res 0")).Count);
+		Assert.False(Client.Go.CheckReserveDungeon());
+		Assert.Equal(0, Client.Go.dungeonIndex);
+		Assert.Equal(0, Client.Go.stageIndex);
+
+		// given up from the battle's menu, back to Home
+		Manager m = Manager.inctance;
+		m.SendMessage("OnPressStartButton", m.gameObject);
+		Assert.True(Client.RunUntil(() => QuestJobTests.Phase() == "Game", 600));
+		m.SendMessage("OnPressMenu");
+		Client.RunUntil(() => false, 30);
+		m.SendMessage("OnPressMenuExit", m.menuDialog.gameObject);
+		Client.RunUntil(() => false, 30);
+		m.SendMessage("OnPressExitYes", m.exitDialog.gameObject);
+		Assert.True(Client.RunUntil(() => QuestJobTests.Phase() == "Over", 600));
+		Client.RunUntil(() => false, 200);
+		m.SendMessage("OnPressMissionFailedFullscreenTap");
+		Assert.True(Client.RunUntil(() => Object.FindObjectOfType(typeof(HomeManager)) != null && Client.Go.net.isDone, 3000));
+		Assert.True(Client.Logged("dungeon/giveupdungeon -> res 0"));
+	}
+}
+
+// The title's buttons, as their UIButtonMessages send them to BootManager, and the way back to the title.
+static class Title
+{
+	public static BootManager Boot { get { return Object.FindObjectOfType(typeof(BootManager)) as BootManager; } }
+
+	public static BootManager.BootTransitMode Mode
+	{
+		get { return (BootManager.BootTransitMode)typeof(BootManager).GetField("transitMode", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Boot); }
+	}
+
+	public static void Tap(string message)
+	{
+		var go = new GameObject("Button");
+		var button = go.AddComponent<UIButtonMessage>();
+		button.target = Boot.gameObject;
+		button.functionName = message;
+		go.SendMessage("OnClick");
+		Object.Destroy(go);
+	}
+
+	public static bool Idle() { return Boot != null && Client.Go != null && Client.Go.net.isDone; }
+
+	public static void RunTo(BootManager.BootTransitMode mode)
+	{
+		Assert.True(Client.RunUntil(() => Idle() && Mode == mode, 1500), "waiting for " + mode + " at " + (Boot == null ? "no title" : Mode.ToString()) + ": " + LastRequests());
+	}
+
+	public static string LastRequests()
+	{
+		lock (Client.ServerLog)
+			return string.Join("\n", Client.ServerLog.GetRange(Math.Max(0, Client.ServerLog.Count - 8), Math.Min(8, Client.ServerLog.Count)));
+	}
+
+	// As the game's "back to title" does.
+	public static void ToTitle()
+	{
+		Assert.True(Client.RunUntil(() => Client.Go.net.isDone, 600));
+		Application.LoadLevel("NetSwitcher");
+		RunTo(BootManager.BootTransitMode.Title);
+	}
+
+	// Runs frames until done() holds, closing the notice page, the login bonus and the friend notice whenever they are up.
+	public static bool RunClosingNotices(Func<bool> done, int maxFrames)
+	{
+		return Client.RunUntil(() =>
+		{
+			if (Time.frameCount % 15 == 0)
+			{
+				var notice = Object.FindObjectOfType(typeof(WebViewWindow)) as WebViewWindow;
+				if (notice != null)
+					notice.CloseURL();
+				if (SceneConnect.Instance != null)
+				{
+					SceneConnect.Instance.SendMessage("OnButtonLoginBonus");
+					SceneConnect.Instance.SendMessage("OnButtonFriend");
+				}
+			}
+			return done();
+		}, maxFrames);
+	}
+
+	public static bool AtHome() { return Object.FindObjectOfType(typeof(HomeManager)) != null && Client.Go.net.isDone; }
+
+	// The start button on the title, on to Home.
+	public static void StartToHome()
+	{
+		Tap("OnButtonTitleStart");
+		Assert.True(RunClosingNotices(AtHome, 3000), "waiting for Home: " + LastRequests());
 	}
 }
