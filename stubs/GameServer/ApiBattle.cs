@@ -192,10 +192,14 @@ namespace GameServer
 			return a.battle != null && a.battle.kind == kind && !a.battle.ended && a.battle.hash == hash;
 		}
 
+		// offered once a sortie
 		object Comeback(Account a)
 		{
 			Battle b = a == null ? null : a.battle;
-			return b != null && b.kind == "dungeon" && !b.ended ? O("type", b.type, "dungeon", b.dungeon, "stage", b.stage) : null;
+			if (b == null || b.kind != "dungeon" || b.ended || b.offered)
+				return null;
+			b.offered = true;
+			return O("type", b.type, "dungeon", b.dungeon, "stage", b.stage);
 		}
 
 		Dictionary<string, object> Sneak(Q q, int type)

@@ -45,6 +45,7 @@ namespace GameServer
 		public string hash;
 		public int opponent;
 		public bool ended;
+		public bool offered;
 	}
 
 	public class Account
