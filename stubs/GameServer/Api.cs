@@ -331,8 +331,9 @@ namespace GameServer
 					return Res(8);
 				return a.ckey == q.S("ckey") ? Res(0, "sim", 0) : Res(7);
 			});
+			// a sortie left without its clear or give up is offered again at the next start (the client's comeback), once
 			R("login/campaign", q => Res(0, "mix", new object[0], "mission", new object[0], "gachas", Res(0, "campaigns", new object[0], "banners", new object[0]),
-				"info", new object[0], "sns", new object[0]));
+				"info", new object[0], "sns", new object[0], "comeback", Comeback(q.acc)));
 			R("login/loginbonus", q =>
 			{
 				Login(q.acc);
@@ -376,7 +377,7 @@ namespace GameServer
 				string web = server.BaseUrl + "web/";
 				return Res(0, "rules", web + "rules", "settle", web + "settle", "commerce", web + "commerce", "credit", web + "credit",
 					"copyright", web + "copyright", "info", web + "info", "ginfo", web + "ginfo", "support", web + "support", "store", "",
-					"external", new object[0], "privilege", new object[0], "gtbllinks", O("scout", "", "pre", "", "evn", ""));
+					"external", new object[0], "privilege", Privilege(), "gtbllinks", O("scout", "", "pre", "", "evn", ""));
 			});
 			R("info/assetlist/{p}", q => Res(0, "site", server.BaseUrl + "assets/" + q.path.Substring(q.path.LastIndexOf('/') + 1) + "/",
 				"term", q.I("term"), "assets", new object[0]));

@@ -192,6 +192,16 @@ namespace GameServer
 			return a.battle != null && a.battle.kind == kind && !a.battle.ended && a.battle.hash == hash;
 		}
 
+		// offered once a sortie
+		object Comeback(Account a)
+		{
+			Battle b = a == null ? null : a.battle;
+			if (b == null || b.kind != "dungeon" || b.ended || b.offered)
+				return null;
+			b.offered = true;
+			return O("type", b.type, "dungeon", b.dungeon, "stage", b.stage);
+		}
+
 		Dictionary<string, object> Sneak(Q q, int type)
 		{
 			var a = q.acc;
@@ -636,7 +646,16 @@ namespace GameServer
 
 		void RouteCampaign()
 		{
-			R("campaign/banner/homebanner", q => Res(0, "update", 0, "banners", new object[0]));
+			R("campaign/banner/homebanner", q =>
+			{
+				var banners = new List<object>();
+				JsonData list = m.ConfList("homeBanners");
+				if (list != null)
+					foreach (JsonData b in list)
+						banners.Add(O("url", server.BaseUrl + "web/" + (string)b["image"], "page", (string)b["page"], "text", (string)b["text"],
+							"info", "", "summary", "", "store", "", "open", 0, "close", int.MaxValue));
+				return Res(0, "update", 0, "banners", banners);
+			});
 			R("campaign/invite/publish", q =>
 			{
 				var a = q.acc;
@@ -674,7 +693,7 @@ namespace GameServer
 				inviter.AddMail("Invitation", "", "jewel", 0, m.Conf("inviteJewel", 5), m.Conf("bonusIdJewel", 1), a.uid);
 				return Res(0);
 			});
-			R("campaign/privilege/getlist", q => Res(0, "code", q.acc.inviteCode, "cnt", q.acc.inviteCount, "bonus", "", "ibonus", "", "obonus", "", "links", new object[0]));
+			R("campaign/privilege/getlist", q => Res(0, "code", q.acc.inviteCode, "cnt", q.acc.inviteCount, "bonus", "", "ibonus", "", "obonus", "", "links", Privilege()));
 			R("campaign/serialcode/preentry", q =>
 			{
 				q.acc.serialToken = NewKey(18);
@@ -697,6 +716,17 @@ namespace GameServer
 				a.AddMail("Serial code", code, (string)found["kind"], Master.Get(found, "item"), Master.Get(found, "amount"), Master.Get(found, "bonusId"));
 				return Res(0);
 			});
+		}
+
+		// the links of the serial page: "@IMO" issues the invite code, "@IIO" takes one, "@SCO" takes a serial code
+		List<object> Privilege()
+		{
+			var links = new List<object>();
+			JsonData list = m.ConfList("privilege");
+			if (list != null)
+				foreach (JsonData l in list)
+					links.Add(O("name", (string)l["name"], "url", (string)l["url"]));
+			return links;
 		}
 
 		// ---- debug paths (plain form, plain JSON) ----
