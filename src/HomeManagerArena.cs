@@ -1023,6 +1023,14 @@ public partial class HomeManagerArena
 
         private ArenaUIManager uiManager { get { return ArenaUIManager.Instance; } }
 
+        public override void Start()
+        {
+            base.Start();
+
+            // The reward lists are read for the arena the page is pointed at each time it opens.
+            arenaReward.Initialize();
+        }
+
         public override void Update()
         {
             // 親Updateで更新処理をする。

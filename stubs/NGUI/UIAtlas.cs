@@ -43,7 +43,9 @@ public class UIAtlas : MonoBehaviour
 
 	public Sprite GetSprite(string name)
 	{
-		if (string.IsNullOrEmpty(name) || sprites == null) return null;
+		// A blank atlas (missing art: it lists no sprites) answers each name asked with a blank sprite of that name.
+		if (sprites == null || sprites.Count == 0) return new Sprite { name = name ?? "" };
+		if (string.IsNullOrEmpty(name)) return null;
 		for (int i = 0, imax = sprites.Count; i < imax; ++i)
 		{
 			Sprite s = sprites[i];
