@@ -1,30 +1,111 @@
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
-// Arena extras: from the home page's arena button to the arena top, its ranking button, then the ranking page's friend
-// and record tabs, each through HomeManager.StartConnecting and its connect type's Finished; the footer's Home tab leads
-// back to the home page.
-//  ranking     OnClickButtonArena -> PageArenaLoading -> scene Arena -> ConnectTypeArenaInfo -> PageArenaTop;
-//              OnPressArenaRanking -> arena/ranking/all -> PageArenaRanking; OnPressRankingFriend -> arena/ranking/friend;
-//              OnPressRankingHistory -> arena/ranking/record.
+// Arena extras, from the arena top (ArenaJobTests.ArenaTop), each by the tap on its button to HomeManagerArena:
+//  rewards     OnPressArenaReward -> PageArenaReward: the floors' rewards of the served arena list.
+//  subjects    OnPressSubject -> PageArenaSubject: the subjects of the served arena list and their master data.
+//  ranking     OnPressArenaRanking -> arena/ranking/all -> PageArenaRanking; OnPressRankingFriend ->
+//              arena/ranking/friend; OnPressRankingHistory -> arena/ranking/record.
+//  exhibition  on the ranking page, a row's exhibition button (ArenaRankingItem.OnClickExhibition) ->
+//              ConnectTypeArenaExhibition (arena/getdeck) -> PageArenaConfirm as ArenaExhibition; OnPressArenaStart ->
+//              ConnectTypeArenaStartExhibition -> Main; the battle with auto battle, OnPressFullscreenTap -> the arena top.
 public class ArenaExtraJobTests
 {
+	static GlobalObject Go { get { return Client.Go; } }
+
+	static T[] Shown<T>() where T : Component
+	{
+		return Object.FindObjectsOfType(typeof(T)).Cast<T>().Where(c => c.gameObject.activeInHierarchy && c.transform.localScale == Vector3.one).ToArray();
+	}
+
+	[Fact]
+	public void TheRewardPageShowsTheFloorsOfTheArenaList()
+	{
+		Client.Boot();
+		ArenaJobTests.ArenaTop();
+		Client.Tap<HomeManagerArena>("OnPressArenaReward");
+		Client.Shows(TransitMode.ArenaReward);
+		Client.RunUntil(() => Client.Home.hma.pageArenaReward.isOn && !Client.Home.hma.pageArenaReward.isOnChanged, 300);
+
+		// the floor list the page scrolls through (its rows' place follows the scene's view height, which the blank scene lacks)
+		var page = Client.Home.hma.pageArenaReward;
+		var rewards = (ArenaRewardController)typeof(HomeManagerArena.PageArenaReward).GetField("arenaReward", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(page);
+		var floors = (ArenaRewardFloor)rewards.CurrentReward;
+		Assert.Equal(new[] { 1, 2, 3 }, floors.Rewards.Select(r => r.floor));
+		Assert.Equal(new[] { "Novice", "Fighter", "Champion" }, floors.Rewards.Select(r => r.title));
+		Assert.Equal(new[] { 0, 30, 60 }, floors.Points.Select(p => p.apt));
+	}
+
+	[Fact]
+	public void TheSubjectPageShowsTheSubjectsOfTheArenaList()
+	{
+		Client.Boot();
+		ArenaJobTests.ArenaTop();
+		Client.Tap<HomeManagerArena>("OnPressSubject");
+		Client.Shows(TransitMode.ArenaSubject);
+		Client.RunUntil(() => Client.Home.hma.pageArenaSubject.isOn && !Client.Home.hma.pageArenaSubject.isOnChanged, 300);
+
+		Assert.Equal("0/2", Client.Home.hma.ao.subjectClearLabel.text);
+		var texts = Object.FindObjectsOfType(typeof(UILabel)).Cast<UILabel>().Select(l => l.text).ToList();
+		Assert.Contains("Win one arena battle.", texts);
+		Assert.Contains("Win three arena battles.", texts);
+	}
+
 	[Fact]
 	public void TheRankingPageShowsTheFriendAndRecordRankings()
 	{
 		Client.Boot();
-		Client.RunUntil(() => Client.Go.transitMode == TransitMode.Home, 6000);
-		Assert.Equal(TransitMode.Home, Client.Go.transitMode);
+		ArenaJobTests.ArenaTop();
+		Client.Tap<HomeManagerArena>("OnPressArenaRanking");
+		Client.Shows(TransitMode.ArenaRanking);
+		Client.Tap<HomeManagerArena>("OnPressRankingFriend");
+		Client.Shows(TransitMode.ArenaRanking);
+		Client.Tap<HomeManagerArena>("OnPressRankingHistory");
+		Client.Shows(TransitMode.ArenaRanking);
 
-		PlayerTaps.Start("Home:OnClickButtonArena ArenaTop:HomeManagerArena.OnPressArenaRanking"
-			+ " ArenaRanking:HomeManagerArena.OnPressRankingFriend ArenaRanking:HomeManagerArena.OnPressRankingHistory");
-		Assert.True(Client.RunUntil(() => Client.Logged("arena/ranking/record -> res 0") && Client.Go.net.isDone, 3000));
-
-		Assert.True(Client.Logged("arena/ranking/all -> res 0"));
 		Assert.True(Client.Logged("arena/ranking/friend -> res 0"));
-		Client.RunUntil(() => false, 30);
-		Assert.Equal(TransitMode.ArenaRanking, Client.Go.transitMode);
+		Assert.True(Client.Logged("arena/ranking/record -> res 0"));
+		Assert.Contains(Go.arenaRankingFriend[Go.arenaId], r => r.name == "Mira");
+	}
 
-		PlayerTaps.Start("ArenaRanking:HomeManager.OnPressTab3");
-		Assert.True(Client.RunUntil(() => Client.Go.transitMode == TransitMode.Home, 3000));
+	// An exhibition counts nothing: no ticket is spent and the points and record stay.
+	[Fact]
+	public void AnExhibitionAgainstARankedPlayerIsFoughtAndCountsNothing()
+	{
+		Client.Boot();
+		ArenaJobTests.ArenaTop();
+		Client.Tap<HomeManagerArena>("OnPressArenaRanking");
+		Client.Shows(TransitMode.ArenaRanking);
+		int tickets = 0, points = 0, wins = 0, losses = 0;
+		Setup.Server(a => { tickets = a.bt; points = a.apt; wins = a.wnum; losses = a.lnum; });
+
+		ArenaRankingItem row = Shown<ArenaRankingItem>().First(i => i.arenaRank != null && i.arenaRank.uid != Go.playerInfo.userId);
+		Client.Tap(row.exhibitionButton.gameObject, "OnClickExhibition", row.gameObject);
+		Client.Shows(TransitMode.ArenaExhibition);
+		Assert.True(Client.Logged("arena/getdeck -> res 0"));
+		Assert.Equal(row.arenaRank.oid, Go.GetSelectedOpponent().ouid);
+
+		Client.Tap<HomeManagerArena>("OnPressArenaStart");
+		Assert.True(Client.RunUntil(() => QuestJobTests.Phase() == "Deploy", 3000), Go.transitMode + " " + QuestJobTests.Phase());
+		Assert.True(Client.Logged("arena/startexhibition -> res 0"));
+		Manager m = Manager.inctance;
+		Assert.True(m.isArena);
+		BattleKindJobTests.AutoBattle(m);
+		Client.RunUntil(() => false, 70);
+		m.SendMessage("OnPressStartButton", m.gameObject);
+		Assert.True(Client.RunUntil(() => QuestJobTests.Phase() == "ArenaResult", 6000), QuestJobTests.Phase());
+		Client.RunUntil(() => false, 100);
+		m.SendMessage("OnPressFullscreenTap");
+		Client.Shows(TransitMode.ArenaTop);
+
+		Setup.Server(a =>
+		{
+			Assert.Equal(tickets, a.bt);
+			Assert.Equal(points, a.apt);
+			Assert.Equal(wins + losses, a.wnum + a.lnum);
+		});
 	}
 }
