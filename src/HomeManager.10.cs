@@ -626,6 +626,7 @@ public partial class HomeManager : CYSAREX.Singleton<HomeManager> {
 			{
 			case AppNet.ReturnCode.Succeess:
 				go.ApplyArenaMatching(go.net.resArenaMatching);
+				go.SetArenaMatchingType(ArenaMatchingType.Normal);
 				hm.TransitTo(TransitMode.ArenaConfirm);
 			break;
 			case AppNet.ReturnCode.ArenaFailedSneak:

@@ -60,11 +60,11 @@ public class ArenaJobTests
 		Setup.Server(a => { a.bt = 0; a.jewel = System.Math.Max(a.jewel, 1); });
 		Setup.Sync();
 		ArenaTop();
-		int gem = Go.playerInfo.gem;
+		int gem = Go.playerInfo.gem, sent = Client.ServerLog.Count;
 
 		Client.Tap<HomeManagerArena>("OnPressArenaOk");
 		Client.Shows(TransitMode.ArenaTicketShop);
-		Assert.False(Client.Logged("arena/matching"));
+		lock (Client.ServerLog) Assert.DoesNotContain(Client.ServerLog.Skip(sent), l => l.Contains("arena/matching"));
 		Client.Tap("OnPressArenaTicketShopOk");
 		Client.Shows(TransitMode.GenericConfirmDialog);
 		Client.Tap("OnPressGenericConfirmDialogYes");
