@@ -657,7 +657,7 @@ public class TutorialController : MonoBehaviour
 
 		bool autoHide = false;
 		if (hm.tutorial.tutorialPanel != null) {
-			// Only PlayText waits for the navigator button (OnButtonTutorialNavigator) and hides
+			// Only PlayText waits for the navigator button (OnTutorialNavigator) and hides
 			// the panel afterwards. PlayTextNoButton returns at once.
 			if (ev.eventType == HomeTutorial.EventType.PlayText) {
 				waitEvent = true;
@@ -758,7 +758,7 @@ public class TutorialController : MonoBehaviour
 		}
 	}
 
-	void OnButtonTutorialNavigator()
+	void OnTutorialNavigator()
 	{
 		waitEvent = false;
 	}

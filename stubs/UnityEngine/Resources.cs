@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine's Resources: assets read from the resource folder GAME_RESOURCES_DIR (default "Resources" under
 // the data root); Load("a/b") takes the file a/b.* . Text and binary files load as TextAsset, a .json file loads as the
-// ScriptableObject type asked for (its serialized fields by name), an image as Texture2D, other files as a blank asset of the type asked for.
+// ScriptableObject type asked for (its serialized fields by name), a .asset file as the ScriptableObject its "m_Script" names
+// when no type is asked for (as Unity's asset file names its script), an image as Texture2D, other files as a blank asset of the type asked for.
 // A missing resource, and any prefab, gives null.
 using System;
 using System.Collections.Generic;
@@ -61,13 +62,13 @@ namespace UnityEngine
 				if (ReferenceEquals(kv.Value, assetToUnload)) loaded.Remove(kv.Key);
 		}
 
-		internal static Type FindType(string typeName)
+		internal static Type FindType(string typeName, Type baseType = null)
 		{
 			if (typeName.Length == 0) return null;
 			foreach (System.Reflection.Assembly a in AppDomain.CurrentDomain.GetAssemblies())
 			{
 				Type t = a.GetType(typeName);
-				if (t != null && typeof(Component).IsAssignableFrom(t)) return t;
+				if (t != null && (baseType ?? typeof(Component)).IsAssignableFrom(t)) return t;
 			}
 			return null;
 		}
@@ -90,6 +91,9 @@ namespace UnityEngine
 				return prefab.GetComponent(type);
 			}
 			if (type == typeof(Object) && (ext == ".png" || ext == ".jpg")) type = typeof(Texture2D);
+			if (type == typeof(Object) && ext == ".asset")
+				using (JsonDocument doc = JsonDocument.Parse(bytes))
+					type = FindType(doc.RootElement.GetProperty("m_Script").GetString(), typeof(ScriptableObject)) ?? type;
 			if (type == typeof(Object) || type == typeof(TextAsset)) asset = new TextAsset(bytes);
 			else if (type == typeof(AssetBundleManifest)) asset = new AssetBundleManifest(bytes);
 			else if (type == typeof(Texture2D) || type == typeof(Texture))

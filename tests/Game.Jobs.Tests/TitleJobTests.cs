@@ -204,6 +204,16 @@ public class TitleJobTests
 		Assert.Equal("Mira", Client.Go.playerInfo.name);
 	}
 
+	// The tutorial's navigator shows the text of that id; its button is tapped.
+	static void Navigate(string id)
+	{
+		HomeTutorialPanel panel = null;
+		var label = typeof(HomeTutorialPanel).GetField("textLabel", BindingFlags.Instance | BindingFlags.NonPublic);
+		Assert.True(Client.RunUntil(() => (panel = Client.Home.tutorial.tutorialPanel) != null && ((UILabel)label.GetValue(panel)).text == id, 1500),
+			"waiting for the navigator's " + id + " at " + TutorialController.instance.phaseMain + " on " + Client.Go.transitMode + ": " + LastRequests());
+		Client.Tap(panel.gameObject, "OnButtonMain");
+	}
+
 	[Fact]
 	public void TutorialStartsWithTheOpeningStoryAndItsFirstStepIsKept()
 	{
@@ -235,6 +245,9 @@ public class TitleJobTests
 			Assert.True(Client.Logged("tutorial/progress/1 -> res 0"));
 			Assert.Equal(1, me.tutorial);
 			Assert.True(TutorialController.instance.isTutorial);
+			// Home: the script's first checkpoint takes the step the server keeps, and its text asks for the first mission
+			Navigate("tutorial_main_1_1");
+			Assert.Equal(TutorialController.PhaseMain.InputUsernameComplete, TutorialController.instance.phaseMain);
 		}
 		finally
 		{
