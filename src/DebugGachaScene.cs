@@ -169,5 +169,8 @@ public class DebugGachaScene : MonoBehaviour {
 	}
 
 	void OnClickPlayButton(){
+		if ( update == null ) {
+			update = DeleteScene;
+		}
 	}
 }

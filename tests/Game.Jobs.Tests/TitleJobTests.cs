@@ -245,9 +245,12 @@ public class TitleJobTests
 			Assert.True(Client.Logged("tutorial/progress/1 -> res 0"));
 			Assert.Equal(1, me.tutorial);
 			Assert.True(TutorialController.instance.isTutorial);
-			// Home: the script's first checkpoint takes the step the server keeps, and its text asks for the first mission
+			// Home: the tutorial script's first checkpoint passes the step the name sent; its navigator asks for the first quest
 			Navigate("tutorial_main_1_1");
 			Assert.Equal(TutorialController.PhaseMain.InputUsernameComplete, TutorialController.instance.phaseMain);
+			// the quest button it points to opens the quest page
+			Client.Tap("OnClickButtonMission");
+			Client.Shows(TransitMode.Dungeon);
 		}
 		finally
 		{
