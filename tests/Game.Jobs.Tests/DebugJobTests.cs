@@ -20,9 +20,9 @@ public class DebugJobTests
 		Assert.Null(Setup.Account(uid));
 		Assert.Equal(0, Client.Go.playerInfo.userId);
 
-		// the first start again, as a new player, to Home with the shared stock of gems
-		PlayerTaps.Start(string.Format(Program.NewPlayerTaps, "Mira"));
-		Assert.True(Client.RunUntil(() => Object.FindObjectOfType(typeof(HomeManager)) != null && Client.Go.net.isDone, 3000));
+		// the first start again as a new player (the terms stay agreed on the device), to Home with the shared stock of gems
+		PlayerTaps.Start(string.Format(Program.NewPlayerTaps.Substring(Program.NewPlayerTaps.IndexOf("Title:")), "Mira"));
+		Assert.True(Client.RunUntil(() => Object.FindObjectOfType(typeof(HomeManager)) != null && Client.Go.net.isDone, 3000), "no Home after the new start");
 		Assert.NotEqual(uid, Client.Go.net.userId);
 		Setup.Server(a => a.jewel = 1000);
 		Setup.Sync();
