@@ -251,6 +251,23 @@ public class TitleJobTests
 			// the quest button it points to opens the quest page
 			Client.Tap("OnClickButtonMission");
 			Client.Shows(TransitMode.Dungeon);
+
+			// the quest page's world map stops there; the first battle's clear is arranged on the server, and the game comes
+			// back to the tutorial at the next step: the scout draw it asks for sends its step
+			me.tutorial = 2;
+			ToTitle();
+			Tap("OnButtonTitleStart");
+			Assert.True(RunClosingNotices(AtHome, 3000), "waiting for Home");
+			Navigate("tutorial_main_2_1");
+			Assert.Equal(TutorialController.PhaseMain.Mission1Complete, TutorialController.instance.phaseMain);
+			Client.Tap("OnPressTab2");
+			Client.Shows(TransitMode.Gacha);
+			Client.Tap("OnPressPointGacha");
+			Client.Tap("OnPressPointGachaOne");
+			Assert.True(Client.RunUntil(() => TutorialController.instance.phaseMain == TutorialController.PhaseMain.ScoutGachaComplete, 1500),
+				"waiting for the scout draw at " + Client.Go.transitMode + ": " + LastRequests());
+			Assert.True(Client.Logged("tutorial/progress/3 -> res 0"));
+			Assert.Equal(3, me.tutorial);
 		}
 		finally
 		{
