@@ -268,6 +268,11 @@ public class TitleJobTests
 				"waiting for the scout draw at " + Client.Go.transitMode + ": " + LastRequests());
 			Assert.True(Client.Logged("tutorial/progress/3 -> res 0"));
 			Assert.Equal(3, me.tutorial);
+			Navigate("tutorial_main_3_1");
+			Client.Tap("OnPressTab1");
+			Client.Shows(TransitMode.Unit);
+			Client.Tap("OnPressEditDeck");
+			Client.Shows(TransitMode.EditDeck);
 		}
 		finally
 		{
