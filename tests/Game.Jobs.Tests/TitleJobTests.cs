@@ -215,7 +215,7 @@ public class TitleJobTests
 	}
 
 	[Fact]
-	public void TutorialStartsWithTheOpeningStoryAndItsFirstStepIsKept()
+	public void TutorialRunsFromTheOpeningStoryAndEachStepItAsksForIsKept()
 	{
 		Client.Boot();
 		GameServer.Account me = State().ByUid(Client.Go.playerInfo.userId);
@@ -252,8 +252,9 @@ public class TitleJobTests
 			Client.Tap("OnClickButtonMission");
 			Client.Shows(TransitMode.Dungeon);
 
-			// the quest page's world map stops there; the first battle's clear is arranged on the server, and the game comes
-			// back to the tutorial at the next step: the scout draw it asks for sends its step
+			// the quest page goes no further (its world map takes its size from the blank map picture); the first battle's
+			// clear is arranged on the server, and the game comes back to the tutorial at its next step: the scout draw it
+			// asks for sends the step, and its navigator then asks for the deck, on the team page's deck editor
 			me.tutorial = 2;
 			ToTitle();
 			Tap("OnButtonTitleStart");
