@@ -204,8 +204,18 @@ public class TitleJobTests
 		Assert.Equal("Mira", Client.Go.playerInfo.name);
 	}
 
+	// The tutorial's navigator shows the text of that id; its button is tapped.
+	static void Navigate(string id)
+	{
+		HomeTutorialPanel panel = null;
+		var label = typeof(HomeTutorialPanel).GetField("textLabel", BindingFlags.Instance | BindingFlags.NonPublic);
+		Assert.True(Client.RunUntil(() => (panel = Client.Home.tutorial.tutorialPanel) != null && ((UILabel)label.GetValue(panel)).text == id, 1500),
+			"waiting for the navigator's " + id + " at " + TutorialController.instance.phaseMain + " on " + Client.Go.transitMode + ": " + LastRequests());
+		Client.Tap(panel.gameObject, "OnButtonMain");
+	}
+
 	[Fact]
-	public void TutorialStartsWithTheOpeningStoryAndItsFirstStepIsKept()
+	public void TutorialRunsFromTheOpeningStoryAndEachStepItAsksForIsKept()
 	{
 		Client.Boot();
 		GameServer.Account me = State().ByUid(Client.Go.playerInfo.userId);
@@ -235,6 +245,35 @@ public class TitleJobTests
 			Assert.True(Client.Logged("tutorial/progress/1 -> res 0"));
 			Assert.Equal(1, me.tutorial);
 			Assert.True(TutorialController.instance.isTutorial);
+			// Home: the tutorial script's first checkpoint passes the step the name sent; its navigator asks for the first quest
+			Navigate("tutorial_main_1_1");
+			Assert.Equal(TutorialController.PhaseMain.InputUsernameComplete, TutorialController.instance.phaseMain);
+			// the quest button it points to opens the quest page
+			Client.Tap("OnClickButtonMission");
+			Client.Shows(TransitMode.Dungeon);
+
+			// the quest page goes no further (its world map takes its size from the blank map picture); the first battle's
+			// clear is arranged on the server, and the game comes back to the tutorial at its next step: the scout draw it
+			// asks for sends the step, and its navigator then asks for the deck, on the team page's deck editor
+			me.tutorial = 2;
+			ToTitle();
+			Tap("OnButtonTitleStart");
+			Assert.True(RunClosingNotices(AtHome, 3000), "waiting for Home");
+			Navigate("tutorial_main_2_1");
+			Assert.Equal(TutorialController.PhaseMain.Mission1Complete, TutorialController.instance.phaseMain);
+			Client.Tap("OnPressTab2");
+			Client.Shows(TransitMode.Gacha);
+			Client.Tap("OnPressPointGacha");
+			Client.Tap("OnPressPointGachaOne");
+			Assert.True(Client.RunUntil(() => TutorialController.instance.phaseMain == TutorialController.PhaseMain.ScoutGachaComplete, 1500),
+				"waiting for the scout draw at " + Client.Go.transitMode + ": " + LastRequests());
+			Assert.True(Client.Logged("tutorial/progress/3 -> res 0"));
+			Assert.Equal(3, me.tutorial);
+			Navigate("tutorial_main_3_1");
+			Client.Tap("OnPressTab1");
+			Client.Shows(TransitMode.Unit);
+			Client.Tap("OnPressEditDeck");
+			Client.Shows(TransitMode.EditDeck);
 		}
 		finally
 		{
