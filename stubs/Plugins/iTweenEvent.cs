@@ -70,6 +70,51 @@ public class iTweenEvent : MonoBehaviour
 		}
 	}
 
+	// The settings the scenes give the tweens that the code plays by name and waits on (the scenes are not in the repo):
+	// tween name -> the message its end sends. EffectFade plays the "FadeIn"/"FadeOut" tweens on its fade target's
+	// children (SceneData.PrefabParts gives the blank fade target those parts); EffectSceneBase hears the end in FadeEnd.
+	// Such a tween waits for the code to play it, and its end goes to the nearest object above it that takes the message.
+	static readonly Dictionary<string, string> SceneTweenEnds = new Dictionary<string, string>
+	{
+		{ "FadeIn", "FadeEnd" },
+		{ "FadeOut", "FadeEnd" },
+	};
+
+	void Awake()
+	{
+		// A blank part of a scene object carries the tween its name gives.
+		if (tweenName.Length == 0)
+		{
+			tweenName = name;
+		}
+		string end;
+		if (SceneTweenEnds.TryGetValue(tweenName, out end) && !Values.ContainsKey("oncomplete"))
+		{
+			playAutomatically = false;
+			Values["oncomplete"] = end;
+			Values["oncompletetarget"] = Receiver(end);
+		}
+	}
+
+	// The nearest object above this one with a component that has a method of that name.
+	GameObject Receiver(string message)
+	{
+		for (Transform at = transform.parent; at != null; at = at.parent)
+		{
+			foreach (MonoBehaviour c in at.GetComponents<MonoBehaviour>())
+			{
+				for (System.Type t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+				{
+					if (t.GetMethod(message, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly) != null)
+					{
+						return at.gameObject;
+					}
+				}
+			}
+		}
+		return null;
+	}
+
 	void Start()
 	{
 		if (playAutomatically)

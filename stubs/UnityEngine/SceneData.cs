@@ -33,6 +33,8 @@ namespace UnityEngine
 		{
 			// CategoryButtonBase.SetButton: the button's message and its sprites, [1] the icon and [2] the text.
 			{ "HomeManager.categoryButtonPrefab", new[] { ":UIButtonMessage", "base:UISprite", "icon:UISprite", "font:UISprite" } },
+			// EffectFade.Play: the fade target's child tweens named "FadeIn" and "FadeOut" (each part is named after its tween).
+			{ "EffectFade.m_fadeTarget", new[] { "FadeIn:iTweenEvent", "FadeOut:iTweenEvent" } },
 		};
 
 		// Where the code reads a list by its length, the scene's list holds that many ("Owner.field" -> count).
@@ -44,6 +46,17 @@ namespace UnityEngine
 			{ "StoryEventCharacterPlayer.units", 0 },
 			// BootManager.PageLogo.Run: each logo page holds four seconds; the scene shows one.
 			{ "PageLogo.logoList", 1 },
+			// SceneTraining/SceneAwakening.SetIcon and SetCharactor: the base, five materials and the result.
+			{ "EffectCharacterManagerBase.m_setList", 7 },
+		};
+
+		// Where the code looks up a scene's entry by a name it holds, the scene's field holds entries of those names, in
+		// their plainest form ("Owner.field" -> its value in JSON, by serialized field names).
+		internal static readonly Dictionary<string, string> SceneValues = new Dictionary<string, string>
+		{
+			// PartialEffect.SetPlayData: the effect flows SceneTraining ("Normal") and SceneAwakening play by name; a
+			// flow of no effects, as the effects' art is missing.
+			{ "PartialEffect.m_effectFlowDataList", "[{\"m_flowName\": \"Normal\"}, {\"m_flowName\": \"Ultimate\"}, {\"m_flowName\": \"Degeneracy\"}]" },
 		};
 
 		// The fields of the stand-ins' own components that the game's code reads as the scene set them ("Type.field").
@@ -105,6 +118,7 @@ namespace UnityEngine
 		// found by reading its methods' IL once.
 		static HashSet<FieldInfo> codeSet;
 		static readonly HashSet<Type> codeMade = new HashSet<Type>();
+		static readonly Dictionary<(Type, FieldInfo), Type> codeCast = new Dictionary<(Type, FieldInfo), Type>();
 		static readonly Dictionary<short, OpCode> opCodes = new Dictionary<short, OpCode>();
 
 		// A field of one of the game's components that the code itself stores an instantiated component of its type in.
@@ -125,20 +139,37 @@ namespace UnityEngine
 			}
 		}
 
+		// The kind the owner's own code casts a field of an abstract kind to (a graph the unit detail's controller takes as
+		// its ParameterGraph), as the owner's scene holds that kind.
+		static Type CastKind(Type owner, FieldInfo f)
+		{
+			SetByCode(f);
+			lock (fieldCache)
+				for (Type t = owner; t != null; t = t.BaseType)
+					if (codeCast.TryGetValue((t, f), out Type kind) && !kind.IsAbstract && f.FieldType.IsAssignableFrom(kind)) return kind;
+			return null;
+		}
+
 		static void ReadStores(MethodBase m)
 		{
 			byte[] il;
 			try { il = m.GetMethodBody()?.GetILAsByteArray(); }
 			catch (Exception) { return; }
 			if (il == null) return;
+			FieldInfo loaded = null;
 			for (int i = 0; i < il.Length;)
 			{
 				short value = il[i] == 0xFE ? (short)(0xFE00 | il[i + 1]) : il[i];
 				if (!opCodes.TryGetValue(value, out OpCode op)) return;
 				i += op.Size;
+				FieldInfo was = loaded;
+				loaded = null;
 				try
 				{
 					if (op == OpCodes.Stfld) codeSet.Add(m.Module.ResolveField(BitConverter.ToInt32(il, i)));
+					else if (op == OpCodes.Ldfld) loaded = m.Module.ResolveField(BitConverter.ToInt32(il, i));
+					else if ((op == OpCodes.Isinst || op == OpCodes.Castclass) && was != null)
+						codeCast[(m.DeclaringType, was)] = m.Module.ResolveType(BitConverter.ToInt32(il, i));
 					else if ((op == OpCodes.Call || op == OpCodes.Callvirt) && m.Module.ResolveMethod(BitConverter.ToInt32(il, i)) is MethodInfo called
 						&& called.IsGenericMethod && called.Name == "Instantiate")
 						codeMade.Add(called.GetGenericArguments()[0]);
@@ -178,7 +209,18 @@ namespace UnityEngine
 
 		// ---- fill ----
 
+		// The object whose fields are being filled, for the data classes inline in it.
+		[ThreadStatic] static Object filling;
+
 		internal static void Fill(object target, GameObject owner, int level)
+		{
+			Object saved = filling;
+			if (target is Object o) filling = o;
+			try { FillFields(target, owner, level); }
+			finally { filling = saved; }
+		}
+
+		static void FillFields(object target, GameObject owner, int level)
 		{
 			foreach (FieldInfo f in SerializedFields(target.GetType()))
 			{
@@ -196,10 +238,12 @@ namespace UnityEngine
 					}
 					continue;
 				}
-				if (t.IsArray || t.IsGenericType) v = Elements(t, v, f.Name, key, owner, level, Named(target));
+				if (SceneValues.TryGetValue(key, out string json))
+					using (JsonDocument doc = JsonDocument.Parse(json)) v = ReadJson(t, doc.RootElement, v);
+				else if (t.IsArray || t.IsGenericType) v = Elements(t, v, f.Name, key, owner, level, Named(target));
 				// One of the game's components the code itself puts in the field is left to the code, as a scene leaves it.
 				else if (v == null && !(typeof(MonoBehaviour).IsAssignableFrom(t) && !StandIns.Contains(t.Assembly.GetName().Name) && SetByCode(f)))
-					v = Parts(Make(t, f.Name, owner, level), key);
+					v = Parts(Make(t.IsAbstract ? CastKind(target.GetType(), f) ?? t : t, f.Name, owner, level), key);
 				// A data class the code already made (a field initializer) is still filled from the scene, as Unity does.
 				else if (IsPlainClass(t) && level % DataOnly < ClassLimit) Fill(v, owner, level + 1);
 				if (v != null) f.SetValue(target, v);
@@ -237,19 +281,22 @@ namespace UnityEngine
 			return items;
 		}
 
+		// The objects the owner's fields name; for a data class inline in an object, also those the object's own fields name
+		// (a scene's flow lists name the effects their manager holds).
 		static List<Object> Named(object target)
 		{
 			var named = new List<Object>();
 			foreach (FieldInfo f in SerializedFields(target.GetType()))
 				if (f.GetValue(target) is Object o && !Object.IsNull(o)) named.Add(o);
+			if (!(target is Object) && filling != null && !Object.IsNull(filling)) named.AddRange(Named(filling));
 			return named;
 		}
 
-		// A prefab made for a field gets the parts the table lists for that field.
+		// A prefab or scene object made for a field gets the parts the table lists for that field.
 		static object Parts(object made, string key)
 		{
 			GameObject go = made as GameObject ?? (made as Component)?.gameObject;
-			if (go != null && go.transform.parentT == null) AddParts(go, key);
+			if (go != null && (go.transform.parentT == null || made is GameObject)) AddParts(go, key);
 			return made;
 		}
 

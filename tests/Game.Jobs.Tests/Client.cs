@@ -164,3 +164,17 @@ static class Setup
 		return no;
 	}
 }
+
+// The effect scenes (Gacha, Training, Awakening) play over Home once a draw or a mix is answered; the page waits for the
+// scene to hand back. The user's tap on the scene's skip button sends its message to the scene's manager, once the page
+// has started the effect (given it the callback that hands back).
+static class Effects
+{
+	public static void Skip<T>(string message) where T : EffectSceneBase<T>
+	{
+		FieldInfo callback = typeof(EffectSceneBase<T>).GetField("m_callback", BindingFlags.Instance | BindingFlags.NonPublic);
+		Assert.True(Client.RunUntil(() => CYSAREX.Singleton<T>.IsExist() && callback.GetValue(CYSAREX.Singleton<T>.Instance) != null, 1500),
+			typeof(T).Name + " did not start its effect");
+		Client.Tap<T>(message);
+	}
+}

@@ -26,8 +26,6 @@ public class ShopJobTests
 		Client.Shows(TransitMode.Shop);
 	}
 
-	// The draw goes on to the gacha scene, whose effect waits on a fade the blank scene never finishes, so the client
-	// would not come back to Home: ConnectTypeGacha(Point1) and its Finished.
 	[Fact]
 	public void ScoutGachaAddsAUnitForFriendPoints()
 	{
@@ -36,9 +34,13 @@ public class ShopJobTests
 		Setup.Sync();
 		int units = Player.members.Count, fp = Player.friendPoint;
 
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartGacha(AppNet.GachaMode.Point1)));
-		Assert.Equal(0, Client.Go.net.resGacha.res);
-		Client.Go.ApplyGacha(Client.Go.net.resGacha);
+		Client.Tap("OnPressTab2");
+		Client.Shows(TransitMode.Gacha);
+		Client.Tap("OnPressPointGacha");
+		Client.Tap("OnPressPointGachaOne");
+		Client.Shows(TransitMode.EventGacha);
+		Effects.Skip<GachaScene>("End");
+		Client.Shows(TransitMode.UnitDetail);
 
 		Assert.True(Client.Logged("gacha/normal -> res 0"));
 		Assert.Equal(units + 1, Player.members.Count);

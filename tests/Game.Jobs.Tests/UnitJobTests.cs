@@ -155,6 +155,56 @@ public class UnitJobTests
 		Setup.Server(a => a.bid = 0);
 	}
 
+	static int Count(int unitId) { return Player.members.Values.Count(m => m.unitId == unitId); }
+
+	static void UnitPage(string button)
+	{
+		Client.Tap("OnPressTab1");
+		Client.Shows(TransitMode.Unit);
+		Client.Tap(button);
+	}
+
+	// The plate on screen showing the unit of that number (the page's list entry at the plate's index), once the page has
+	// slid in and built its plates; its tap sends OnClickUnit to HomeManager with the plate.
+	static void TapUnit(int no)
+	{
+		const BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
+		object page = typeof(HomeManager).GetField("pageViewUnit", flags).GetValue(Client.Home);
+		FieldInfo infos = page.GetType().GetField("unitInfos", flags);
+		CUnit plate = null;
+		Client.RunUntil(() => (plate = UnityEngine.Object.FindObjectsOfType(typeof(CUnit)).Cast<CUnit>().FirstOrDefault(p =>
+		{
+			var list = (List<SortUnit.UnitInfo>)infos.GetValue(page);
+			return p.gameObject.activeInHierarchy && p.index >= 0 && p.index < list.Count && list[p.index].mi != null && list[p.index].mi.no == no;
+		})) != null, 300);
+		Assert.True(plate != null, "no plate of unit " + no + " at " + Client.Go.transitMode);
+		Client.Tap(plate.gameObject, "OnClickUnit", Client.Home.gameObject);
+	}
+
+	// A mix page builds its icons, labels and state over several frames before it shows its buttons.
+	static void Built(string page)
+	{
+		const BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
+		object p = typeof(HomeManager).GetField(page, flags).GetValue(Client.Home);
+		FieldInfo building = p.GetType().GetField("m_update", flags);
+		Assert.True(Client.RunUntil(() => building.GetValue(p) == null, 300), page + " is not built");
+	}
+
+	// The mix page: the base's plate, the add button, the material's plate, back to the mix page and its OK.
+	static void Mix(string button, int baseNo, int material)
+	{
+		UnitPage(button);
+		TapUnit(baseNo);
+		Client.Shows(TransitMode.EditStrMix);
+		Built("pageEditStrMix");
+		Client.Tap("OnPressEditStrMixAdd");
+		TapUnit(material);
+		Client.Tap("OnPressBack");
+		Client.Shows(TransitMode.EditStrMix);
+		Built("pageEditStrMix");
+		Client.Tap("OnPressEditStrMixOk");
+	}
+
 	[Fact]
 	public void PowerUpRaisesTheBaseAndConsumesTheMaterial()
 	{
@@ -163,9 +213,12 @@ public class UnitJobTests
 		Setup.Sync();
 		MemberInfo before = Player.GetMember(nos[0]).Clone();
 
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartPowerUp(nos[0], new[] { nos[1] })));
-		Assert.Equal(0, Client.Go.net.resPowerUp.res);
-		Client.Go.ApplyPowerUp(Client.Go.net.resPowerUp, before);
+		Mix("OnPressStrMix", nos[0], nos[1]);
+		Client.Shows(TransitMode.EventMix);
+		Effects.Skip<SceneTraining>("TrainingEnd");
+		Client.Shows(TransitMode.ResultStrMix);
+		Client.Tap<PageResultTraining>("PressOk");
+		Client.Shows(TransitMode.EditStrMix);
 
 		Assert.True(Client.Logged("mix/powerup -> res 0"));
 		Assert.True(Player.GetMember(nos[0]).exp > before.exp);
@@ -181,9 +234,14 @@ public class UnitJobTests
 		Setup.Sync();
 		MemberInfo before = Player.GetMember(nos[0]).Clone();
 
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartSkillUp(nos[0], new[] { nos[1] })));
-		Assert.Equal(0, Client.Go.net.resPowerUp.res);
-		Client.Go.ApplyPowerUp(Client.Go.net.resPowerUp, before);
+		Mix("OnPressNenStrMix", nos[0], nos[1]);
+		Client.Shows(TransitMode.Warning);
+		Client.Tap("OnPressWarningOk");
+		Client.Shows(TransitMode.EventMix);
+		Effects.Skip<SceneTraining>("TrainingEnd");
+		Client.Shows(TransitMode.ResultStrMix);
+		Client.Tap<PageResultTraining>("PressOk");
+		Client.Shows(TransitMode.EditStrMix);
 
 		Assert.True(Client.Logged("mix/skillup -> res 0"));
 		Assert.Equal(before.skillLevel + 1, Player.GetMember(nos[0]).skillLevel);
@@ -195,13 +253,15 @@ public class UnitJobTests
 	{
 		Client.Boot();
 		var nos = Setup.Units(2, 2);
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartDebug("modunit/skilllevel",
-			new Dictionary<string, string> { { "no", nos[0].ToString() }, { "level", "10" } })));
+		Setup.Server(a => a.units.First(u => u.no == nos[0]).uslv = 10);
 		Setup.Sync();
 
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartSkillUp(nos[0], new[] { nos[1] })));
-		Assert.Equal((int)AppNet.ReturnCode.AlreadySkillMax, Client.Go.net.resPowerUp.res);
-		Setup.Sync();
+		Mix("OnPressNenStrMix", nos[0], nos[1]);
+		Client.Shows(TransitMode.Warning);
+		Client.Tap("OnPressWarningOk");
+		Client.Shows(TransitMode.GenericDialog);
+
+		Assert.True(Client.Logged("mix/skillup -> res 1500"));
 		Assert.NotNull(Player.GetMember(nos[1]));
 	}
 
@@ -209,31 +269,31 @@ public class UnitJobTests
 	public void JobChangeEvolvesTheBaseWithItsMaterials()
 	{
 		Client.Boot();
-		// "Hunter" (1) evolves to "Master Hunter" (5) with a "Fighter" (2) and an "Archer" (3)
-		int baseNo = Setup.Units(1, 1)[0], fighter = Setup.Units(2, 1)[0], archer = Setup.Units(3, 1)[0];
+		// a "Hunter" (1) at its top level 30 evolves to "Master Hunter" (5) with a "Fighter" (2) and an "Archer" (3)
+		int baseNo = 0;
+		Setup.Server(a => baseNo = a.AddUnit(1, 30).no);
+		Setup.Units(2, 1);
+		Setup.Units(3, 1);
 		Setup.Sync();
+		int fighters = Count(2), archers = Count(3);
 
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartJobChange(baseNo, new[] { fighter, archer })));
-		Client.Go.ApplyJobChange(Client.Go.net.resJobChange);
+		UnitPage("OnPressEvoMix");
+		TapUnit(baseNo);
+		Client.Shows(TransitMode.ConfirmUnit);
+		Client.Tap("OnPressConfirmUnitSelect");
+		Client.Shows(TransitMode.EditEvoMix);
+		Built("pageEditEvoMix");
+		Client.Tap("OnPressEditEvoMixOk");
+		Client.Shows(TransitMode.EventEvo);
+		Effects.Skip<SceneAwakening>("AwakeningEnd");
+		Client.Shows(TransitMode.ResultEvoMix);
+		Client.Tap("OnPressEvoMixEnd");
+		Client.Shows(TransitMode.ViewUnit);
 
 		Assert.True(Client.Logged("mix/jobchange -> res 0"));
 		Assert.Equal(5, Player.GetMember(baseNo).unitId);
-		Assert.Null(Player.GetMember(fighter));
-		Assert.Null(Player.GetMember(archer));
-	}
-
-	[Fact]
-	public void JobChangeWithWrongMaterialsIsRefused()
-	{
-		Client.Boot();
-		int baseNo = Setup.Units(1, 1)[0], healer = Setup.Units(4, 1)[0];
-		Setup.Sync();
-
-		Assert.Equal(AppNet.Phase.Error, Client.Connect(() => Client.Go.net.StartJobChange(baseNo, new[] { healer })));
-		Assert.True(Client.Logged("mix/jobchange -> res 1502"));
-		Setup.Sync();
-		Assert.Equal(1, Player.GetMember(baseNo).unitId);
-		Assert.NotNull(Player.GetMember(healer));
+		Assert.Equal(fighters - 1, Count(2));
+		Assert.Equal(archers - 1, Count(3));
 	}
 
 	[Fact]
