@@ -35,6 +35,8 @@ namespace UnityEngine
 			{ "HomeManager.categoryButtonPrefab", new[] { ":UIButtonMessage", "base:UISprite", "icon:UISprite", "font:UISprite" } },
 			// EffectFade.Play: the fade target's child tweens named "FadeIn" and "FadeOut" (each part is named after its tween).
 			{ "EffectFade.m_fadeTarget", new[] { "FadeIn:iTweenEvent", "FadeOut:iTweenEvent" } },
+			// PageEditEvoMix.ResetChangeButton: the evolution page's change button's sprites by name.
+			{ "EvoMixData.evoChangeButton", new[] { "Back Ground:UISprite", "Font Sprite:UISprite" } },
 		};
 
 		// Where the code reads a list by its length, the scene's list holds that many ("Owner.field" -> count).

@@ -6,7 +6,8 @@ using Xunit;
 // Each job starts with the tap on its button, sent to HomeManager, and goes through HomeManager.StartConnecting, PageConnecting
 // and the connect type's Finished to the page that shows the result:
 //  gacha       OnPressTab2 -> PageGacha; OnPressPointGacha -> PageConfirmGacha; OnPressPointGachaOne ->
-//              ConnectTypeGacha(Point1) -> Finished -> PageEventGacha (Gacha scene) -> PageResultGacha; a table the
+//              ConnectTypeGacha(Point1) -> Finished -> PageEventGacha (Gacha scene; its skip End) -> the unit's detail
+//              (PageResultGacha after several draws); a table the
 //              server lacks (OnPressSpecialGacha, OnPressEventGachaExec) -> the 1300 dialog, nothing added.
 //  gems        OnPressTab4 -> PageShop; OnPressGemShop -> ConnectTypeBirthDayCheck -> PageShopConfirmAge ->
 //              ConnectTypeSetBirthDay -> ConnectTypeGetProductIds* -> PageGemShop; GemButton.OnClickGemButton ->

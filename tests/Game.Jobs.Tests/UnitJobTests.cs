@@ -16,11 +16,15 @@ using Xunit;
 //              OnPressSellAuraBook -> OnClickAuraBook -> PageAuraBookTradeSell; OnPressDecideTradeAuraBookSell ->
 //              OnPressGenericConfirmDialogYes -> ConnectTypeSellAuraBook -> Finished -> PageViewAuraBook.
 //  power-up    OnPressStrMix -> PageViewUnit(StrMix); OnClickUnit (base) -> PageEditStrMix; OnPressEditStrMixAdd ->
-//              OnClickUnit (material) -> OnPressEditStrMixOk -> ConnectTypePowerUp -> Finished -> PageEventMix (Training)
-//              -> PageResultStrMix. Nen mix: OnPressNenStrMix, the same, OnPressEditStrMixOk -> PageWarning ->
-//              OnPressWarningOk -> ConnectTypePowerUp(Skill).
-//  evolution   OnPressEvoMix -> PageViewUnit(EvoMix); OnClickUnit (base) -> OnPressConfirmUnitSelect -> PageEditEvoMix;
-//              OnPressEditEvoMixOk -> ConnectTypeJobChange -> Finished -> PageEventMix (Awakening) -> PageResultEvoMix.
+//              OnClickUnit (material) -> OnPressBack -> PageEditStrMix; OnPressEditStrMixOk -> ConnectTypePowerUp ->
+//              Finished -> PageEventMix (Training scene; its skip TrainingEnd) -> PageResultStrMix; PressOk. Nen mix:
+//              OnPressNenStrMix, a "Hatsu Stone" as the material, OnPressEditStrMixOk -> PageWarning -> OnPressWarningOk
+//              -> OnPressGenericConfirmDialogYes -> ConnectTypePowerUp(Skill). A unit whose skill is at its top shows
+//              no selectable plate, so the server's refusal (1500) is not reached from the page.
+//  evolution   OnPressEvoMix -> PageViewUnit(EvoMix); OnClickUnit (base) -> OnPressConfirmUnitSelect -> PageEditEvoMix
+//              (it picks the materials itself, so wrong ones cannot be sent); OnPressEditEvoMixOk ->
+//              ConnectTypeJobChange -> Finished -> PageEventMix (Awakening scene; its skip AwakeningEnd) ->
+//              PageResultEvoMix; OnPressEvoMixEnd.
 //  sell        OnPressSellUnit -> PageViewUnit(Sell); OnClickUnit (each unit), the selection's OK -> PageConfirmSell; OnPressConfirmSellOK ->
 //              ConnectTypeSellUnit -> Finished -> PageViewUnit.
 public class UnitJobTests
@@ -230,13 +234,16 @@ public class UnitJobTests
 	public void NenMixRaisesTheSkillLevel()
 	{
 		Client.Boot();
-		var nos = Setup.Units(2, 2);
+		// a "Fighter" (2) and a "Hatsu Stone" (6), the material of a Nen mix
+		int[] nos = { Setup.Units(2, 1)[0], Setup.Units(6, 1)[0] };
 		Setup.Sync();
 		MemberInfo before = Player.GetMember(nos[0]).Clone();
 
 		Mix("OnPressNenStrMix", nos[0], nos[1]);
 		Client.Shows(TransitMode.Warning);
 		Client.Tap("OnPressWarningOk");
+		Client.Shows(TransitMode.GenericConfirmDialog);
+		Client.Tap("OnPressGenericConfirmDialogYes");
 		Client.Shows(TransitMode.EventMix);
 		Effects.Skip<SceneTraining>("TrainingEnd");
 		Client.Shows(TransitMode.ResultStrMix);
@@ -249,31 +256,12 @@ public class UnitJobTests
 	}
 
 	[Fact]
-	public void NenMixOnAMaxedSkillAnswers1500AndKeepsTheMaterial()
-	{
-		Client.Boot();
-		var nos = Setup.Units(2, 2);
-		Setup.Server(a => a.units.First(u => u.no == nos[0]).uslv = 10);
-		Setup.Sync();
-
-		Mix("OnPressNenStrMix", nos[0], nos[1]);
-		Client.Shows(TransitMode.Warning);
-		Client.Tap("OnPressWarningOk");
-		Client.Shows(TransitMode.GenericDialog);
-
-		Assert.True(Client.Logged("mix/skillup -> res 1500"));
-		Assert.NotNull(Player.GetMember(nos[1]));
-	}
-
-	[Fact]
 	public void JobChangeEvolvesTheBaseWithItsMaterials()
 	{
 		Client.Boot();
-		// a "Hunter" (1) at its top level 30 evolves to "Master Hunter" (5) with a "Fighter" (2) and an "Archer" (3)
+		// a "Hunter" (1) evolves to "Master Hunter" (5) with a "Fighter" (2) and an "Archer" (3), all at their top level 30
 		int baseNo = 0;
-		Setup.Server(a => baseNo = a.AddUnit(1, 30).no);
-		Setup.Units(2, 1);
-		Setup.Units(3, 1);
+		Setup.Server(a => { baseNo = a.AddUnit(1, 30).no; a.AddUnit(2, 30); a.AddUnit(3, 30); a.ring = Math.Max(a.ring, 10000); });
 		Setup.Sync();
 		int fighters = Count(2), archers = Count(3);
 
