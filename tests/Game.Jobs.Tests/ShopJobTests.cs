@@ -46,6 +46,8 @@ public class ShopJobTests
 		Assert.True(Client.Logged("gacha/normal -> res 0"));
 		Assert.Equal(units + 1, Player.members.Count);
 		Assert.Equal(fp - 200, Player.friendPoint);
+		Client.Tap("OnPressBack");
+		Client.Shows(TransitMode.Gacha);
 	}
 
 	[Fact]
