@@ -48,6 +48,8 @@ public class ShopJobTests
 		Assert.Equal(fp - 200, Player.friendPoint);
 		Client.Tap("OnPressBack");
 		Client.Shows(TransitMode.Gacha);
+		Client.Tap("OnPressTab3");
+		Client.Shows(TransitMode.Home);
 	}
 
 	[Fact]
