@@ -34,6 +34,10 @@ namespace UnityEngine
 		{
 			// CategoryButtonBase.SetButton: the button's message and its sprites, [1] the icon and [2] the text.
 			{ "HomeManager.categoryButtonPrefab", new[] { ":UIButtonMessage", "base:UISprite", "icon:UISprite", "font:UISprite" } },
+			// EffectFade.Play: the fade target's child tweens named "FadeIn" and "FadeOut" (each part is named after its tween).
+			{ "EffectFade.m_fadeTarget", new[] { "FadeIn:iTweenEvent", "FadeOut:iTweenEvent" } },
+			// PageEditEvoMix.ResetChangeButton: the evolution page's change button's sprites by name.
+			{ "EvoMixData.evoChangeButton", new[] { "Back Ground:UISprite", "Font Sprite:UISprite" } },
 		};
 
 		// Where the code reads a list by its length, the scene's list holds that many ("Owner.field" -> count).
@@ -47,13 +51,17 @@ namespace UnityEngine
 			{ "PageLogo.logoList", 1 },
 			// EditDeckWindow.UpdateAll: one card for each of the deck's five members.
 			{ "EditDeckWindow.units", 5 },
+			// SceneTraining/SceneAwakening.SetIcon and SetCharactor: the base, five materials and the result.
+			{ "EffectCharacterManagerBase.m_setList", 7 },
 		};
 
-		// The fields of the stand-ins' own components that the game's code reads as the scene set them ("Type.field").
-		internal static readonly HashSet<string> StandInSceneFields = new HashSet<string>
+		// Where the code looks up a scene's entry by a name it holds, the scene's field holds entries of those names, in
+		// their plainest form ("Owner.field" -> its value in JSON, by serialized field names).
+		internal static readonly Dictionary<string, string> SceneValues = new Dictionary<string, string>
 		{
-			// MailWindow.Reset and the other text windows show or hide their panel's scroll bar.
-			"UIDraggablePanel.verticalScrollBar",
+			// PartialEffect.SetPlayData: the effect flows SceneTraining ("Normal") and SceneAwakening play by name; a
+			// flow of no effects, as the effects' art is missing.
+			{ "PartialEffect.m_effectFlowDataList", "[{\"m_flowName\": \"Normal\"}, {\"m_flowName\": \"Ultimate\"}, {\"m_flowName\": \"Degeneracy\"}]" },
 		};
 
 		// The settings of a stand-in's component that the game's code reads as the scene set them ("Owner.field" -> field, value).
@@ -61,6 +69,13 @@ namespace UnityEngine
 		{
 			// HomeManager.GetSearchId: the friend search takes an id of the input's full length, the nine digits of PlayerInfo.ToUserId.
 			{ "DataPageFriendSearchId.searchIdInput", ("maxChars", 9) },
+		};
+
+		// The fields of the stand-ins' own components that the game's code reads as the scene set them ("Type.field").
+		internal static readonly HashSet<string> StandInSceneFields = new HashSet<string>
+		{
+			// MailWindow.Reset and the other text windows show or hide their panel's scroll bar.
+			"UIDraggablePanel.verticalScrollBar",
 		};
 
 		// Gives a blank prefab the parts the table lists for it.
@@ -115,43 +130,36 @@ namespace UnityEngine
 		// found by reading its methods' IL once.
 		static HashSet<FieldInfo> codeSet;
 		static readonly HashSet<Type> codeMade = new HashSet<Type>();
+		static readonly Dictionary<(Type, FieldInfo), Type> codeCast = new Dictionary<(Type, FieldInfo), Type>();
 		static readonly Dictionary<short, OpCode> opCodes = new Dictionary<short, OpCode>();
-
-		// The kinds the code casts a field's value to, with the type whose method casts it.
-		static readonly Dictionary<FieldInfo, List<(Type owner, Type kind)>> codeCasts = new Dictionary<FieldInfo, List<(Type, Type)>>();
-
-		static void ReadCode(Assembly game)
-		{
-			if (codeSet != null) return;
-			codeSet = new HashSet<FieldInfo>();
-			foreach (FieldInfo o in typeof(OpCodes).GetFields(BindingFlags.Public | BindingFlags.Static))
-				if (o.GetValue(null) is OpCode op) opCodes[op.Value] = op;
-			foreach (Type t in game.GetTypes())
-				foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					ReadStores(m);
-		}
 
 		// A field of one of the game's components that the code itself stores an instantiated component of its type in.
 		static bool SetByCode(FieldInfo f)
 		{
 			lock (fieldCache)
 			{
-				ReadCode(f.DeclaringType.Assembly);
+				if (codeSet == null)
+				{
+					codeSet = new HashSet<FieldInfo>();
+					foreach (FieldInfo o in typeof(OpCodes).GetFields(BindingFlags.Public | BindingFlags.Static))
+						if (o.GetValue(null) is OpCode op) opCodes[op.Value] = op;
+					foreach (Type t in f.DeclaringType.Assembly.GetTypes())
+						foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+							ReadStores(m);
+				}
 				return codeMade.Contains(f.FieldType) && codeSet.Contains(f);
 			}
 		}
 
-		// Of an abstract field's several kinds, the one the owner's own code casts its value to.
-		static Type CastKind(FieldInfo f, Type owner)
+		// The kind the owner's own code casts a field of an abstract kind to (a graph the unit detail's controller takes as
+		// its ParameterGraph), as the owner's scene holds that kind.
+		static Type CastKind(Type owner, FieldInfo f)
 		{
+			SetByCode(f);
 			lock (fieldCache)
-			{
-				ReadCode(f.DeclaringType.Assembly);
-				if (codeCasts.TryGetValue(f, out var casts))
-					foreach (var cast in casts)
-						if (cast.owner.IsAssignableFrom(owner) && f.FieldType.IsAssignableFrom(cast.kind)) return cast.kind;
-				return f.FieldType;
-			}
+				for (Type t = owner; t != null; t = t.BaseType)
+					if (codeCast.TryGetValue((t, f), out Type kind) && !kind.IsAbstract && f.FieldType.IsAssignableFrom(kind)) return kind;
+			return null;
 		}
 
 		static void ReadStores(MethodBase m)
@@ -171,12 +179,9 @@ namespace UnityEngine
 				try
 				{
 					if (op == OpCodes.Stfld) codeSet.Add(m.Module.ResolveField(BitConverter.ToInt32(il, i)));
-					else if ((op == OpCodes.Isinst || op == OpCodes.Castclass) && was != null)
-					{
-						if (!codeCasts.TryGetValue(was, out var casts)) codeCasts[was] = casts = new List<(Type, Type)>();
-						casts.Add((m.DeclaringType, m.Module.ResolveType(BitConverter.ToInt32(il, i))));
-					}
 					else if (op == OpCodes.Ldfld) loaded = m.Module.ResolveField(BitConverter.ToInt32(il, i));
+					else if ((op == OpCodes.Isinst || op == OpCodes.Castclass) && was != null)
+						codeCast[(m.DeclaringType, was)] = m.Module.ResolveType(BitConverter.ToInt32(il, i));
 					else if ((op == OpCodes.Call || op == OpCodes.Callvirt) && m.Module.ResolveMethod(BitConverter.ToInt32(il, i)) is MethodInfo called
 						&& called.IsGenericMethod && called.Name == "Instantiate")
 						codeMade.Add(called.GetGenericArguments()[0]);
@@ -216,7 +221,18 @@ namespace UnityEngine
 
 		// ---- fill ----
 
+		// The object whose fields are being filled, for the data classes inline in it.
+		[ThreadStatic] static Object filling;
+
 		internal static void Fill(object target, GameObject owner, int level)
+		{
+			Object saved = filling;
+			if (target is Object o) filling = o;
+			try { FillFields(target, owner, level); }
+			finally { filling = saved; }
+		}
+
+		static void FillFields(object target, GameObject owner, int level)
 		{
 			foreach (FieldInfo f in SerializedFields(target.GetType()))
 			{
@@ -234,10 +250,12 @@ namespace UnityEngine
 					}
 					continue;
 				}
-				if (t.IsArray || t.IsGenericType) v = Elements(t, v, f.Name, key, owner, level, Named(target));
+				if (SceneValues.TryGetValue(key, out string json))
+					using (JsonDocument doc = JsonDocument.Parse(json)) v = ReadJson(t, doc.RootElement, v);
+				else if (t.IsArray || t.IsGenericType) v = Elements(t, v, f.Name, key, owner, level, Named(target));
 				// One of the game's components the code itself puts in the field is left to the code, as a scene leaves it.
 				else if (v == null && !(typeof(MonoBehaviour).IsAssignableFrom(t) && !StandIns.Contains(t.Assembly.GetName().Name) && SetByCode(f)))
-					v = Parts(Make(t.IsAbstract ? CastKind(f, target.GetType()) : t, f.Name, owner, level), key);
+					v = Parts(Make(t.IsAbstract ? CastKind(target.GetType(), f) ?? t : t, f.Name, owner, level), key);
 				// A data class the code already made (a field initializer) is still filled from the scene, as Unity does.
 				else if (IsPlainClass(t) && level % DataOnly < ClassLimit) Fill(v, owner, level + 1);
 				if (v != null) f.SetValue(target, v);
@@ -275,19 +293,22 @@ namespace UnityEngine
 			return items;
 		}
 
+		// The objects the owner's fields name; for a data class inline in an object, also those the object's own fields name
+		// (a scene's flow lists name the effects their manager holds).
 		static List<Object> Named(object target)
 		{
 			var named = new List<Object>();
 			foreach (FieldInfo f in SerializedFields(target.GetType()))
 				if (f.GetValue(target) is Object o && !Object.IsNull(o)) named.Add(o);
+			if (!(target is Object) && filling != null && !Object.IsNull(filling)) named.AddRange(Named(filling));
 			return named;
 		}
 
-		// A prefab made for a field gets the parts the table lists for that field.
+		// A prefab or scene object made for a field gets the parts the table lists for that field.
 		static object Parts(object made, string key)
 		{
 			GameObject go = made as GameObject ?? (made as Component)?.gameObject;
-			if (go != null && go.transform.parentT == null) AddParts(go, key);
+			if (go != null && (go.transform.parentT == null || made is GameObject)) AddParts(go, key);
 			if (made != null && Settings.TryGetValue(key, out var set)) made.GetType().GetField(set.field).SetValue(made, set.value);
 			return made;
 		}

@@ -6,7 +6,8 @@ using Xunit;
 // Each job starts with the tap on its button, sent to HomeManager, and goes through HomeManager.StartConnecting, PageConnecting
 // and the connect type's Finished to the page that shows the result:
 //  gacha       OnPressTab2 -> PageGacha; OnPressPointGacha -> PageConfirmGacha; OnPressPointGachaOne ->
-//              ConnectTypeGacha(Point1) -> Finished -> PageEventGacha (Gacha scene) -> PageResultGacha; a table the
+//              ConnectTypeGacha(Point1) -> Finished -> PageEventGacha (Gacha scene; its skip End) -> the unit's detail
+//              (PageResultGacha after several draws); a table the
 //              server lacks (OnPressSpecialGacha, OnPressEventGachaExec) -> the 1300 dialog, nothing added.
 //  gems        OnPressTab4 -> PageShop; OnPressGemShop -> ConnectTypeBirthDayCheck -> PageShopConfirmAge; the birthday
 //              typed, OnPressInputOk -> OnPressGenericConfirmDialogYes -> ConnectTypeSetBirthDay ->
@@ -28,8 +29,6 @@ public class ShopJobTests
 		Client.Shows(TransitMode.Shop);
 	}
 
-	// The draw goes on to the gacha scene, whose effect waits on a fade the blank scene never finishes, so the client
-	// would not come back to Home: ConnectTypeGacha(Point1) and its Finished.
 	[Fact]
 	public void ScoutGachaAddsAUnitForFriendPoints()
 	{
@@ -38,13 +37,21 @@ public class ShopJobTests
 		Setup.Sync();
 		int units = Player.members.Count, fp = Player.friendPoint;
 
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartGacha(AppNet.GachaMode.Point1)));
-		Assert.Equal(0, Client.Go.net.resGacha.res);
-		Client.Go.ApplyGacha(Client.Go.net.resGacha);
+		Client.Tap("OnPressTab2");
+		Client.Shows(TransitMode.Gacha);
+		Client.Tap("OnPressPointGacha");
+		Client.Tap("OnPressPointGachaOne");
+		Client.Shows(TransitMode.EventGacha);
+		Effects.Skip<GachaScene>("End");
+		Client.Shows(TransitMode.UnitDetail);
 
 		Assert.True(Client.Logged("gacha/normal -> res 0"));
 		Assert.Equal(units + 1, Player.members.Count);
 		Assert.Equal(fp - 200, Player.friendPoint);
+		Client.Tap("OnPressBack");
+		Client.Shows(TransitMode.Gacha);
+		Client.Tap("OnPressTab3");
+		Client.Shows(TransitMode.Home);
 	}
 
 	[Fact]

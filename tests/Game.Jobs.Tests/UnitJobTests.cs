@@ -22,11 +22,15 @@ using Xunit;
 //              PageViewAuraBook. The lists hold only the books owned, and the sell panel offers no sale of the equipped
 //              book's last copy.
 //  power-up    OnPressStrMix -> PageViewUnit(StrMix); OnClickUnit (base) -> PageEditStrMix; OnPressEditStrMixAdd ->
-//              OnClickUnit (material) -> OnPressEditStrMixOk -> ConnectTypePowerUp -> Finished -> PageEventMix (Training)
-//              -> PageResultStrMix. Nen mix: OnPressNenStrMix, the same, OnPressEditStrMixOk -> PageWarning ->
-//              OnPressWarningOk -> ConnectTypePowerUp(Skill).
-//  evolution   OnPressEvoMix -> PageViewUnit(EvoMix); OnClickUnit (base) -> OnPressConfirmUnitSelect -> PageEditEvoMix;
-//              OnPressEditEvoMixOk -> ConnectTypeJobChange -> Finished -> PageEventMix (Awakening) -> PageResultEvoMix.
+//              OnClickUnit (material) -> OnPressBack -> PageEditStrMix; OnPressEditStrMixOk -> ConnectTypePowerUp ->
+//              Finished -> PageEventMix (Training scene; its skip TrainingEnd) -> PageResultStrMix; PressOk. Nen mix:
+//              OnPressNenStrMix, a "Hatsu Stone" as the material, OnPressEditStrMixOk -> PageWarning -> OnPressWarningOk
+//              -> OnPressGenericConfirmDialogYes -> ConnectTypePowerUp(Skill). A unit whose skill is at its top shows
+//              no selectable plate, so the server's refusal (1500) is not reached from the page.
+//  evolution   OnPressEvoMix -> PageViewUnit(EvoMix); OnClickUnit (base) -> OnPressConfirmUnitSelect -> PageEditEvoMix
+//              (it picks the materials itself, so wrong ones cannot be sent); OnPressEditEvoMixOk ->
+//              ConnectTypeJobChange -> Finished -> PageEventMix (Awakening scene; its skip AwakeningEnd) ->
+//              PageResultEvoMix; OnPressEvoMixEnd.
 //  sell        OnPressSellUnit -> PageViewUnit(Sell); OnClickUnit (each unit; the deck's units can't be picked), the
 //              selection's OK (OnPressMultiSelectOk) -> PageWarning; OnPressWarningOk -> PageConfirmSell;
 //              OnPressConfirmSellOK -> ConnectTypeSellUnit -> Finished -> PageViewUnit.
@@ -51,7 +55,7 @@ public class UnitJobTests
 		Assert.True(Client.RunUntil(() =>
 		{
 			var shown = (List<SortUnit.UnitInfo>)infos.GetValue(page);
-			found = UnityEngine.Object.FindObjectsOfType(typeof(EditDeckIcon)).Cast<CUnit>().FirstOrDefault(p => p.gameObject.activeInHierarchy
+			found = UnityEngine.Object.FindObjectsOfType(typeof(CUnit)).Cast<CUnit>().FirstOrDefault(p => p.gameObject.activeInHierarchy
 				&& p.index >= 0 && p.index < shown.Count && shown[p.index].mi != null && match(shown[p.index].mi, p));
 			return found != null;
 		}, 300), "no such unit plate");
@@ -214,6 +218,38 @@ public class UnitJobTests
 		Assert.NotNull(Player.GetMember(leader));
 	}
 
+	static int Count(int unitId) { return Player.members.Values.Count(m => m.unitId == unitId); }
+
+	// The plate of the unit of that number; its tap sends OnClickUnit to HomeManager with the plate.
+	static void TapUnit(int no)
+	{
+		TapPlate(Plate((m, p) => m.no == no), "OnClickUnit");
+	}
+
+	// A mix page builds its icons, labels and state over several frames before it shows its buttons.
+	static void Built(string page)
+	{
+		const BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
+		object p = typeof(HomeManager).GetField(page, flags).GetValue(Client.Home);
+		FieldInfo building = p.GetType().GetField("m_update", flags);
+		Assert.True(Client.RunUntil(() => building.GetValue(p) == null, 300), page + " is not built");
+	}
+
+	// The mix page: the base's plate, the add button, the material's plate, back to the mix page and its OK.
+	static void Mix(string button, int baseNo, int material)
+	{
+		UnitPage(button);
+		TapUnit(baseNo);
+		Client.Shows(TransitMode.EditStrMix);
+		Built("pageEditStrMix");
+		Client.Tap("OnPressEditStrMixAdd");
+		TapUnit(material);
+		Client.Tap("OnPressBack");
+		Client.Shows(TransitMode.EditStrMix);
+		Built("pageEditStrMix");
+		Client.Tap("OnPressEditStrMixOk");
+	}
+
 	[Fact]
 	public void PowerUpRaisesTheBaseAndConsumesTheMaterial()
 	{
@@ -222,9 +258,12 @@ public class UnitJobTests
 		Setup.Sync();
 		MemberInfo before = Player.GetMember(nos[0]).Clone();
 
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartPowerUp(nos[0], new[] { nos[1] })));
-		Assert.Equal(0, Client.Go.net.resPowerUp.res);
-		Client.Go.ApplyPowerUp(Client.Go.net.resPowerUp, before);
+		Mix("OnPressStrMix", nos[0], nos[1]);
+		Client.Shows(TransitMode.EventMix);
+		Effects.Skip<SceneTraining>("TrainingEnd");
+		Client.Shows(TransitMode.ResultStrMix);
+		Client.Tap<PageResultTraining>("PressOk");
+		Client.Shows(TransitMode.EditStrMix);
 
 		Assert.True(Client.Logged("mix/powerup -> res 0"));
 		Assert.True(Player.GetMember(nos[0]).exp > before.exp);
@@ -236,13 +275,21 @@ public class UnitJobTests
 	public void NenMixRaisesTheSkillLevel()
 	{
 		Client.Boot();
-		var nos = Setup.Units(2, 2);
+		// a "Fighter" (2) and a "Hatsu Stone" (6), the material of a Nen mix
+		int[] nos = { Setup.Units(2, 1)[0], Setup.Units(6, 1)[0] };
 		Setup.Sync();
 		MemberInfo before = Player.GetMember(nos[0]).Clone();
 
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartSkillUp(nos[0], new[] { nos[1] })));
-		Assert.Equal(0, Client.Go.net.resPowerUp.res);
-		Client.Go.ApplyPowerUp(Client.Go.net.resPowerUp, before);
+		Mix("OnPressNenStrMix", nos[0], nos[1]);
+		Client.Shows(TransitMode.Warning);
+		Client.Tap("OnPressWarningOk");
+		Client.Shows(TransitMode.GenericConfirmDialog);
+		Client.Tap("OnPressGenericConfirmDialogYes");
+		Client.Shows(TransitMode.EventMix);
+		Effects.Skip<SceneTraining>("TrainingEnd");
+		Client.Shows(TransitMode.ResultStrMix);
+		Client.Tap<PageResultTraining>("PressOk");
+		Client.Shows(TransitMode.EditStrMix);
 
 		Assert.True(Client.Logged("mix/skillup -> res 0"));
 		Assert.Equal(before.skillLevel + 1, Player.GetMember(nos[0]).skillLevel);
@@ -250,48 +297,31 @@ public class UnitJobTests
 	}
 
 	[Fact]
-	public void NenMixOnAMaxedSkillAnswers1500AndKeepsTheMaterial()
-	{
-		Client.Boot();
-		var nos = Setup.Units(2, 2);
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartDebug("modunit/skilllevel",
-			new Dictionary<string, string> { { "no", nos[0].ToString() }, { "level", "10" } })));
-		Setup.Sync();
-
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartSkillUp(nos[0], new[] { nos[1] })));
-		Assert.Equal((int)AppNet.ReturnCode.AlreadySkillMax, Client.Go.net.resPowerUp.res);
-		Setup.Sync();
-		Assert.NotNull(Player.GetMember(nos[1]));
-	}
-
-	[Fact]
 	public void JobChangeEvolvesTheBaseWithItsMaterials()
 	{
 		Client.Boot();
-		// "Hunter" (1) evolves to "Master Hunter" (5) with a "Fighter" (2) and an "Archer" (3)
-		int baseNo = Setup.Units(1, 1)[0], fighter = Setup.Units(2, 1)[0], archer = Setup.Units(3, 1)[0];
+		// a "Hunter" (1) evolves to "Master Hunter" (5) with a "Fighter" (2) and an "Archer" (3), all at their top level 30
+		int baseNo = 0;
+		Setup.Server(a => { baseNo = a.AddUnit(1, 30).no; a.AddUnit(2, 30); a.AddUnit(3, 30); a.ring = Math.Max(a.ring, 10000); });
 		Setup.Sync();
+		int fighters = Count(2), archers = Count(3);
 
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartJobChange(baseNo, new[] { fighter, archer })));
-		Client.Go.ApplyJobChange(Client.Go.net.resJobChange);
+		UnitPage("OnPressEvoMix");
+		TapUnit(baseNo);
+		Client.Shows(TransitMode.ConfirmUnit);
+		Client.Tap("OnPressConfirmUnitSelect");
+		Client.Shows(TransitMode.EditEvoMix);
+		Built("pageEditEvoMix");
+		Client.Tap("OnPressEditEvoMixOk");
+		Client.Shows(TransitMode.EventEvo);
+		Effects.Skip<SceneAwakening>("AwakeningEnd");
+		Client.Shows(TransitMode.ResultEvoMix);
+		Client.Tap("OnPressEvoMixEnd");
+		Client.Shows(TransitMode.ViewUnit);
 
 		Assert.True(Client.Logged("mix/jobchange -> res 0"));
 		Assert.Equal(5, Player.GetMember(baseNo).unitId);
-		Assert.Null(Player.GetMember(fighter));
-		Assert.Null(Player.GetMember(archer));
-	}
-
-	[Fact]
-	public void JobChangeWithWrongMaterialsIsRefused()
-	{
-		Client.Boot();
-		int baseNo = Setup.Units(1, 1)[0], healer = Setup.Units(4, 1)[0];
-		Setup.Sync();
-
-		Assert.Equal(AppNet.Phase.Error, Client.Connect(() => Client.Go.net.StartJobChange(baseNo, new[] { healer })));
-		Assert.True(Client.Logged("mix/jobchange -> res 1502"));
-		Setup.Sync();
-		Assert.Equal(1, Player.GetMember(baseNo).unitId);
-		Assert.NotNull(Player.GetMember(healer));
+		Assert.Equal(fighters - 1, Count(2));
+		Assert.Equal(archers - 1, Count(3));
 	}
 }
