@@ -33,6 +33,8 @@ namespace UnityEngine
 		{
 			// CategoryButtonBase.SetButton: the button's message and its sprites, [1] the icon and [2] the text.
 			{ "HomeManager.categoryButtonPrefab", new[] { ":UIButtonMessage", "base:UISprite", "icon:UISprite", "font:UISprite" } },
+			// BossCutIn.Start: the boss's picture and the name plate "plate_red" the name is placed against.
+			{ "Manager.bossCutinPrefab", new[] { "texture:UITexture", "plate_red:UISlicedSprite" } },
 		};
 
 		// Where the code reads a list by its length, the scene's list holds that many ("Owner.field" -> count).

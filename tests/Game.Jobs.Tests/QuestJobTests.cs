@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -35,6 +36,23 @@ public class QuestJobTests
 		Go.tokenType = type;
 		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartDungeonToken(type)));
 		Assert.False(string.IsNullOrEmpty(Go.retryToken));
+	}
+
+	// The server's progress: the stages of the first dungeon before this one cleared, this one reached and not cleared,
+	// and stamina to spare.
+	static void Reach(int stage)
+	{
+		// The battle before may still be on its way back to Home.
+		Assert.True(Client.RunUntil(() => Object.FindObjectOfType(typeof(HomeManager)) != null && PlayerTaps.Idle(), 3000));
+		Setup.Server(a =>
+		{
+			a.sta = 50;
+			a.cleared.RemoveWhere(k => k.StartsWith("0/0/"));
+			for (int s = 0; s < stage; s++)
+				a.cleared.Add("0/0/" + s);
+			a.reached[0] = new[] { 0, stage };
+		});
+		Setup.Sync();
 	}
 
 	// The stamina shop (HM.9), used to refill after a test drains stamina.
@@ -88,29 +106,14 @@ public class QuestJobTests
 		Assert.False(string.IsNullOrEmpty(Go.net.hash));
 	}
 
-	[Fact]
-	public void ContinueSpendsAGem()
-	{
-		Client.Boot();
-		RefillStamina();
-		Assert.Equal(0, Sortie().res);
-		int gems = Go.playerInfo.gem;
-		Token(1);
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartDungeonContinue(Go.dungeonIndex, Go.stageIndex, Go.net.hash)));
-		Assert.Equal(0, Go.net.resDungeonContinue.res);
-		Go.ClearRetryToken();
-		Assert.True(Client.Logged("dungeon/continue -> res 0"));
-		Assert.Equal(gems - 1, Go.net.resDungeonContinue.jewel);
-	}
-
 	// Give up from the battle's own menu: menu, exit, yes -> Main's ConnectTypeCreateToken(2) -> dungeon/giveupdungeon,
 	// the mission-failed screen's tap back to Home, and the battle's milestone goes stale.
 	[Fact]
 	public void GiveUpFromTheBattleMenuEndsTheBattleAndReturnsHome()
 	{
 		Client.Boot();
-		RefillStamina();
-		SortieToMain();
+		Reach(0);
+		SortieToMain(0);
 		string hash = Go.net.hash;
 		Manager m = Manager.inctance;
 		m.SendMessage("OnPressStartButton", m.gameObject);
@@ -141,6 +144,44 @@ public class QuestJobTests
 		Assert.True(Client.Logged("dungeon/battlemilestone -> res 0"));
 	}
 
+	// The second stage's boss beats the deck: the continue offer (M.19 OpenContinueDialog), yes and its confirm ->
+	// Main's ConnectTypeCreateToken(1) -> ConnectTypeContinue -> dungeon/continue, one gem, and the battle goes on;
+	// at the next loss no, then give up -> ConnectTypeCreateToken(2) -> dungeon/giveupdungeon, the mission-failed
+	// screen's tap back to Home.
+	[Fact]
+	public void QuestLossOffersContinueThatSpendsAGemThenGiveUpReturnsHome()
+	{
+		Client.Boot();
+		Reach(1);
+		SortieToMain(1);
+		Manager m = Manager.inctance;
+		BattleKindJobTests.AutoBattle(m);
+		Client.RunUntil(() => false, 70);
+		m.SendMessage("OnPressStartButton", m.gameObject);
+		Assert.True(Client.RunUntil(() => m.continueDialog.isOn, 6000), Phase());
+		int gems = Go.playerInfo.gem;
+		Client.RunUntil(() => false, 60);
+		m.SendMessage("OnPressContinueYes", m.continueDialog.gameObject);
+		Client.RunUntil(() => false, 60);
+		m.SendMessage("OnPressContinueConfirmYes", m.continueConfirmDialog.gameObject);
+		Assert.True(Client.RunUntil(() => Client.Logged("dungeon/continue"), 600));
+		Assert.True(Client.Logged("dungeon/continue -> res 0"));
+		Assert.True(Client.RunUntil(() => Phase() == "Game" && !m.continueDialog.isOn, 600), Phase());
+		Assert.Equal(gems - 1, Go.playerInfo.gem);
+		// The battle goes on until the deck falls again; this time the offer is refused and the battle given up.
+		Assert.True(Client.RunUntil(() => m.continueDialog.isOn, 6000), Phase());
+		Client.RunUntil(() => false, 60);
+		m.SendMessage("OnPressContinueNo", m.continueDialog.gameObject);
+		Client.RunUntil(() => false, 60);
+		m.SendMessage("OnPressGiveUpYes", m.giveUpDialog.gameObject);
+		Assert.True(Client.RunUntil(() => Phase() == "Over", 600), Phase());
+		Client.RunUntil(() => false, 200);
+		m.SendMessage("OnPressMissionFailedFullscreenTap");
+		Assert.True(Client.RunUntil(() => Object.FindObjectOfType(typeof(HomeManager)) != null, 3000));
+		Assert.True(Client.Logged("dungeon/giveupdungeon -> res 0"));
+		Assert.Equal(gems - 1, Go.playerInfo.gem);
+	}
+
 	// The confirm page's sortie (HM.8 OnPressProgress -> ConnectTypeCreateToken(0), whose Finished starts
 	// ConnectTypeDungeonSneak) with the helper picked on the helper page, then Main: auto battle and the start button,
 	// the waves fought by the game's own AI, and on the win the tap that starts Manager's own clear.
@@ -148,9 +189,9 @@ public class QuestJobTests
 	public void QuestWinInMainSendsTheClearAndReturnsHome()
 	{
 		Client.Boot();
-		RefillStamina();
+		Reach(0);
 		int money = Go.playerInfo.money;
-		SortieToMain();
+		SortieToMain(0);
 		Manager m = Manager.inctance;
 		// The deck StartBattle remapped: the five slots and the helper.
 		Assert.Equal(6, Go.battleMilestone.decks.main.Length);
@@ -170,26 +211,29 @@ public class QuestJobTests
 		Assert.Equal(1, Go.missionInfo.normalDungeonCurrent.stageId);
 	}
 
-	// The sortie of the first stage with the first helper, up to Main's deploy phase: the helper page's pick, then the
-	// confirm page's HomeManager.StartConnecting(ConnectTypeCreateToken(0)) -> PageConnecting -> the token's Finished ->
-	// ConnectTypeDungeonSneak -> PlayMissionPrologue -> PageSceneJump -> Main.
-	static void SortieToMain()
+	// The sortie by taps, up to Main's deploy phase: the stage's decide button (ConnectTypeHelpers), the first helper's
+	// plate on PageFriendList, and the confirm page's OnPressProgress -> ConnectTypeCreateToken(0) -> its Finished ->
+	// ConnectTypeDungeonSneak -> PlayMissionPrologue -> PageSceneJump -> Main. The quest page (PageMissionTop) cannot
+	// choose the stage here: its world map grid is sized from the map texture's scale in the scene, which a blank scene
+	// object does not have, so the stage it would choose is set as it sets it.
+	static void SortieToMain(int stage)
 	{
-		// The battle before may still be on its way back to Home.
-		Assert.True(Client.RunUntil(() => Object.FindObjectOfType(typeof(HomeManager)) != null && Go.net.isDone, 3000));
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartHelpers(Go.GetStageId(0, 0, 0, 0))));
-		Go.ApplyHelpers(Go.net.resHelpers);
-		// PageFriendList's pick of the first helper.
-		Go.playerInfo.friend = new MemberInfo(Go.newUserList[0]);
-		Go.playerInfo.friendInfo = Go.newUserList[0];
 		Go.playerInfo.SetBattleType(BattleType.Mission);
 		Go.dungeonTypeIndex = 0;
 		Go.dungeonIndex = 0;
-		Go.stageIndex = 0;
-		var hm = (HomeManager)Object.FindObjectOfType(typeof(HomeManager));
-		Type token = typeof(HomeManager).GetNestedType("ConnectTypeCreateToken", BindingFlags.NonPublic);
-		hm.StartConnecting((HomeManager.ConnectTypeBase)Activator.CreateInstance(token, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public, null, new object[] { 0 }, null));
-		Assert.True(Client.RunUntil(() => Phase() == "Deploy", 3000));
+		Go.stageIndex = stage;
+		Go.stageIds = Go.dungeonInfo[0].dungeonList[0].stageList.ToArray();
+		Client.Tap("OnClickStageDecide");
+		Client.Shows(TransitMode.FriendList);
+		FriendPlate helper = Client.Home.pageFriendList.friendPlates.First(p => p.index == 0);
+		Client.Tap(helper.gameObject, "OnClickPlateButton");
+		Client.Shows(TransitMode.Confirm);
+		// The sortie button carries the tween StartDungeionSneak marks as selected.
+		var progress = new GameObject("ProgressButton");
+		progress.AddComponent<Tween>();
+		Client.Tap(progress, "OnPressProgress", Client.Home.gameObject);
+		Assert.True(Client.RunUntil(() => Phase() == "Deploy", 3000), Go.transitMode + " " + Phase());
+		Assert.Equal(stage, Go.stageIndex);
 	}
 
 	internal static string Phase()
