@@ -61,9 +61,12 @@ public partial class SubDeckDialog : MonoBehaviour
 		List<MemberInfo> validSubDecks = ExtractValidMembers(subDecks);
 
 		int subDecksCount = validSubDecks.Count;
-		// With no valid entries nothing is built and the dialog stays active, since the final
-		// SetActive(false) is skipped.
-		if( subDecksCount == 0 ) return;
+		// With no valid entries nothing is built, and the dialog is hidden as after building.
+		if( subDecksCount == 0 )
+		{
+			gameObject.SetActive(false);
+			return;
+		}
 
 		m_CacheDrawIconNum = subDecksCount;
 		for( int i=0; i<subDecksCount; i++ )

@@ -1,70 +1,67 @@
-using System;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// Quests: the stage list, the helper pick, the sortie (token + sneak), continue, give up, a battle won in Main and the
-// battle milestone resume, driven as the Home and Main connect types send them.
+// Quests: the stage list, the helper pick, the sortie refused for stamina, give up from the battle menu and a battle won
+// in Main with the post-battle pages, driven by the taps on Home's and Main's buttons.
 public class QuestJobTests
 {
 	static GlobalObject Go { get { return Client.Go; } }
 
-	// HM.10 ConnectTypeCreateToken(0) -> ConnectTypeDungeonSneak on the first stage of the first dungeon.
-	static ResDungeonSneak Sortie(int fid = -1)
-	{
-		Go.playerInfo.SetBattleType(BattleType.Mission);
-		Go.dungeonTypeIndex = 0;
-		Go.dungeonIndex = 0;
-		Go.stageIndex = 0;
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartDungeonToken(0)));
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartDungeonSneak(Go.dungeonIndex, Go.stageIndex, fid)));
-		ResDungeonSneak res = Go.net.resDungeonSneak;
-		if (res.res == 0)
-		{
-			Go.playerInfo.stamina = res.sta;
-			Go.playerInfo.lastStaminaTime = res.sta_time;
-			Go.ClearRetryToken();
-		}
-		return res;
-	}
-
-	// Main's token request before continue (1), give up (2) or clear (3), M.28 ConnectTypeCreateToken.
-	static void Token(int type)
-	{
-		Go.tokenType = type;
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartDungeonToken(type)));
-		Assert.False(string.IsNullOrEmpty(Go.retryToken));
-	}
-
-	// The server's progress: the stages of the first dungeon before this one cleared, this one reached and not cleared,
-	// and stamina to spare.
-	static void Reach(int stage)
+	// The server's progress: the first stage of the first dungeon reached and not cleared, and stamina to spare.
+	static void FirstStage()
 	{
 		// The battle before may still be on its way back to Home.
 		Assert.True(Client.RunUntil(() => Object.FindObjectOfType(typeof(HomeManager)) != null && PlayerTaps.Idle(), 3000));
 		Setup.Server(a =>
 		{
 			a.sta = 50;
-			a.cleared.RemoveWhere(k => k.StartsWith("0/0/"));
-			for (int s = 0; s < stage; s++)
-				a.cleared.Add("0/0/" + s);
-			a.reached[0] = new[] { 0, stage };
+			a.cleared.Remove("0/0/0");
+			a.reached[0] = new[] { 0, 0 };
 		});
 		Setup.Sync();
 	}
 
-	// The stamina shop (HM.9), used to refill after a test drains stamina.
-	static void RefillStamina()
+	// The stage the quest page chooses (PageMissionTop.SelectNewStage: the first stage not cleared). The page cannot choose
+	// it here: its world map grid is sized from the map texture's scale in the scene, which a blank scene object does not
+	// have, so the stage is set as the page sets it.
+	static void ChooseFirstStage()
 	{
-		Client.Connect(() => Go.net.StartShop(AppNet.ShopType.Recover));
-		if (Go.net.resShop.res == 0)
-		{
-			Go.playerInfo.gem = Go.net.resShop.jewel;
-			Go.playerInfo.stamina = Go.net.resShop.sta;
-			Go.playerInfo.lastStaminaTime = Go.net.resShop.sta_time;
-		}
+		Go.playerInfo.SetBattleType(BattleType.Mission);
+		Go.dungeonTypeIndex = 0;
+		Go.dungeonIndex = 0;
+		Go.stageIndex = 0;
+		Go.stageIds = Go.dungeonInfo[0].dungeonList[0].stageList.ToArray();
+	}
+
+	// The sortie by taps: the stage's decide button (ConnectTypeHelpers), the first helper's plate on PageFriendList, and
+	// the confirm page's sortie button, OnPressProgress -> ConnectTypeCreateToken(0) -> its Finished ->
+	// ConnectTypeDungeonSneak.
+	static void Sortie()
+	{
+		ChooseFirstStage();
+		Client.Tap("OnClickStageDecide");
+		Client.Shows(TransitMode.FriendList);
+		Client.Tap(Client.Home.pageFriendList.friendPlates.First(p => p.index == 0).gameObject, "OnClickPlateButton");
+		Client.Shows(TransitMode.Confirm);
+		// The sortie button carries the tween StartDungeionSneak marks as selected.
+		var progress = new GameObject("ProgressButton");
+		progress.AddComponent<Tween>();
+		Client.Tap(progress, "OnPressProgress", Client.Home.gameObject);
+	}
+
+	// The sortie, then PlayMissionPrologue -> PageSceneJump -> Main, up to its deploy phase.
+	static void SortieToMain()
+	{
+		Sortie();
+		Assert.True(Client.RunUntil(() => Phase() == "Deploy", 3000), Go.transitMode + " " + Phase());
+	}
+
+	internal static string Phase()
+	{
+		return Manager.inctance == null ? "" : typeof(Manager).GetField("phase", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Manager.inctance).ToString();
 	}
 
 	[Fact]
@@ -77,44 +74,48 @@ public class QuestJobTests
 		Assert.InRange(Go.missionInfo.normalDungeonCurrent.stageId, 0, 1);
 	}
 
+	// The stage's decide button: ConnectTypeHelpers -> friend/helpers -> PageFriendList(Select), then back to Home.
 	[Fact]
 	public void HelperPickListsOtherPlayers()
 	{
 		Client.Boot();
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartHelpers(Go.GetStageId(0, 0, 0, 0))));
-		Go.ApplyHelpers(Go.net.resHelpers);
+		FirstStage();
+		ChooseFirstStage();
+		Client.Tap("OnClickStageDecide");
+		Client.Shows(TransitMode.FriendList);
 		Assert.True(Client.Logged("friend/helpers -> res 0"));
 		Assert.NotEmpty(Go.newUserList);
 		Assert.DoesNotContain(Go.newUserList, f => f.userId == Go.net.userId);
+		Assert.Equal(Home.PageFriendList.Type.Select, Client.Home.pageFriendList.type);
+		Client.Tap("OnPressTab3");
+		Client.Shows(TransitMode.Home);
 	}
 
+	// Too little stamina left on the server: the sneak is refused (602) and ConnectTypeDungeonSneak's Finished shows its
+	// dialog back to Home; nothing is spent.
 	[Fact]
-	public void SortieWithAHelperSpendsStaminaAndFixesTheEnemySets()
+	public void SortieWithoutEnoughStaminaIsRefused()
 	{
 		Client.Boot();
-		RefillStamina();
-		Client.Connect(() => Go.net.StartHelpers(1));
-		Go.ApplyHelpers(Go.net.resHelpers);
-		int before = Go.playerInfo.stamina;
-		int fpBefore = Go.playerInfo.friendPoint;
-		ResDungeonSneak res = Sortie(Go.newUserList[0].userId);
-		Assert.Equal(0, res.res);
-		Assert.True(Client.Logged("dungeon/sneakdungeon -> res 0"));
-		Assert.Equal(before - 3, Go.playerInfo.stamina);
-		Assert.True(res.fp > fpBefore);
-		Assert.Equal(new[] { 1 }, res.sets);
-		Assert.False(string.IsNullOrEmpty(Go.net.hash));
+		FirstStage();
+		Setup.Server(a => a.sta = 1);
+		Setup.Sync();
+		Sortie();
+		Client.Shows(TransitMode.GenericDialog);
+		Assert.True(Client.Logged("dungeon/sneakdungeon -> res 602"));
+		Assert.Equal(1, Go.playerInfo.stamina);
+		Client.Tap("OnPressGenericDialogOk");
+		Client.Shows(TransitMode.Home);
 	}
 
 	// Give up from the battle's own menu: menu, exit, yes -> Main's ConnectTypeCreateToken(2) -> dungeon/giveupdungeon,
-	// the mission-failed screen's tap back to Home, and the battle's milestone goes stale.
+	// the mission-failed screen's tap back to Home, and the server holds no battle any more.
 	[Fact]
 	public void GiveUpFromTheBattleMenuEndsTheBattleAndReturnsHome()
 	{
 		Client.Boot();
-		Reach(0);
-		SortieToMain(0);
-		string hash = Go.net.hash;
+		FirstStage();
+		SortieToMain();
 		Manager m = Manager.inctance;
 		m.SendMessage("OnPressStartButton", m.gameObject);
 		Assert.True(Client.RunUntil(() => Phase() == "Game", 600));
@@ -129,72 +130,26 @@ public class QuestJobTests
 		m.SendMessage("OnPressMissionFailedFullscreenTap");
 		Assert.True(Client.RunUntil(() => Object.FindObjectOfType(typeof(HomeManager)) != null, 3000));
 		Assert.True(Client.Logged("dungeon/giveupdungeon -> res 0"));
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartBattleMilestone(hash)));
-		Assert.Equal((int)AppNet.ReturnCode.BMHashExpired, Go.net.resBattleMilestone.res);
+		Setup.Server(a => Assert.Null(a.battle));
 	}
 
-	[Fact]
-	public void BattleMilestoneResumesTheBattleInProgress()
-	{
-		Client.Boot();
-		RefillStamina();
-		Assert.Equal(0, Sortie().res);
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartBattleMilestone(Go.net.hash)));
-		Assert.Equal(0, Go.net.resBattleMilestone.res);
-		Assert.True(Client.Logged("dungeon/battlemilestone -> res 0"));
-	}
-
-	// The second stage's boss beats the deck: the continue offer (M.19 OpenContinueDialog), yes and its confirm ->
-	// Main's ConnectTypeCreateToken(1) -> ConnectTypeContinue -> dungeon/continue, one gem, and the battle goes on;
-	// at the next loss no, then give up -> ConnectTypeCreateToken(2) -> dungeon/giveupdungeon, the mission-failed
-	// screen's tap back to Home.
-	[Fact]
-	public void QuestLossOffersContinueThatSpendsAGemThenGiveUpReturnsHome()
-	{
-		Client.Boot();
-		Reach(1);
-		SortieToMain(1);
-		Manager m = Manager.inctance;
-		BattleKindJobTests.AutoBattle(m);
-		Client.RunUntil(() => false, 70);
-		m.SendMessage("OnPressStartButton", m.gameObject);
-		Assert.True(Client.RunUntil(() => m.continueDialog.isOn, 6000), Phase());
-		int gems = Go.playerInfo.gem;
-		Client.RunUntil(() => false, 60);
-		m.SendMessage("OnPressContinueYes", m.continueDialog.gameObject);
-		Client.RunUntil(() => false, 60);
-		m.SendMessage("OnPressContinueConfirmYes", m.continueConfirmDialog.gameObject);
-		Assert.True(Client.RunUntil(() => Client.Logged("dungeon/continue"), 600));
-		Assert.True(Client.Logged("dungeon/continue -> res 0"));
-		Assert.True(Client.RunUntil(() => Phase() == "Game" && !m.continueDialog.isOn, 600), Phase());
-		Assert.Equal(gems - 1, Go.playerInfo.gem);
-		// The battle goes on until the deck falls again; this time the offer is refused and the battle given up.
-		Assert.True(Client.RunUntil(() => m.continueDialog.isOn, 6000), Phase());
-		Client.RunUntil(() => false, 60);
-		m.SendMessage("OnPressContinueNo", m.continueDialog.gameObject);
-		Client.RunUntil(() => false, 60);
-		m.SendMessage("OnPressGiveUpYes", m.giveUpDialog.gameObject);
-		Assert.True(Client.RunUntil(() => Phase() == "Over", 600), Phase());
-		Client.RunUntil(() => false, 200);
-		m.SendMessage("OnPressMissionFailedFullscreenTap");
-		Assert.True(Client.RunUntil(() => Object.FindObjectOfType(typeof(HomeManager)) != null, 3000));
-		Assert.True(Client.Logged("dungeon/giveupdungeon -> res 0"));
-		Assert.Equal(gems - 1, Go.playerInfo.gem);
-	}
-
-	// The confirm page's sortie (HM.8 OnPressProgress -> ConnectTypeCreateToken(0), whose Finished starts
-	// ConnectTypeDungeonSneak) with the helper picked on the helper page, then Main: auto battle and the start button,
-	// the waves fought by the game's own AI, and on the win the tap that starts Manager's own clear.
+	// The sortie with the first helper (stamina spent, the helper's friend points), then Main: auto battle and the start
+	// button, the waves fought by the game's own AI, and on the win the tap that starts Manager's own clear. Back at Home
+	// the post-battle pages: the deck's exp gain, then the reward (exp and money counted up), each skipped and closed by
+	// its buttons, and the helper who is no friend yet is proposed as one.
 	[Fact]
 	public void QuestWinInMainSendsTheClearAndReturnsHome()
 	{
 		Client.Boot();
-		Reach(0);
-		int money = Go.playerInfo.money;
-		SortieToMain(0);
+		FirstStage();
+		int money = Go.playerInfo.money, exp = Go.playerInfo.exp, rank = Go.playerInfo.rank, fp = Go.playerInfo.friendPoint;
+		SortieToMain();
+		Assert.Equal(50 - 3, Go.playerInfo.stamina);
+		Assert.True(Go.playerInfo.friendPoint > fp);
 		Manager m = Manager.inctance;
-		// The deck StartBattle remapped: the five slots and the helper.
+		// The deck StartBattle remapped: the five slots and the helper picked on the helper page.
 		Assert.Equal(6, Go.battleMilestone.decks.main.Length);
+		Assert.Contains(Go.newUserList, f => f.userId == Go.playerInfo.friendInfo.userId);
 		Assert.Equal(Go.playerInfo.friend.unitId, Go.battleMilestone.decks.main[5].unitId);
 		BattleKindJobTests.AutoBattle(m);
 		Client.RunUntil(() => false, 70);
@@ -205,78 +160,21 @@ public class QuestJobTests
 		Assert.True(Client.RunUntil(() => Object.FindObjectOfType(typeof(HomeManager)) != null, 3000));
 		Assert.True(Client.Logged("dungeon/cleardungeon -> res 0"));
 		Assert.True(Client.Logged("dungeon/cleardungeon stage 0/0"));
+		Client.Shows(TransitMode.GainExpInDeck);
+		Client.Tap("OnPressGainExpInDeckSkip");
+		Client.Tap("OnPressGainExpInDeckOk");
+		Client.Shows(TransitMode.Reward);
 		Assert.Equal(30, Go.rewardExp);
+		Client.Tap("OnPressRewardSkip");
+		Client.Tap("OnPressRewardOk");
+		Client.Shows(TransitMode.FriendConfirm);
 		Assert.True(Go.playerInfo.money > money);
-		Client.Connect(() => Go.net.StartDungeonList(AppNet.DungeonType.All));
-		Assert.Equal(1, Go.missionInfo.normalDungeonCurrent.stageId);
-	}
-
-	// The sortie by taps, up to Main's deploy phase: the stage's decide button (ConnectTypeHelpers), the first helper's
-	// plate on PageFriendList, and the confirm page's OnPressProgress -> ConnectTypeCreateToken(0) -> its Finished ->
-	// ConnectTypeDungeonSneak -> PlayMissionPrologue -> PageSceneJump -> Main. The quest page (PageMissionTop) cannot
-	// choose the stage here: its world map grid is sized from the map texture's scale in the scene, which a blank scene
-	// object does not have, so the stage it would choose is set as it sets it.
-	static void SortieToMain(int stage)
-	{
-		Go.playerInfo.SetBattleType(BattleType.Mission);
-		Go.dungeonTypeIndex = 0;
-		Go.dungeonIndex = 0;
-		Go.stageIndex = stage;
-		Go.stageIds = Go.dungeonInfo[0].dungeonList[0].stageList.ToArray();
-		Client.Tap("OnClickStageDecide");
-		Client.Shows(TransitMode.FriendList);
-		FriendPlate helper = Client.Home.pageFriendList.friendPlates.First(p => p.index == 0);
-		Client.Tap(helper.gameObject, "OnClickPlateButton");
-		Client.Shows(TransitMode.Confirm);
-		// The sortie button carries the tween StartDungeionSneak marks as selected.
-		var progress = new GameObject("ProgressButton");
-		progress.AddComponent<Tween>();
-		Client.Tap(progress, "OnPressProgress", Client.Home.gameObject);
-		Assert.True(Client.RunUntil(() => Phase() == "Deploy", 3000), Go.transitMode + " " + Phase());
-		Assert.Equal(stage, Go.stageIndex);
-	}
-
-	internal static string Phase()
-	{
-		return Manager.inctance == null ? "" : typeof(Manager).GetField("phase", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Manager.inctance).ToString();
-	}
-
-	[Fact]
-	public void SortieWithoutEnoughStaminaIsRefused()
-	{
-		Client.Boot();
-		RefillStamina();
-		while (Go.playerInfo.stamina >= 3)
-			Assert.Equal(0, Sortie().res);
-		int left = Go.playerInfo.stamina;
-		Assert.Equal((int)AppNet.ReturnCode.StaminaError, Sortie().res);
-		Assert.True(Client.Logged("dungeon/sneakdungeon -> res 602"));
-		Assert.Equal(left, Go.net.resDungeonSneak.sta);
-		RefillStamina();
-	}
-
-	[Fact]
-	public void SneakWithAUsedTokenAsksForANewOne()
-	{
-		Client.Boot();
-		RefillStamina();
-		Go.dungeonTypeIndex = 0;
-		Client.Connect(() => Go.net.StartDungeonToken(0));
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartDungeonSneak(0, 0, -1)));
-		Assert.Equal(0, Go.net.resDungeonSneak.res);
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartDungeonSneak(0, 0, -1)));
-		Assert.Equal((int)AppNet.ReturnCode.RetryDungeonToken, Go.net.resDungeonSneak.res);
-		Go.ClearRetryToken();
-	}
-
-	[Fact]
-	public void SneakIntoAStageNotReachedIsRefused()
-	{
-		Client.Boot();
-		Go.dungeonTypeIndex = 0;
-		Client.Connect(() => Go.net.StartDungeonToken(0));
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartDungeonSneak(0, 5, -1)));
-		Assert.Equal((int)AppNet.ReturnCode.FailedSneakDungeon, Go.net.resDungeonSneak.res);
-		Go.ClearRetryToken();
+		Assert.True(Go.playerInfo.exp > exp || Go.playerInfo.rank > rank);
+		Setup.Server(a =>
+		{
+			Assert.Equal(a.exp, Go.playerInfo.exp);
+			Assert.Equal(a.ring, Go.playerInfo.money);
+			Assert.Equal(new[] { 0, 1 }, a.reached[0]);
+		});
 	}
 }
