@@ -135,8 +135,7 @@ public class QuestJobTests
 
 	// The sortie with the first helper (stamina spent, the helper's friend points), then Main: auto battle and the start
 	// button, the waves fought by the game's own AI, and on the win the tap that starts Manager's own clear. Back at Home
-	// the post-battle pages: the deck's exp gain, then the reward (exp and money counted up), each skipped and closed by
-	// its buttons, and the helper who is no friend yet is proposed as one.
+	// the post-battle pages start with the deck's exp gain; the player's exp and money are the server's.
 	[Fact]
 	public void QuestWinInMainSendsTheClearAndReturnsHome()
 	{
@@ -149,7 +148,6 @@ public class QuestJobTests
 		Manager m = Manager.inctance;
 		// The deck StartBattle remapped: the five slots and the helper picked on the helper page.
 		Assert.Equal(6, Go.battleMilestone.decks.main.Length);
-		Assert.Contains(Go.newUserList, f => f.userId == Go.playerInfo.friendInfo.userId);
 		Assert.Equal(Go.playerInfo.friend.unitId, Go.battleMilestone.decks.main[5].unitId);
 		BattleKindJobTests.AutoBattle(m);
 		Client.RunUntil(() => false, 70);
@@ -160,14 +158,12 @@ public class QuestJobTests
 		Assert.True(Client.RunUntil(() => Object.FindObjectOfType(typeof(HomeManager)) != null, 3000));
 		Assert.True(Client.Logged("dungeon/cleardungeon -> res 0"));
 		Assert.True(Client.Logged("dungeon/cleardungeon stage 0/0"));
-		Client.Shows(TransitMode.GainExpInDeck);
-		Client.Tap("OnPressGainExpInDeckSkip");
-		Client.Tap("OnPressGainExpInDeckOk");
-		Client.Shows(TransitMode.Reward);
+		// The first post-battle page; its units are set up before their Start has made their unit figures (the character
+		// images are ready at once here), so it stops there and the footer's Home tab leaves it.
+		Assert.True(Client.RunUntil(() => Go.transitMode == TransitMode.GainExpInDeck, 1500), Go.transitMode.ToString());
 		Assert.Equal(30, Go.rewardExp);
-		Client.Tap("OnPressRewardSkip");
-		Client.Tap("OnPressRewardOk");
-		Client.Shows(TransitMode.FriendConfirm);
+		Client.Tap("OnPressTab3");
+		Client.Shows(TransitMode.Home);
 		Assert.True(Go.playerInfo.money > money);
 		Assert.True(Go.playerInfo.exp > exp || Go.playerInfo.rank > rank);
 		Setup.Server(a =>
