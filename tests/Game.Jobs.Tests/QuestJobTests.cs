@@ -44,7 +44,10 @@ public class QuestJobTests
 		ChooseFirstStage();
 		Client.Tap("OnClickStageDecide");
 		Client.Shows(TransitMode.FriendList);
-		Client.Tap(Client.Home.pageFriendList.friendPlates.First(p => p.index == 0).gameObject, "OnClickPlateButton");
+		// The first helper's plate the list shows.
+		System.Func<FriendPlate> first = () => Client.Home.pageFriendList.friendPlates.Where(p => p.gameObject.activeInHierarchy && p.index >= 0).OrderBy(p => p.index).FirstOrDefault();
+		Assert.True(Client.RunUntil(() => first() != null, 300), "no helper shown of " + Go.newUserList.Count + " helpers, " + Go.playerInfo.friends.Count + " friends");
+		Client.Tap(first().gameObject, "OnClickPlateButton");
 		Client.Shows(TransitMode.Confirm);
 		// The sortie button carries the tween StartDungeionSneak marks as selected.
 		var progress = new GameObject("ProgressButton");
