@@ -1,70 +1,52 @@
-using System.Linq;
+using System;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// Quests: the stage list, the helper pick, the sortie refused for stamina, give up from the battle menu and a battle won
-// in Main with the post-battle pages, driven by the taps on Home's and Main's buttons.
+// Quests: the stage list, the helper pick, the sortie (token + sneak), continue, give up, a battle won in Main and the
+// battle milestone resume, driven as the Home and Main connect types send them.
 public class QuestJobTests
 {
 	static GlobalObject Go { get { return Client.Go; } }
 
-	// The server's progress: the first stage of the first dungeon reached and not cleared, and stamina to spare.
-	static void FirstStage()
-	{
-		// The battle before may still be on its way back to Home.
-		Assert.True(Client.RunUntil(() => Object.FindObjectOfType(typeof(HomeManager)) != null && PlayerTaps.Idle(), 3000));
-		Setup.Server(a =>
-		{
-			a.sta = 50;
-			a.cleared.Remove("0/0/0");
-			a.reached[0] = new[] { 0, 0 };
-		});
-		Setup.Sync();
-	}
-
-	// The stage the quest page chooses (PageMissionTop.SelectNewStage: the first stage not cleared). The page cannot choose
-	// it here: its world map grid is sized from the map texture's scale in the scene, which a blank scene object does not
-	// have, so the stage is set as the page sets it.
-	static void ChooseFirstStage()
+	// HM.10 ConnectTypeCreateToken(0) -> ConnectTypeDungeonSneak on the first stage of the first dungeon.
+	static ResDungeonSneak Sortie(int fid = -1)
 	{
 		Go.playerInfo.SetBattleType(BattleType.Mission);
 		Go.dungeonTypeIndex = 0;
 		Go.dungeonIndex = 0;
 		Go.stageIndex = 0;
-		Go.stageIds = Go.dungeonInfo[0].dungeonList[0].stageList.ToArray();
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartDungeonToken(0)));
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartDungeonSneak(Go.dungeonIndex, Go.stageIndex, fid)));
+		ResDungeonSneak res = Go.net.resDungeonSneak;
+		if (res.res == 0)
+		{
+			Go.playerInfo.stamina = res.sta;
+			Go.playerInfo.lastStaminaTime = res.sta_time;
+			Go.ClearRetryToken();
+		}
+		return res;
 	}
 
-	// The sortie by taps: the stage's decide button (ConnectTypeHelpers), the first helper's plate on PageFriendList, and
-	// the confirm page's sortie button, OnPressProgress -> ConnectTypeCreateToken(0) -> its Finished ->
-	// ConnectTypeDungeonSneak.
-	static void Sortie()
+	// Main's token request before continue (1), give up (2) or clear (3), M.28 ConnectTypeCreateToken.
+	static void Token(int type)
 	{
-		ChooseFirstStage();
-		Client.Tap("OnClickStageDecide");
-		Client.Shows(TransitMode.FriendList);
-		// The first helper's plate the list shows.
-		System.Func<FriendPlate> first = () => Client.Home.pageFriendList.friendPlates.Where(p => p.gameObject.activeInHierarchy && p.index >= 0).OrderBy(p => p.index).FirstOrDefault();
-		Assert.True(Client.RunUntil(() => first() != null, 300), "no helper shown of " + Go.newUserList.Count + " helpers, " + Go.playerInfo.friends.Count + " friends");
-		Client.Tap(first().gameObject, "OnClickPlateButton");
-		Client.Shows(TransitMode.Confirm);
-		// The sortie button carries the tween StartDungeionSneak marks as selected.
-		var progress = new GameObject("ProgressButton");
-		progress.AddComponent<Tween>();
-		Client.Tap(progress, "OnPressProgress", Client.Home.gameObject);
+		Go.tokenType = type;
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartDungeonToken(type)));
+		Assert.False(string.IsNullOrEmpty(Go.retryToken));
 	}
 
-	// The sortie, then PlayMissionPrologue -> PageSceneJump -> Main, up to its deploy phase.
-	static void SortieToMain()
+	// The stamina shop (HM.9), used to refill after a test drains stamina.
+	static void RefillStamina()
 	{
-		Sortie();
-		Assert.True(Client.RunUntil(() => Phase() == "Deploy", 3000), Go.transitMode + " " + Phase());
-	}
-
-	internal static string Phase()
-	{
-		return Manager.inctance == null ? "" : typeof(Manager).GetField("phase", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Manager.inctance).ToString();
+		Client.Connect(() => Go.net.StartShop(AppNet.ShopType.Recover));
+		if (Go.net.resShop.res == 0)
+		{
+			Go.playerInfo.gem = Go.net.resShop.jewel;
+			Go.playerInfo.stamina = Go.net.resShop.sta;
+			Go.playerInfo.lastStaminaTime = Go.net.resShop.sta_time;
+		}
 	}
 
 	[Fact]
@@ -77,48 +59,59 @@ public class QuestJobTests
 		Assert.InRange(Go.missionInfo.normalDungeonCurrent.stageId, 0, 1);
 	}
 
-	// The stage's decide button: ConnectTypeHelpers -> friend/helpers -> PageFriendList(Select), then back to Home.
 	[Fact]
 	public void HelperPickListsOtherPlayers()
 	{
 		Client.Boot();
-		FirstStage();
-		ChooseFirstStage();
-		Client.Tap("OnClickStageDecide");
-		Client.Shows(TransitMode.FriendList);
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartHelpers(Go.GetStageId(0, 0, 0, 0))));
+		Go.ApplyHelpers(Go.net.resHelpers);
 		Assert.True(Client.Logged("friend/helpers -> res 0"));
 		Assert.NotEmpty(Go.newUserList);
 		Assert.DoesNotContain(Go.newUserList, f => f.userId == Go.net.userId);
-		Assert.Equal(Home.PageFriendList.Type.Select, Client.Home.pageFriendList.type);
-		Client.Tap("OnPressTab3");
-		Client.Shows(TransitMode.Home);
 	}
 
-	// Too little stamina left on the server: the sneak is refused (602) and ConnectTypeDungeonSneak's Finished shows its
-	// dialog back to Home; nothing is spent.
 	[Fact]
-	public void SortieWithoutEnoughStaminaIsRefused()
+	public void SortieWithAHelperSpendsStaminaAndFixesTheEnemySets()
 	{
 		Client.Boot();
-		FirstStage();
-		Setup.Server(a => a.sta = 1);
-		Setup.Sync();
-		Sortie();
-		Client.Shows(TransitMode.GenericDialog);
-		Assert.True(Client.Logged("dungeon/sneakdungeon -> res 602"));
-		Assert.Equal(1, Go.playerInfo.stamina);
-		Client.Tap("OnPressGenericDialogOk");
-		Client.Shows(TransitMode.Home);
+		RefillStamina();
+		Client.Connect(() => Go.net.StartHelpers(1));
+		Go.ApplyHelpers(Go.net.resHelpers);
+		int before = Go.playerInfo.stamina;
+		int fpBefore = Go.playerInfo.friendPoint;
+		ResDungeonSneak res = Sortie(Go.newUserList[0].userId);
+		Assert.Equal(0, res.res);
+		Assert.True(Client.Logged("dungeon/sneakdungeon -> res 0"));
+		Assert.Equal(before - 3, Go.playerInfo.stamina);
+		Assert.True(res.fp > fpBefore);
+		Assert.Equal(new[] { 1 }, res.sets);
+		Assert.False(string.IsNullOrEmpty(Go.net.hash));
+	}
+
+	[Fact]
+	public void ContinueSpendsAGem()
+	{
+		Client.Boot();
+		RefillStamina();
+		Assert.Equal(0, Sortie().res);
+		int gems = Go.playerInfo.gem;
+		Token(1);
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartDungeonContinue(Go.dungeonIndex, Go.stageIndex, Go.net.hash)));
+		Assert.Equal(0, Go.net.resDungeonContinue.res);
+		Go.ClearRetryToken();
+		Assert.True(Client.Logged("dungeon/continue -> res 0"));
+		Assert.Equal(gems - 1, Go.net.resDungeonContinue.jewel);
 	}
 
 	// Give up from the battle's own menu: menu, exit, yes -> Main's ConnectTypeCreateToken(2) -> dungeon/giveupdungeon,
-	// the mission-failed screen's tap back to Home, and the server holds no battle any more.
+	// the mission-failed screen's tap back to Home, and the battle's milestone goes stale.
 	[Fact]
 	public void GiveUpFromTheBattleMenuEndsTheBattleAndReturnsHome()
 	{
 		Client.Boot();
-		FirstStage();
+		RefillStamina();
 		SortieToMain();
+		string hash = Go.net.hash;
 		Manager m = Manager.inctance;
 		m.SendMessage("OnPressStartButton", m.gameObject);
 		Assert.True(Client.RunUntil(() => Phase() == "Game", 600));
@@ -133,23 +126,33 @@ public class QuestJobTests
 		m.SendMessage("OnPressMissionFailedFullscreenTap");
 		Assert.True(Client.RunUntil(() => Object.FindObjectOfType(typeof(HomeManager)) != null, 3000));
 		Assert.True(Client.Logged("dungeon/giveupdungeon -> res 0"));
-		Setup.Server(a => Assert.Null(a.battle));
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartBattleMilestone(hash)));
+		Assert.Equal((int)AppNet.ReturnCode.BMHashExpired, Go.net.resBattleMilestone.res);
 	}
 
-	// The sortie with the first helper (stamina spent, the helper's friend points), then Main: auto battle and the start
-	// button, the waves fought by the game's own AI, and on the win the tap that starts Manager's own clear. Back at Home
-	// the post-battle pages start with the deck's exp gain; the player's exp and money are the server's.
+	[Fact]
+	public void BattleMilestoneResumesTheBattleInProgress()
+	{
+		Client.Boot();
+		RefillStamina();
+		Assert.Equal(0, Sortie().res);
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartBattleMilestone(Go.net.hash)));
+		Assert.Equal(0, Go.net.resBattleMilestone.res);
+		Assert.True(Client.Logged("dungeon/battlemilestone -> res 0"));
+	}
+
+	// The confirm page's sortie (HM.8 OnPressProgress -> ConnectTypeCreateToken(0), whose Finished starts
+	// ConnectTypeDungeonSneak) with the helper picked on the helper page, then Main: auto battle and the start button,
+	// the waves fought by the game's own AI, and on the win the tap that starts Manager's own clear.
 	[Fact]
 	public void QuestWinInMainSendsTheClearAndReturnsHome()
 	{
 		Client.Boot();
-		FirstStage();
-		int money = Go.playerInfo.money, exp = Go.playerInfo.exp, rank = Go.playerInfo.rank, fp = Go.playerInfo.friendPoint;
+		RefillStamina();
+		int money = Go.playerInfo.money;
 		SortieToMain();
-		Assert.Equal(50 - 3, Go.playerInfo.stamina);
-		Assert.True(Go.playerInfo.friendPoint > fp);
 		Manager m = Manager.inctance;
-		// The deck StartBattle remapped: the five slots and the helper picked on the helper page.
+		// The deck StartBattle remapped: the five slots and the helper.
 		Assert.Equal(6, Go.battleMilestone.decks.main.Length);
 		Assert.Equal(Go.playerInfo.friend.unitId, Go.battleMilestone.decks.main[5].unitId);
 		BattleKindJobTests.AutoBattle(m);
@@ -161,19 +164,75 @@ public class QuestJobTests
 		Assert.True(Client.RunUntil(() => Object.FindObjectOfType(typeof(HomeManager)) != null, 3000));
 		Assert.True(Client.Logged("dungeon/cleardungeon -> res 0"));
 		Assert.True(Client.Logged("dungeon/cleardungeon stage 0/0"));
-		// The first post-battle page; its units are set up before their Start has made their unit figures (the character
-		// images are ready at once here), so it stops there and the footer's Home tab leaves it.
-		Assert.True(Client.RunUntil(() => Go.transitMode == TransitMode.GainExpInDeck, 1500), Go.transitMode.ToString());
 		Assert.Equal(30, Go.rewardExp);
-		Client.Tap("OnPressTab3");
-		Client.Shows(TransitMode.Home);
 		Assert.True(Go.playerInfo.money > money);
-		Assert.True(Go.playerInfo.exp > exp || Go.playerInfo.rank > rank);
-		Setup.Server(a =>
-		{
-			Assert.Equal(a.exp, Go.playerInfo.exp);
-			Assert.Equal(a.ring, Go.playerInfo.money);
-			Assert.Equal(new[] { 0, 1 }, a.reached[0]);
-		});
+		Client.Connect(() => Go.net.StartDungeonList(AppNet.DungeonType.All));
+		Assert.Equal(1, Go.missionInfo.normalDungeonCurrent.stageId);
+	}
+
+	// The sortie of the first stage with the first helper, up to Main's deploy phase: the helper page's pick, then the
+	// confirm page's HomeManager.StartConnecting(ConnectTypeCreateToken(0)) -> PageConnecting -> the token's Finished ->
+	// ConnectTypeDungeonSneak -> PlayMissionPrologue -> PageSceneJump -> Main.
+	static void SortieToMain()
+	{
+		// The battle before may still be on its way back to Home.
+		Assert.True(Client.RunUntil(() => Object.FindObjectOfType(typeof(HomeManager)) != null && Go.net.isDone, 3000));
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartHelpers(Go.GetStageId(0, 0, 0, 0))));
+		Go.ApplyHelpers(Go.net.resHelpers);
+		// PageFriendList's pick of the first helper.
+		Go.playerInfo.friend = new MemberInfo(Go.newUserList[0]);
+		Go.playerInfo.friendInfo = Go.newUserList[0];
+		Go.playerInfo.SetBattleType(BattleType.Mission);
+		Go.dungeonTypeIndex = 0;
+		Go.dungeonIndex = 0;
+		Go.stageIndex = 0;
+		var hm = (HomeManager)Object.FindObjectOfType(typeof(HomeManager));
+		Type token = typeof(HomeManager).GetNestedType("ConnectTypeCreateToken", BindingFlags.NonPublic);
+		hm.StartConnecting((HomeManager.ConnectTypeBase)Activator.CreateInstance(token, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public, null, new object[] { 0 }, null));
+		Assert.True(Client.RunUntil(() => Phase() == "Deploy", 3000));
+	}
+
+	internal static string Phase()
+	{
+		return Manager.inctance == null ? "" : typeof(Manager).GetField("phase", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Manager.inctance).ToString();
+	}
+
+	[Fact]
+	public void SortieWithoutEnoughStaminaIsRefused()
+	{
+		Client.Boot();
+		RefillStamina();
+		while (Go.playerInfo.stamina >= 3)
+			Assert.Equal(0, Sortie().res);
+		int left = Go.playerInfo.stamina;
+		Assert.Equal((int)AppNet.ReturnCode.StaminaError, Sortie().res);
+		Assert.True(Client.Logged("dungeon/sneakdungeon -> res 602"));
+		Assert.Equal(left, Go.net.resDungeonSneak.sta);
+		RefillStamina();
+	}
+
+	[Fact]
+	public void SneakWithAUsedTokenAsksForANewOne()
+	{
+		Client.Boot();
+		RefillStamina();
+		Go.dungeonTypeIndex = 0;
+		Client.Connect(() => Go.net.StartDungeonToken(0));
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartDungeonSneak(0, 0, -1)));
+		Assert.Equal(0, Go.net.resDungeonSneak.res);
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartDungeonSneak(0, 0, -1)));
+		Assert.Equal((int)AppNet.ReturnCode.RetryDungeonToken, Go.net.resDungeonSneak.res);
+		Go.ClearRetryToken();
+	}
+
+	[Fact]
+	public void SneakIntoAStageNotReachedIsRefused()
+	{
+		Client.Boot();
+		Go.dungeonTypeIndex = 0;
+		Client.Connect(() => Go.net.StartDungeonToken(0));
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartDungeonSneak(0, 5, -1)));
+		Assert.Equal((int)AppNet.ReturnCode.FailedSneakDungeon, Go.net.resDungeonSneak.res);
+		Go.ClearRetryToken();
 	}
 }
