@@ -38,6 +38,8 @@ namespace UnityEngine
 			{ "EffectFade.m_fadeTarget", new[] { "FadeIn:iTweenEvent", "FadeOut:iTweenEvent" } },
 			// PageEditEvoMix.ResetChangeButton: the evolution page's change button's sprites by name.
 			{ "EvoMixData.evoChangeButton", new[] { "Back Ground:UISprite", "Font Sprite:UISprite" } },
+			// BossCutIn.Start: the boss's picture and the name plate "plate_red" the name is placed against.
+			{ "Manager.bossCutinPrefab", new[] { "texture:UITexture", "plate_red:UISlicedSprite" } },
 		};
 
 		// Where the code reads a list by its length, the scene's list holds that many ("Owner.field" -> count).
