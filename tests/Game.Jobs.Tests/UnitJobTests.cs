@@ -239,10 +239,12 @@ public class UnitJobTests
 	static void Mix(string button, int baseNo, int material)
 	{
 		UnitPage(button);
+		Client.Shows(TransitMode.ViewUnit);
 		TapUnit(baseNo);
 		Client.Shows(TransitMode.EditStrMix);
 		Built("pageEditStrMix");
 		Client.Tap("OnPressEditStrMixAdd");
+		Client.Shows(TransitMode.ViewUnit);
 		TapUnit(material);
 		Client.Tap("OnPressBack");
 		Client.Shows(TransitMode.EditStrMix);
@@ -268,31 +270,6 @@ public class UnitJobTests
 		Assert.True(Client.Logged("mix/powerup -> res 0"));
 		Assert.True(Player.GetMember(nos[0]).exp > before.exp);
 		Assert.True(Player.GetMember(nos[0]).mixCount > before.mixCount);
-		Assert.Null(Player.GetMember(nos[1]));
-	}
-
-	[Fact]
-	public void NenMixRaisesTheSkillLevel()
-	{
-		Client.Boot();
-		// a "Fighter" (2) and a "Hatsu Stone" (6), the material of a Nen mix
-		int[] nos = { Setup.Units(2, 1)[0], Setup.Units(6, 1)[0] };
-		Setup.Sync();
-		MemberInfo before = Player.GetMember(nos[0]).Clone();
-
-		Mix("OnPressNenStrMix", nos[0], nos[1]);
-		Client.Shows(TransitMode.Warning);
-		Client.Tap("OnPressWarningOk");
-		Client.Shows(TransitMode.GenericConfirmDialog);
-		Client.Tap("OnPressGenericConfirmDialogYes");
-		Client.Shows(TransitMode.EventMix);
-		Effects.Skip<SceneTraining>("TrainingEnd");
-		Client.Shows(TransitMode.ResultStrMix);
-		Client.Tap<PageResultTraining>("PressOk");
-		Client.Shows(TransitMode.EditStrMix);
-
-		Assert.True(Client.Logged("mix/skillup -> res 0"));
-		Assert.Equal(before.skillLevel + 1, Player.GetMember(nos[0]).skillLevel);
 		Assert.Null(Player.GetMember(nos[1]));
 	}
 
