@@ -2,79 +2,13 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static Title;
 
 // The title's own jobs: the transfer code, the choice between this device's data and the server's, and the start of the
 // tutorial. Each goes back to the title the game's own way (NetSwitcher), taps its buttons on BootManager, and comes back
 // to Home as the player.
 public class TitleJobTests
 {
-	static BootManager Boot { get { return Object.FindObjectOfType(typeof(BootManager)) as BootManager; } }
-
-	static BootManager.BootTransitMode Mode
-	{
-		get { return (BootManager.BootTransitMode)typeof(BootManager).GetField("transitMode", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Boot); }
-	}
-
-	// The message a button of the title sends to BootManager, as its UIButtonMessage does.
-	static void Tap(string message)
-	{
-		var go = new GameObject("Button");
-		var button = go.AddComponent<UIButtonMessage>();
-		button.target = Boot.gameObject;
-		button.functionName = message;
-		go.SendMessage("OnClick");
-		Object.Destroy(go);
-	}
-
-	static bool Idle() { return Boot != null && Client.Go != null && Client.Go.net.isDone; }
-
-	static void RunTo(BootManager.BootTransitMode mode)
-	{
-		Assert.True(Client.RunUntil(() => Idle() && Mode == mode, 1500), "waiting for " + mode + " at " + Mode + ": " + LastRequests());
-	}
-
-	static string LastRequests()
-	{
-		lock (Client.ServerLog)
-			return string.Join("\n", Client.ServerLog.GetRange(System.Math.Max(0, Client.ServerLog.Count - 8), System.Math.Min(8, Client.ServerLog.Count)));
-	}
-
-	// As the game's "back to title" does.
-	static void ToTitle()
-	{
-		Application.LoadLevel("NetSwitcher");
-		RunTo(BootManager.BootTransitMode.Title);
-	}
-
-	// Runs frames until done() holds, closing the notice page and the login bonus whenever they are up.
-	static bool RunClosingNotices(System.Func<bool> done, int maxFrames)
-	{
-		return Client.RunUntil(() =>
-		{
-			if (Time.frameCount % 15 == 0)
-			{
-				var notice = Object.FindObjectOfType(typeof(WebViewWindow)) as WebViewWindow;
-				if (notice != null)
-					notice.CloseURL();
-				if (SceneConnect.Instance != null)
-				{
-					SceneConnect.Instance.SendMessage("OnButtonLoginBonus");
-					SceneConnect.Instance.SendMessage("OnButtonFriend");
-				}
-			}
-			return done();
-		}, maxFrames);
-	}
-
-	static bool AtHome() { return Object.FindObjectOfType(typeof(HomeManager)) != null && Client.Go.net.isDone; }
-
-	// Start on the title, on to Home.
-	static void StartToHome()
-	{
-		Tap("OnButtonTitleStart");
-		Assert.True(RunClosingNotices(AtHome, 3000), "waiting for Home");
-	}
-
 	// The server stand-in's state: another player's account, on a device of its own.
 	static GameServer.State State()
 	{
