@@ -284,6 +284,7 @@ public class UnitJobTests
 		int fighters = Count(2), archers = Count(3);
 
 		UnitPage("OnPressEvoMix");
+		Client.Shows(TransitMode.ViewUnit);
 		TapUnit(baseNo);
 		Client.Shows(TransitMode.ConfirmUnit);
 		Client.Tap("OnPressConfirmUnitSelect");
