@@ -66,11 +66,14 @@ namespace UnityEngine
 			{ "PartialEffect.m_effectFlowDataList", "[{\"m_flowName\": \"Normal\"}, {\"m_flowName\": \"Ultimate\"}, {\"m_flowName\": \"Degeneracy\"}]" },
 		};
 
-		// The settings of a stand-in's component that the game's code reads as the scene set them ("Owner.field" -> field, value).
+		// The settings of a stand-in's component (or its object's scale) that the game's code reads as the scene set them ("Owner.field" -> field, value).
 		internal static readonly Dictionary<string, (string field, object value)> Settings = new Dictionary<string, (string field, object value)>
 		{
 			// HomeManager.GetSearchId: the friend search takes an id of the input's full length, the nine digits of PlayerInfo.ToUserId.
 			{ "DataPageFriendSearchId.searchIdInput", ("maxChars", 9) },
+			// HMWorldMapUIManager.WorldMapSize: the quest page lays its world map's grid out over the map picture's size, which
+			// an NGUI 2.x widget holds as its scale; the picture spans the screen's width.
+			{ "HMWorldMapUIManager.m_WorldMapTexture", ("localScale", new Vector3(640f, 640f, 1f)) },
 		};
 
 		// The fields of the stand-ins' own components that the game's code reads as the scene set them ("Type.field").
@@ -78,6 +81,9 @@ namespace UnityEngine
 		{
 			// MailWindow.Reset and the other text windows show or hide their panel's scroll bar.
 			"UIDraggablePanel.verticalScrollBar",
+			// HMWorldMapIcon.SetNumber, HMStageButton.SetStatus and the quest page's other markers size a sprite from its atlas's
+			// entry: a scene's sprite has its atlas.
+			"UISprite.mAtlas",
 		};
 
 		// Gives a blank prefab the parts the table lists for it.
@@ -311,7 +317,9 @@ namespace UnityEngine
 		{
 			GameObject go = made as GameObject ?? (made as Component)?.gameObject;
 			if (go != null && (go.transform.parentT == null || made is GameObject)) AddParts(go, key);
-			if (made != null && Settings.TryGetValue(key, out var set)) made.GetType().GetField(set.field).SetValue(made, set.value);
+			if (made != null && Settings.TryGetValue(key, out var set))
+				if (set.field == "localScale") go.transform.localScale = (Vector3)set.value;
+				else made.GetType().GetField(set.field).SetValue(made, set.value);
 			return made;
 		}
 

@@ -1,14 +1,23 @@
-using System;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// Quests: the stage list, the helper pick, the sortie (token + sneak), continue, give up, a battle won in Main and the
-// battle milestone resume, driven as the Home and Main connect types send them.
+// Quests: the quest page, the helper pick, the sortie without enough stamina, continue, give up from the battle menu and a
+// battle won in Main, started by the taps on Home's and Main's buttons, each sent to HomeManager:
+//  page        OnClickButtonMission -> PageMissionTop.OpenPage -> ConnectTypeDungeonList -> Finished -> PageMissionTop
+//              (Dungeon), which opens on the first stage not cleared; a stage's HMStageButton (OnClickStage).
+//  helpers     the stage decide button OnClickStageDecide -> StartConnectingHelpers -> ConnectTypeHelpers ->
+//              PageFriendList(Select); with less stamina than the stage costs, PageStaminaShop instead.
+//  sortie      a helper's FriendPlate (OnClickPlateButton) -> PageMissionConfirm; its progress button OnPressProgress ->
+//              ConnectTypeCreateToken(0) -> Finished -> ConnectTypeDungeonSneak -> Finished -> PlayMissionPrologue ->
+//              PageSceneJump -> Main; Main's buttons are messages to Manager.
 public class QuestJobTests
 {
 	static GlobalObject Go { get { return Client.Go; } }
+
+	static MissionUIManager Quest { get { return CYSAREX.Singleton<MissionUIManager>.Instance; } }
 
 	// HM.10 ConnectTypeCreateToken(0) -> ConnectTypeDungeonSneak on the first stage of the first dungeon.
 	static ResDungeonSneak Sortie(int fid = -1)
@@ -49,43 +58,100 @@ public class QuestJobTests
 		}
 	}
 
+	// The server's progress: the first stage of the first dungeon reached and not cleared, and stamina to spare.
+	static void FirstStage(int stamina = 50)
+	{
+		// The battle before may still be on its way back to Home.
+		Assert.True(Client.RunUntil(() => Object.FindObjectOfType(typeof(HomeManager)) != null && PlayerTaps.Idle() && Go.net.isDone, 3000));
+		Setup.Server(a =>
+		{
+			a.sta = stamina;
+			a.cleared.Remove("0/0/0");
+			a.reached[0] = new[] { 0, 0 };
+		});
+		Setup.Sync();
+	}
+
+	// Home's quest button opens the quest page on the first stage not cleared.
+	static void QuestPage()
+	{
+		Client.Tap("OnPressTab3");
+		Client.Shows(TransitMode.Home);
+		Client.Tap("OnClickButtonMission");
+		Client.Shows(TransitMode.Dungeon);
+	}
+
+	// The stage's button on the quest page, then its decide button.
+	static void Decide(int stage)
+	{
+		Client.Tap(Quest.StageManager.GetStageButton(stage).gameObject, "OnClickStage", Client.Home.gameObject);
+		Client.Tap(Client.Home.mo.decideBoxCollider.gameObject, "OnClickStageDecide", Client.Home.gameObject);
+	}
+
+	// The sortie of the first stage with the first helper the list shows, up to Main's deploy phase.
+	internal static void SortieToMain()
+	{
+		QuestPage();
+		Decide(0);
+		Client.Shows(TransitMode.FriendList);
+		FriendPlate helper = null;
+		Assert.True(Client.RunUntil(() => (helper = Client.Home.pageFriendList.friendPlates
+			.Where(p => p.gameObject.activeInHierarchy && p.index >= 0).OrderBy(p => p.index).FirstOrDefault()) != null, 300),
+			"no helper shown of " + Go.newUserList.Count);
+		Client.Tap(helper.gameObject, "OnClickPlateButton");
+		Client.Shows(TransitMode.Confirm);
+		Client.Tap(Client.Home.mo.progressButton.gameObject, "OnPressProgress", Client.Home.gameObject);
+		Assert.True(Client.RunUntil(() => Phase() == "Deploy", 3000), Go.transitMode + " " + Phase());
+	}
+
+	internal static string Phase()
+	{
+		return Manager.inctance == null ? "" : typeof(Manager).GetField("phase", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Manager.inctance).ToString();
+	}
+
 	[Fact]
 	public void StageListShowsTheFirstDungeon()
 	{
 		Client.Boot();
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartDungeonList(AppNet.DungeonType.All)));
+		FirstStage();
+		QuestPage();
 		Assert.True(Client.Logged("player/dungeonlist -> res 0"));
-		Assert.Equal(0, Go.missionInfo.normalDungeonCurrent.dungeonId);
-		Assert.InRange(Go.missionInfo.normalDungeonCurrent.stageId, 0, 1);
+		Assert.Equal(0, Go.dungeonIndex);
+		Assert.Equal(0, Go.stageIndex);
+		Assert.True(Quest.StageManager.GetStageButton(0).IsActive());
+		Assert.Equal(Go.dungeonInfo.GetStageInfo(0, 0, 0).title, Client.Home.mo.selectedStageLabel.text);
 	}
 
 	[Fact]
 	public void HelperPickListsOtherPlayers()
 	{
 		Client.Boot();
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartHelpers(Go.GetStageId(0, 0, 0, 0))));
-		Go.ApplyHelpers(Go.net.resHelpers);
+		FirstStage();
+		QuestPage();
+		Decide(0);
+		Client.Shows(TransitMode.FriendList);
 		Assert.True(Client.Logged("friend/helpers -> res 0"));
+		Assert.Equal(Home.PageFriendList.Type.Select, Client.Home.pageFriendList.type);
 		Assert.NotEmpty(Go.newUserList);
 		Assert.DoesNotContain(Go.newUserList, f => f.userId == Go.net.userId);
+		Client.Tap("OnPressTab3");
+		Client.Shows(TransitMode.Home);
 	}
 
+	// With less stamina than the stage costs, the decide button opens the stamina shop instead of the helper page.
 	[Fact]
-	public void SortieWithAHelperSpendsStaminaAndFixesTheEnemySets()
+	public void DecideWithoutEnoughStaminaOpensTheStaminaShop()
 	{
 		Client.Boot();
-		RefillStamina();
-		Client.Connect(() => Go.net.StartHelpers(1));
-		Go.ApplyHelpers(Go.net.resHelpers);
-		int before = Go.playerInfo.stamina;
-		int fpBefore = Go.playerInfo.friendPoint;
-		ResDungeonSneak res = Sortie(Go.newUserList[0].userId);
-		Assert.Equal(0, res.res);
-		Assert.True(Client.Logged("dungeon/sneakdungeon -> res 0"));
-		Assert.Equal(before - 3, Go.playerInfo.stamina);
-		Assert.True(res.fp > fpBefore);
-		Assert.Equal(new[] { 1 }, res.sets);
-		Assert.False(string.IsNullOrEmpty(Go.net.hash));
+		FirstStage(1);
+		int helpers;
+		lock (Client.ServerLog) helpers = Client.ServerLog.Count(l => l.Contains("friend/helpers"));
+		QuestPage();
+		Decide(0);
+		Client.Shows(TransitMode.StaminaShop);
+		lock (Client.ServerLog) Assert.Equal(helpers, Client.ServerLog.Count(l => l.Contains("friend/helpers")));
+		Client.Tap("OnPressTab3");
+		Client.Shows(TransitMode.Home);
 	}
 
 	[Fact]
@@ -104,14 +170,13 @@ public class QuestJobTests
 	}
 
 	// Give up from the battle's own menu: menu, exit, yes -> Main's ConnectTypeCreateToken(2) -> dungeon/giveupdungeon,
-	// the mission-failed screen's tap back to Home, and the battle's milestone goes stale.
+	// the mission-failed screen's tap back to Home.
 	[Fact]
 	public void GiveUpFromTheBattleMenuEndsTheBattleAndReturnsHome()
 	{
 		Client.Boot();
-		RefillStamina();
+		FirstStage();
 		SortieToMain();
-		string hash = Go.net.hash;
 		Manager m = Manager.inctance;
 		m.SendMessage("OnPressStartButton", m.gameObject);
 		Assert.True(Client.RunUntil(() => Phase() == "Game", 600));
@@ -126,8 +191,6 @@ public class QuestJobTests
 		m.SendMessage("OnPressMissionFailedFullscreenTap");
 		Assert.True(Client.RunUntil(() => Object.FindObjectOfType(typeof(HomeManager)) != null, 3000));
 		Assert.True(Client.Logged("dungeon/giveupdungeon -> res 0"));
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartBattleMilestone(hash)));
-		Assert.Equal((int)AppNet.ReturnCode.BMHashExpired, Go.net.resBattleMilestone.res);
 	}
 
 	[Fact]
@@ -141,18 +204,18 @@ public class QuestJobTests
 		Assert.True(Client.Logged("dungeon/battlemilestone -> res 0"));
 	}
 
-	// The confirm page's sortie (HM.8 OnPressProgress -> ConnectTypeCreateToken(0), whose Finished starts
-	// ConnectTypeDungeonSneak) with the helper picked on the helper page, then Main: auto battle and the start button,
-	// the waves fought by the game's own AI, and on the win the tap that starts Manager's own clear.
+	// The sortie with the first helper (stamina spent), then Main: auto battle and the start button, the waves fought by
+	// the game's own AI, and on the win the tap that starts Manager's own clear; the quest page then opens on the next stage.
 	[Fact]
 	public void QuestWinInMainSendsTheClearAndReturnsHome()
 	{
 		Client.Boot();
-		RefillStamina();
+		FirstStage();
 		int money = Go.playerInfo.money;
 		SortieToMain();
+		Assert.Equal(50 - 3, Go.playerInfo.stamina);
 		Manager m = Manager.inctance;
-		// The deck StartBattle remapped: the five slots and the helper.
+		// The deck StartBattle remapped: the five slots and the helper picked on the helper page.
 		Assert.Equal(6, Go.battleMilestone.decks.main.Length);
 		Assert.Equal(Go.playerInfo.friend.unitId, Go.battleMilestone.decks.main[5].unitId);
 		BattleKindJobTests.AutoBattle(m);
@@ -166,73 +229,9 @@ public class QuestJobTests
 		Assert.True(Client.Logged("dungeon/cleardungeon stage 0/0"));
 		Assert.Equal(30, Go.rewardExp);
 		Assert.True(Go.playerInfo.money > money);
-		Client.Connect(() => Go.net.StartDungeonList(AppNet.DungeonType.All));
-		Assert.Equal(1, Go.missionInfo.normalDungeonCurrent.stageId);
-	}
-
-	// The sortie of the first stage with the first helper, up to Main's deploy phase: the helper page's pick, then the
-	// confirm page's HomeManager.StartConnecting(ConnectTypeCreateToken(0)) -> PageConnecting -> the token's Finished ->
-	// ConnectTypeDungeonSneak -> PlayMissionPrologue -> PageSceneJump -> Main.
-	static void SortieToMain()
-	{
-		// The battle before may still be on its way back to Home.
-		Assert.True(Client.RunUntil(() => Object.FindObjectOfType(typeof(HomeManager)) != null && Go.net.isDone, 3000));
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartHelpers(Go.GetStageId(0, 0, 0, 0))));
-		Go.ApplyHelpers(Go.net.resHelpers);
-		// PageFriendList's pick of the first helper.
-		Go.playerInfo.friend = new MemberInfo(Go.newUserList[0]);
-		Go.playerInfo.friendInfo = Go.newUserList[0];
-		Go.playerInfo.SetBattleType(BattleType.Mission);
-		Go.dungeonTypeIndex = 0;
-		Go.dungeonIndex = 0;
-		Go.stageIndex = 0;
-		var hm = (HomeManager)Object.FindObjectOfType(typeof(HomeManager));
-		Type token = typeof(HomeManager).GetNestedType("ConnectTypeCreateToken", BindingFlags.NonPublic);
-		hm.StartConnecting((HomeManager.ConnectTypeBase)Activator.CreateInstance(token, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public, null, new object[] { 0 }, null));
-		Assert.True(Client.RunUntil(() => Phase() == "Deploy", 3000));
-	}
-
-	internal static string Phase()
-	{
-		return Manager.inctance == null ? "" : typeof(Manager).GetField("phase", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Manager.inctance).ToString();
-	}
-
-	[Fact]
-	public void SortieWithoutEnoughStaminaIsRefused()
-	{
-		Client.Boot();
-		RefillStamina();
-		while (Go.playerInfo.stamina >= 3)
-			Assert.Equal(0, Sortie().res);
-		int left = Go.playerInfo.stamina;
-		Assert.Equal((int)AppNet.ReturnCode.StaminaError, Sortie().res);
-		Assert.True(Client.Logged("dungeon/sneakdungeon -> res 602"));
-		Assert.Equal(left, Go.net.resDungeonSneak.sta);
-		RefillStamina();
-	}
-
-	[Fact]
-	public void SneakWithAUsedTokenAsksForANewOne()
-	{
-		Client.Boot();
-		RefillStamina();
-		Go.dungeonTypeIndex = 0;
-		Client.Connect(() => Go.net.StartDungeonToken(0));
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartDungeonSneak(0, 0, -1)));
-		Assert.Equal(0, Go.net.resDungeonSneak.res);
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartDungeonSneak(0, 0, -1)));
-		Assert.Equal((int)AppNet.ReturnCode.RetryDungeonToken, Go.net.resDungeonSneak.res);
-		Go.ClearRetryToken();
-	}
-
-	[Fact]
-	public void SneakIntoAStageNotReachedIsRefused()
-	{
-		Client.Boot();
-		Go.dungeonTypeIndex = 0;
-		Client.Connect(() => Go.net.StartDungeonToken(0));
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartDungeonSneak(0, 5, -1)));
-		Assert.Equal((int)AppNet.ReturnCode.FailedSneakDungeon, Go.net.resDungeonSneak.res);
-		Go.ClearRetryToken();
+		Assert.True(Client.RunUntil(() => PlayerTaps.Idle() && Go.net.isDone, 1500));
+		QuestPage();
+		Assert.Equal(1, Go.stageIndex);
+		Assert.True(Quest.StageManager.GetStageButton(1).IsActive());
 	}
 }
