@@ -111,7 +111,8 @@ namespace GameServer
 			if (!a.reached.TryGetValue(type, out r))
 				r = new[] { 0, 0 };
 			int clear = a.cleared.Contains(type + "/" + r[0] + "/" + r[1]) ? 1 : 0;
-			return O("cur", new[] { r[0], r[1], clear }, "next", new int[0]);
+			// The client reads the stage of the progress by its id in the dungeon's stage list.
+			return O("cur", new[] { r[0], m.StageId(type, r[0], r[1]), clear }, "next", new int[0]);
 		}
 
 		List<int[]> SpecialDungeons(Account a)

@@ -58,21 +58,15 @@ public class QuestJobTests
 		}
 	}
 
-	// The server's progress: the first stage of the first dungeon reached and not cleared, and stamina to spare.
-	static void FirstStage(int stamina = 50)
+	// Stamina on the server, loaded through Home; the battle before may still be on its way back to Home.
+	static void Stamina(int stamina)
 	{
-		// The battle before may still be on its way back to Home.
 		Assert.True(Client.RunUntil(() => Object.FindObjectOfType(typeof(HomeManager)) != null && PlayerTaps.Idle() && Go.net.isDone, 3000));
-		Setup.Server(a =>
-		{
-			a.sta = stamina;
-			a.cleared.Remove("0/0/0");
-			a.reached[0] = new[] { 0, 0 };
-		});
+		Setup.Server(a => a.sta = stamina);
 		Setup.Sync();
 	}
 
-	// Home's quest button opens the quest page on the first stage not cleared.
+	// Home's quest button opens the quest page on the first stage not cleared (the page's choice, PageMissionTop.SelectNewStage).
 	static void QuestPage()
 	{
 		Client.Tap("OnPressTab3");
@@ -81,18 +75,18 @@ public class QuestJobTests
 		Client.Shows(TransitMode.Dungeon);
 	}
 
-	// The stage's button on the quest page, then its decide button.
-	static void Decide(int stage)
+	// The button of the stage the page chose, then the decide button.
+	static void Decide()
 	{
-		Client.Tap(Quest.StageManager.GetStageButton(stage).gameObject, "OnClickStage", Client.Home.gameObject);
+		Client.Tap(Quest.StageManager.GetStageButton(Go.stageIndex).gameObject, "OnClickStage", Client.Home.gameObject);
 		Client.Tap(Client.Home.mo.decideBoxCollider.gameObject, "OnClickStageDecide", Client.Home.gameObject);
 	}
 
-	// The sortie of the first stage with the first helper the list shows, up to Main's deploy phase.
+	// The sortie of the stage the quest page chose with the first helper the list shows, up to Main's deploy phase.
 	internal static void SortieToMain()
 	{
 		QuestPage();
-		Decide(0);
+		Decide();
 		Client.Shows(TransitMode.FriendList);
 		FriendPlate helper = null;
 		Assert.True(Client.RunUntil(() => (helper = Client.Home.pageFriendList.friendPlates
@@ -113,22 +107,25 @@ public class QuestJobTests
 	public void StageListShowsTheFirstDungeon()
 	{
 		Client.Boot();
-		FirstStage();
+		Stamina(50);
 		QuestPage();
 		Assert.True(Client.Logged("player/dungeonlist -> res 0"));
 		Assert.Equal(0, Go.dungeonIndex);
-		Assert.Equal(0, Go.stageIndex);
-		Assert.True(Quest.StageManager.GetStageButton(0).IsActive());
-		Assert.Equal(Go.dungeonInfo.GetStageInfo(0, 0, 0).title, Client.Home.mo.selectedStageLabel.text);
+		Assert.Equal(Go.dungeonInfo[0].dungeonList[0].stageList[Go.stageIndex], Quest.StageManager.GetStageButton(Go.stageIndex).stageId);
+		Assert.True(Quest.StageManager.GetStageButton(Go.stageIndex).IsActive());
+		Assert.Equal(Go.dungeonInfo.GetStageInfo(0, 0, Go.stageIndex).title, Client.Home.mo.selectedStageLabel.text);
+		Assert.True(Quest.IsDecideStage(Go.stageIndex, Go.playerInfo.GetStamina()));
+		Client.Tap("OnPressTab3");
+		Client.Shows(TransitMode.Home);
 	}
 
 	[Fact]
 	public void HelperPickListsOtherPlayers()
 	{
 		Client.Boot();
-		FirstStage();
+		Stamina(50);
 		QuestPage();
-		Decide(0);
+		Decide();
 		Client.Shows(TransitMode.FriendList);
 		Assert.True(Client.Logged("friend/helpers -> res 0"));
 		Assert.Equal(Home.PageFriendList.Type.Select, Client.Home.pageFriendList.type);
@@ -143,11 +140,11 @@ public class QuestJobTests
 	public void DecideWithoutEnoughStaminaOpensTheStaminaShop()
 	{
 		Client.Boot();
-		FirstStage(1);
+		Stamina(1);
 		int helpers;
 		lock (Client.ServerLog) helpers = Client.ServerLog.Count(l => l.Contains("friend/helpers"));
 		QuestPage();
-		Decide(0);
+		Decide();
 		Client.Shows(TransitMode.StaminaShop);
 		lock (Client.ServerLog) Assert.Equal(helpers, Client.ServerLog.Count(l => l.Contains("friend/helpers")));
 		Client.Tap("OnPressTab3");
@@ -175,7 +172,7 @@ public class QuestJobTests
 	public void GiveUpFromTheBattleMenuEndsTheBattleAndReturnsHome()
 	{
 		Client.Boot();
-		FirstStage();
+		Stamina(50);
 		SortieToMain();
 		Manager m = Manager.inctance;
 		m.SendMessage("OnPressStartButton", m.gameObject);
@@ -210,7 +207,7 @@ public class QuestJobTests
 	public void QuestWinInMainSendsTheClearAndReturnsHome()
 	{
 		Client.Boot();
-		FirstStage();
+		Stamina(50);
 		int money = Go.playerInfo.money;
 		SortieToMain();
 		Assert.Equal(50 - 3, Go.playerInfo.stamina);
