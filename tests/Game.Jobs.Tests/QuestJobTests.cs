@@ -201,16 +201,17 @@ public class QuestJobTests
 		Assert.True(Client.Logged("dungeon/battlemilestone -> res 0"));
 	}
 
-	// The sortie with the first helper (stamina spent), then Main: auto battle and the start button, the waves fought by
+	// The sortie with the first helper (stamina spent, the helper's friend points), then Main: auto battle and the start button, the waves fought by
 	// the game's own AI, and on the win the tap that starts Manager's own clear; the quest page then opens on the next stage.
 	[Fact]
 	public void QuestWinInMainSendsTheClearAndReturnsHome()
 	{
 		Client.Boot();
 		Stamina(50);
-		int money = Go.playerInfo.money;
+		int money = Go.playerInfo.money, fp = Go.playerInfo.friendPoint;
 		SortieToMain();
 		Assert.Equal(50 - 3, Go.playerInfo.stamina);
+		Assert.True(Go.playerInfo.friendPoint > fp);
 		Manager m = Manager.inctance;
 		// The deck StartBattle remapped: the five slots and the helper picked on the helper page.
 		Assert.Equal(6, Go.battleMilestone.decks.main.Length);
