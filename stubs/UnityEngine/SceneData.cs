@@ -55,6 +55,8 @@ namespace UnityEngine
 			{ "EditDeckWindow.units", 5 },
 			// SceneTraining/SceneAwakening.SetIcon and SetCharactor: the base, five materials and the result.
 			{ "EffectCharacterManagerBase.m_setList", 7 },
+			// EffectAssetLoader.AssetLoad: the effect scenes' loader lists the bundles of the effects' art, which is missing.
+			{ "EffectAssetLoader.m_loadList", 0 },
 		};
 
 		// Where the code looks up a scene's entry by a name it holds, the scene's field holds entries of those names, in
@@ -71,6 +73,14 @@ namespace UnityEngine
 		{
 			// HomeManager.GetSearchId: the friend search takes an id of the input's full length, the nine digits of PlayerInfo.ToUserId.
 			{ "DataPageFriendSearchId.searchIdInput", ("maxChars", 9) },
+		};
+
+		// The scene objects saved switched off, which the code switches on when it shows them ("Owner.field").
+		internal static readonly HashSet<string> SwitchedOff = new HashSet<string>
+		{
+			// SubDeckDialog.Initialize and SetOn: the battle's change-team dialog is switched on only when the battle offers
+			// a change; its unit info pages through the unit it was opened with.
+			"Manager.subDeckDialog",
 		};
 
 		// The fields of the stand-ins' own components that the game's code reads as the scene set them ("Type.field").
@@ -311,6 +321,7 @@ namespace UnityEngine
 		{
 			GameObject go = made as GameObject ?? (made as Component)?.gameObject;
 			if (go != null && (go.transform.parentT == null || made is GameObject)) AddParts(go, key);
+			if (go != null && SwitchedOff.Contains(key)) go.SetActive(false);
 			if (made != null && Settings.TryGetValue(key, out var set)) made.GetType().GetField(set.field).SetValue(made, set.value);
 			return made;
 		}

@@ -108,7 +108,7 @@ static class Title
 		RunTo(BootManager.BootTransitMode.Title);
 	}
 
-	// Runs frames until done() holds, closing the notice page, the login bonus and the friend notice whenever they are up.
+	// Runs frames until done() holds, closing the notice page, the login bonus and the friend notice whenever they are shown.
 	public static bool RunClosingNotices(Func<bool> done, int maxFrames)
 	{
 		return Client.RunUntil(() =>
@@ -118,11 +118,11 @@ static class Title
 				var notice = Object.FindObjectOfType(typeof(WebViewWindow)) as WebViewWindow;
 				if (notice != null)
 					notice.CloseURL();
-				if (SceneConnect.Instance != null)
-				{
+				string phase = SceneConnect.Instance != null ? typeof(SceneConnect).GetField("currentPhase", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(SceneConnect.Instance).ToString() : null;
+				if (phase == "LoginBonus")
 					SceneConnect.Instance.SendMessage("OnButtonLoginBonus");
+				if (phase == "Friend")
 					SceneConnect.Instance.SendMessage("OnButtonFriend");
-				}
 			}
 			return done();
 		}, maxFrames);
