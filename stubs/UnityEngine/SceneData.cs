@@ -66,6 +66,8 @@ namespace UnityEngine
 			// PartialEffect.SetPlayData: the effect flows SceneTraining ("Normal") and SceneAwakening play by name; a
 			// flow of no effects, as the effects' art is missing.
 			{ "PartialEffect.m_effectFlowDataList", "[{\"m_flowName\": \"Normal\"}, {\"m_flowName\": \"Ultimate\"}, {\"m_flowName\": \"Degeneracy\"}]" },
+			// TreasureDropReward.OnUpdate: the pick-up page's reward list finds the icon prefab of its category among its own.
+			{ "TreasureDropReward.m_iconPrefabList", "[{\"m_iconRewardType\": \"Character\"}, {\"m_iconRewardType\": \"AuraBook\"}, {\"m_iconRewardType\": \"Other\"}]" },
 		};
 
 		// The settings of a stand-in's component that the game's code reads as the scene set them ("Owner.field" -> field, value).
@@ -263,7 +265,22 @@ namespace UnityEngine
 					continue;
 				}
 				if (SceneValues.TryGetValue(key, out string json))
-					using (JsonDocument doc = JsonDocument.Parse(json)) v = ReadJson(t, doc.RootElement, v);
+					using (JsonDocument doc = JsonDocument.Parse(json))
+					{
+						v = ReadJson(t, doc.RootElement, v);
+						// A list of prefabs holds blank ones, each with the values its entry gives and its parts filled as a
+						// prefab file's own (from the top, not under the scene object that names it).
+						if (v is IList listed && typeof(Component).IsAssignableFrom(t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0]))
+						{
+							v = Elements(t, v, f.Name, key, owner, level, Named(target));
+							for (int i = 0; i < listed.Count; i++)
+								if (((IList)v)[i] is Component made)
+								{
+									FromJson(made, doc.RootElement[i]);
+									Fill(made, made.gameObject, 0);
+								}
+						}
+					}
 				else if (t.IsArray || t.IsGenericType) v = Elements(t, v, f.Name, key, owner, level, Named(target));
 				// One of the game's components the code itself puts in the field is left to the code, as a scene leaves it.
 				else if (v == null && !(typeof(MonoBehaviour).IsAssignableFrom(t) && !StandIns.Contains(t.Assembly.GetName().Name) && SetByCode(f)))
