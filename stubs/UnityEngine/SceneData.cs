@@ -55,6 +55,8 @@ namespace UnityEngine
 			{ "EditDeckWindow.units", 5 },
 			// SceneTraining/SceneAwakening.SetIcon and SetCharactor: the base, five materials and the result.
 			{ "EffectCharacterManagerBase.m_setList", 7 },
+			// EffectAssetLoader.AssetLoad: the effect scenes' loader lists the bundles of the effects' art, which is missing.
+			{ "EffectAssetLoader.m_loadList", 0 },
 		};
 
 		// Where the code looks up a scene's entry by a name it holds, the scene's field holds entries of those names, in
@@ -64,6 +66,8 @@ namespace UnityEngine
 			// PartialEffect.SetPlayData: the effect flows SceneTraining ("Normal") and SceneAwakening play by name; a
 			// flow of no effects, as the effects' art is missing.
 			{ "PartialEffect.m_effectFlowDataList", "[{\"m_flowName\": \"Normal\"}, {\"m_flowName\": \"Ultimate\"}, {\"m_flowName\": \"Degeneracy\"}]" },
+			// TreasureDropReward.OnUpdate: the pick-up page's reward list finds the icon prefab of its category among its own.
+			{ "TreasureDropReward.m_iconPrefabList", "[{\"m_iconRewardType\": \"Character\"}, {\"m_iconRewardType\": \"AuraBook\"}, {\"m_iconRewardType\": \"Other\"}]" },
 		};
 
 		// The settings of a stand-in's component (or its object's scale) that the game's code reads as the scene set them ("Owner.field" -> field, value).
@@ -74,6 +78,14 @@ namespace UnityEngine
 			// HMWorldMapUIManager.WorldMapSize: the quest page lays its world map's grid out over the map picture's size, which
 			// an NGUI 2.x widget holds as its scale; the picture spans the screen's width.
 			{ "HMWorldMapUIManager.m_WorldMapTexture", ("localScale", new Vector3(640f, 640f, 1f)) },
+		};
+
+		// The scene objects saved switched off, which the code switches on when it shows them ("Owner.field").
+		internal static readonly HashSet<string> SwitchedOff = new HashSet<string>
+		{
+			// SubDeckDialog.Initialize and SetOn: the battle's change-team dialog is switched on only when the battle offers
+			// a change; its unit info pages through the unit it was opened with.
+			"Manager.subDeckDialog",
 		};
 
 		// The fields of the stand-ins' own components that the game's code reads as the scene set them ("Type.field").
@@ -259,7 +271,22 @@ namespace UnityEngine
 					continue;
 				}
 				if (SceneValues.TryGetValue(key, out string json))
-					using (JsonDocument doc = JsonDocument.Parse(json)) v = ReadJson(t, doc.RootElement, v);
+					using (JsonDocument doc = JsonDocument.Parse(json))
+					{
+						v = ReadJson(t, doc.RootElement, v);
+						// A list of prefabs holds blank ones, each with the values its entry gives and its parts filled as a
+						// prefab file's own (from the top, not under the scene object that names it).
+						if (v is IList listed && typeof(Component).IsAssignableFrom(t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0]))
+						{
+							v = Elements(t, v, f.Name, key, owner, level, Named(target));
+							for (int i = 0; i < listed.Count; i++)
+								if (((IList)v)[i] is Component made)
+								{
+									FromJson(made, doc.RootElement[i]);
+									Fill(made, made.gameObject, 0);
+								}
+						}
+					}
 				else if (t.IsArray || t.IsGenericType) v = Elements(t, v, f.Name, key, owner, level, Named(target));
 				// One of the game's components the code itself puts in the field is left to the code, as a scene leaves it.
 				else if (v == null && !(typeof(MonoBehaviour).IsAssignableFrom(t) && !StandIns.Contains(t.Assembly.GetName().Name) && SetByCode(f)))
@@ -317,6 +344,7 @@ namespace UnityEngine
 		{
 			GameObject go = made as GameObject ?? (made as Component)?.gameObject;
 			if (go != null && (go.transform.parentT == null || made is GameObject)) AddParts(go, key);
+			if (go != null && SwitchedOff.Contains(key)) go.SetActive(false);
 			if (made != null && Settings.TryGetValue(key, out var set))
 				if (set.field == "localScale") go.transform.localScale = (Vector3)set.value;
 				else made.GetType().GetField(set.field).SetValue(made, set.value);
