@@ -46,16 +46,17 @@ public class UnitJobTests
 		Client.Tap(button);
 	}
 
-	// The unit plate of the list on screen that shows a unit matching, once the list has slid in and shows it.
+	// The plate of the unit list on screen that shows a unit matching, once the list has slid in and shows it. Only the
+	// list's own plates count: other pages and the arena scene, which stays loaded, hold unit icons of their own.
 	static CUnit Plate(Func<MemberInfo, CUnit, bool> match)
 	{
-		var page = typeof(HomeManager).GetField("pageViewUnit", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Client.Home);
+		var page = (HomeManager.PageViewUnit)typeof(HomeManager).GetField("pageViewUnit", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Client.Home);
 		var infos = page.GetType().GetField("unitInfos", BindingFlags.Instance | BindingFlags.NonPublic);
 		CUnit found = null;
 		Assert.True(Client.RunUntil(() =>
 		{
 			var shown = (List<SortUnit.UnitInfo>)infos.GetValue(page);
-			found = UnityEngine.Object.FindObjectsOfType(typeof(CUnit)).Cast<CUnit>().FirstOrDefault(p => p.gameObject.activeInHierarchy
+			found = (page.viewUnits ?? new EditDeckIcon[0]).FirstOrDefault(p => p.gameObject.activeInHierarchy
 				&& p.index >= 0 && p.index < shown.Count && shown[p.index].mi != null && match(shown[p.index].mi, p));
 			return found != null;
 		}, 300), "no such unit plate");
@@ -270,6 +271,31 @@ public class UnitJobTests
 		Assert.True(Client.Logged("mix/powerup -> res 0"));
 		Assert.True(Player.GetMember(nos[0]).exp > before.exp);
 		Assert.True(Player.GetMember(nos[0]).mixCount > before.mixCount);
+		Assert.Null(Player.GetMember(nos[1]));
+	}
+
+	[Fact]
+	public void NenMixRaisesTheSkillLevel()
+	{
+		Client.Boot();
+		// a "Fighter" (2) and a "Hatsu Stone" (6), the material of a Nen mix
+		int[] nos = { Setup.Units(2, 1)[0], Setup.Units(6, 1)[0] };
+		Setup.Sync();
+		MemberInfo before = Player.GetMember(nos[0]).Clone();
+
+		Mix("OnPressNenStrMix", nos[0], nos[1]);
+		Client.Shows(TransitMode.Warning);
+		Client.Tap("OnPressWarningOk");
+		Client.Shows(TransitMode.GenericConfirmDialog);
+		Client.Tap("OnPressGenericConfirmDialogYes");
+		Client.Shows(TransitMode.EventMix);
+		Effects.Skip<SceneTraining>("TrainingEnd");
+		Client.Shows(TransitMode.ResultStrMix);
+		Client.Tap<PageResultTraining>("PressOk");
+		Client.Shows(TransitMode.EditStrMix);
+
+		Assert.True(Client.Logged("mix/skillup -> res 0"));
+		Assert.Equal(before.skillLevel + 1, Player.GetMember(nos[0]).skillLevel);
 		Assert.Null(Player.GetMember(nos[1]));
 	}
 
