@@ -46,8 +46,9 @@ public class UnitJobTests
 		Client.Tap(button);
 	}
 
-	// The plate of the unit list on screen that shows a unit matching, once the list has slid in and shows it. Only the
-	// list's own plates count: other pages and the arena scene, which stays loaded, hold unit icons of their own.
+	// The plate of the unit list that shows a unit matching, once the list page is on and shows it. Only the list's own
+	// plates count: the arena scene, which stays loaded once opened, holds unit icons of its own; and Home takes no plate's
+	// tap before the page's Update has turned the list on.
 	static CUnit Plate(Func<MemberInfo, CUnit, bool> match)
 	{
 		var page = (HomeManager.PageViewUnit)typeof(HomeManager).GetField("pageViewUnit", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Client.Home);
@@ -56,7 +57,7 @@ public class UnitJobTests
 		Assert.True(Client.RunUntil(() =>
 		{
 			var shown = (List<SortUnit.UnitInfo>)infos.GetValue(page);
-			found = (page.viewUnits ?? new EditDeckIcon[0]).FirstOrDefault(p => p.gameObject.activeInHierarchy
+			found = (page.isOn && page.viewUnits != null ? page.viewUnits : new EditDeckIcon[0]).FirstOrDefault(p => p.gameObject.activeInHierarchy
 				&& p.index >= 0 && p.index < shown.Count && shown[p.index].mi != null && match(shown[p.index].mi, p));
 			return found != null;
 		}, 300), "no such unit plate");
