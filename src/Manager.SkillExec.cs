@@ -17,6 +17,17 @@ public partial class Manager : MonoBehaviour
 	void FixedUpdatePhaseEffectOfSkill()
 	{
 		phaseSkillStateTime++;
+		// 発動したキャラはゲージを使い切る（カットインから SP 0 と表示される）。回数はアリーナの SP 回復の上限に使う。
+		if (phaseSkillState == PhaseSkillState.Exec && phaseSkillStateTime == FirstSkillStateTime)
+		{
+			foreach (Chara chara in skillCoopCharas)
+			{
+				if (!chara.isDefender) continue;
+				Defender defender = (Defender)chara;
+				defender.skillPoint = 0;
+				defender.skillExecCount++;
+			}
+		}
 		switch (phaseSkillState)
 		{
 		case PhaseSkillState.Exec:

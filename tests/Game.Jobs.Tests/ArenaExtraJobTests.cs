@@ -10,7 +10,8 @@ using Object = UnityEngine.Object;
 //  ranking     OnPressArenaRanking -> arena/ranking/all -> PageArenaRanking; OnPressRankingFriend ->
 //              arena/ranking/friend; OnPressRankingHistory -> arena/ranking/record.
 //  exhibition  on the ranking page, a row's exhibition button (ArenaRankingItem.OnClickExhibition) ->
-//              ConnectTypeArenaExhibition (arena/getdeck) -> PageArenaConfirm as ArenaExhibition; back -> the ranking.
+//              ConnectTypeArenaExhibition (arena/getdeck) -> PageArenaConfirm as ArenaExhibition; its start ->
+//              arena/startexhibition -> Main, fought to its end, back to the arena top.
 public class ArenaExtraJobTests
 {
 	static GlobalObject Go { get { return Client.Go; } }
@@ -70,11 +71,11 @@ public class ArenaExtraJobTests
 		Assert.Contains(Go.arenaRankingFriend[Go.arenaId], r => r.name == "Mira");
 	}
 
-	// The exhibition page shows the row's player with the deck the server holds for them. Its start (OnPressArenaStart ->
-	// ConnectTypeArenaStartExhibition -> arena/startexhibition -> Main) is not run here: the battle in Main at times stops
-	// in a skill's effect phase and never ends, and the client could not come back from Main.
+	// The exhibition page shows the row's player with the deck the server holds for them; its start (OnPressArenaStart ->
+	// ConnectTypeArenaStartExhibition -> arena/startexhibition) counts down to Main, the battle is fought with auto battle,
+	// and the result's tap (ClearArena) takes the client back to the arena top, asked anew, with no result sent.
 	[Fact]
-	public void TheExhibitionPageShowsARankedPlayersDeck()
+	public void AnExhibitionWithARankedPlayersDeckIsFoughtInMain()
 	{
 		Client.Boot();
 		ArenaJobTests.ArenaTop();
@@ -92,7 +93,22 @@ public class ArenaExtraJobTests
 		int units = Setup.Account(opponent.ouid).arenaDecks[Setup.Account(opponent.ouid).arenaCurDeck].Count(no => no != 0);
 		Assert.Equal(units, opponent.units.Length);
 
-		Client.Tap("OnPressBack");
-		Client.Shows(TransitMode.ArenaRanking);
+		int tickets = Go.playerInfo.arenaTicket, sent = Client.ServerLog.Count;
+		Client.Tap<HomeManagerArena>("OnPressArenaStart");
+		Assert.True(Client.RunUntil(() => QuestJobTests.Phase() == "Deploy", 3000), Go.transitMode + " " + QuestJobTests.Phase());
+		Assert.True(Client.Logged("arena/startexhibition -> res 0"));
+		Manager m = Manager.inctance;
+		Assert.True(m.isArena);
+		BattleKindJobTests.AutoBattle(m);
+		Client.Tap(m.gameObject, "OnPressStartButton");
+		Assert.True(Client.RunUntil(() => QuestJobTests.Phase() == "ArenaResult" && m.pressFullscreenTap.enabled, 6000), QuestJobTests.Phase());
+		Client.Tap(m.gameObject, "OnPressFullscreenTap");
+		Client.Shows(TransitMode.ArenaTop);
+		lock (Client.ServerLog)
+		{
+			Assert.DoesNotContain(Client.ServerLog.Skip(sent), l => l.Contains("arena/endbattle") || l.Contains("arena/startbattle"));
+			Assert.Contains(Client.ServerLog.Skip(sent), l => l.Contains("arena/info -> res 0"));
+		}
+		Assert.Equal(tickets, Go.playerInfo.arenaTicket);
 	}
 }
