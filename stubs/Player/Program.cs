@@ -32,6 +32,7 @@ public static class Program
 		// The game's built-in resources (the Resources folders of the build) ship with the player.
 		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_RESOURCES_DIR")))
 			Environment.SetEnvironmentVariable("GAME_RESOURCES_DIR", System.IO.Path.Combine(AppContext.BaseDirectory, "Resources"));
+		EngineJson.Register();
 	}
 
 	// Scene name -> its manager, the target of the player's taps.

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -8,7 +9,7 @@ using Object = UnityEngine.Object;
 // comeback, a sortie left without its clear offered again at the next start:
 //  BootManager.StartComeback (after the download) -> the confirm dialog -> OnPressGenericConfirmYes -> StartComebackYes ->
 //  PageConnecting CreateToken (dungeon/token/create) -> DungeonSneak (dungeon/sneakdungeon) -> StartComebackDungeon ->
-//  PageToMain -> Main.
+//  PageToMain -> Main; and the battle milestone, a battle left mid-way resumed from what the device kept of it.
 public class BootJobTests
 {
 	[Fact]
@@ -50,7 +51,13 @@ public class BootJobTests
 		Assert.Equal(0, Client.Go.dungeonIndex);
 		Assert.Equal(0, Client.Go.stageIndex);
 
-		// given up from the battle's menu, back to Home
+		GiveUp();
+	}
+
+	// The battle given up from its menu (start, menu, exit, yes, the mission-failed screen's tap), back to Home.
+	static void GiveUp()
+	{
+		int giveups = Client.ServerLog.FindAll(l => l.Contains("dungeon/giveupdungeon -> res 0")).Count;
 		Manager m = Manager.inctance;
 		m.SendMessage("OnPressStartButton", m.gameObject);
 		Assert.True(Client.RunUntil(() => QuestJobTests.Phase() == "Game", 600));
@@ -63,7 +70,60 @@ public class BootJobTests
 		Client.RunUntil(() => false, 200);
 		m.SendMessage("OnPressMissionFailedFullscreenTap");
 		Assert.True(Client.RunUntil(() => Object.FindObjectOfType(typeof(HomeManager)) != null && Client.Go.net.isDone, 3000));
-		Assert.True(Client.Logged("dungeon/giveupdungeon -> res 0"));
+		Assert.Equal(giveups + 1, Client.ServerLog.FindAll(l => l.Contains("dungeon/giveupdungeon -> res 0")).Count);
+	}
+
+	// The battle milestone: a battle left mid-way keeps its milestone on the device (Manager.SaveBattleMilestone at the
+	// deploy phase and at each wave). At the next start SceneConnect finds it after the tutorial check and asks the
+	// server whether its battle is still open (dungeon/battlemilestone; 603 drops it), then asks the player: the first
+	// dialog's yes uses the milestone, loads the player data and BootManager.FinishSceneConnect(State.Milestone) goes to
+	// Main, whose StartBattle restores the battle; no opens the second dialog (yes there drops it, no goes back).
+	[Fact]
+	public void ABattleLeftMidwayIsResumedFromItsMilestoneAtTheNextStart()
+	{
+		Client.Boot();
+		QuestJobTests.SortieToMain();
+		Manager m = Manager.inctance;
+		m.SendMessage("OnPressStartButton", m.gameObject);
+		Assert.True(Client.RunUntil(() => QuestJobTests.Phase() == "Game", 600));
+		string hash = Client.Go.battleMilestone.hash;
+		int stamina = Client.Go.playerInfo.stamina;
+		int sorties = Client.ServerLog.FindAll(l => l.Contains("dungeon/sneakdungeon -> res 0")).Count;
+		string art = FullInstallCache();
+		try
+		{
+			Title.ToTitle();
+			Title.Tap("OnButtonTitleStart");
+			Assert.True(Client.RunUntil(() => PlayerTaps.Shown("BattleMilestone") && PlayerTaps.Idle(), 3000), "no milestone dialog: " + Title.LastRequests());
+			Assert.True(Client.Logged("dungeon/battlemilestone -> res 0"));
+			GameObject connect = SceneConnect.Instance.gameObject;
+			Client.Tap(new GameObject("Button"), "OnPressGenericConfirmDialogNo", connect);
+			Client.Tap(new GameObject("Button"), "OnPressGenericConfirmDialogNo", connect);
+			Client.Tap(new GameObject("Button"), "OnPressGenericConfirmDialogYes", connect);
+			Assert.True(Client.RunUntil(() => QuestJobTests.Phase() == "Deploy", 3000), "no battle after the milestone: " + Title.LastRequests());
+		}
+		finally
+		{
+			File.Delete(art);
+		}
+		Assert.Equal("Main", Application.loadedLevelName);
+		Assert.Equal(hash, Client.Go.net.hash);
+		Assert.Equal(stamina, Client.Go.playerInfo.stamina);
+		Assert.Equal(sorties, Client.ServerLog.FindAll(l => l.Contains("dungeon/sneakdungeon -> res 0")).Count);
+		GiveUp();
+	}
+
+	// The start drops a milestone when the device's bundle cache looks lost (LocalFile.Version.IntegrityCheck: under
+	// 10 MB held while space is free). A full install holds the game's art bundles, well over that; the served master
+	// data are a few kB and the art is blank, so the device is given a cache of a full install's size.
+	static string FullInstallCache()
+	{
+		string dir = Path.Combine(Environment.GetEnvironmentVariable("GAME_DATA_DIR"), "Caching", "art");
+		Directory.CreateDirectory(dir);
+		string art = Path.Combine(dir, "bundles");
+		using (var file = File.Create(art))
+			file.SetLength(16 * 1024 * 1024);
+		return art;
 	}
 }
 

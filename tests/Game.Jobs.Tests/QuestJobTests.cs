@@ -5,7 +5,8 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 // Quests: the stage list, the helper pick, the sortie (token + sneak), continue, give up, a battle won in Main and the
-// battle milestone resume, driven as the Home and Main connect types send them.
+// battle milestone's staleness after a give up, driven as the Home and Main connect types send them (the milestone's resume
+// at the next start runs in BootJobTests).
 public class QuestJobTests
 {
 	static GlobalObject Go { get { return Client.Go; } }
@@ -130,17 +131,6 @@ public class QuestJobTests
 		Assert.Equal((int)AppNet.ReturnCode.BMHashExpired, Go.net.resBattleMilestone.res);
 	}
 
-	[Fact]
-	public void BattleMilestoneResumesTheBattleInProgress()
-	{
-		Client.Boot();
-		RefillStamina();
-		Assert.Equal(0, Sortie().res);
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartBattleMilestone(Go.net.hash)));
-		Assert.Equal(0, Go.net.resBattleMilestone.res);
-		Assert.True(Client.Logged("dungeon/battlemilestone -> res 0"));
-	}
-
 	// The confirm page's sortie (HM.8 OnPressProgress -> ConnectTypeCreateToken(0), whose Finished starts
 	// ConnectTypeDungeonSneak) with the helper picked on the helper page, then Main: auto battle and the start button,
 	// the waves fought by the game's own AI, and on the win the tap that starts Manager's own clear.
@@ -173,7 +163,7 @@ public class QuestJobTests
 	// The sortie of the first stage with the first helper, up to Main's deploy phase: the helper page's pick, then the
 	// confirm page's HomeManager.StartConnecting(ConnectTypeCreateToken(0)) -> PageConnecting -> the token's Finished ->
 	// ConnectTypeDungeonSneak -> PlayMissionPrologue -> PageSceneJump -> Main.
-	static void SortieToMain()
+	internal static void SortieToMain()
 	{
 		// The battle before may still be on its way back to Home.
 		Assert.True(Client.RunUntil(() => Object.FindObjectOfType(typeof(HomeManager)) != null && Go.net.isDone, 3000));
