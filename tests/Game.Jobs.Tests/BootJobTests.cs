@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -89,41 +88,20 @@ public class BootJobTests
 		string hash = Client.Go.battleMilestone.hash;
 		int stamina = Client.Go.playerInfo.stamina;
 		int sorties = Client.ServerLog.FindAll(l => l.Contains("dungeon/sneakdungeon -> res 0")).Count;
-		string art = FullInstallCache();
-		try
-		{
-			Title.ToTitle();
-			Title.Tap("OnButtonTitleStart");
-			Assert.True(Client.RunUntil(() => PlayerTaps.Shown("BattleMilestone") && PlayerTaps.Idle(), 3000), "no milestone dialog: " + Title.LastRequests());
-			Assert.True(Client.Logged("dungeon/battlemilestone -> res 0"));
-			GameObject connect = SceneConnect.Instance.gameObject;
-			Client.Tap(new GameObject("Button"), "OnPressGenericConfirmDialogNo", connect);
-			Client.Tap(new GameObject("Button"), "OnPressGenericConfirmDialogNo", connect);
-			Client.Tap(new GameObject("Button"), "OnPressGenericConfirmDialogYes", connect);
-			Assert.True(Client.RunUntil(() => QuestJobTests.Phase() == "Deploy", 3000), "no battle after the milestone: " + Title.LastRequests());
-		}
-		finally
-		{
-			File.Delete(art);
-		}
+		Title.ToTitle();
+		Title.Tap("OnButtonTitleStart");
+		Assert.True(Client.RunUntil(() => PlayerTaps.Shown("BattleMilestone") && PlayerTaps.Idle(), 3000), "no milestone dialog: " + Title.LastRequests());
+		Assert.True(Client.Logged("dungeon/battlemilestone -> res 0"));
+		GameObject connect = SceneConnect.Instance.gameObject;
+		Client.Tap(new GameObject("Button"), "OnPressGenericConfirmDialogNo", connect);
+		Client.Tap(new GameObject("Button"), "OnPressGenericConfirmDialogNo", connect);
+		Client.Tap(new GameObject("Button"), "OnPressGenericConfirmDialogYes", connect);
+		Assert.True(Client.RunUntil(() => QuestJobTests.Phase() == "Deploy", 3000), "no battle after the milestone: " + Title.LastRequests());
 		Assert.Equal("Main", Application.loadedLevelName);
 		Assert.Equal(hash, Client.Go.net.hash);
 		Assert.Equal(stamina, Client.Go.playerInfo.stamina);
 		Assert.Equal(sorties, Client.ServerLog.FindAll(l => l.Contains("dungeon/sneakdungeon -> res 0")).Count);
 		GiveUp();
-	}
-
-	// The start drops a milestone when the device's bundle cache looks lost (LocalFile.Version.IntegrityCheck: under
-	// 10 MB held while space is free). A full install holds the game's art bundles, well over that; the served master
-	// data are a few kB and the art is blank, so the device is given a cache of a full install's size.
-	static string FullInstallCache()
-	{
-		string dir = Path.Combine(Environment.GetEnvironmentVariable("GAME_DATA_DIR"), "Caching", "art");
-		Directory.CreateDirectory(dir);
-		string art = Path.Combine(dir, "bundles");
-		using (var file = File.Create(art))
-			file.SetLength(16 * 1024 * 1024);
-		return art;
 	}
 }
 

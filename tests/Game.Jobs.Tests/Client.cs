@@ -28,6 +28,13 @@ public static class Client
 		string dir = Path.Combine(Path.GetTempPath(), "game-jobs-" + Environment.ProcessId);
 		Directory.CreateDirectory(dir);
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
+		// A start takes the bundle cache for lost when it holds under 10 MB with space free (LocalFile.Version.IntegrityCheck),
+		// and then drops its version record and a battle's milestone. A full install holds the game's art bundles, well over
+		// that; the served data are a few kB and the art is blank, so the device's cache is given a full install's size.
+		string art = Path.Combine(dir, "Caching", "art");
+		Directory.CreateDirectory(art);
+		using (var file = File.Create(Path.Combine(art, "bundles")))
+			file.SetLength(16 * 1024 * 1024);
 		Program.Configure();
 		Server = new GameServer.Server();
 		Server.Log = line => { lock (ServerLog) ServerLog.Add(line); };
