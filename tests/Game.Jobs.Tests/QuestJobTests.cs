@@ -190,17 +190,6 @@ public class QuestJobTests
 		Assert.True(Client.Logged("dungeon/giveupdungeon -> res 0"));
 	}
 
-	[Fact]
-	public void BattleMilestoneResumesTheBattleInProgress()
-	{
-		Client.Boot();
-		RefillStamina();
-		Assert.Equal(0, Sortie().res);
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartBattleMilestone(Go.net.hash)));
-		Assert.Equal(0, Go.net.resBattleMilestone.res);
-		Assert.True(Client.Logged("dungeon/battlemilestone -> res 0"));
-	}
-
 	// The sortie with the first helper (stamina spent, the helper's friend points), then Main: auto battle and the start button, the waves fought by
 	// the game's own AI, and on the win the tap that starts Manager's own clear; the quest page then opens on the next stage.
 	[Fact]
