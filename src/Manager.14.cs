@@ -340,7 +340,7 @@ public partial class Manager : MonoBehaviour
                     AttackerCheckTrap(attacker);
                     if (attacker.isEnter)
                     {
-                        if (attacker.area == Attacker.Area.Outside)
+                        if (attacker.area == Attacker.Area.Inside)
                         {
                             attacker.isEnter = false;
                         }
@@ -387,7 +387,7 @@ public partial class Manager : MonoBehaviour
                     }
                     if (!attacker.isDestroyObject && !attacker.isEnter)
                     {
-                        if (attacker.area == Attacker.Area.Outside || attacker.area == Attacker.Area.Border)
+                        if (attacker.area == Attacker.Area.Inside || attacker.area == Attacker.Area.Border)
                         {
                             insideVec = AttackerAI(attacker);
                         }

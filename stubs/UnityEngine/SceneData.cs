@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Reflection.Emit;
 using System.Globalization;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text.Json;
 
@@ -135,7 +136,8 @@ namespace UnityEngine
 		static readonly Dictionary<(Type, FieldInfo), Type> codeCast = new Dictionary<(Type, FieldInfo), Type>();
 		static readonly Dictionary<short, OpCode> opCodes = new Dictionary<short, OpCode>();
 
-		// A field of one of the game's components that the code itself stores an instantiated component of its type in.
+		// A field of one of the game's components that the code itself stores an instantiated component of its kind in (a
+		// character's target, which holds one of the attackers or defenders the battle makes from their prefabs).
 		static bool SetByCode(FieldInfo f)
 		{
 			lock (fieldCache)
@@ -149,7 +151,7 @@ namespace UnityEngine
 						foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 							ReadStores(m);
 				}
-				return codeMade.Contains(f.FieldType) && codeSet.Contains(f);
+				return codeSet.Contains(f) && codeMade.Any(f.FieldType.IsAssignableFrom);
 			}
 		}
 
