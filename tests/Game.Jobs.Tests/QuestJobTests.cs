@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -27,14 +28,6 @@ public class QuestJobTests
 			Go.ClearRetryToken();
 		}
 		return res;
-	}
-
-	// Main's token request before continue (1), give up (2) or clear (3), M.28 ConnectTypeCreateToken.
-	static void Token(int type)
-	{
-		Go.tokenType = type;
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartDungeonToken(type)));
-		Assert.False(string.IsNullOrEmpty(Go.retryToken));
 	}
 
 	// The stamina shop (HM.9), used to refill after a test drains stamina.
@@ -86,21 +79,6 @@ public class QuestJobTests
 		Assert.True(res.fp > fpBefore);
 		Assert.Equal(new[] { 1 }, res.sets);
 		Assert.False(string.IsNullOrEmpty(Go.net.hash));
-	}
-
-	[Fact]
-	public void ContinueSpendsAGem()
-	{
-		Client.Boot();
-		RefillStamina();
-		Assert.Equal(0, Sortie().res);
-		int gems = Go.playerInfo.gem;
-		Token(1);
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartDungeonContinue(Go.dungeonIndex, Go.stageIndex, Go.net.hash)));
-		Assert.Equal(0, Go.net.resDungeonContinue.res);
-		Go.ClearRetryToken();
-		Assert.True(Client.Logged("dungeon/continue -> res 0"));
-		Assert.Equal(gems - 1, Go.net.resDungeonContinue.jewel);
 	}
 
 	// Give up from the battle's own menu: menu, exit, yes -> Main's ConnectTypeCreateToken(2) -> dungeon/giveupdungeon,
@@ -170,14 +148,14 @@ public class QuestJobTests
 		Assert.Equal(1, Go.missionInfo.normalDungeonCurrent.stageId);
 	}
 
-	// The sortie of the first stage with the first helper, up to Main's deploy phase: the helper page's pick, then the
-	// confirm page's HomeManager.StartConnecting(ConnectTypeCreateToken(0)) -> PageConnecting -> the token's Finished ->
-	// ConnectTypeDungeonSneak -> PlayMissionPrologue -> PageSceneJump -> Main.
-	static void SortieToMain()
+	// The sortie of a stage of the first dungeon (the first unless given) with the first helper, up to Main's deploy phase:
+	// the helper page's pick, then the confirm page's HomeManager.StartConnecting(ConnectTypeCreateToken(0)) ->
+	// PageConnecting -> the token's Finished -> ConnectTypeDungeonSneak -> PlayMissionPrologue -> PageSceneJump -> Main.
+	static void SortieToMain(int stage = 0)
 	{
 		// The battle before may still be on its way back to Home.
 		Assert.True(Client.RunUntil(() => Object.FindObjectOfType(typeof(HomeManager)) != null && Go.net.isDone, 3000));
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartHelpers(Go.GetStageId(0, 0, 0, 0))));
+		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartHelpers(Go.GetStageId(0, 0, 0, stage))));
 		Go.ApplyHelpers(Go.net.resHelpers);
 		// PageFriendList's pick of the first helper.
 		Go.playerInfo.friend = new MemberInfo(Go.newUserList[0]);
@@ -185,7 +163,7 @@ public class QuestJobTests
 		Go.playerInfo.SetBattleType(BattleType.Mission);
 		Go.dungeonTypeIndex = 0;
 		Go.dungeonIndex = 0;
-		Go.stageIndex = 0;
+		Go.stageIndex = stage;
 		var hm = (HomeManager)Object.FindObjectOfType(typeof(HomeManager));
 		Type token = typeof(HomeManager).GetNestedType("ConnectTypeCreateToken", BindingFlags.NonPublic);
 		hm.StartConnecting((HomeManager.ConnectTypeBase)Activator.CreateInstance(token, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public, null, new object[] { 0 }, null));
@@ -234,5 +212,57 @@ public class QuestJobTests
 		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartDungeonSneak(0, 5, -1)));
 		Assert.Equal((int)AppNet.ReturnCode.FailedSneakDungeon, Go.net.resDungeonSneak.res);
 		Go.ClearRetryToken();
+	}
+
+	// A quest lost in Main: the second stage's boss beats the starting deck and the continue offer
+	// (Manager.OpenContinueDialog) opens. Its yes and the confirm's yes -> Main's ConnectTypeCreateToken(1) ->
+	// ConnectTypeContinue (dungeon/continue, one gem) -> the deploy phase with the deck back, whose start goes on with the
+	// battle until the deck falls again; then the offer's no and the give up's yes -> ConnectTypeCreateToken(2) ->
+	// dungeon/giveupdungeon, and the mission-failed screen's tap back to Home.
+	[Fact]
+	public void QuestLossOffersAContinueForAGemThenTheGiveUpReturnsHome()
+	{
+		Client.Boot();
+		RefillStamina();
+		// The second stage opened, as a clear of the first leaves it.
+		Setup.Server(a => a.reached[0] = new[] { 0, 1 });
+		SortieToMain(1);
+		Manager m = Manager.inctance;
+		Client.RunUntil(() => false, 70);
+		m.SendMessage("OnPressStartButton", m.gameObject);
+		int gems = Go.playerInfo.gem, serverGems = 0, seen;
+		Setup.Server(a => serverGems = a.jewel);
+		lock (Client.ServerLog) seen = Client.ServerLog.Count;
+		Tap(m.continueDialog, "OnPressContinueYes");
+		Tap(m.continueConfirmDialog, "OnPressContinueConfirmYes");
+		Assert.True(Client.RunUntil(() => LoggedSince(seen, "dungeon/continue -> res 0") && !m.continueConfirmDialog.isOn, 600), Phase());
+		Assert.Equal(gems - 1, Go.playerInfo.gem);
+		Setup.Server(a => Assert.Equal(serverGems - 1, a.jewel));
+		// Back to the deploy phase with the deck whole, and the start button again.
+		Assert.Equal("Deploy", Phase());
+		m.SendMessage("OnPressStartButton", m.gameObject);
+		Tap(m.continueDialog, "OnPressContinueNo");
+		Tap(m.giveUpDialog, "OnPressGiveUpYes");
+		Assert.True(Client.RunUntil(() => Phase() == "Over" && m.missionFailedFullscreenTap.enabled, 600), Phase());
+		Assert.True(LoggedSince(seen, "dungeon/giveupdungeon -> res 0"));
+		Setup.Server(a => Assert.Null(a.battle));
+		Client.Tap(m.missionFailedFullscreenTap.gameObject, "OnPressMissionFailedFullscreenTap", m.gameObject);
+		Assert.True(Client.RunUntil(() => Object.FindObjectOfType(typeof(HomeManager)) != null, 3000));
+	}
+
+	// The user's tap on a button of one of Main's dialogs once the dialog is shown: the button sits in the dialog and its
+	// message goes to the Manager.
+	static void Tap(Tween dialog, string message)
+	{
+		Assert.True(Client.RunUntil(() => dialog.isOn, 6000), message + ": its dialog is not shown at " + Phase());
+		var button = new GameObject("Button");
+		button.transform.parent = dialog.transform;
+		Client.Tap(button, message, Manager.inctance.gameObject);
+		Object.Destroy(button);
+	}
+
+	static bool LoggedSince(int seen, string text)
+	{
+		lock (Client.ServerLog) return Client.ServerLog.Skip(seen).Any(l => l.Contains(text));
 	}
 }
