@@ -4,8 +4,8 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// Quests: the quest page, the helper pick, the sortie without enough stamina, continue, give up from the battle menu and a
-// battle won in Main, started by the taps on Home's and Main's buttons, each sent to HomeManager:
+// Quests: the quest page, the helper pick, the sortie without enough stamina, give up from the battle menu, a battle won
+// and one lost (continue, give up) in Main, started by the taps on Home's and Main's buttons, each sent to HomeManager:
 //  page        OnClickButtonMission -> PageMissionTop.OpenPage -> ConnectTypeDungeonList -> Finished -> PageMissionTop
 //              (Dungeon), which opens on the first stage not cleared; a stage's HMStageButton (OnClickStage).
 //  helpers     the stage decide button OnClickStageDecide -> StartConnectingHelpers -> ConnectTypeHelpers ->
@@ -18,45 +18,6 @@ public class QuestJobTests
 	static GlobalObject Go { get { return Client.Go; } }
 
 	static MissionUIManager Quest { get { return CYSAREX.Singleton<MissionUIManager>.Instance; } }
-
-	// HM.10 ConnectTypeCreateToken(0) -> ConnectTypeDungeonSneak on the first stage of the first dungeon.
-	static ResDungeonSneak Sortie(int fid = -1)
-	{
-		Go.playerInfo.SetBattleType(BattleType.Mission);
-		Go.dungeonTypeIndex = 0;
-		Go.dungeonIndex = 0;
-		Go.stageIndex = 0;
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartDungeonToken(0)));
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartDungeonSneak(Go.dungeonIndex, Go.stageIndex, fid)));
-		ResDungeonSneak res = Go.net.resDungeonSneak;
-		if (res.res == 0)
-		{
-			Go.playerInfo.stamina = res.sta;
-			Go.playerInfo.lastStaminaTime = res.sta_time;
-			Go.ClearRetryToken();
-		}
-		return res;
-	}
-
-	// Main's token request before continue (1), give up (2) or clear (3), M.28 ConnectTypeCreateToken.
-	static void Token(int type)
-	{
-		Go.tokenType = type;
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartDungeonToken(type)));
-		Assert.False(string.IsNullOrEmpty(Go.retryToken));
-	}
-
-	// The stamina shop (HM.9), used to refill after a test drains stamina.
-	static void RefillStamina()
-	{
-		Client.Connect(() => Go.net.StartShop(AppNet.ShopType.Recover));
-		if (Go.net.resShop.res == 0)
-		{
-			Go.playerInfo.gem = Go.net.resShop.jewel;
-			Go.playerInfo.stamina = Go.net.resShop.sta;
-			Go.playerInfo.lastStaminaTime = Go.net.resShop.sta_time;
-		}
-	}
 
 	// Stamina on the server, loaded through Home; the battle before may still be on its way back to Home.
 	static void Stamina(int stamina)
@@ -75,18 +36,18 @@ public class QuestJobTests
 		Client.Shows(TransitMode.Dungeon);
 	}
 
-	// The button of the stage the page chose, then the decide button.
-	static void Decide()
+	// The button of a stage (the one the page chose unless given), then the decide button.
+	static void Decide(int stage = -1)
 	{
-		Client.Tap(Quest.StageManager.GetStageButton(Go.stageIndex).gameObject, "OnClickStage", Client.Home.gameObject);
+		Client.Tap(Quest.StageManager.GetStageButton(stage < 0 ? Go.stageIndex : stage).gameObject, "OnClickStage", Client.Home.gameObject);
 		Client.Tap(Client.Home.mo.decideBoxCollider.gameObject, "OnClickStageDecide", Client.Home.gameObject);
 	}
 
-	// The sortie of the stage the quest page chose with the first helper the list shows, up to Main's deploy phase.
-	internal static void SortieToMain()
+	// The sortie of a stage (the first unless given) with the first helper the list shows, up to Main's deploy phase.
+	internal static void SortieToMain(int stage = 0)
 	{
 		QuestPage();
-		Decide();
+		Decide(stage);
 		Client.Shows(TransitMode.FriendList);
 		FriendPlate helper = null;
 		Assert.True(Client.RunUntil(() => (helper = Client.Home.pageFriendList.friendPlates
@@ -151,21 +112,6 @@ public class QuestJobTests
 		Client.Shows(TransitMode.Home);
 	}
 
-	[Fact]
-	public void ContinueSpendsAGem()
-	{
-		Client.Boot();
-		RefillStamina();
-		Assert.Equal(0, Sortie().res);
-		int gems = Go.playerInfo.gem;
-		Token(1);
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Go.net.StartDungeonContinue(Go.dungeonIndex, Go.stageIndex, Go.net.hash)));
-		Assert.Equal(0, Go.net.resDungeonContinue.res);
-		Go.ClearRetryToken();
-		Assert.True(Client.Logged("dungeon/continue -> res 0"));
-		Assert.Equal(gems - 1, Go.net.resDungeonContinue.jewel);
-	}
-
 	// Give up from the battle's own menu: menu, exit, yes -> Main's ConnectTypeCreateToken(2) -> dungeon/giveupdungeon,
 	// the mission-failed screen's tap back to Home.
 	[Fact]
@@ -220,5 +166,58 @@ public class QuestJobTests
 		QuestPage();
 		Assert.Equal(1, Go.stageIndex);
 		Assert.True(Quest.StageManager.GetStageButton(1).IsActive());
+	}
+
+	// A quest lost in Main: the second stage's boss beats the starting deck and the continue offer
+	// (Manager.OpenContinueDialog) opens. Its yes and the confirm's yes -> Main's ConnectTypeCreateToken(1) ->
+	// ConnectTypeContinue (dungeon/continue, one gem) -> the deploy phase with the deck back, whose start goes on with the
+	// battle until the deck falls again; then the offer's no and the give up's yes -> ConnectTypeCreateToken(2) ->
+	// dungeon/giveupdungeon, and the mission-failed screen's tap back to Home.
+	[Fact]
+	public void QuestLossOffersAContinueForAGemThenTheGiveUpReturnsHome()
+	{
+		Client.Boot();
+		Stamina(50);
+		// The second stage opened, as a clear of the first leaves it, and the quest page's list fetched again.
+		Setup.Server(a => a.reached[0] = new[] { 0, 1 });
+		Go.ResetDungeonListUpdateTimer();
+		SortieToMain(1);
+		Manager m = Manager.inctance;
+		Client.RunUntil(() => false, 70);
+		m.SendMessage("OnPressStartButton", m.gameObject);
+		int gems = Go.playerInfo.gem, serverGems = 0, seen;
+		Setup.Server(a => serverGems = a.jewel);
+		lock (Client.ServerLog) seen = Client.ServerLog.Count;
+		Tap(m.continueDialog, "OnPressContinueYes");
+		Tap(m.continueConfirmDialog, "OnPressContinueConfirmYes");
+		Assert.True(Client.RunUntil(() => LoggedSince(seen, "dungeon/continue -> res 0") && !m.continueConfirmDialog.isOn, 600), Phase());
+		Assert.Equal(gems - 1, Go.playerInfo.gem);
+		Setup.Server(a => Assert.Equal(serverGems - 1, a.jewel));
+		// Back to the deploy phase with the deck whole, and the start button again.
+		Assert.Equal("Deploy", Phase());
+		m.SendMessage("OnPressStartButton", m.gameObject);
+		Tap(m.continueDialog, "OnPressContinueNo");
+		Tap(m.giveUpDialog, "OnPressGiveUpYes");
+		Assert.True(Client.RunUntil(() => Phase() == "Over" && m.missionFailedFullscreenTap.enabled, 600), Phase());
+		Assert.True(LoggedSince(seen, "dungeon/giveupdungeon -> res 0"));
+		Setup.Server(a => Assert.Null(a.battle));
+		Client.Tap(m.missionFailedFullscreenTap.gameObject, "OnPressMissionFailedFullscreenTap", m.gameObject);
+		Assert.True(Client.RunUntil(() => Object.FindObjectOfType(typeof(HomeManager)) != null, 3000));
+	}
+
+	// The user's tap on a button of one of Main's dialogs once the dialog is shown: the button sits in the dialog and its
+	// message goes to the Manager.
+	static void Tap(Tween dialog, string message)
+	{
+		Assert.True(Client.RunUntil(() => dialog.isOn, 6000), message + ": its dialog is not shown at " + Phase());
+		var button = new GameObject("Button");
+		button.transform.parent = dialog.transform;
+		Client.Tap(button, message, Manager.inctance.gameObject);
+		Object.Destroy(button);
+	}
+
+	static bool LoggedSince(int seen, string text)
+	{
+		lock (Client.ServerLog) return Client.ServerLog.Skip(seen).Any(l => l.Contains(text));
 	}
 }
