@@ -1902,6 +1902,9 @@ public partial class GlobalObject : MonoBehaviour
 	/// <param name="unloadAllLoadedObjects">trueでObjectを破棄するか</param>
 	void LocalFileDestroyMemoryCache(string path, bool unloadAllLoadedObjects)
 	{
+		// The cache holds a bundle under the name it was downloaded by, which ResourceLoadCoroutine ends with .unity3d.
+		if (!path.EndsWith(".unity3d"))
+			path += ".unity3d";
 		LocalFile.AssetBundleCtl.DestroyMemoryCache(path, unloadAllLoadedObjects);
 	}
 	

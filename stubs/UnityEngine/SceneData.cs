@@ -71,6 +71,8 @@ namespace UnityEngine
 		{
 			// HomeManager.GetSearchId: the friend search takes an id of the input's full length, the nine digits of PlayerInfo.ToUserId.
 			{ "DataPageFriendSearchId.searchIdInput", ("maxChars", 9) },
+			// HpBar.Start and Init: the bar's texture widget draws with its material, whose texture (the bar sheet) is blank.
+			{ "HpBar.hpBarTexture", ("mMat", new Material { mainTexture = new Texture2D { name = "hpBarTexture" } }) },
 		};
 
 		// The fields of the stand-ins' own components that the game's code reads as the scene set them ("Type.field").
@@ -311,7 +313,7 @@ namespace UnityEngine
 		{
 			GameObject go = made as GameObject ?? (made as Component)?.gameObject;
 			if (go != null && (go.transform.parentT == null || made is GameObject)) AddParts(go, key);
-			if (made != null && Settings.TryGetValue(key, out var set)) made.GetType().GetField(set.field).SetValue(made, set.value);
+			if (made != null && Settings.TryGetValue(key, out var set)) made.GetType().GetField(set.field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(made, set.value);
 			return made;
 		}
 
