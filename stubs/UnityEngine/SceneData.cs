@@ -75,6 +75,14 @@ namespace UnityEngine
 			{ "HpBar.hpBarTexture", ("mMat", new Material { mainTexture = new Texture2D { name = "hpBarTexture" } }) },
 		};
 
+		// A tween whose end the prefab sends to the tween's owner ("Owner.field" -> the message): the tween names the
+		// owner's object as its event receiver and the message as its call when finished.
+		internal static readonly Dictionary<string, string> TweenEnds = new Dictionary<string, string>
+		{
+			// PageMissionReward: a reward card's flash ends in RewardSprite.OnFinished, which the page waits for.
+			{ "RewardSprite.flashTween", "OnFinished" },
+		};
+
 		// The fields of the stand-ins' own components that the game's code reads as the scene set them ("Type.field").
 		internal static readonly HashSet<string> StandInSceneFields = new HashSet<string>
 		{
@@ -259,7 +267,14 @@ namespace UnityEngine
 				else if (t.IsArray || t.IsGenericType) v = Elements(t, v, f.Name, key, owner, level, Named(target));
 				// One of the game's components the code itself puts in the field is left to the code, as a scene leaves it.
 				else if (v == null && !(typeof(MonoBehaviour).IsAssignableFrom(t) && !StandIns.Contains(t.Assembly.GetName().Name) && SetByCode(f)))
+				{
 					v = Parts(Make(t.IsAbstract ? CastKind(target.GetType(), f) ?? t : t, f.Name, owner, level), key);
+					if (v != null && TweenEnds.TryGetValue(key, out string end))
+					{
+						v.GetType().GetField("eventReceiver").SetValue(v, owner);
+						v.GetType().GetField("callWhenFinished").SetValue(v, end);
+					}
+				}
 				// A data class the code already made (a field initializer) is still filled from the scene, as Unity does.
 				else if (IsPlainClass(t) && level % DataOnly < ClassLimit) Fill(v, owner, level + 1);
 				if (v != null) f.SetValue(target, v);

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -164,7 +165,23 @@ public class QuestJobTests
 		Assert.True(Client.RunUntil(() => Object.FindObjectOfType(typeof(HomeManager)) != null, 3000));
 		Assert.True(Client.Logged("dungeon/cleardungeon -> res 0"));
 		Assert.True(Client.Logged("dungeon/cleardungeon stage 0/0"));
+		// Home opens on the mission epilogue, which hands on to the deck's exp gain: each unit counts up the stage's exp,
+		// skipped, and the OK button shown once all are done; then the reward page, skipped, and its OK.
+		Assert.Equal(TransitMode.MissionClear, Go.transitMode);
+		Client.Shows(TransitMode.GainExpInDeck);
+		Client.Tap("OnPressGainExpInDeckSkip");
+		GameObject ok = Client.Home.mo.gainExpInDeckOkButtonCollider;
+		Assert.True(Client.RunUntil(() => ok.activeInHierarchy, 1500));
+		int charaExp = Go.GetStageInfo(Go.playerInfo.battleType, 0, 0, 0).charaExp;
+		var gains = Object.FindObjectsOfType(typeof(GainExpUnit));
+		Assert.Equal(Go.rewardOldDeck.Take(5).Count(u => u != null), gains.Length);
+		Assert.All(gains, u => Assert.Equal("+" + charaExp, ((GainExpUnit)u).gainExpLabel.text));
+		Client.Tap(ok, "OnPressGainExpInDeckOk", Client.Home.gameObject);
+		Client.Shows(TransitMode.Reward);
 		Assert.Equal(30, Go.rewardExp);
+		Client.Tap("OnPressRewardSkip");
+		Client.Tap(Client.Home.mo.rewardOkButtonCollider, "OnPressRewardOk", Client.Home.gameObject);
+		Client.Shows(TransitMode.FriendConfirm);
 		Assert.True(Go.playerInfo.money > money);
 		Client.Connect(() => Go.net.StartDungeonList(AppNet.DungeonType.All));
 		Assert.Equal(1, Go.missionInfo.normalDungeonCurrent.stageId);
