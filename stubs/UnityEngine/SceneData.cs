@@ -83,6 +83,16 @@ namespace UnityEngine
 			{ "RewardSprite.flashTween", "OnFinished" },
 		};
 
+		// Where two fields of one owner name the same scene object, the second holds the first's component of its kind
+		// ("Owner.field" -> the other field).
+		internal static readonly Dictionary<string, string> SameObjects = new Dictionary<string, string>
+		{
+			// PageMissionReward: the rank-up and first-clear gem windows are turned on through their roots' tweens, and the
+			// page waits for those tweens to go out (after their OK taps).
+			{ "MissionObjects.rewardRankupTween", "rootMissionRankup" },
+			{ "MissionObjects.rewardJewelTween", "rootMissionRewardJewel" },
+		};
+
 		// The fields of the stand-ins' own components that the game's code reads as the scene set them ("Type.field").
 		internal static readonly HashSet<string> StandInSceneFields = new HashSet<string>
 		{
@@ -266,6 +276,8 @@ namespace UnityEngine
 					using (JsonDocument doc = JsonDocument.Parse(json)) v = ReadJson(t, doc.RootElement, v);
 				else if (t.IsArray || t.IsGenericType) v = Elements(t, v, f.Name, key, owner, level, Named(target));
 				// One of the game's components the code itself puts in the field is left to the code, as a scene leaves it.
+				else if (v == null && SameObjects.TryGetValue(key, out string other) && target.GetType().GetField(other)?.GetValue(target) is Component named)
+					v = named.GetComponent(t) ?? named.gameObject.AddComponent(t);
 				else if (v == null && !(typeof(MonoBehaviour).IsAssignableFrom(t) && !StandIns.Contains(t.Assembly.GetName().Name) && SetByCode(f)))
 				{
 					v = Parts(Make(t.IsAbstract ? CastKind(target.GetType(), f) ?? t : t, f.Name, owner, level), key);

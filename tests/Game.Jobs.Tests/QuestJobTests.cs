@@ -179,9 +179,15 @@ public class QuestJobTests
 		Client.Tap(ok, "OnPressGainExpInDeckOk", Client.Home.gameObject);
 		Client.Shows(TransitMode.Reward);
 		Assert.Equal(30, Go.rewardExp);
+		// The first clear's gem window, then the count-up of money and exp, skipped, the drops' cards, and the OK.
+		Client.Tap("OnPressRewardJewelOk");
 		Client.Tap("OnPressRewardSkip");
 		Client.Tap(Client.Home.mo.rewardOkButtonCollider, "OnPressRewardOk", Client.Home.gameObject);
+		Assert.Equal("30", Client.Home.mo.rewardExpLabel.text);
+		// The helper, no friend yet, is offered as one; declined, Home.
 		Client.Shows(TransitMode.FriendConfirm);
+		Client.Tap("OnPressFriendConfirmBack");
+		Client.Shows(TransitMode.Home);
 		Assert.True(Go.playerInfo.money > money);
 		Client.Connect(() => Go.net.StartDungeonList(AppNet.DungeonType.All));
 		Assert.Equal(1, Go.missionInfo.normalDungeonCurrent.stageId);
