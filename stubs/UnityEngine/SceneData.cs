@@ -275,9 +275,10 @@ namespace UnityEngine
 				if (SceneValues.TryGetValue(key, out string json))
 					using (JsonDocument doc = JsonDocument.Parse(json)) v = ReadJson(t, doc.RootElement, v);
 				else if (t.IsArray || t.IsGenericType) v = Elements(t, v, f.Name, key, owner, level, Named(target));
-				// One of the game's components the code itself puts in the field is left to the code, as a scene leaves it.
+				// A field naming the object another field names holds its component.
 				else if (v == null && SameObjects.TryGetValue(key, out string other) && target.GetType().GetField(other)?.GetValue(target) is Component named)
 					v = named.GetComponent(t) ?? named.gameObject.AddComponent(t);
+				// One of the game's components the code itself puts in the field is left to the code, as a scene leaves it.
 				else if (v == null && !(typeof(MonoBehaviour).IsAssignableFrom(t) && !StandIns.Contains(t.Assembly.GetName().Name) && SetByCode(f)))
 				{
 					v = Parts(Make(t.IsAbstract ? CastKind(target.GetType(), f) ?? t : t, f.Name, owner, level), key);
