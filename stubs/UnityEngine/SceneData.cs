@@ -93,6 +93,14 @@ namespace UnityEngine
 			{ "MissionObjects.rewardJewelTween", "rootMissionRewardJewel" },
 		};
 
+		// The objects a scene keeps hidden until the code shows them ("Owner.field").
+		internal static readonly HashSet<string> Hidden = new HashSet<string>
+		{
+			// SubDeckDialog.Initialize shows the dialog to build its icons and hides it again; a battle with no team change
+			// never builds it.
+			"Manager.subDeckDialog",
+		};
+
 		// The fields of the stand-ins' own components that the game's code reads as the scene set them ("Type.field").
 		internal static readonly HashSet<string> StandInSceneFields = new HashSet<string>
 		{
@@ -341,6 +349,7 @@ namespace UnityEngine
 		{
 			GameObject go = made as GameObject ?? (made as Component)?.gameObject;
 			if (go != null && (go.transform.parentT == null || made is GameObject)) AddParts(go, key);
+			if (go != null && Hidden.Contains(key)) go.SetActive(false);
 			if (made != null && Settings.TryGetValue(key, out var set)) made.GetType().GetField(set.field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(made, set.value);
 			return made;
 		}
