@@ -169,6 +169,7 @@ public class QuestJobTests
 		// skipped, and the OK button shown once all are done; then the reward page, skipped, and its OK.
 		Assert.Equal(TransitMode.MissionClear, Go.transitMode);
 		Client.Shows(TransitMode.GainExpInDeck);
+		int oldRank = Go.rewardOldPlayerRank;
 		Client.Tap("OnPressGainExpInDeckSkip");
 		GameObject ok = Client.Home.mo.gainExpInDeckOkButtonCollider;
 		Assert.True(Client.RunUntil(() => ok.activeInHierarchy, 1500));
@@ -182,6 +183,12 @@ public class QuestJobTests
 		// The first clear's gem window, then the count-up of money and exp, skipped, the drops' cards, and the OK.
 		Client.Tap("OnPressRewardJewelOk");
 		Client.Tap("OnPressRewardSkip");
+		// A rank up from the exp shows its window, closed by its OK.
+		if (Go.playerInfo.rank > oldRank)
+		{
+			Assert.True(Client.RunUntil(() => Client.Home.mo.rootMissionRankup.GetComponent<Tween>().isOn, 1500));
+			Client.Tap("OnPressRankupOk");
+		}
 		Client.Tap(Client.Home.mo.rewardOkButtonCollider, "OnPressRewardOk", Client.Home.gameObject);
 		Assert.Equal("30", Client.Home.mo.rewardExpLabel.text);
 		// The helper, no friend yet, is offered as one; declined, Home.
