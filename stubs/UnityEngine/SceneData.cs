@@ -79,13 +79,34 @@ namespace UnityEngine
 			// HMWorldMapUIManager.WorldMapSize: the quest page lays its world map's grid out over the map picture's size, which
 			// an NGUI 2.x widget holds as its scale; the picture spans the screen's width.
 			{ "HMWorldMapUIManager.m_WorldMapTexture", ("localScale", new Vector3(640f, 640f, 1f)) },
+			// HpBar.Start and Init: the bar's texture widget draws with its material, whose texture (the bar sheet) is blank.
+			{ "HpBar.hpBarTexture", ("mMat", new Material { mainTexture = new Texture2D { name = "hpBarTexture" } }) },
+		};
+
+		// A tween whose end the prefab sends to the tween's owner ("Owner.field" -> the message): the tween names the
+		// owner's object as its event receiver and the message as its call when finished.
+		internal static readonly Dictionary<string, string> TweenEnds = new Dictionary<string, string>
+		{
+			// PageMissionReward: a reward card's flash ends in RewardSprite.OnFinished, which the page waits for.
+			{ "RewardSprite.flashTween", "OnFinished" },
+		};
+
+		// Where two fields of one owner name the same scene object, the second holds the first's component of its kind
+		// ("Owner.field" -> the other field).
+		internal static readonly Dictionary<string, string> SameObjects = new Dictionary<string, string>
+		{
+			// PageMissionReward: the rank-up and first-clear gem windows are turned on through their roots' tweens, and the
+			// page waits for those tweens to go out (after their OK taps).
+			{ "MissionObjects.rewardRankupTween", "rootMissionRankup" },
+			{ "MissionObjects.rewardJewelTween", "rootMissionRewardJewel" },
 		};
 
 		// The scene objects saved switched off, which the code switches on when it shows them ("Owner.field").
 		internal static readonly HashSet<string> SwitchedOff = new HashSet<string>
 		{
 			// SubDeckDialog.Initialize and SetOn: the battle's change-team dialog is switched on only when the battle offers
-			// a change; its unit info pages through the unit it was opened with.
+			// a change (it shows the dialog to build its icons and hides it again); its unit info pages through the unit it
+			// was opened with.
 			"Manager.subDeckDialog",
 		};
 
@@ -290,9 +311,19 @@ namespace UnityEngine
 						}
 					}
 				else if (t.IsArray || t.IsGenericType) v = Elements(t, v, f.Name, key, owner, level, Named(target));
+				// A field naming the object another field names holds its component.
+				else if (v == null && SameObjects.TryGetValue(key, out string other) && target.GetType().GetField(other)?.GetValue(target) is Component named)
+					v = named.GetComponent(t) ?? named.gameObject.AddComponent(t);
 				// One of the game's components the code itself puts in the field is left to the code, as a scene leaves it.
 				else if (v == null && !(typeof(MonoBehaviour).IsAssignableFrom(t) && !StandIns.Contains(t.Assembly.GetName().Name) && SetByCode(f)))
+				{
 					v = Parts(Make(t.IsAbstract ? CastKind(target.GetType(), f) ?? t : t, f.Name, owner, level), key);
+					if (v != null && TweenEnds.TryGetValue(key, out string end))
+					{
+						v.GetType().GetField("eventReceiver").SetValue(v, owner);
+						v.GetType().GetField("callWhenFinished").SetValue(v, end);
+					}
+				}
 				// A data class the code already made (a field initializer) is still filled from the scene, as Unity does.
 				else if (IsPlainClass(t) && level % DataOnly < ClassLimit) Fill(v, owner, level + 1);
 				if (v != null) f.SetValue(target, v);
@@ -349,7 +380,7 @@ namespace UnityEngine
 			if (go != null && SwitchedOff.Contains(key)) go.SetActive(false);
 			if (made != null && Settings.TryGetValue(key, out var set))
 				if (set.field == "localScale") go.transform.localScale = (Vector3)set.value;
-				else made.GetType().GetField(set.field).SetValue(made, set.value);
+				else made.GetType().GetField(set.field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(made, set.value);
 			return made;
 		}
 

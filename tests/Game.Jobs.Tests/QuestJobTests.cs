@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -160,7 +161,36 @@ public class QuestJobTests
 		Assert.True(Client.RunUntil(() => Object.FindObjectOfType(typeof(HomeManager)) != null, 3000));
 		Assert.True(Client.Logged("dungeon/cleardungeon -> res 0"));
 		Assert.True(Client.Logged("dungeon/cleardungeon stage 0/0"));
+		// Home opens on the mission epilogue, which hands on to the deck's exp gain: each unit counts up the stage's exp,
+		// skipped, and the OK button shown once all are done; then the reward page, skipped, and its OK.
+		Assert.Equal(TransitMode.MissionClear, Go.transitMode);
+		Client.Shows(TransitMode.GainExpInDeck);
+		int oldRank = Go.rewardOldPlayerRank;
+		Client.Tap("OnPressGainExpInDeckSkip");
+		GameObject ok = Client.Home.mo.gainExpInDeckOkButtonCollider;
+		Assert.True(Client.RunUntil(() => ok.activeInHierarchy, 1500));
+		int charaExp = Go.GetStageInfo(Go.playerInfo.battleType, 0, 0, 0).charaExp;
+		var gains = Object.FindObjectsOfType(typeof(GainExpUnit));
+		Assert.Equal(Go.rewardOldDeck.Take(5).Count(u => u != null), gains.Length);
+		Assert.All(gains, u => Assert.Equal("+" + charaExp, ((GainExpUnit)u).gainExpLabel.text));
+		Client.Tap(ok, "OnPressGainExpInDeckOk", Client.Home.gameObject);
+		Client.Shows(TransitMode.Reward);
 		Assert.Equal(30, Go.rewardExp);
+		// The first clear's gem window, then the count-up of money and exp, skipped, the drops' cards, and the OK.
+		Client.Tap("OnPressRewardJewelOk");
+		Client.Tap("OnPressRewardSkip");
+		// A rank up from the exp shows its window, closed by its OK.
+		if (Go.playerInfo.rank > oldRank)
+		{
+			Assert.True(Client.RunUntil(() => Client.Home.mo.rootMissionRankup.GetComponent<Tween>().isOn, 1500));
+			Client.Tap("OnPressRankupOk");
+		}
+		Client.Tap(Client.Home.mo.rewardOkButtonCollider, "OnPressRewardOk", Client.Home.gameObject);
+		Assert.Equal("30", Client.Home.mo.rewardExpLabel.text);
+		// The helper, no friend yet, is offered as one; declined, Home.
+		Client.Shows(TransitMode.FriendConfirm);
+		Client.Tap("OnPressFriendConfirmBack");
+		Client.Shows(TransitMode.Home);
 		Assert.True(Go.playerInfo.money > money);
 		Assert.True(Client.RunUntil(() => PlayerTaps.Idle() && Go.net.isDone, 1500));
 		QuestPage();
