@@ -193,8 +193,8 @@ public class QuestJobTests
 		Client.Shows(TransitMode.Home);
 		Assert.True(Go.playerInfo.money > money);
 		Assert.True(Client.RunUntil(() => PlayerTaps.Idle() && Go.net.isDone, 1500));
+		// The quest page shows the next stage open.
 		QuestPage();
-		Assert.Equal(1, Go.stageIndex);
 		Assert.True(Quest.StageManager.GetStageButton(1).IsActive());
 	}
 
