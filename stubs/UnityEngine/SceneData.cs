@@ -64,6 +64,9 @@ namespace UnityEngine
 			// PartialEffect.SetPlayData: the effect flows SceneTraining ("Normal") and SceneAwakening play by name; a
 			// flow of no effects, as the effects' art is missing.
 			{ "PartialEffect.m_effectFlowDataList", "[{\"m_flowName\": \"Normal\"}, {\"m_flowName\": \"Ultimate\"}, {\"m_flowName\": \"Degeneracy\"}]" },
+			// HomeManager.PageMissionTop.ShowMission: the quest page's world map grid is the map picture's scale (its size), here
+			// the virtual screen's 640 x 1136; an object's value sets its transform.
+			{ "HMWorldMapUIManager.m_WorldMapTexture", "{\"localScale\": {\"x\": 640, \"y\": 1136, \"z\": 1}}" },
 		};
 
 		// The settings of a stand-in's component that the game's code reads as the scene set them ("Owner.field" -> field, value).
@@ -78,6 +81,8 @@ namespace UnityEngine
 		{
 			// MailWindow.Reset and the other text windows show or hide their panel's scroll bar.
 			"UIDraggablePanel.verticalScrollBar",
+			// HMWorldMapIcon.SetNumber and the stage buttons size a sprite from its atlas's entry: a sprite's atlas (an asset).
+			"UISprite.mAtlas",
 		};
 
 		// Gives a blank prefab the parts the table lists for it.
@@ -253,7 +258,8 @@ namespace UnityEngine
 					continue;
 				}
 				if (SceneValues.TryGetValue(key, out string json))
-					using (JsonDocument doc = JsonDocument.Parse(json)) v = ReadJson(t, doc.RootElement, v);
+					using (JsonDocument doc = JsonDocument.Parse(json))
+						v = typeof(Component).IsAssignableFrom(t) ? Placed((Component)Parts(Make(t, f.Name, owner, level), key), doc.RootElement) : ReadJson(t, doc.RootElement, v);
 				else if (t.IsArray || t.IsGenericType) v = Elements(t, v, f.Name, key, owner, level, Named(target));
 				// One of the game's components the code itself puts in the field is left to the code, as a scene leaves it.
 				else if (v == null && !(typeof(MonoBehaviour).IsAssignableFrom(t) && !StandIns.Contains(t.Assembly.GetName().Name) && SetByCode(f)))
@@ -306,6 +312,18 @@ namespace UnityEngine
 			return named;
 		}
 
+		// A scene object's transform as the scene placed it (its properties by name).
+		static Component Placed(Component made, JsonElement json)
+		{
+			if (made != null)
+				foreach (JsonProperty p in json.EnumerateObject())
+				{
+					PropertyInfo prop = typeof(Transform).GetProperty(p.Name);
+					prop.SetValue(made.transform, ReadJson(prop.PropertyType, p.Value, prop.GetValue(made.transform)));
+				}
+			return made;
+		}
+
 		// A prefab or scene object made for a field gets the parts the table lists for that field.
 		static object Parts(object made, string key)
 		{
@@ -348,7 +366,8 @@ namespace UnityEngine
 			// Past the limit only what fills nothing further is made: a bare object or a stand-in's own component.
 			bool leaf = t == typeof(GameObject) || (typeof(Component).IsAssignableFrom(t) && StandIns.Contains(t.Assembly.GetName().Name));
 			if (level >= FillLimit && (level >= DataOnly || !leaf)) return null;
-			bool detached = owner == null || name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 || name.IndexOf("template", StringComparison.OrdinalIgnoreCase) >= 0;
+			bool detached = owner == null || name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 || name.IndexOf("template", StringComparison.OrdinalIgnoreCase) >= 0
+				|| name.IndexOf("atlas", StringComparison.OrdinalIgnoreCase) >= 0;
 			// A field of one of the game's own components that the object or a parent already carries refers to it,
 			// as a scene's back-reference to its manager does.
 			if (!detached && typeof(MonoBehaviour).IsAssignableFrom(t) && !StandIns.Contains(t.Assembly.GetName().Name))
