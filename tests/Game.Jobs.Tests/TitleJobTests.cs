@@ -148,6 +148,80 @@ public class TitleJobTests
 		Client.Tap(panel.gameObject, "OnButtonMain");
 	}
 
+	static string Where()
+	{
+		return TutorialController.instance.phaseMain + " ev " + TutorialController.instance.checkpointIndex + "/" + TutorialController.instance.eventIndex + " on " + Client.Go.transitMode + " in " + Application.loadedLevelName + " " + QuestJobTests.Phase() + ": " + LastRequests();
+	}
+
+	// The quest page's first mission: the stage's decide button, the first helper's plate and the confirm page's sortie
+	// button, on to the battle in Main.
+	static void SortieToBattle()
+	{
+		Client.Tap("OnClickButtonMission");
+		Client.Shows(TransitMode.Dungeon);
+		// the page opens with the first stage not cleared chosen (PageMissionTop.SelectNewStage)
+		Assert.True(Client.RunUntil(() => PlayerTaps.Idle() && CYSAREX.Singleton<MissionUIManager>.Instance.IsSelectedMission, 600), "no mission chosen " + Where());
+		Client.Tap("OnClickStageDecide");
+		Client.Shows(TransitMode.FriendList);
+		FriendPlate helper = null;
+		Assert.True(Client.RunUntil(() => (helper = System.Linq.Enumerable.FirstOrDefault(System.Linq.Enumerable.Cast<FriendPlate>(Object.FindObjectsOfType(typeof(FriendPlate))), p => p.gameObject.activeInHierarchy && p.index == 0)) != null, 600), "no helper " + Where());
+		Client.Tap(helper.gameObject, "OnClickPlateButton");
+		Client.Shows(TransitMode.Confirm);
+		Client.Tap(Client.Home.mo.progressButton.gameObject, "OnPressProgress", Client.Home.gameObject);
+		Assert.True(Client.RunUntil(() => QuestJobTests.Phase() == "Deploy", 3000), "no battle " + Where());
+		Manager m = Manager.inctance;
+		Client.Tap(m.gameObject, "OnPressStartButton");
+		Assert.True(Client.RunUntil(() => QuestJobTests.Phase() == "Game", 600), "no battle " + Where());
+	}
+
+	// The battle's menu: exit, yes, and the mission-failed screen's tap back to Home.
+	static void GiveUp()
+	{
+		Manager m = Manager.inctance;
+		m.SendMessage("OnPressMenu");
+		Client.RunUntil(() => false, 30);
+		m.SendMessage("OnPressMenuExit", m.menuDialog.gameObject);
+		Client.RunUntil(() => false, 30);
+		m.SendMessage("OnPressExitYes", m.exitDialog.gameObject);
+		Assert.True(Client.RunUntil(() => QuestJobTests.Phase() == "Over", 600), "not given up " + Where());
+		Client.RunUntil(() => false, 200);
+		m.SendMessage("OnPressMissionFailedFullscreenTap");
+		Assert.True(Client.RunUntil(AtHome, 3000), "waiting for Home " + Where());
+	}
+
+	// The step is arranged on the server as a won battle leaves it, and the game starts again from the title.
+	static void Restart(GameServer.Account me, int step)
+	{
+		me.tutorial = step;
+		ToTitle();
+		Tap("OnButtonTitleStart");
+		Assert.True(RunClosingNotices(AtHome, 3000), "waiting for Home");
+	}
+
+	// The step the tutorial asks for: the navigator's text, and the step sent and kept.
+	static void Kept(GameServer.Account me, TutorialController.PhaseMain phase)
+	{
+		Assert.True(Client.RunUntil(() => TutorialController.instance.phaseMain == phase, 1500), "waiting for " + phase + " " + Where());
+		Assert.True(Client.Logged("tutorial/progress/" + (int)phase + " -> res 0"));
+		Assert.Equal((int)phase, me.tutorial);
+	}
+
+	// A unit plate of the list on screen the tap can choose, once the list shows it.
+	static CUnit Plate(System.Func<MemberInfo, bool> match)
+	{
+		object page = typeof(HomeManager).GetField("pageViewUnit", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Client.Home);
+		FieldInfo infos = page.GetType().GetField("unitInfos", BindingFlags.Instance | BindingFlags.NonPublic);
+		CUnit found = null;
+		Assert.True(Client.RunUntil(() =>
+		{
+			var shown = (List<SortUnit.UnitInfo>)infos.GetValue(page);
+			found = System.Linq.Enumerable.FirstOrDefault(System.Linq.Enumerable.Cast<CUnit>(Object.FindObjectsOfType(typeof(CUnit))), p => p.gameObject.activeInHierarchy
+				&& p.isEnabled && p.index >= 0 && p.index < shown.Count && shown[p.index].mi != null && match(shown[p.index].mi));
+			return found != null;
+		}, 300), "no unit plate " + Where());
+		return found;
+	}
+
 	[Fact]
 	public void TutorialRunsFromTheOpeningStoryAndEachStepItAsksForIsKept()
 	{
@@ -182,33 +256,86 @@ public class TitleJobTests
 			// Home: the tutorial script's first checkpoint passes the step the name sent; its navigator asks for the first quest
 			Navigate("tutorial_main_1_1");
 			Assert.Equal(TutorialController.PhaseMain.InputUsernameComplete, TutorialController.instance.phaseMain);
-			// the quest button it points to opens the quest page
-			Client.Tap("OnClickButtonMission");
-			Client.Shows(TransitMode.Dungeon);
+			// the quest button it points to opens the quest page, and the first mission's sortie its battle; the battle is
+			// fought by hand (auto battle is off in the tutorial) and no touch reaches it here, so it is given up: no step
+			SortieToBattle();
+			GiveUp();
+			Assert.Equal(1, me.tutorial);
 
-			// the quest page goes no further (its world map takes its size from the blank map picture); the first battle's
-			// clear is arranged on the server, and the game comes back to the tutorial at its next step: the scout draw it
-			// asks for sends the step, and its navigator then asks for the deck, on the team page's deck editor
-			me.tutorial = 2;
-			ToTitle();
-			Tap("OnButtonTitleStart");
-			Assert.True(RunClosingNotices(AtHome, 3000), "waiting for Home");
+			// the first battle's clear is arranged on the server; the scout draw it then asks for sends the step
+			Restart(me, 2);
 			Navigate("tutorial_main_2_1");
 			Assert.Equal(TutorialController.PhaseMain.Mission1Complete, TutorialController.instance.phaseMain);
 			Client.Tap("OnPressTab2");
 			Client.Shows(TransitMode.Gacha);
 			Client.Tap("OnPressPointGacha");
 			Client.Tap("OnPressPointGachaOne");
-			Assert.True(Client.RunUntil(() => TutorialController.instance.phaseMain == TutorialController.PhaseMain.ScoutGachaComplete, 1500),
-				"waiting for the scout draw at " + Client.Go.transitMode + ": " + LastRequests());
-			Assert.True(Client.Logged("tutorial/progress/3 -> res 0"));
-			Assert.Equal(3, me.tutorial);
+			Kept(me, TutorialController.PhaseMain.ScoutGachaComplete);
+
+			// the deck: a drawn unit put in the second slot on the team page's deck editor, saved on leaving it
 			Navigate("tutorial_main_3_1");
 			Client.Tap("OnPressTab1");
 			Client.Shows(TransitMode.Unit);
 			Client.Tap("OnPressEditDeck");
 			Client.Shows(TransitMode.EditDeck);
+			GameObject view = Client.Home.dataPageEditDeck.editDeckWindow.units[1].UnitView.gameObject;
+			Client.Tap(view, "OnPressChangeEditDeckUnit", Client.Home.gameObject);
+			Client.Tap(view, "OnClickChangeEditDeckUnit", Client.Home.gameObject);
+			Client.Shows(TransitMode.ViewUnit);
+			int[] deck = Client.Go.playerInfo.deck[Client.Go.playerInfo.teamIndex].deck;
+			MemberInfo chosen = null;
+			Client.Tap(Plate(mi => System.Array.IndexOf(deck, mi.no) < 0 && (chosen = mi) != null).gameObject, "OnClickUnit", Client.Home.gameObject);
+			Client.Shows(TransitMode.ConfirmUnit);
+			Client.Tap("OnPressConfirmUnitSelect");
+			Client.Shows(TransitMode.EditDeck);
+			Client.Tap("OnPressBack");
+			Kept(me, TutorialController.PhaseMain.DeckSetupComplete);
+			Assert.Equal(chosen.no, Client.Go.playerInfo.deck[Client.Go.playerInfo.teamIndex].deck[1]);
+
+			// the second mission: its battle, as the first, is arranged on the server
+			Navigate("tutorial_main_4_1");
+			Restart(me, 5);
+
+			// the power-up: a drawn unit raised with another as its material, the training scene's skip
+			Navigate("tutorial_main_5_1");
+			Client.Tap("OnPressTab1");
+			Client.Shows(TransitMode.Unit);
+			Client.Tap("OnPressStrMix");
+			Client.Shows(TransitMode.ViewUnit);
+			MemberInfo baseUnit = null;
+			Client.Tap(Plate(mi => (baseUnit = mi) != null).gameObject, "OnClickUnit", Client.Home.gameObject);
+			Client.Shows(TransitMode.EditStrMix);
+			Client.Tap("OnPressEditStrMixAdd");
+			Client.Shows(TransitMode.ViewUnit);
+			Client.Tap(Plate(mi => mi.no != baseUnit.no).gameObject, "OnClickUnit", Client.Home.gameObject);
+			Client.Tap("OnPressBack");
+			Client.Shows(TransitMode.EditStrMix);
+			Client.Tap("OnPressEditStrMixOk");
+			Client.Shows(TransitMode.EventMix);
+			Effects.Skip<SceneTraining>("TrainingEnd");
+			Kept(me, TutorialController.PhaseMain.MixComplete);
+			Client.Shows(TransitMode.ResultStrMix);
+			Client.Tap<PageResultTraining>("PressOk");
+
+			// the rare draw
+			Navigate("tutorial_main_6_1");
+			Client.Tap("OnPressTab2");
+			Client.Shows(TransitMode.Gacha);
+			Client.Tap("OnPressRareGacha");
+			Client.Tap("OnPressRareGachaExec");
+			Kept(me, TutorialController.PhaseMain.RareGachaComplete);
+			Effects.Skip<GachaScene>("End");
+
+			// the shop: its page, the navigator's last words, and the last step sent
+			Navigate("tutorial_main_7_1");
+			Client.Tap("OnPressTab4");
+			Client.Shows(TransitMode.Shop);
+			Navigate("tutorial_main_7_2");
+			Assert.True(Client.RunUntil(() => !TutorialController.instance.isTutorial, 1500), "waiting for the end " + Where());
+			Assert.True(Client.Logged("tutorial/progress/8 -> res 0"));
+			Assert.Equal(8, me.tutorial);
 		}
+		catch (System.Exception e) { System.Console.WriteLine("FAILED: " + e.Message); throw; }
 		finally
 		{
 			// the next steps run on Home's pages: the player's tutorial is put back to its end
