@@ -61,11 +61,10 @@ public class TitleJobTests
 		int uid = Client.Go.playerInfo.userId;
 		string device = Client.Go.authckey;
 		GameServer.Account rowan = Other("Rowan");
-		// each player issues a code on their own device, as the menu's transfer does
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartInherit(Client.Go.net.akey, uid)));
-		string own = Client.Go.net.resInherit.code;
-		Assert.Equal(AppNet.Phase.Finished, Client.Connect(() => Client.Go.net.StartInherit(rowan.akey, rowan.uid)));
-		string code = Client.Go.net.resInherit.code;
+		// each player has issued a code on their own device (the menu's transfer, MenuJobTests)
+		string own = "MIRA0000CODE0001", code = "ROWA0000CODE0002";
+		State().ByUid(uid).inheritCode = own;
+		rowan.inheritCode = code;
 		ToTitle();
 
 		// the device's own code is refused with the owner failure, and nothing changes
