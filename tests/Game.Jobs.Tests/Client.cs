@@ -28,14 +28,8 @@ public static class Client
 		string dir = Path.Combine(Path.GetTempPath(), "game-jobs-" + Environment.ProcessId);
 		Directory.CreateDirectory(dir);
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
-		// A start takes the bundle cache for lost when it holds under 10 MB with space free (LocalFile.Version.IntegrityCheck),
-		// and then drops its version record and a battle's milestone. A full install holds the game's art bundles, well over
-		// that; the served data are a few kB and the art is blank, so the device's cache is given a full install's size.
-		string art = Path.Combine(dir, "Caching", "art");
-		Directory.CreateDirectory(art);
-		using (var file = File.Create(Path.Combine(art, "bundles")))
-			file.SetLength(16 * 1024 * 1024);
 		Program.Configure();
+		FullInstall();
 		Server = new GameServer.Server();
 		Server.Log = line => { lock (ServerLog) ServerLog.Add(line); };
 		Server.Start(0);
@@ -47,6 +41,18 @@ public static class Client
 		// Gems come only from clears and purchases; the jobs that spend them (continue, refills, unlocks) share one stock.
 		Setup.Server(a => a.jewel = 1000);
 		Setup.Sync();
+	}
+
+	// A start takes the bundle cache for lost when it holds under 10 MB with space free (LocalFile.Version.IntegrityCheck),
+	// and then drops its version record and a battle's milestone. A full install holds the game's art bundles, well over
+	// that; the served data are a few kB and the art is blank, so the device's cache is given a full install's size
+	// (again after a test cleaned the cache, as the user delete does).
+	public static void FullInstall()
+	{
+		string art = Path.Combine(Environment.GetEnvironmentVariable("GAME_DATA_DIR"), "Caching", "art");
+		Directory.CreateDirectory(art);
+		using (var file = File.Create(Path.Combine(art, "bundles")))
+			file.SetLength(16 * 1024 * 1024);
 	}
 
 	// Runs frames until done() holds or maxFrames have passed; paced frames keep the 30 a second the taps count on.

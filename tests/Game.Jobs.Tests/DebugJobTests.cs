@@ -24,6 +24,7 @@ public class DebugJobTests
 		PlayerTaps.Start(string.Format(Program.NewPlayerTaps.Substring(Program.NewPlayerTaps.IndexOf("Title:")), "Mira"));
 		Assert.True(Client.RunUntil(() => Object.FindObjectOfType(typeof(HomeManager)) != null && Client.Go.net.isDone, 3000), "no Home after the new start");
 		Assert.NotEqual(uid, Client.Go.net.userId);
+		Client.FullInstall();
 		Setup.Server(a => a.jewel = 1000);
 		Setup.Sync();
 	}
