@@ -185,11 +185,15 @@ public class QuestJobTests
 			Assert.True(Client.RunUntil(() => Client.Home.mo.rootMissionRankup.GetComponent<Tween>().isOn, 1500));
 			Client.Tap("OnPressRankupOk");
 		}
+		bool offered = !Go.IsInFriends(Go.playerInfo.friendInfo.userId);
 		Client.Tap(Client.Home.mo.rewardOkButtonCollider, "OnPressRewardOk", Client.Home.gameObject);
 		Assert.Equal("30", Client.Home.mo.rewardExpLabel.text);
-		// The helper, no friend yet, is offered as one; declined, Home.
-		Client.Shows(TransitMode.FriendConfirm);
-		Client.Tap("OnPressFriendConfirmBack");
+		// A helper who is no friend yet is offered as one; declined, Home.
+		if (offered)
+		{
+			Client.Shows(TransitMode.FriendConfirm);
+			Client.Tap("OnPressFriendConfirmBack");
+		}
 		Client.Shows(TransitMode.Home);
 		Assert.True(Go.playerInfo.money > money);
 		Assert.True(Client.RunUntil(() => PlayerTaps.Idle() && Go.net.isDone, 1500));
