@@ -318,8 +318,8 @@ public class TitleJobTests
 			Client.Shows(TransitMode.EventMix);
 			Kept(me, TutorialController.PhaseMain.MixComplete);
 			Assert.Null(Client.Go.playerInfo.GetMember(material.no));
-			// the training scene does not start after the tutorial's power-up (the mix page behind it fails on each frame),
-			// so the game starts again from the title at the step kept
+			// the OK is tapped before the mix page has built itself, so its state fails on each frame behind the training
+			// scene, which never starts; the game starts again from the title at the step kept
 			Restart(me, 6);
 
 			// the rare draw
