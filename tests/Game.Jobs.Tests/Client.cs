@@ -10,7 +10,17 @@ using Xunit;
 // One client for the whole run, as the Player starts it: the server stand-in in-process, the scenes registered,
 // "Boot" loaded and the first-start taps, run at 30 frames a second until Home is loaded. The engine's statics are
 // shared, so the job tests run one at a time, each going on from where the client stands.
+// The classes run in the order of their names, so that each run goes the same way.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
+[assembly: TestCollectionOrderer("ClassesByName", "Game.Jobs.Tests")]
+
+public class ClassesByName : ITestCollectionOrderer
+{
+	public IEnumerable<Xunit.Abstractions.ITestCollection> OrderTestCollections(IEnumerable<Xunit.Abstractions.ITestCollection> collections)
+	{
+		return collections.OrderBy(c => c.DisplayName, StringComparer.Ordinal);
+	}
+}
 
 public static class Client
 {
