@@ -71,6 +71,41 @@ public class BootJobTests
 		Assert.True(Client.RunUntil(() => Object.FindObjectOfType(typeof(HomeManager)) != null && Client.Go.net.isDone, 3000));
 		Assert.Equal(giveups + 1, Client.ServerLog.FindAll(l => l.Contains("dungeon/giveupdungeon -> res 0")).Count);
 	}
+
+	// The battle milestone: a battle left mid-way keeps its milestone on the device (Manager.SaveBattleMilestone at the
+	// deploy phase and at each wave). At the next start SceneConnect finds it after the tutorial check and asks the
+	// server whether its battle is still open (dungeon/battlemilestone; 603 drops it), then asks the player: the first
+	// dialog's yes uses the milestone, loads the player data and BootManager.FinishSceneConnect(State.Milestone) goes to
+	// Main, whose StartBattle restores the battle; no opens the second dialog (yes there drops it, no goes back).
+	[Fact]
+	public void ABattleLeftMidwayIsResumedFromItsMilestoneAtTheNextStart()
+	{
+		Client.Boot();
+		// the sortie costs the stage's stamina, which the jobs before may have spent
+		Setup.Server(a => a.sta = Math.Max(a.sta, 10));
+		Setup.Sync();
+		QuestJobTests.SortieToMain();
+		Manager m = Manager.inctance;
+		m.SendMessage("OnPressStartButton", m.gameObject);
+		Assert.True(Client.RunUntil(() => QuestJobTests.Phase() == "Game", 600));
+		string hash = Client.Go.battleMilestone.hash;
+		int stamina = Client.Go.playerInfo.stamina;
+		int sorties = Client.ServerLog.FindAll(l => l.Contains("dungeon/sneakdungeon -> res 0")).Count;
+		Title.ToTitle();
+		Title.Tap("OnButtonTitleStart");
+		Assert.True(Client.RunUntil(() => PlayerTaps.Shown("BattleMilestone") && PlayerTaps.Idle(), 3000), "no milestone dialog: " + Title.LastRequests());
+		Assert.True(Client.Logged("dungeon/battlemilestone -> res 0"));
+		GameObject connect = SceneConnect.Instance.gameObject;
+		Client.Tap(new GameObject("Button"), "OnPressGenericConfirmDialogNo", connect);
+		Client.Tap(new GameObject("Button"), "OnPressGenericConfirmDialogNo", connect);
+		Client.Tap(new GameObject("Button"), "OnPressGenericConfirmDialogYes", connect);
+		Assert.True(Client.RunUntil(() => QuestJobTests.Phase() == "Deploy", 3000), "no battle after the milestone: " + Title.LastRequests());
+		Assert.Equal("Main", Application.loadedLevelName);
+		Assert.Equal(hash, Client.Go.net.hash);
+		Assert.Equal(stamina, Client.Go.playerInfo.stamina);
+		Assert.Equal(sorties, Client.ServerLog.FindAll(l => l.Contains("dungeon/sneakdungeon -> res 0")).Count);
+		GiveUp();
+	}
 }
 
 // The title's buttons, as their UIButtonMessages send them to BootManager, and the way back to the title.
