@@ -19,6 +19,16 @@ public class PlayerTaps : MonoBehaviour
 	readonly HashSet<Home.PageBase> opened = new HashSet<Home.PageBase>();
 	UIButtonMessage button;
 
+	// The scene's buttons of some messages, held by the page's fields: the tap goes from that button, as a device's does
+	// (the handler reads the pressed button), once it is shown.
+	static readonly Dictionary<string, Func<GameObject>> SceneButtons = new Dictionary<string, Func<GameObject>>
+	{
+		{ "OnClickStage", () => CYSAREX.Singleton<MissionUIManager>.Instance.StageManager.GetStageButton(GlobalObject.instance.stageIndex).gameObject },
+		{ "OnPressProgress", () => CYSAREX.Singleton<HomeManager>.Instance.mo.progressButton.gameObject },
+		{ "OnPressGainExpInDeckOk", () => CYSAREX.Singleton<HomeManager>.Instance.mo.gainExpInDeckOkButtonCollider },
+		{ "OnPressRewardOk", () => CYSAREX.Singleton<HomeManager>.Instance.mo.rewardOkButtonCollider },
+	};
+
 	public static void Start(string taps)
 	{
 		var go = new GameObject("PlayerTaps");
@@ -73,11 +83,18 @@ public class PlayerTaps : MonoBehaviour
 		Behaviour target = manager != null ? FindObjectOfType(manager) as Behaviour : null;
 		if (target == null || !target.enabled || !target.gameObject.activeInHierarchy)
 			return;
+		Func<GameObject> pressed;
+		GameObject scene = SceneButtons.TryGetValue(step.Substring(dot + 1), out pressed) ? pressed() : null;
+		if (scene != null && !scene.activeInHierarchy)
+			return;
 		steps.RemoveAt(0);
-		button.target = target.gameObject;
-		button.functionName = step.Substring(dot + 1);
-		button.SendMessage("OnClick");
-		Debug.Log("[Player] tapped " + button.functionName + " on " + manager.Name + (when.Length > 0 ? " (" + when + ")" : string.Empty));
+		UIButtonMessage send = scene != null ? scene.AddComponent<UIButtonMessage>() : button;
+		send.target = target.gameObject;
+		send.functionName = step.Substring(dot + 1);
+		send.SendMessage("OnClick");
+		if (send != button)
+			Destroy(send);
+		Debug.Log("[Player] tapped " + send.functionName + " on " + manager.Name + (send != button ? " from " + send.name : string.Empty) + (when.Length > 0 ? " (" + when + ")" : string.Empty));
 	}
 
 	// The client takes a tap: it has started, no request is on its way or shown as connecting, input is open and the
@@ -109,7 +126,7 @@ public class PlayerTaps : MonoBehaviour
 			var manager = FindObjectOfType(type) as Component;
 			if (manager == null) continue;
 			object mode = manager is HomeManager ? GlobalObject.instance.transitMode : null;
-			foreach (string name in new[] { "transitMode", "currentPhase" })
+			foreach (string name in new[] { "transitMode", "currentPhase", "phase" })
 			{
 				FieldInfo field = type.GetField(name, Fields);
 				if (field != null) mode = field.GetValue(manager);
