@@ -41,6 +41,8 @@ namespace UnityEngine
 			{ "EvoMixData.evoChangeButton", new[] { "Back Ground:UISprite", "Font Sprite:UISprite" } },
 			// BossCutIn.Start: the boss's picture and the name plate "plate_red" the name is placed against.
 			{ "Manager.bossCutinPrefab", new[] { "texture:UITexture", "plate_red:UISlicedSprite" } },
+			// PageHunterReport.OnChange: the report's header carries its own tween, which plays with the page's.
+			{ "DataPageHunterReport.hxrHeader", new[] { ":Tween" } },
 		};
 
 		// Where the code reads a list by its length, the scene's list holds that many ("Owner.field" -> count).
@@ -99,6 +101,14 @@ namespace UnityEngine
 			// page waits for those tweens to go out (after their OK taps).
 			{ "MissionObjects.rewardRankupTween", "rootMissionRankup" },
 			{ "MissionObjects.rewardJewelTween", "rootMissionRewardJewel" },
+		};
+
+		// A scene object that sits under another object of the scene's component being filled, not under its owner
+		// ("Owner.field" -> the component's field naming that object).
+		internal static readonly Dictionary<string, string> Parents = new Dictionary<string, string>
+		{
+			// PageHunterReport: the header lies under the page's root, whose tweens the page plays.
+			{ "DataPageHunterReport.hxrHeader", "hunterReportRoot" },
 		};
 
 		// The scene objects saved switched off, which the code switches on when it shows them ("Owner.field").
@@ -317,7 +327,8 @@ namespace UnityEngine
 				// One of the game's components the code itself puts in the field is left to the code, as a scene leaves it.
 				else if (v == null && !(typeof(MonoBehaviour).IsAssignableFrom(t) && !StandIns.Contains(t.Assembly.GetName().Name) && SetByCode(f)))
 				{
-					v = Parts(Make(t.IsAbstract ? CastKind(target.GetType(), f) ?? t : t, f.Name, owner, level), key);
+					GameObject under = Parents.TryGetValue(key, out string parent) && filling?.GetType().GetField(parent)?.GetValue(filling) is Component p ? p.gameObject : owner;
+					v = Parts(Make(t.IsAbstract ? CastKind(target.GetType(), f) ?? t : t, f.Name, under, level), key);
 					if (v != null && TweenEnds.TryGetValue(key, out string end))
 					{
 						v.GetType().GetField("eventReceiver").SetValue(v, owner);
@@ -376,7 +387,7 @@ namespace UnityEngine
 		static object Parts(object made, string key)
 		{
 			GameObject go = made as GameObject ?? (made as Component)?.gameObject;
-			if (go != null && (go.transform.parentT == null || made is GameObject)) AddParts(go, key);
+			if (go != null && (go.transform.parentT == null || made is GameObject || Parents.ContainsKey(key))) AddParts(go, key);
 			if (go != null && SwitchedOff.Contains(key)) go.SetActive(false);
 			if (made != null && Settings.TryGetValue(key, out var set))
 				if (set.field == "localScale") go.transform.localScale = (Vector3)set.value;
