@@ -27,6 +27,8 @@ public class PlayerTaps : MonoBehaviour
 		{ "OnPressProgress", () => CYSAREX.Singleton<HomeManager>.Instance.mo.progressButton.gameObject },
 		{ "OnPressGainExpInDeckOk", () => CYSAREX.Singleton<HomeManager>.Instance.mo.gainExpInDeckOkButtonCollider },
 		{ "OnPressRewardOk", () => CYSAREX.Singleton<HomeManager>.Instance.mo.rewardOkButtonCollider },
+		// The unit list's first plate shown that holds a unit the page lets be picked.
+		{ "OnClickUnit", () => (Array.Find(FindObjectsOfType(typeof(EditDeckIcon)), o => ((EditDeckIcon)o).index >= 0 && ((EditDeckIcon)o).isEnabled && ((EditDeckIcon)o).gameObject.activeInHierarchy) as EditDeckIcon)?.gameObject },
 	};
 
 	public static void Start(string taps)
@@ -85,7 +87,7 @@ public class PlayerTaps : MonoBehaviour
 			return;
 		Func<GameObject> pressed;
 		GameObject scene = SceneButtons.TryGetValue(step.Substring(dot + 1), out pressed) ? pressed() : null;
-		if (scene != null && !scene.activeInHierarchy)
+		if (pressed != null && (scene == null || !scene.activeInHierarchy))
 			return;
 		steps.RemoveAt(0);
 		UIButtonMessage send = scene != null ? scene.AddComponent<UIButtonMessage>() : button;
