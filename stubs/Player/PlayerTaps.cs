@@ -20,7 +20,7 @@ public class PlayerTaps : MonoBehaviour
 	UIButtonMessage button;
 
 	// The scene's buttons of some messages, held by the page's fields: the tap goes from that button, as a device's does
-	// (the handler reads the pressed button), once it is shown.
+	// (the handler reads the pressed button), once it is shown and its collider on.
 	static readonly Dictionary<string, Func<GameObject>> SceneButtons = new Dictionary<string, Func<GameObject>>
 	{
 		{ "OnClickStage", () => CYSAREX.Singleton<MissionUIManager>.Instance.StageManager.GetStageButton(GlobalObject.instance.stageIndex).gameObject },
@@ -29,6 +29,10 @@ public class PlayerTaps : MonoBehaviour
 		{ "OnPressRewardOk", () => CYSAREX.Singleton<HomeManager>.Instance.mo.rewardOkButtonCollider },
 		// The unit list's first plate shown that holds a unit the page lets be picked.
 		{ "OnClickUnit", () => (Array.Find(FindObjectsOfType(typeof(EditDeckIcon)), o => ((EditDeckIcon)o).index >= 0 && ((EditDeckIcon)o).isEnabled && ((EditDeckIcon)o).gameObject.activeInHierarchy) as EditDeckIcon)?.gameObject },
+		// A treasure box takes its tap on its collider, which is on once the box stands idle.
+		{ "OnPressTreasureBox", () => (FindObjectOfType(typeof(TreasureBoxEffect)) as TreasureBoxEffect)?.GetComponentInChildren<BoxCollider>()?.gameObject },
+		// Main's full-screen tap after a treasure floor's box or an arena battle.
+		{ "OnPressFullscreenTap", () => Manager.inctance.pressFullscreenTap.gameObject },
 	};
 
 	public static void Start(string taps)
@@ -87,7 +91,7 @@ public class PlayerTaps : MonoBehaviour
 			return;
 		Func<GameObject> pressed;
 		GameObject scene = SceneButtons.TryGetValue(step.Substring(dot + 1), out pressed) ? pressed() : null;
-		if (pressed != null && (scene == null || !scene.activeInHierarchy))
+		if (pressed != null && (scene == null || !scene.activeInHierarchy || scene.GetComponent<Collider>() is Collider hit && !hit.enabled))
 			return;
 		steps.RemoveAt(0);
 		UIButtonMessage send = scene != null ? scene.AddComponent<UIButtonMessage>() : button;

@@ -118,6 +118,9 @@ namespace UnityEngine
 			// a change (it shows the dialog to build its icons and hides it again); its unit info pages through the unit it
 			// was opened with.
 			"Manager.subDeckDialog",
+			// TreasureBoxEffect.ChangeActionIdling: a treasure box's collider is turned on once the box stands idle (a collider
+			// saved off is disabled).
+			"TreasureBoxEffect.treasureCollider",
 		};
 
 		// The fields of the stand-ins' own components that the game's code reads as the scene set them ("Type.field").
@@ -388,7 +391,9 @@ namespace UnityEngine
 		{
 			GameObject go = made as GameObject ?? (made as Component)?.gameObject;
 			if (go != null && (go.transform.parentT == null || made is GameObject || Parents.ContainsKey(key))) AddParts(go, key);
-			if (go != null && SwitchedOff.Contains(key)) go.SetActive(false);
+			if (go != null && SwitchedOff.Contains(key))
+				if (made is Collider collider) collider.enabled = false;
+				else go.SetActive(false);
 			if (made != null && Settings.TryGetValue(key, out var set))
 				if (set.field == "localScale") go.transform.localScale = (Vector3)set.value;
 				else made.GetType().GetField(set.field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(made, set.value);
