@@ -20,7 +20,9 @@ public class DebugJobTests
 		Assert.Null(Setup.Account(uid));
 		Assert.Equal(0, Client.Go.playerInfo.userId);
 
-		// the first start again as a new player (the terms stay agreed on the device), to Home with the shared stock of gems
+		// the first start again as a new player (the terms stay agreed on the device), to Home with the shared stock of gems;
+		// a new hand gives its taps in place of the first one, whose taps are done (else each page is logged twice)
+		Object.Destroy(((PlayerTaps)Object.FindObjectOfType(typeof(PlayerTaps))).gameObject);
 		PlayerTaps.Start(string.Format(Program.NewPlayerTaps.Substring(Program.NewPlayerTaps.IndexOf("Title:")), "Mira"));
 		Assert.True(Client.RunUntil(() => Object.FindObjectOfType(typeof(HomeManager)) != null && Client.Go.net.isDone, 3000), "no Home after the new start");
 		Assert.NotEqual(uid, Client.Go.net.userId);
