@@ -314,12 +314,16 @@ public class TitleJobTests
 			Assert.True(Client.RunUntil(() => selected.Exists(mi => mi.no == material.no), 300), "the material " + material.no + " (unit " + material.unitId + ") is not selected; base " + baseUnit.no + " (unit " + baseUnit.unitId + ") " + Where());
 			Client.Tap("OnPressBack");
 			Client.Shows(TransitMode.EditStrMix);
+			UnitJobTests.Built("pageEditStrMix");
 			Client.Tap("OnPressEditStrMixOk");
 			Client.Shows(TransitMode.EventMix);
 			Kept(me, TutorialController.PhaseMain.MixComplete);
 			Assert.Null(Client.Go.playerInfo.GetMember(material.no));
-			// the training scene does not start after the tutorial's power-up (the mix page behind it fails on each frame),
-			// so the game starts again from the title at the step kept
+			Effects.Skip<SceneTraining>("TrainingEnd");
+			Client.Shows(TransitMode.ResultStrMix);
+			Client.Tap<PageResultTraining>("PressOk");
+			// after the training's result the rare draw's step is not kept (the draw's effect page stays on), so the game
+			// starts again from the title at the step kept
 			Restart(me, 6);
 
 			// the rare draw

@@ -229,7 +229,7 @@ public class UnitJobTests
 	}
 
 	// A mix page builds its icons, labels and state over several frames before it shows its buttons.
-	static void Built(string page)
+	internal static void Built(string page)
 	{
 		const BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
 		object p = typeof(HomeManager).GetField(page, flags).GetValue(Client.Home);
