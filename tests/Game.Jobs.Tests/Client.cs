@@ -85,9 +85,11 @@ public static class Client
 
 	// The user's tap on a button: the click reaches the button, whose UIButtonMessage sends its message to its target (the
 	// button itself unless named) with the button, as NGUI does. The scene's button messages are not in the repo, so the
-	// message and target are given here as the scene would hold them. A button is tapped once it is shown.
+	// message and target are given here as the scene would hold them. A button is tapped once it is shown, and a frame
+	// after the last tap at the soonest, as the player's touches reach the screen once a frame.
 	public static void Tap(GameObject button, string message, GameObject target = null)
 	{
+		PlayerLoop.Tick();
 		Assert.True(RunUntil(() => PlayerTaps.Idle() && button.activeInHierarchy, 1500), "the screen takes no tap at " + Go.transitMode + ", after\n" + LastRequests());
 		UIButtonMessage send = button.AddComponent<UIButtonMessage>();
 		send.target = target != null ? target : button;

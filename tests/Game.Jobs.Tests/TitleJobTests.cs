@@ -322,9 +322,6 @@ public class TitleJobTests
 			Effects.Skip<SceneTraining>("TrainingEnd");
 			Client.Shows(TransitMode.ResultStrMix);
 			Client.Tap<PageResultTraining>("PressOk");
-			// after the training's result the rare draw's step is not kept (the draw's effect page stays on), so the game
-			// starts again from the title at the step kept
-			Restart(me, 6);
 
 			// the rare draw
 			Navigate("tutorial_main_6_1");
