@@ -174,18 +174,43 @@ public class TitleJobTests
 		Assert.True(Client.RunUntil(() => QuestJobTests.Phase() == "Game", 600), "no battle " + Where());
 	}
 
-	// The battle's menu: exit, yes, and the mission-failed screen's tap back to Home.
-	static void GiveUp()
+	// Where the player's finger stands on the device's screen over a point of the battle's map: the map's point on the
+	// battle screen (Manager.MapToScreen, y down), back through the screen's fit (VirtualResolution.GetMousePosition).
+	static Vector3 Finger(Manager m, Vector2 mapPosition)
+	{
+		var toScreen = typeof(Manager).GetMethod("MapToScreen", BindingFlags.Instance | BindingFlags.NonPublic);
+		Vector3 screen = (Vector3)toScreen.Invoke(m, new object[] { (Vector3)mapPosition });
+		VirtualResolution vr = m.GetComponent<VirtualResolution>();
+		Vector3 origin = vr.GetMousePosition(Vector3.zero), unit = vr.GetMousePosition(Vector3.one) - origin;
+		return new Vector3((screen.x - origin.x) / unit.x, (-screen.y - origin.y) / unit.y, 0f);
+	}
+
+	// The battle fought by hand (auto battle is off in the tutorial): each defender not aiming at an enemy is dragged
+	// from where it stands onto the nearest enemy on the field, until the stage is cleared; then its next button.
+	static void FightByDrag()
 	{
 		Manager m = Manager.inctance;
-		m.SendMessage("OnPressMenu");
-		Client.RunUntil(() => false, 30);
-		m.SendMessage("OnPressMenuExit", m.menuDialog.gameObject);
-		Client.RunUntil(() => false, 30);
-		m.SendMessage("OnPressExitYes", m.exitDialog.gameObject);
-		Assert.True(Client.RunUntil(() => QuestJobTests.Phase() == "Over", 600), "not given up " + Where());
-		Client.RunUntil(() => false, 200);
-		m.SendMessage("OnPressMissionFailedFullscreenTap");
+		for (int frame = 0; QuestJobTests.Phase() != "Resurrected"; frame++)
+		{
+			if (frame == 20000 || QuestJobTests.Phase() == "Over")
+				Assert.Fail("the battle is not won " + Where());
+			Defender idle = System.Linq.Enumerable.FirstOrDefault(m.aliveDefenders, d => !d.isVip && d.actionStat != Defender.ActionStat.AimChara);
+			Attacker enemy = idle == null || QuestJobTests.Phase() != "Game" ? null : System.Linq.Enumerable.FirstOrDefault(System.Linq.Enumerable.OrderBy(
+				System.Linq.Enumerable.Where(m.getAttackers, a => a.isAlive && a.enterFrame == 0), a => (a.mapPosition - idle.mapPosition).magnitude));
+			if (enemy == null)
+			{
+				Client.RunUntil(() => false, 1);
+				continue;
+			}
+			Input.Press(Finger(m, idle.touchCollisionPosition));
+			Client.RunUntil(() => false, 1);
+			Input.Move(Finger(m, enemy.touchCollisionPosition));
+			Client.RunUntil(() => false, 2);
+			Input.Release();
+			Client.RunUntil(() => false, 1);
+		}
+		Client.RunUntil(() => false, 100);
+		m.SendMessage("OnPressNextButton");
 		Assert.True(Client.RunUntil(AtHome, 3000), "waiting for Home " + Where());
 	}
 
@@ -256,14 +281,13 @@ public class TitleJobTests
 			// Home: the tutorial script's first checkpoint passes the step the name sent; its navigator asks for the first quest
 			Navigate("tutorial_main_1_1");
 			Assert.Equal(TutorialController.PhaseMain.InputUsernameComplete, TutorialController.instance.phaseMain);
-			// the quest button it points to opens the quest page, and the first mission's sortie its battle; the battle is
-			// fought by hand (auto battle is off in the tutorial) and no touch reaches it here, so it is given up: no step
+			// the quest button it points to opens the quest page, and the first mission's sortie its battle, fought by hand;
+			// its clear sends the step
 			SortieToBattle();
-			GiveUp();
-			Assert.Equal(1, me.tutorial);
+			FightByDrag();
+			Kept(me, TutorialController.PhaseMain.Mission1Complete);
 
-			// the first battle's clear is arranged on the server; the scout draw it then asks for sends the step
-			Restart(me, 2);
+			// the scout draw it then asks for sends the step
 			Navigate("tutorial_main_2_1");
 			Assert.Equal(TutorialController.PhaseMain.Mission1Complete, TutorialController.instance.phaseMain);
 			Client.Tap("OnPressTab2");
@@ -292,7 +316,8 @@ public class TitleJobTests
 			Kept(me, TutorialController.PhaseMain.DeckSetupComplete);
 			Assert.Equal(chosen.no, Client.Go.playerInfo.deck[Client.Go.playerInfo.teamIndex].deck[1]);
 
-			// the second mission: its battle, as the first, is arranged on the server
+			// the second mission: its stage's boss beats the deck the tutorial gives (the served data the quest loss test
+			// fights), so its clear is arranged on the server
 			Navigate("tutorial_main_4_1");
 			Restart(me, 5);
 
