@@ -253,8 +253,10 @@ public class TitleJobTests
 		Client.Boot();
 		GameServer.Account me = State().ByUid(Client.Go.playerInfo.userId);
 		ToTitle();
-		// the step a new account has with GAME_SERVER_TUTORIAL=0
+		// the step a new account has with GAME_SERVER_TUTORIAL=0, and no quest reached (the quest jobs' clears left off)
 		me.tutorial = 0;
+		me.reached.Remove(0);
+		me.cleared.RemoveWhere(s => s.StartsWith("0/"));
 		try
 		{
 			Tap("OnButtonTitleStart");
@@ -365,13 +367,15 @@ public class TitleJobTests
 			Assert.True(Client.Logged("tutorial/progress/8 -> res 0"));
 			Assert.Equal(8, me.tutorial);
 		}
-		finally
+		catch
 		{
-			// a step that stops leaves the player's tutorial at its end for the jobs after this one
+			// a step that stops leaves the player's tutorial at its end for the jobs after this one; its failure is the one shown
 			me.tutorial = 8;
-			ToTitle();
-			StartToHome();
+			try { ToTitle(); StartToHome(); } catch { }
+			throw;
 		}
+		ToTitle();
+		StartToHome();
 		Assert.False(TutorialController.instance.isTutorial);
 	}
 }
