@@ -29,6 +29,9 @@ public class PlayerTaps : MonoBehaviour
 		{ "OnPressRewardOk", () => CYSAREX.Singleton<HomeManager>.Instance.mo.rewardOkButtonCollider },
 		// The unit list's first plate shown that holds a unit the page lets be picked.
 		{ "OnClickUnit", () => (Array.Find(FindObjectsOfType(typeof(EditDeckIcon)), o => ((EditDeckIcon)o).index >= 0 && ((EditDeckIcon)o).isEnabled && ((EditDeckIcon)o).gameObject.activeInHierarchy) as EditDeckIcon)?.gameObject },
+		// The arena result's closing tap, from its OK button once the page has counted the points and waits for it (a tap
+		// before that is lost).
+		{ "OnPressArenaResultOk", () => ArenaResultAt("End") ? (FindObjectOfType(typeof(HomeManagerArena)) as HomeManagerArena).ao.resultOkButton : null },
 		// A treasure box takes its tap on its collider, which is on once the box stands idle.
 		{ "OnPressTreasureBox", () => (FindObjectOfType(typeof(TreasureBoxEffect)) as TreasureBoxEffect)?.GetComponentInChildren<BoxCollider>()?.gameObject },
 		// Main's full-screen tap after a treasure floor's box or an arena battle.
@@ -140,6 +143,14 @@ public class PlayerTaps : MonoBehaviour
 			if (mode != null && mode.ToString() == screen) return true;
 		}
 		return false;
+	}
+
+	// The arena result page is on and in that phase of its own.
+	static bool ArenaResultAt(string phase)
+	{
+		var hma = FindObjectOfType(typeof(HomeManagerArena)) as HomeManagerArena;
+		HomeManagerArena.PageArenaResult page = hma != null ? hma.pageArenaResult : null;
+		return page != null && page.isOn && typeof(HomeManagerArena.PageArenaResult).GetField("phase", Fields).GetValue(page).ToString() == phase;
 	}
 
 	// One line for each page of Home that opens.
