@@ -186,13 +186,14 @@ public class TitleJobTests
 	}
 
 	// The battle fought by hand (auto battle is off in the tutorial): each defender not aiming at an enemy is dragged
-	// from where it stands onto the nearest enemy on the field, until the stage is cleared; then its next button.
+	// from where it stands onto the nearest enemy on the field, until the stage is cleared; then its next button. A
+	// fallen deck (the continue offer) is a lost battle.
 	static void FightByDrag()
 	{
 		Manager m = Manager.inctance;
 		for (int frame = 0; QuestJobTests.Phase() != "Resurrected"; frame++)
 		{
-			if (frame == 20000 || QuestJobTests.Phase() == "Over")
+			if (frame == 20000 || QuestJobTests.Phase() == "Over" || m.continueDialog.isOn)
 				Assert.Fail("the battle is not won " + Where());
 			Defender idle = System.Linq.Enumerable.FirstOrDefault(m.aliveDefenders, d => !d.isVip && d.actionStat != Defender.ActionStat.AimChara);
 			Attacker enemy = idle == null || QuestJobTests.Phase() != "Game" ? null : System.Linq.Enumerable.FirstOrDefault(System.Linq.Enumerable.OrderBy(
@@ -214,13 +215,27 @@ public class TitleJobTests
 		Assert.True(Client.RunUntil(AtHome, 3000), "waiting for Home " + Where());
 	}
 
-	// The step is arranged on the server as a won battle leaves it, and the game starts again from the title.
-	static void Restart(GameServer.Account me, int step)
+	// The pages a won battle leaves at Home, under the navigator: the deck's exp gain, skipped, and its OK; the reward with
+	// the first clear's gem window, skipped, a rank up's window when it comes, and its OK, back to Home (the tutorial's
+	// helper is offered as no friend).
+	static void RewardPages()
 	{
-		me.tutorial = step;
-		ToTitle();
-		Tap("OnButtonTitleStart");
-		Assert.True(RunClosingNotices(AtHome, 3000), "waiting for Home");
+		Client.Shows(TransitMode.GainExpInDeck);
+		Client.Tap("OnPressGainExpInDeckSkip");
+		GameObject ok = Client.Home.mo.gainExpInDeckOkButtonCollider;
+		Assert.True(Client.RunUntil(() => ok.activeInHierarchy, 1500), "no exp gain OK " + Where());
+		int oldRank = Client.Go.rewardOldPlayerRank;
+		Client.Tap(ok, "OnPressGainExpInDeckOk", Client.Home.gameObject);
+		Client.Shows(TransitMode.Reward);
+		Client.Tap("OnPressRewardJewelOk");
+		Client.Tap("OnPressRewardSkip");
+		if (Client.Go.playerInfo.rank > oldRank)
+		{
+			Assert.True(Client.RunUntil(() => Client.Home.mo.rootMissionRankup.GetComponent<Tween>().isOn, 1500), "no rank up " + Where());
+			Client.Tap("OnPressRankupOk");
+		}
+		Client.Tap(Client.Home.mo.rewardOkButtonCollider, "OnPressRewardOk", Client.Home.gameObject);
+		Client.Shows(TransitMode.Home);
 	}
 
 	// The step the tutorial asks for: the navigator's text, and the step sent and kept.
@@ -289,9 +304,10 @@ public class TitleJobTests
 			FightByDrag();
 			Kept(me, TutorialController.PhaseMain.Mission1Complete);
 
-			// the scout draw it then asks for sends the step
+			// the scout draw it then asks for, over the won battle's pages, tapped through; the draw sends the step
 			Navigate("tutorial_main_2_1");
 			Assert.Equal(TutorialController.PhaseMain.Mission1Complete, TutorialController.instance.phaseMain);
+			RewardPages();
 			Client.Tap("OnPressTab2");
 			Client.Shows(TransitMode.Gacha);
 			Client.Tap("OnPressPointGacha");
@@ -318,13 +334,17 @@ public class TitleJobTests
 			Kept(me, TutorialController.PhaseMain.DeckSetupComplete);
 			Assert.Equal(chosen.no, Client.Go.playerInfo.deck[Client.Go.playerInfo.teamIndex].deck[1]);
 
-			// the second mission: its stage's boss beats the deck the tutorial gives (the served data the quest loss test
-			// fights), so its clear is arranged on the server
+			// the second mission, from the quest button it points to, fought by hand with the tutorial's helper; its clear
+			// sends the step
 			Navigate("tutorial_main_4_1");
-			Restart(me, 5);
+			SortieToBattle();
+			FightByDrag();
+			Kept(me, TutorialController.PhaseMain.Mission2Complete);
 
-			// the power-up: a drawn unit raised with another as its material, the training scene's skip
+			// the power-up, over the won battle's pages: a drawn unit raised with another as its material, the training
+			// scene's skip
 			Navigate("tutorial_main_5_1");
+			RewardPages();
 			Client.Tap("OnPressTab1");
 			Client.Shows(TransitMode.Unit);
 			Client.Tap("OnPressStrMix");
