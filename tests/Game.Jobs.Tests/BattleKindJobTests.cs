@@ -2,15 +2,12 @@ using System;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
-using Object = UnityEngine.Object;
 
 // The arena match in Main, started by its sortie's own connect types and fought with auto battle until its result
 // reaches the server (a hunter mission's is fought in HunterMissionJobTests).
 public class BattleKindJobTests
 {
 	static GlobalObject Go { get { return Client.Go; } }
-
-	static HomeManager Home { get { return (HomeManager)Object.FindObjectOfType(typeof(HomeManager)); } }
 
 	// Where the client stands, for a wait that runs out: the page, the battle phase and the last requests.
 	static string Where()
@@ -20,33 +17,37 @@ public class BattleKindJobTests
 	}
 
 	// The arena tab (OnClickButtonArena loads the arena and its top), its start tap (matching) and the confirm page's start tap
-	// (ConnectTypeArenaStartBattle), the countdown to Main, auto battle, and the result page's end battle.
+	// (ConnectTypeArenaStartBattle), the countdown to Main, auto battle, and the result's tap back to Home, whose arena result
+	// page sends the end battle (ConnectTypeArenaEndBattle), counts the points up and, tapped through, returns to the top.
 	[Fact]
 	public void ArenaMatchInMainSendsTheResult()
 	{
 		Client.Boot();
 		Setup.Server(a => a.bt = 5);
 		Setup.Sync();
-		HomeManager hm = Home;
-		hm.SendMessage("OnClickButtonArena");
-		Assert.True(Client.RunUntil(() => Go.transitMode == TransitMode.ArenaTop, 1200), Where());
-		hm.hma.SendMessage("OnPressArenaOk", hm.hma.gameObject);
-		Assert.True(Client.RunUntil(() => Go.transitMode == TransitMode.ArenaConfirm, 600), Where());
-		hm.hma.SendMessage("OnPressArenaStart", hm.hma.gameObject);
+		ArenaJobTests.ArenaTop();
+		Client.Tap<HomeManagerArena>("OnPressArenaOk");
+		Client.Shows(TransitMode.ArenaConfirm);
+		Client.Tap<HomeManagerArena>("OnPressArenaStart");
 		Assert.True(Client.RunUntil(() => QuestJobTests.Phase() == "Deploy", 3000), Where());
 		Assert.True(Client.Logged("arena/startbattle -> res 0"));
 		Manager m = Manager.inctance;
 		Assert.True(m.isArena);
 		AutoBattle(m);
-		Client.RunUntil(() => false, 70);
-		m.SendMessage("OnPressStartButton", m.gameObject);
-		Assert.True(Client.RunUntil(() => QuestJobTests.Phase() == "ArenaResult", 6000), Where());
-		Client.RunUntil(() => false, 100);
-		m.SendMessage("OnPressFullscreenTap");
+		Client.Tap(m.gameObject, "OnPressStartButton");
+		Assert.True(Client.RunUntil(() => QuestJobTests.Phase() == "ArenaResult" && m.pressFullscreenTap.enabled, 6000), Where());
+		Client.Tap(m.gameObject, "OnPressFullscreenTap");
 		Assert.True(Client.RunUntil(() => Client.Logged("arena/endbattle"), 3000), Where());
 		Assert.True(Client.Logged("arena/endbattle -> res 0"));
-		Assert.True(Client.Logged("arena/endbattle win") || Client.Logged("arena/endbattle loss"));
-		Assert.True(Client.RunUntil(() => Home != null && Go.net.isDone, 3000), Where());
+		Assert.True(Client.Logged("arena/endbattle " + (Go.arenaIsWin ? "win" : "loss")));
+		Assert.True(Client.RunUntil(() =>
+		{
+			if (PlayerTaps.Idle() && Go.transitMode == TransitMode.ArenaResult)
+				Client.Tap<HomeManagerArena>("OnPressArenaResultOk");
+			return Go.transitMode == TransitMode.ArenaTop;
+		}, 3000), Where());
+		Client.Shows(TransitMode.ArenaTop);
+		Setup.Server(a => Assert.Equal(a.apt, Go.arenaPoint));
 	}
 
 	// The auto battle tap, unless auto battle is already on from an earlier battle.

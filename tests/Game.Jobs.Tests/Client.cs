@@ -78,14 +78,6 @@ public static class Client
 		return done();
 	}
 
-	// Sends a request the way a page's connect type does and runs frames until the answer is handled.
-	public static AppNet.Phase Connect(Action start)
-	{
-		start();
-		RunUntil(() => Go.net.isDone && (Go.net.phase == AppNet.Phase.Finished || Go.net.phase == AppNet.Phase.Error), 3000);
-		return Go.net.phase;
-	}
-
 	public static bool Logged(string text)
 	{
 		lock (ServerLog) return ServerLog.Exists(l => l.Contains(text));
@@ -138,8 +130,8 @@ public static class Client
 	}
 }
 
-// Test setup: arranges the player's state on the server stand-in (what only battles or the store would give), adds units
-// through the game's own debug path, and reloads the player data as ConnectTypeGetPlayerData does.
+// Test setup: arranges the player's state on the server stand-in (what only battles or the store would give, units
+// included), and reloads the player data as ConnectTypeGetPlayerData does.
 static class Setup
 {
 	static GameServer.State State
