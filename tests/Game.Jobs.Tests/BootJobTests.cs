@@ -58,16 +58,13 @@ public class BootJobTests
 	{
 		int giveups = Client.ServerLog.FindAll(l => l.Contains("dungeon/giveupdungeon -> res 0")).Count;
 		Manager m = Manager.inctance;
-		m.SendMessage("OnPressStartButton", m.gameObject);
+		Client.Tap(m.gameObject, "OnPressStartButton");
 		Assert.True(Client.RunUntil(() => QuestJobTests.Phase() == "Game", 600));
-		m.SendMessage("OnPressMenu");
-		Client.RunUntil(() => false, 30);
-		m.SendMessage("OnPressMenuExit", m.menuDialog.gameObject);
-		Client.RunUntil(() => false, 30);
-		m.SendMessage("OnPressExitYes", m.exitDialog.gameObject);
-		Assert.True(Client.RunUntil(() => QuestJobTests.Phase() == "Over", 600));
-		Client.RunUntil(() => false, 200);
-		m.SendMessage("OnPressMissionFailedFullscreenTap");
+		Client.Tap(m.gameObject, "OnPressMenu");
+		Client.Tap(m.menuDialog.gameObject, "OnPressMenuExit", m.gameObject);
+		Client.Tap(m.exitDialog.gameObject, "OnPressExitYes", m.gameObject);
+		Assert.True(Client.RunUntil(() => QuestJobTests.Phase() == "Over" && m.missionFailedFullscreenTap.enabled, 600));
+		Client.Tap(m.missionFailedFullscreenTap.gameObject, "OnPressMissionFailedFullscreenTap", m.gameObject);
 		Assert.True(Client.RunUntil(() => Object.FindObjectOfType(typeof(HomeManager)) != null && Client.Go.net.isDone, 3000));
 		Assert.Equal(giveups + 1, Client.ServerLog.FindAll(l => l.Contains("dungeon/giveupdungeon -> res 0")).Count);
 	}
@@ -86,7 +83,7 @@ public class BootJobTests
 		Setup.Sync();
 		QuestJobTests.SortieToMain();
 		Manager m = Manager.inctance;
-		m.SendMessage("OnPressStartButton", m.gameObject);
+		Client.Tap(m.gameObject, "OnPressStartButton");
 		Assert.True(Client.RunUntil(() => QuestJobTests.Phase() == "Game", 600));
 		string hash = Client.Go.battleMilestone.hash;
 		int stamina = Client.Go.playerInfo.stamina;
