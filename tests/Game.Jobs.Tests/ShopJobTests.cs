@@ -7,7 +7,7 @@ using Xunit;
 // and the connect type's Finished to the page that shows the result:
 //  gacha       OnPressTab2 -> PageGacha; OnPressPointGacha -> PageConfirmGacha; OnPressPointGachaOne ->
 //              ConnectTypeGacha(Point1) -> Finished -> PageEventGacha (Gacha scene; its skip End) -> the unit's detail
-//              (PageResultGacha after several draws); a table the
+//              (OnPressPointGachaMulti: PageResultGacha, its skip and OK back to PageGacha); a table the
 //              server lacks (OnPressSpecialGacha, OnPressEventGachaExec) -> the 1300 dialog, nothing added.
 //  gems        OnPressTab4 -> PageShop; OnPressGemShop -> ConnectTypeBirthDayCheck -> PageShopConfirmAge; the birthday
 //              typed, OnPressInputOk -> OnPressGenericConfirmDialogYes -> ConnectTypeSetBirthDay ->
@@ -50,6 +50,36 @@ public class ShopJobTests
 		Assert.Equal(fp - 200, Player.friendPoint);
 		Client.Tap("OnPressBack");
 		Client.Shows(TransitMode.Gacha);
+		Client.Tap("OnPressTab3");
+		Client.Shows(TransitMode.Home);
+	}
+
+	// Ten draws at once: the Gacha scene's skip, then the result page with the drawn units, its skip and its OK.
+	[Fact]
+	public void TenScoutsShowTheResultPage()
+	{
+		Client.Boot();
+		Setup.Server(a => { a.fp = Math.Max(a.fp, 2000); a.umax = Math.Max(a.umax, a.units.Count + 10); });
+		Setup.Sync();
+		int units = Player.members.Count, fp = Player.friendPoint;
+
+		Client.Tap("OnPressTab2");
+		Client.Shows(TransitMode.Gacha);
+		Client.Tap("OnPressPointGacha");
+		Client.Tap("OnPressPointGachaMulti");
+		Client.Shows(TransitMode.EventGacha);
+		Effects.Skip<GachaScene>("End");
+		Client.Shows(TransitMode.ResultGacha);
+		Assert.Equal(units + 10, Player.members.Count);
+		Assert.Equal(fp - 2000, Player.friendPoint);
+
+		Client.Tap("OnPressResultGachaSkip");
+		Assert.True(Client.RunUntil(() =>
+		{
+			if (PlayerTaps.Idle() && Client.Go.transitMode == TransitMode.ResultGacha)
+				Client.Tap("OnPressResultGachaOk");
+			return Client.Go.transitMode == TransitMode.Gacha;
+		}, 1500), "shown " + Client.Go.transitMode);
 		Client.Tap("OnPressTab3");
 		Client.Shows(TransitMode.Home);
 	}
