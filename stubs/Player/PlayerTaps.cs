@@ -33,7 +33,25 @@ public class PlayerTaps : MonoBehaviour
 		{ "OnPressTreasureBox", () => (FindObjectOfType(typeof(TreasureBoxEffect)) as TreasureBoxEffect)?.GetComponentInChildren<BoxCollider>()?.gameObject },
 		// Main's full-screen tap after a treasure floor's box or an arena battle.
 		{ "OnPressFullscreenTap", () => Manager.inctance.pressFullscreenTap.gameObject },
+		// An effect scene's skip, once the page has started its effect: the Training and Awakening scenes' skip collider;
+		// the Gacha scene's End, which its effect's skip buttons call through GachaEffectManager.End (the call's target
+		// and message are the scene's settings), from the scene's object.
+		{ "TrainingEnd", () => Playing<SceneTraining>() ? SkipCollider(SceneTraining.Instance) : null },
+		{ "AwakeningEnd", () => Playing<SceneAwakening>() ? SkipCollider(SceneAwakening.Instance) : null },
+		{ "End", () => Playing<GachaScene>() ? GachaScene.Instance.gameObject : null },
 	};
+
+	// An effect scene takes its skip once the page has given it the callback that hands back to the page; a tap before
+	// that is lost.
+	static bool Playing<T>() where T : EffectSceneBase<T>
+	{
+		return CYSAREX.Singleton<T>.IsExist() && typeof(EffectSceneBase<T>).GetField("m_callback", Fields).GetValue(CYSAREX.Singleton<T>.Instance) != null;
+	}
+
+	static GameObject SkipCollider(Component scene)
+	{
+		return ((BoxCollider)scene.GetType().GetField("m_skipCollider", Fields).GetValue(scene)).gameObject;
+	}
 
 	public static void Start(string taps)
 	{
