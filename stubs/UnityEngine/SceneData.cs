@@ -71,6 +71,9 @@ namespace UnityEngine
 			{ "PartialEffect.m_effectFlowDataList", "[{\"m_flowName\": \"Normal\"}, {\"m_flowName\": \"Ultimate\"}, {\"m_flowName\": \"Degeneracy\"}]" },
 			// TreasureDropReward.OnUpdate: the pick-up page's reward list finds the icon prefab of its category among its own.
 			{ "TreasureDropReward.m_iconPrefabList", "[{\"m_iconRewardType\": \"Character\"}, {\"m_iconRewardType\": \"AuraBook\"}, {\"m_iconRewardType\": \"Other\"}]" },
+			// GachaEffectManager.SetFlow: the draw effect's flows by the id the draw answer gives (0), a rare or event draw
+			// taking 2 for 0; a flow of no steps, as the effects' art is missing.
+			{ "GachaEffectManager.m_lilleFlowData", "[{\"m_flowID\": 0}, {\"m_flowID\": 2}]" },
 		};
 
 		// The settings of a stand-in's component (or its object's scale) that the game's code reads as the scene set them ("Owner.field" -> field, value).
