@@ -35,7 +35,7 @@ public class PlayerTaps : MonoBehaviour
 		// A treasure box takes its tap on its collider, which is on once the box stands idle.
 		{ "OnPressTreasureBox", () => (FindObjectOfType(typeof(TreasureBoxEffect)) as TreasureBoxEffect)?.GetComponentInChildren<BoxCollider>()?.gameObject },
 		// Main's full-screen tap after a treasure floor's box or an arena battle.
-		{ "OnPressFullscreenTap", () => Manager.inctance.pressFullscreenTap.gameObject },
+		{ "OnPressFullscreenTap", () => Manager.inctance?.pressFullscreenTap.gameObject },
 		// An effect scene's skip, once the page has started its effect: the Training and Awakening scenes' skip collider;
 		// the Gacha scene's End, which its effect's skip buttons call through GachaEffectManager.End (the call's target
 		// and message are the scene's settings), from the scene's object.
