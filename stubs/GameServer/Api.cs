@@ -318,6 +318,7 @@ namespace GameServer
 					return Res(1);
 				st.signupTokens.Remove(q.S("token"));
 				var a = NewAccount(name, ckey, false);
+				a.platform = q.path.Substring(q.path.LastIndexOf('/') + 1);
 				a.AddMail("Welcome", "Welcome, " + name + "!", "jewel", 0, m.Conf("welcomeJewel", 5), m.Conf("bonusIdJewel", 1));
 				return Res(0);
 			});
@@ -365,9 +366,19 @@ namespace GameServer
 				var holder = st.ByCkey(q.S("consume_key"));
 				if (holder == a)
 					return Res(1003);
+				// a code issued on the other platform (the account's own at the issue) and a transfer too soon after
+				// the account's last one are refused too; the code stays
+				string platform = q.path.Substring(q.path.LastIndexOf('/') + 1);
+				platform = platform.Substring(0, platform.Length - "inherit".Length);
+				if (a.inheritPlatform != platform)
+					return Res(1002);
+				if (a.inheritAt > 0 && Now() < a.inheritAt + m.Conf("inheritInterval", 86400))
+					return Res(1001);
 				if (holder != null)
 					holder.ckey = "";
 				a.inheritCode = "";
+				a.platform = platform;
+				a.inheritAt = Now();
 				a.ckey = q.S("consume_key");
 				a.akey = NewKey();
 				return Res(0, "token", NewKey(18), "uid", a.uid, "akey", a.akey, "info", a.inheritInfo);
@@ -426,6 +437,7 @@ namespace GameServer
 				// the client shows the code in four groups of four characters (HomeManager.7.cs TransferYesProxy)
 				do code = NewKey(16); while (Exists(a => a.inheritCode == code));
 				q.acc.inheritCode = code;
+				q.acc.inheritPlatform = q.acc.platform;
 				var until = DateTime.UtcNow.AddDays(m.Conf("inheritDays", 30));
 				return Res(0, "code", code, "date", until.Year * 10000 + until.Month * 100 + until.Day);
 			});

@@ -78,6 +78,10 @@ namespace GameServer
 		public int lastAccess;
 		public string inheritInfo = "";
 		public string inheritCode = "";
+		// the platform the account signed up or was last taken over on, the one its code was issued on, and when it was last taken over
+		public string platform = "";
+		public string inheritPlatform = "";
+		public int inheritAt;
 		public int inviteCode;
 		public int inviteCount;
 		public bool invited;

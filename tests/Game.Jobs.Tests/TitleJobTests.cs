@@ -60,22 +60,39 @@ public class TitleJobTests
 		Client.Boot();
 		int uid = Client.Go.playerInfo.userId;
 		string device = Client.Go.authckey;
-		GameServer.Account rowan = Other("Rowan");
+		GameServer.Account mira = State().ByUid(uid), rowan = Other("Rowan");
 		// each player has issued a code on their own device (the menu's transfer, MenuJobTests)
 		string own = "MIRA0000CODE0001", code = "ROWA0000CODE0002";
-		State().ByUid(uid).inheritCode = own;
+		mira.inheritCode = own;
 		rowan.inheritCode = code;
+		mira.inheritPlatform = rowan.inheritPlatform = mira.platform;
 		ToTitle();
 
-		// the device's own code is refused with the owner failure, and nothing changes
-		TakeOver(own);
+		// a refused code shows its failure texts, and nothing changes: the player, the devices, the code
+		void Refused(string taken, int res, BootEnum title, BootEnum body)
+		{
+			TakeOver(taken);
+			Assert.True(Client.Logged("inherit -> res " + res));
+			Assert.Equal(InheritManager.eInheritEvent.Failed, Boot.inheritManager.GetEvent());
+			foreach (var (field, text) in new[] { ("title", title), ("body", body) })
+				Assert.Equal(Client.Go.homeStringList.GetString(text), ((UILabel)typeof(InheritManager)
+					.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Boot.inheritManager)).text);
+			Assert.Equal(uid, Client.Go.playerInfo.userId);
+			Assert.Equal(device, mira.ckey);
+			Assert.Equal("Rowan-device", rowan.ckey);
+			Assert.Equal(taken, State().ByUid(taken == own ? uid : rowan.uid).inheritCode);
+			Tap("OnPressInheritTitleBack");
+			RunTo(BootManager.BootTransitMode.Title);
+		}
+		// the device's own code (owner), a code issued on the other platform, a player taken over a minute ago (interval)
+		Refused(own, 1003, BootEnum.Title_InheritOwnerFailed, BootEnum.Mes_InheritOwnerFailed);
 		Assert.True(Client.Logged("login/auth/checkinherit -> res 0"));
-		Assert.True(Client.Logged("inherit -> res 1003"));
-		Assert.Equal(InheritManager.eInheritEvent.Failed, Boot.inheritManager.GetEvent());
-		Assert.Equal(uid, Client.Go.playerInfo.userId);
-		Assert.Equal(device, State().ByUid(uid).ckey);
-		Tap("OnPressInheritTitleBack");
-		RunTo(BootManager.BootTransitMode.Title);
+		rowan.inheritPlatform = mira.platform == "ios" ? "android" : "ios";
+		Refused(code, 1002, BootEnum.Title_InheritPlatformFailed, BootEnum.Mes_InheritPlatformFailed);
+		rowan.inheritPlatform = mira.platform;
+		rowan.inheritAt = GameServer.Api.Now() - 60;
+		Refused(code, 1001, BootEnum.Title_InheritIntervalFailed, BootEnum.Mes_InheritIntervalFailed);
+		rowan.inheritAt = 0;
 
 		// the other player's code moves their data to this device
 		TakeOver(code);
