@@ -36,6 +36,9 @@ public class BattleKindJobTests
 		AutoBattle(m);
 		Client.Tap(m.gameObject, "OnPressStartButton");
 		Assert.True(Client.RunUntil(() => QuestJobTests.Phase() == "ArenaResult" && m.pressFullscreenTap.enabled, 6000), Where());
+		// The opponent's AI used its skill once its gauge was full, and the skill's attack hit one of the player's units.
+		var opponents = (System.Collections.Generic.List<Defender>)typeof(Manager).GetField("opponents", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(m);
+		Assert.Contains(opponents, o => o.skillExecCount == 1 && o.attackList.IsAnySkill());
 		Client.Tap(m.gameObject, "OnPressFullscreenTap");
 		Assert.True(Client.RunUntil(() => Client.Logged("arena/endbattle"), 3000), Where());
 		Assert.True(Client.Logged("arena/endbattle -> res 0"));
