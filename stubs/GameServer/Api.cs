@@ -496,6 +496,10 @@ namespace GameServer
 				case 2: case 5:
 					// the tutorial battles have no sneak: the clear is taken from the posted stage
 					a.battle = new Battle { kind = "dungeon", dungeon = q.I("dungeon"), stage = q.I("stage"), hash = q.S("hash") };
+					StageMaster tsm;
+					if (m.stages.TryGetValue(m.StageId(0, a.battle.dungeon, a.battle.stage), out tsm))
+						for (int i = 0; i < tsm.maps.Length && i < tsm.sets.Length; i++)
+							DecideDrops(a.battle, tsm.maps[i], tsm.sets[i]);
 					inner = DungeonClear(q);
 					t["clear"] = inner;
 					break;

@@ -235,10 +235,48 @@ namespace GameServer
 					int set = sm.sets.Length > i ? sm.sets[i] : 0;
 					sets.Add(set);
 					drops.Add(O("mapId", sm.maps[i], "enemy", new int[0], "boss", new int[0]));
-					gems.Add(O("mapId", sm.maps[i], "enemy", new int[0], "rarity", new int[0]));
+					gems.Add(DecideDrops(a.battle, sm.maps[i], set));
 				}
 			return Res(0, "sta", a.sta, "sta_time", a.staTime, "hash", a.battle.hash, "fp", a.fp, "units", new int[0], "boss", new int[0],
 				"sets", sets, "drops", drops, "gems", gems, "hxr_clear_subj", 0);
+		}
+
+		// The drops of one map's enemy set, kept in the battle for its clear: an egg of each enemy with a drop rate (the
+		// battle draws them by that rate), and the set's gems on enemies picked here, by their number in the map's order.
+		Dictionary<string, object> DecideDrops(Battle b, int mapId, int set)
+		{
+			var enemy = new List<int>();
+			var rarity = new List<int>();
+			JsonData es;
+			if (m.enemySets.TryGetValue(set, out es) && es.Keys.Contains("enemySet"))
+			{
+				int n = 0, drop;
+				foreach (JsonData e in es["enemySet"])
+				{
+					int id = Master.Get(e, "id");
+					if (Master.Get(e, "enabled", 1) == 0 || id < 0)
+						continue;
+					int count = Master.Get(e, "type") == 2 ? 1 : Master.Get(e, "count");
+					if (Master.Get(e, "dropRate") > 0 && m.enemyDrops.TryGetValue(id, out drop) && drop >= 0)
+						for (int k = 0; k < count; k++)
+							b.units.Add(drop);
+					n += count;
+				}
+				var free = new List<int>();
+				for (int k = 0; k < n; k++)
+					free.Add(k);
+				string[] rates = { "gemDropNormal", "gemDropRare", "gemDropSpecial" };
+				for (int r = 0; r < rates.Length; r++)
+					for (int k = Master.Get(es, rates[r]); k > 0 && free.Count > 0; k--)
+					{
+						int pick = rnd.Next(free.Count);
+						enemy.Add(free[pick]);
+						rarity.Add(r + 1);
+						b.gems.Add(r + 1);
+						free.RemoveAt(pick);
+					}
+			}
+			return O("mapId", mapId, "enemy", enemy, "rarity", rarity);
 		}
 
 		Dictionary<string, object> DungeonClear(Q q)
@@ -259,17 +297,21 @@ namespace GameServer
 			a.ring = Math.Min(m.Conf("maxMoney", 99999999), a.ring + ring);
 			var got = new List<Unit>();
 			foreach (int id in q.Csv("units"))
-				if (Um(id) != null && id < 5000)
+				if (Um(id) != null && id < 5000 && b.units.Remove(id))
 				{
 					if (a.units.Count < a.umax)
 						got.Add(a.AddUnit(id, 1));
 					else
 						a.AddMail("Dropped unit", "Your box was full.", "unit", id, 1, m.Conf("bonusIdUnit", 100));
 				}
-			int[] gems = q.Csv("gems");
-			if (gems.Length > 0) a.norGem += Math.Min(gems[0], 99);
-			if (gems.Length > 1) a.rareGem += Math.Min(gems[1], 99);
-			if (gems.Length > 2) a.spGem += Math.Min(gems[2], 99);
+			// one rarity a gem picked up (1 normal, 2 rare, 3 special); the answer gives what was gained, added to the player's
+			var gained = new int[4];
+			foreach (int r in q.Csv("gems"))
+				if (r >= 1 && r <= 3 && b.gems.Remove(r))
+					gained[r]++;
+			a.norGem += gained[1];
+			a.rareGem += gained[2];
+			a.spGem += gained[3];
 			var books = new List<int>();
 			foreach (int bid in q.Csv("books"))
 			{
@@ -308,7 +350,7 @@ namespace GameServer
 			}
 			return Res(0, "rank", a.rank, "rankup", rankup, "exp", a.exp, "gainexp", gainexp, "ring", a.ring, "jewel", a.jewel, "gainjewel", gainjewel,
 				"units", got, "deckunits", deckUnits, "timebonus", (q.I("bonus") & 2) != 0, "sta", a.sta, "staMax", StaMax(a), "staTime", a.staTime,
-				"nor_gem", a.norGem, "rare_gem", a.rareGem, "sp_gem", a.spGem, "books", books, "hxr_clear_subj", 0);
+				"nor_gem", gained[1], "rare_gem", gained[2], "sp_gem", gained[3], "books", books, "hxr_clear_subj", 0);
 		}
 
 		// ---- arena ----

@@ -31,6 +31,8 @@ namespace GameServer
 		public readonly Dictionary<int, StageMaster> stages = new Dictionary<int, StageMaster>();
 		public readonly List<int[]> treasureDungeons = new List<int[]>();   // [id, floors, set of each floor]
 		public readonly List<int> arenas = new List<int>();
+		public readonly Dictionary<int, JsonData> enemySets = new Dictionary<int, JsonData>();
+		public readonly Dictionary<int, int> enemyDrops = new Dictionary<int, int>();   // enemy unit id -> unit its egg holds
 
 		public Master(string dataDir)
 		{
@@ -53,6 +55,12 @@ namespace GameServer
 				u.name = name ?? "";
 				units[u.id] = u;
 			}
+			foreach (var row in Tables.Read(File.ReadAllText(Path.Combine(assets, "&UnitDataBin", "EnemyUnitList9.table.tsv"))))
+				enemyDrops[Int(row, "id")] = Int(row, "dropId");
+			string setDir = Path.Combine(assets, "&EnemySetDataBin");
+			if (Directory.Exists(setDir))
+				foreach (string file in Directory.GetFiles(setDir, "EnemySet_*.json"))
+					enemySets[int.Parse(Path.GetFileNameWithoutExtension(file).Substring(9))] = JsonMapper.ToObject(File.ReadAllText(file));
 			ReadDungeons(Path.Combine(assets, "DungeonDataBin", "Dungeons.json"), dungeons);
 			ReadDungeons(Path.Combine(assets, "HunterMissionDataBin", "Dungeons.json"), hxmDungeons);
 			string stageDir = Path.Combine(assets, "&StageDataBin");

@@ -46,6 +46,7 @@ namespace GameServer
 		public int opponent;
 		public bool ended;
 		public bool offered;
+		public List<int> units = new List<int>(), gems = new List<int>();   // drops the stage allows: unit ids, gem rarities
 	}
 
 	public class Account

@@ -144,7 +144,9 @@ public class QuestJobTests
 	{
 		Client.Boot();
 		Stamina(50);
-		int money = Go.playerInfo.money, fp = Go.playerInfo.friendPoint;
+		int money = Go.playerInfo.money, fp = Go.playerInfo.friendPoint, served = 0;
+		int eggs = Go.playerInfo.members.Values.Count(u => u.unitId == 2);
+		Setup.Server(a => served = a.units.Count(u => u.uid == 2));
 		SortieToMain();
 		Assert.Equal(50 - 3, Go.playerInfo.stamina);
 		Assert.True(Go.playerInfo.friendPoint > fp);
@@ -161,6 +163,12 @@ public class QuestJobTests
 		Assert.True(Client.RunUntil(() => Object.FindObjectOfType(typeof(HomeManager)) != null, 3000));
 		Assert.True(Client.Logged("dungeon/cleardungeon -> res 0"));
 		Assert.True(Client.Logged("dungeon/cleardungeon stage 0/0"));
+		// The first stage's last slime always drops its egg (unit 2), and the sneak allowed it: it reached the server and the box.
+		Assert.True(Client.Logged("units=2"));
+		int got = Go.rewardUnits.Count(u => u.uid == 2);
+		Assert.True(got > 0);
+		Setup.Server(a => Assert.Equal(served + got, a.units.Count(u => u.uid == 2)));
+		Assert.Equal(eggs + got, Go.playerInfo.members.Values.Count(u => u.unitId == 2));
 		// Home opens on the mission epilogue, which hands on to the deck's exp gain: each unit counts up the stage's exp,
 		// skipped, and the OK button shown once all are done; then the reward page, skipped, and its OK.
 		Assert.Equal(TransitMode.MissionClear, Go.transitMode);
@@ -179,6 +187,7 @@ public class QuestJobTests
 		// The first clear's gem window, then the count-up of money and exp, skipped, the drops' cards, and the OK.
 		Client.Tap("OnPressRewardJewelOk");
 		Client.Tap("OnPressRewardSkip");
+		Assert.Equal(got, Client.Home.mo.rewardUnitsRoot.GetComponentsInChildren<MUnit>().Count(u => u.charaType == 2));
 		// A rank up from the exp shows its window, closed by its OK.
 		if (Go.playerInfo.rank > oldRank)
 		{
