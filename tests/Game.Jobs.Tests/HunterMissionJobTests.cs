@@ -42,6 +42,18 @@ public class HunterMissionJobTests
 			.First(b => b.Data != null && b.Data.id == 0 && b.gameObject.activeInHierarchy);
 	}
 
+	// The sortie of the first subdue mission: its decide button, the first helper's plate and the confirm's progress button.
+	internal static void Sortie()
+	{
+		Missions();
+		Client.Tap(Mission().gameObject, "OnPressMissionDecideButton");
+		Client.Shows(TransitMode.FriendList);
+		FriendPlate helper = Object.FindObjectsOfType(typeof(FriendPlate)).Cast<FriendPlate>().First(p => p.gameObject.activeInHierarchy && p.index == 0);
+		Client.Tap(helper.gameObject, "OnClickPlateButton");
+		Client.Shows(TransitMode.Confirm);
+		Client.Tap(Client.Home.mo.progressButton.gameObject, "OnPressProgress", Client.Home.gameObject);
+	}
+
 	[Fact]
 	public void TopShowsTheMissions()
 	{
@@ -76,14 +88,10 @@ public class HunterMissionJobTests
 		Client.Boot();
 		Setup.Server(a => a.sta = Math.Max(a.sta, 20));
 		Setup.Sync();
-		Missions();
 		int stamina = Go.playerInfo.stamina;
-		Client.Tap(Mission().gameObject, "OnPressMissionDecideButton");
-		Client.Shows(TransitMode.FriendList);
-		FriendPlate helper = Object.FindObjectsOfType(typeof(FriendPlate)).Cast<FriendPlate>().First(p => p.gameObject.activeInHierarchy && p.index == 0);
-		Client.Tap(helper.gameObject, "OnClickPlateButton");
-		Client.Shows(TransitMode.Confirm);
-		Client.Tap(Client.Home.mo.progressButton.gameObject, "OnPressProgress", Client.Home.gameObject);
+		Sortie();
+		// the stage's prologue, skipped
+		StoryJobTests.Skip("story_m1_name_1");
 		Assert.True(Client.RunUntil(() => QuestJobTests.Phase() == "Deploy", 3000), Go.transitMode + " " + QuestJobTests.Phase());
 		Assert.True(Client.Logged("huntermission/sneak/subdue -> res 0"));
 		Assert.Equal(stamina - 5, Go.playerInfo.stamina);
@@ -94,6 +102,8 @@ public class HunterMissionJobTests
 		Client.Tap(m.gameObject, "OnPressStartButton");
 		Assert.True(Client.RunUntil(() => QuestJobTests.Phase() == "Resurrected", 6000), QuestJobTests.Phase());
 		Client.Tap(m.gameObject, "OnPressNextButton");
+		// its epilogue, skipped
+		StoryJobTests.Skip("story_m1_name_1");
 		Assert.True(Client.RunUntil(() => Object.FindObjectOfType(typeof(HomeManager)) != null && Go.net.isDone, 3000), QuestJobTests.Phase());
 		Assert.True(Client.Logged("huntermission/clear -> res 0"));
 		Assert.True(Go.playerInfo.money > money);
