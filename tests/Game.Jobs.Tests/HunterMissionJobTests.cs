@@ -42,18 +42,6 @@ public class HunterMissionJobTests
 			.First(b => b.Data != null && b.Data.id == 0 && b.gameObject.activeInHierarchy);
 	}
 
-	// The sortie of the first subdue mission: its decide button, the first helper's plate and the confirm's progress button.
-	internal static void Sortie()
-	{
-		Missions();
-		Client.Tap(Mission().gameObject, "OnPressMissionDecideButton");
-		Client.Shows(TransitMode.FriendList);
-		FriendPlate helper = Object.FindObjectsOfType(typeof(FriendPlate)).Cast<FriendPlate>().First(p => p.gameObject.activeInHierarchy && p.index == 0);
-		Client.Tap(helper.gameObject, "OnClickPlateButton");
-		Client.Shows(TransitMode.Confirm);
-		Client.Tap(Client.Home.mo.progressButton.gameObject, "OnPressProgress", Client.Home.gameObject);
-	}
-
 	[Fact]
 	public void TopShowsTheMissions()
 	{
@@ -88,8 +76,14 @@ public class HunterMissionJobTests
 		Client.Boot();
 		Setup.Server(a => a.sta = Math.Max(a.sta, 20));
 		Setup.Sync();
+		Missions();
 		int stamina = Go.playerInfo.stamina;
-		Sortie();
+		Client.Tap(Mission().gameObject, "OnPressMissionDecideButton");
+		Client.Shows(TransitMode.FriendList);
+		FriendPlate helper = Object.FindObjectsOfType(typeof(FriendPlate)).Cast<FriendPlate>().First(p => p.gameObject.activeInHierarchy && p.index == 0);
+		Client.Tap(helper.gameObject, "OnClickPlateButton");
+		Client.Shows(TransitMode.Confirm);
+		Client.Tap(Client.Home.mo.progressButton.gameObject, "OnPressProgress", Client.Home.gameObject);
 		// the stage's prologue, skipped
 		StoryJobTests.Skip("story_m1_name_1");
 		Assert.True(Client.RunUntil(() => QuestJobTests.Phase() == "Deploy", 3000), Go.transitMode + " " + QuestJobTests.Phase());

@@ -1,11 +1,11 @@
-using System;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
 // The story player: a story the server serves in the story bundle is played in the StoryEvent scene, then the next scene.
 // A mission's stories: the stage the hunter mission sorties names the served mission story as its prologue and epilogue;
-// the sortie's PlayMissionPrologue -> PageSceneJump plays it before Main, the win's fade-out after, then Home.
+// the sortie's PlayMissionPrologue -> PageSceneJump plays it before Main, the win's fade-out after, then Home
+// (HunterMissionJobTests).
 public class StoryJobTests
 {
 	static GlobalObject Go { get { return Client.Go; } }
@@ -22,26 +22,6 @@ public class StoryJobTests
 		Assert.Equal("StoryEvent", Application.loadedLevelName);
 		Assert.Equal(name, player.subPlayers.text.uiLabelName.text);
 		Client.Tap(player.gameObject, "OnButtonSkip");
-	}
-
-	[Fact]
-	public void MissionPrologueAndEpiloguePlayAroundItsBattleThenTheExpGainComes()
-	{
-		Client.Boot();
-		Setup.Server(a => a.sta = Math.Max(a.sta, 20));
-		Setup.Sync();
-		HunterMissionJobTests.Sortie();
-		Skip("story_m1_name_1");
-		Assert.True(Client.RunUntil(() => QuestJobTests.Phase() == "Deploy", 3000), Go.transitMode + " " + QuestJobTests.Phase());
-		Manager m = Manager.inctance;
-		BattleKindJobTests.AutoBattle(m);
-		Client.Tap(m.gameObject, "OnPressStartButton");
-		Assert.True(Client.RunUntil(() => QuestJobTests.Phase() == "Resurrected", 6000), QuestJobTests.Phase());
-		Client.Tap(m.gameObject, "OnPressNextButton");
-		Skip("story_m1_name_1");
-		Assert.True(Client.RunUntil(() => Object.FindObjectOfType(typeof(HomeManager)) != null && Go.net.isDone, 3000), Application.loadedLevelName);
-		Client.Shows(TransitMode.GainExpInDeck);
-		Assert.True(Client.Logged("huntermission/clear -> res 0"));
 	}
 
 	[Fact]
