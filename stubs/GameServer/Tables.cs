@@ -11,11 +11,14 @@ namespace GameServer
 	{
 		const int UnitMagic = 1970632053;
 		const int UnitVersion = 1;
+		// enemy rows go up to version 4, whose last column is the enemy's AI pattern id (aiid, an id of &IDList/AIID)
+		const int EnemyVersion = 4;
 
 		// column:type; types: u1 i1 i2 u2 i4 (little-endian), sN (fixed N bytes, zero filled), z (zero-terminated UTF-8)
 		const string UnitCommon = "id:u2 imageId:i2 attr:u1 type:u1 type2:u1 maxLevel:u1 hp_s:i4 hp_e:i4 hp_p:i2 atk_s:i4 atk_e:i4 atk_p:i2 "
 			+ "def_s:i4 def_e:i4 def_p:i2 asp_s:i4 asp_e:i4 asp_p:i2 rsp_s:i4 rsp_e:i4 rsp_p:i2 hit:u1 isAllAttack:u1 pushAwayRatio:u1 "
 			+ "pushAwayPower:i2 speed:u1 minRange:u1 maxRange:u1 dropId:i2 skillId:i2 autoSkillId:i2 stunHp:i2 stunFrame:i2 stunAtk:i2";
+		const string EnemyOnly = "isLaserAttack:u1 abilityID0:i2 abilityID1:i2 abilityID2:i2 abilityID3:i2 abilityID4:i2 healRatio:u1 isAllHeal:u1 aiid:i2";
 		const string UnitOnly = "cardImageId:i2 iconImageId:i2 cutInImageId:i2 zukanId:i2 nameJP:s36 name2:s36 rare:u1 cost:u1 "
 			+ "exp_s:i4 exp_e:i4 exp_p:i2 price:i4 mixExp:i4 leaderSkillId:i2 evoId:i2 sozaiId0:i2 sozaiId1:i2 sozaiId2:i2 sozaiId3:i2 sozaiId4:i2 "
 			+ "evo2Id:i2 sozai2Id0:i2 sozai2Id1:i2 sozai2Id2:i2 sozai2Id3:i2 sozai2Id4:i2";
@@ -34,12 +37,13 @@ namespace GameServer
 			{
 				bool enemy = assetName.StartsWith("EnemyUnitList");
 				string unitSchema = UnitCommon + " " + UnitOnly;
+				string enemySchema = UnitCommon + " " + EnemyOnly;
 				w.Write(UnitMagic);
-				w.Write(UnitVersion);
+				w.Write(enemy ? EnemyVersion : UnitVersion);
 				w.Write(Size(unitSchema));
-				w.Write(Size(UnitCommon));
+				w.Write(Size(enemySchema));
 				foreach (var row in rows)
-					Write(w, enemy ? UnitCommon : unitSchema, row);
+					Write(w, enemy ? enemySchema : unitSchema, row);
 			}
 			else
 			{

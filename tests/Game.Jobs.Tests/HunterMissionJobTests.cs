@@ -68,7 +68,8 @@ public class HunterMissionJobTests
 		Client.Shows(TransitMode.HunterMissionSelect);
 	}
 
-	// The first subdue mission with the first helper, won with auto battle: the stamina the sneak takes, and the clear's
+	// The first subdue mission with the first helper, won with auto battle (its enemies' skill hitting the deck on the way):
+	// the stamina the sneak takes, and the clear's
 	// exp, money and the mission's progress (its one map cleared).
 	[Fact]
 	public void SortieWonInMainSendsTheClearWithItsProgress()
@@ -94,7 +95,14 @@ public class HunterMissionJobTests
 		int money = Go.playerInfo.money;
 		BattleKindJobTests.AutoBattle(m);
 		Client.Tap(m.gameObject, "OnPressStartButton");
-		Assert.True(Client.RunUntil(() => QuestJobTests.Phase() == "Resurrected", 6000), QuestJobTests.Phase());
+		// the stage's first wave is of a kind whose AI pattern uses its skill: the skill's attack hits one of the player's units
+		bool enemySkillHit = false;
+		Assert.True(Client.RunUntil(() =>
+		{
+			enemySkillHit |= m.getAttackers.Any(a => a.attackList.IsAnySkill());
+			return QuestJobTests.Phase() == "Resurrected";
+		}, 6000), QuestJobTests.Phase());
+		Assert.True(enemySkillHit);
 		Client.Tap(m.gameObject, "OnPressNextButton");
 		// its epilogue, skipped
 		StoryJobTests.Skip("story_m1_name_1");
