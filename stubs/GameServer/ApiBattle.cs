@@ -111,22 +111,29 @@ namespace GameServer
 			if (!a.reached.TryGetValue(type, out r))
 				r = new[] { 0, 0 };
 			int clear = a.cleared.Contains(type + "/" + r[0] + "/" + r[1]) ? 1 : 0;
-			// The client reads the stage of the progress by its id in the dungeon's stage list.
-			return O("cur", new[] { r[0], m.StageId(type, r[0], r[1]), clear }, "next", new int[0]);
+			// The client reads the stage of the progress by its id in the dungeon's stage list. "next" is the stage the
+			// list stops before (the one after the reached stage), or the reached stage itself when it is the last; a type
+			// whose "next" is empty is closed (MissionInfo.IsOpen: the hard dungeons).
+			int nd = r[0], ns = r[1] + 1;
+			if (m.StageId(type, nd, ns) < 0) { nd++; ns = 0; }
+			if (m.StageId(type, nd, ns) < 0) { nd = r[0]; ns = r[1]; }
+			return O("cur", new[] { r[0], m.StageId(type, r[0], r[1]), clear }, "next", new[] { nd, m.StageId(type, nd, ns), 0 });
 		}
 
+		// [dungeon index, stage id, cleared, open time, close time] of each special stage open to the player: those cleared
+		// and the first not cleared of each dungeon (the client shows the dungeon's later stages locked); 0 times: always.
 		List<int[]> SpecialDungeons(Account a)
 		{
 			var list = new List<int[]>();
 			if (m.dungeons.Count > 2)
 				for (int d = 0; d < m.dungeons[2].Count; d++)
-				{
-					int clears = 0;
 					for (int s = 0; s < m.dungeons[2][d].Length; s++)
-						if (a.cleared.Contains("2/" + d + "/" + s))
-							clears++;
-					list.Add(new[] { d, Math.Min(clears, m.dungeons[2][d].Length - 1), clears >= m.dungeons[2][d].Length ? 1 : 0, 0, 0 });
-				}
+					{
+						bool cleared = a.cleared.Contains("2/" + d + "/" + s);
+						list.Add(new[] { d, m.dungeons[2][d][s], cleared ? 1 : 0, 0, 0 });
+						if (!cleared)
+							break;
+					}
 			return list;
 		}
 

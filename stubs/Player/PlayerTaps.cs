@@ -25,6 +25,8 @@ public class PlayerTaps : MonoBehaviour
 	{
 		{ "OnClickStage", () => CYSAREX.Singleton<MissionUIManager>.Instance.StageManager.GetStageButton(GlobalObject.instance.stageIndex).gameObject },
 		{ "OnPressProgress", () => CYSAREX.Singleton<HomeManager>.Instance.mo.progressButton.gameObject },
+		// The quest page's level button (normal and hard quests), shown while the hard quests are open.
+		{ "OnPressButtonChangeLevel", () => LevelButton() },
 		{ "OnPressGainExpInDeckOk", () => CYSAREX.Singleton<HomeManager>.Instance.mo.gainExpInDeckOkButtonCollider },
 		{ "OnPressRewardOk", () => CYSAREX.Singleton<HomeManager>.Instance.mo.rewardOkButtonCollider },
 		// The unit list's first plate shown that holds a unit the page lets be picked.
@@ -43,6 +45,12 @@ public class PlayerTaps : MonoBehaviour
 		{ "AwakeningEnd", () => Playing<SceneAwakening>() ? SkipCollider(SceneAwakening.Instance) : null },
 		{ "End", () => Playing<GachaScene>() ? GachaScene.Instance.gameObject : null },
 	};
+
+	static GameObject LevelButton()
+	{
+		object button = typeof(MissionUIManager).GetField("m_MissionLevelSelectButton", Fields).GetValue(CYSAREX.Singleton<MissionUIManager>.Instance);
+		return ((BoxCollider)typeof(MissionUILevelSelectButton).GetField("m_buttonCollider", Fields).GetValue(button)).gameObject;
+	}
 
 	// An effect scene takes its skip once the page has given it the callback that hands back to the page; a tap before
 	// that is lost.
