@@ -21,7 +21,7 @@ public class QuestJobTests
 	static MissionUIManager Quest { get { return CYSAREX.Singleton<MissionUIManager>.Instance; } }
 
 	// Stamina on the server, loaded through Home; the battle before may still be on its way back to Home.
-	static void Stamina(int stamina)
+	internal static void Stamina(int stamina)
 	{
 		Assert.True(Client.RunUntil(() => Object.FindObjectOfType(typeof(HomeManager)) != null && PlayerTaps.Idle() && Go.net.isDone, 3000));
 		Setup.Server(a => a.sta = stamina);
@@ -29,7 +29,7 @@ public class QuestJobTests
 	}
 
 	// Home's quest button opens the quest page on the first stage not cleared (the page's choice, PageMissionTop.SelectNewStage).
-	static void QuestPage()
+	internal static void QuestPage()
 	{
 		Client.Tap("OnPressTab3");
 		Client.Shows(TransitMode.Home);
@@ -48,6 +48,12 @@ public class QuestJobTests
 	internal static void SortieToMain(int stage = 0)
 	{
 		QuestPage();
+		Sortie(stage);
+	}
+
+	// The same from the stage the quest page shows (the one the page chose unless given).
+	internal static void Sortie(int stage = -1)
+	{
 		Decide(stage);
 		Client.Shows(TransitMode.FriendList);
 		FriendPlate helper = null;
