@@ -333,7 +333,7 @@ namespace GameServer
 				return a.ckey == q.S("ckey") ? Res(0, "sim", 0) : Res(7);
 			});
 			// a sortie left without its clear or give up is offered again at the next start (the client's comeback), once
-			R("login/campaign", q => Res(0, "mix", new object[0], "mission", new object[0], "gachas", Res(0, "campaigns", new object[0], "banners", new object[0]),
+			R("login/campaign", q => Res(0, "mix", new object[0], "mission", new object[0], "gachas", GachaCampaigns(),
 				"info", new object[0], "sns", new object[0], "comeback", Comeback(q.acc)));
 			R("login/loginbonus", q =>
 			{

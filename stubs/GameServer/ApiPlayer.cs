@@ -96,7 +96,7 @@ namespace GameServer
 			R("player/purchasehistory", q => Res(0, "paid", 0, "free", q.acc.jewel));
 			R("gacha/normal", q => Gacha(q, "normal", q.I("mode") == 2 ? 10 : 1, false));
 			R("gacha/rare", q => Gacha(q, "rare", q.I("mode") == 2 ? 10 : 1, false));
-			R("gacha/event", q => Gacha(q, "event", 1, false));
+			R("gacha/event", q => EventGachaOpen() ? Gacha(q, "event", 1, false) : Res(1300));
 		}
 
 		Dictionary<string, object> PlayerData(Account a)
@@ -398,6 +398,24 @@ namespace GameServer
 					a.AddMail("Scout", "Your box was full.", "unit", id, 1, m.Conf("bonusIdUnit", 100));
 			}
 			return Res(0, "jewel", a.jewel, "fp", a.fp, "prob", 0, "units", got, "hxr_clear_subj", 0);
+		}
+
+		// The event draw is open while its pool holds units and gachaEventDays is set; it is served as one campaign of the
+		// client's event category (3), from the start of the day for gachaEventDays days, with no banner image.
+		bool EventGachaOpen()
+		{
+			return m.ConfInts("gacha_event").Length > 0 && m.Conf("gachaEventDays", 0) > 0;
+		}
+
+		Dictionary<string, object> GachaCampaigns()
+		{
+			var campaigns = new List<object>();
+			if (EventGachaOpen())
+			{
+				int open = Now() / 86400 * 86400;
+				campaigns.Add(O("category", 3, "events", new[] { O("id", m.Conf("gachaEventId", 1), "open_date", open, "end_date", open + m.Conf("gachaEventDays", 0) * 86400) }));
+			}
+			return Res(0, "campaigns", campaigns, "banners", new object[0]);
 		}
 
 		// ---- shop (gems spent in game) and billing (always unpaid) ----
