@@ -126,6 +126,14 @@ namespace UnityEngine
 			"TreasureBoxEffect.treasureCollider",
 		};
 
+		// A label the scene's input field shows the user's typing in: its object also carries that UIInput, whose label it is
+		// ("Owner.field").
+		internal static readonly HashSet<string> InputLabels = new HashSet<string>
+		{
+			// PageShopConfirmAge.OnPressInputAgeCheck: the gem shop's age input, whose birthday the page reads from its label.
+			"DataPageShopConfirmAge.shopInputAgeLabel",
+		};
+
 		// The fields of the stand-ins' own components that the game's code reads as the scene set them ("Type.field").
 		internal static readonly HashSet<string> StandInSceneFields = new HashSet<string>
 		{
@@ -397,6 +405,11 @@ namespace UnityEngine
 			if (go != null && SwitchedOff.Contains(key))
 				if (made is Collider collider) collider.enabled = false;
 				else go.SetActive(false);
+			if (made is Component label && InputLabels.Contains(key))
+			{
+				Component input = go.AddComponent(Resources.FindType("UIInput"));
+				input.GetType().GetField("label").SetValue(input, label);
+			}
 			if (made != null && Settings.TryGetValue(key, out var set))
 				if (set.field == "localScale") go.transform.localScale = (Vector3)set.value;
 				else made.GetType().GetField(set.field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(made, set.value);
