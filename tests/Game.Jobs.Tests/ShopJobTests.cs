@@ -7,10 +7,14 @@ using Xunit;
 // and the connect type's Finished to the page that shows the result:
 //  gacha       OnPressTab2 -> PageGacha; OnPressPointGacha -> PageConfirmGacha; OnPressPointGachaOne ->
 //              ConnectTypeGacha(Point1) -> Finished -> PageEventGacha (Gacha scene; its skip End) -> the unit's detail
-//              (OnPressPointGachaMulti: PageResultGacha, its skip and OK back to PageGacha); a table the
-//              server lacks (OnPressSpecialGacha, OnPressEventGachaExec) -> the 1300 dialog, nothing added.
-//  gems        OnPressTab4 -> PageShop; OnPressGemShop -> ConnectTypeBirthDayCheck -> PageShopConfirmAge; the birthday
-//              typed, OnPressInputOk -> OnPressGenericConfirmDialogYes -> ConnectTypeSetBirthDay ->
+//              (OnPressPointGachaMulti: PageResultGacha, its skip and OK back to PageGacha).
+//  event draw  the served event campaign (category 3) adds PageEvent to PageGacha; its button's OnPressSpecialGacha ->
+//              PageConfirmGacha; OnPressEventGachaExec -> ConnectTypeGacha(Event) -> PageEventGacha -> the unit's detail.
+//  age check   OnPressTab4 -> PageShop; OnPressGemShop -> ConnectTypeBirthDayCheck (no birth month: 122) ->
+//              PageShopConfirmAge; the field left empty, OnPressInputOk -> the error page (OnPressErrorCancel back);
+//              the birthday typed, OnPressInputOk -> OnPressGenericConfirmDialogYes -> ConnectTypeSetBirthDay ->
+//              ConnectTypeGetProductIds* -> the store lists none: the error dialog, back to PageShop.
+//  gems        the birth month kept: OnPressGemShop -> ConnectTypeBirthDayCheck -> PageShopConfirmAge ->
 //              ConnectTypeGetProductIds* -> PageGemShop; GemButton.OnClickGemButton ->
 //              ConnectTypePurchaseLANDALIN: the server never says go (50005), no receipt is sent, no gem is credited.
 //  stamina     OnPressStaminaShop -> PageStaminaShop; OnPressStaminaShopOk -> OnPressGenericConfirmDialogYes ->
@@ -88,7 +92,7 @@ public class ShopJobTests
 	public void BuyingGemsIsRefusedAndCreditsNothing()
 	{
 		Client.Boot();
-		Setup.Server(a => a.birth = 0);
+		Setup.Server(a => a.birth = 20000301);
 		Setup.Sync();
 		int gem = Player.gem;
 		// The store lists the server's products (by default it lists none and the shop shows no button) and sells none.
@@ -96,13 +100,7 @@ public class ShopJobTests
 
 		Shop();
 		Client.Tap("OnPressGemShop");
-		Client.Shows(TransitMode.ShopConfirmAge);
-		Client.Home.dataPageShopConfirmAge.shopInputAgeLabel.text = "20000315";
-		Client.Tap("OnPressInputOk");
-		Client.Shows(TransitMode.GenericConfirmDialog);
-		Client.Tap("OnPressGenericConfirmDialogYes");
 		Client.Shows(TransitMode.GemShop);
-		Assert.True(Client.Logged("player/setbirth -> res 0"));
 		GemButton button = Enumerable.Range(0, Client.Home.shopScroll.childCount).Select(i => Client.Home.shopScroll.GetChild(i).GetComponent<GemButton>())
 			.First(b => b.gameObject.activeInHierarchy && b.gemInfo.productId == "gem_001");
 		Client.Tap(button.gameObject, "OnClickGemButton");
@@ -115,6 +113,74 @@ public class ShopJobTests
 		Assert.Null(PurchaseManager.instance.purchaseParam);
 		Assert.Equal(gem, Player.gem);
 		GoogleIAB.SetStoreAnswerForTests(null, false);
+	}
+
+	// The served event campaign offers the event draw as a third gacha page; its draw spends the event's gems and adds a
+	// unit of the event's pool (unit 5).
+	[Fact]
+	public void EventGachaIsOfferedAndDrawsForGems()
+	{
+		Client.Boot();
+		Setup.Server(a => { a.jewel = Math.Max(a.jewel, 5); a.umax = Math.Max(a.umax, a.units.Count + 1); });
+		Setup.Sync();
+		int drawn = Player.members.Values.Count(m => m.unitId == 5), gem = Player.gem;
+
+		Client.Tap("OnPressTab2");
+		Client.Shows(TransitMode.Gacha);
+		GachaPage[] pages = Client.Home.gachaPageRoot.GetComponentsInChildren<GachaPage>();
+		Assert.Equal(3, pages.Length);
+		Client.Tap(pages[2].GachaButton.gameObject, "OnPressSpecialGacha", Client.Home.gameObject);
+		Client.Tap("OnPressEventGachaExec");
+		Client.Shows(TransitMode.EventGacha);
+		Effects.Skip<GachaScene>("End");
+		Client.Shows(TransitMode.UnitDetail);
+
+		Assert.True(Client.Logged("gacha/event -> res 0"));
+		Assert.Equal(drawn + 1, Player.members.Values.Count(m => m.unitId == 5));
+		Assert.Equal(gem - 5, Player.gem);
+		Client.Tap("OnPressBack");
+		Client.Shows(TransitMode.Gacha);
+		Client.Tap("OnPressTab3");
+		Client.Shows(TransitMode.Home);
+	}
+
+	// The gem shop asks a player whose birth month is not set for the birthday, typed in its input: left empty, the page
+	// refuses it itself and nothing is kept; typed, the server keeps its month (the first of it) and the product list
+	// follows, where the store lists nothing to buy.
+	[Fact]
+	public void GemShopAsksTheBirthMonthOfANewPlayer()
+	{
+		Client.Boot();
+		Setup.Server(a => a.birth = 0);
+		Setup.Sync();
+		UIInput input = Client.Home.dataPageShopConfirmAge.shopInputAgeLabel.GetComponent<UIInput>();
+		int birth = -1;
+
+		Shop();
+		Client.Tap("OnPressGemShop");
+		Client.Shows(TransitMode.ShopConfirmAge);
+		Assert.True(Client.Logged("player/setbirth/check -> res 122"));
+		input.text = "";
+		Client.Tap("OnPressInputOk");
+		Client.Shows(TransitMode.Error);
+		Client.Tap("OnPressErrorCancel");
+		Client.Shows(TransitMode.ShopConfirmAge);
+		Setup.Server(a => birth = a.birth);
+		Assert.Equal(0, birth);
+
+		input.text = "20000315";
+		Client.Tap("OnPressInputOk");
+		Client.Shows(TransitMode.GenericConfirmDialog);
+		Client.Tap("OnPressGenericConfirmDialogYes");
+		Client.Shows(TransitMode.GenericDialog);
+		Setup.Server(a => birth = a.birth);
+		Assert.Equal(20000301, birth);
+		Assert.Equal("20000301", Player.birthDay2);
+		Assert.True(Client.Logged("shop/purchaseitemlist/"));
+		Client.Tap("OnPressGenericDialogOk");
+		Client.Shows(TransitMode.Shop);
+		Client.Tap("OnPressTab3");
+		Client.Shows(TransitMode.Home);
 	}
 
 	[Fact]
