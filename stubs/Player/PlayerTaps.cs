@@ -1,8 +1,12 @@
 // The player's hand: the taps a user gives, since no screen is drawn. Setting GAME_TAPS lists the steps in order:
 // "screen:Message" presses the button on screen that the code built with that message, or else one that sends Message
 // to the loaded scene's manager (as the scene's UIButtonMessage would); "screen:Type.Message" one that sends it to the
-// object of that type; "screen:=text" types text into the input fields on screen. A step waits for its screen: the
-// screen named (the mode a scene's manager shows: BootManager's transit mode, SceneConnect's phase, Home's transit
+// object of that type; "screen:=text" types text into the input fields on screen. Where several buttons send one message
+// (a list's plates, the menu's entries), "screen:Message#N" presses the N-th (from 1) of the shown, active ones, counted
+// as they stand on screen: top to bottom, then left to right, by their world position; "screen:Message@text" the one
+// with a UILabel under it that shows text. In the form "Type.Message" these count the shown objects of that type, each
+// the button that sends Message; in the plain form, the buttons the code built with Message. A step waits for its
+// screen: the screen named (the mode a scene's manager shows: BootManager's transit mode, SceneConnect's phase, Home's transit
 // mode), its target present and active, input open (no NGUI camera held off, Home's front collider off), the screen
 // still and the client not waiting on a request. A number in place of the screen is the earliest frame, and the
 // screen may be left out. The Player also logs each page of Home that opens.
@@ -92,22 +96,42 @@ public class PlayerTaps : MonoBehaviour
 			Debug.Log("[Player] typed \"" + step.Substring(1) + "\"");
 			return;
 		}
+		// One of several buttons: "#N" or "@text" after the message.
+		int mark = step.IndexOfAny(new[] { '#', '@' });
+		string pick = mark > 0 ? step.Substring(mark) : null;
+		if (pick != null)
+			step = step.Substring(0, mark);
 		// A button the code built with that message is pressed itself.
+		var builtButtons = new List<UIButtonMessage>();
 		foreach (UIButtonMessage built in FindObjectsOfType(typeof(UIButtonMessage)))
 			if (built != button && built.functionName == step && built.target != null && built.enabled && built.gameObject.activeInHierarchy)
-			{
-				steps.RemoveAt(0);
-				built.SendMessage("OnClick");
-				Debug.Log("[Player] tapped " + step + " on the button " + built.name + (when.Length > 0 ? " (" + when + ")" : string.Empty));
-				return;
-			}
+				builtButtons.Add(built);
+		if (builtButtons.Count > 0)
+		{
+			UIButtonMessage built = pick != null ? Pick(builtButtons, pick) : builtButtons[0];
+			if (built == null) return;
+			steps.RemoveAt(0);
+			built.SendMessage("OnClick");
+			Debug.Log("[Player] tapped " + step + (pick ?? string.Empty) + " on the button " + built.name + (when.Length > 0 ? " (" + when + ")" : string.Empty));
+			return;
+		}
 		Type manager;
 		int dot = step.IndexOf('.');
 		if (dot > 0)
 			manager = typeof(GlobalObject).Assembly.GetType(step.Substring(0, dot));
+		else if (pick != null)
+			return;
 		else
 			Program.Managers.TryGetValue(Application.loadedLevelName, out manager);
-		Behaviour target = manager != null ? FindObjectOfType(manager) as Behaviour : null;
+		Behaviour target = null;
+		if (manager != null)
+		{
+			var shown = new List<Behaviour>();
+			foreach (Behaviour b in FindObjectsOfType(manager))
+				if (b.enabled && b.gameObject.activeInHierarchy)
+					shown.Add(b);
+			target = pick != null ? Pick(shown, pick) : FindObjectOfType(manager) as Behaviour;
+		}
 		if (target == null || !target.enabled || !target.gameObject.activeInHierarchy)
 			return;
 		Func<GameObject> pressed;
@@ -121,7 +145,22 @@ public class PlayerTaps : MonoBehaviour
 		send.SendMessage("OnClick");
 		if (send != button)
 			Destroy(send);
-		Debug.Log("[Player] tapped " + send.functionName + " on " + manager.Name + (send != button ? " from " + send.name : string.Empty) + (when.Length > 0 ? " (" + when + ")" : string.Empty));
+		Debug.Log("[Player] tapped " + send.functionName + (pick ?? string.Empty) + " on " + manager.Name + (send != button ? " from " + send.name : string.Empty) + (when.Length > 0 ? " (" + when + ")" : string.Empty));
+	}
+
+	// One of several buttons of one kind shown: "#N" the N-th (from 1), counted as they stand on screen, top to bottom and
+	// then left to right by their world position; "@text" the one with a label under it that shows that text.
+	static T Pick<T>(List<T> shown, string pick) where T : Component
+	{
+		if (pick[0] == '@')
+			return shown.Find(b => Array.Exists(b.GetComponentsInChildren<UILabel>(), label => label.enabled && label.text == pick.Substring(1)));
+		shown.Sort((a, b) =>
+		{
+			Vector3 p = a.transform.position, q = b.transform.position;
+			return Mathf.Approximately(p.y, q.y) ? p.x.CompareTo(q.x) : q.y.CompareTo(p.y);
+		});
+		int n;
+		return int.TryParse(pick.Substring(1), out n) && n >= 1 && n <= shown.Count ? shown[n - 1] : null;
 	}
 
 	// The client takes a tap: it has started, no request is on its way or shown as connecting, input is open and the

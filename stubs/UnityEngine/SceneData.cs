@@ -60,6 +60,8 @@ namespace UnityEngine
 			{ "EffectCharacterManagerBase.m_setList", 7 },
 			// EffectAssetLoader.AssetLoad: the effect scenes' loader lists the bundles of the effects' art, which is missing.
 			{ "EffectAssetLoader.m_loadList", 0 },
+			// HomeManagerHunterMission.PageHunterMissionTop: the page lists the category buttons it builds; the scene holds none.
+			{ "PageHunterMissionTopData.categoryButtonList", 0 },
 		};
 
 		// Where the code looks up a scene's entry by a name it holds, the scene's field holds entries of those names, in
@@ -124,6 +126,17 @@ namespace UnityEngine
 			// TreasureBoxEffect.ChangeActionIdling: a treasure box's collider is turned on once the box stands idle (a collider
 			// saved off is disabled).
 			"TreasureBoxEffect.treasureCollider",
+			// HunterMissionCategoryButtonBase.Disable: the hunter mission top parks the categories it does not offer under its
+			// cache root, out of sight.
+			"PageHunterMissionTopData.buttonCacheRoot",
+		};
+
+		// A field holding a prefab that its name does not call one ("Owner.field"): the code only clones it, and the clones it
+		// never switches on, so the scene holds no such object of its own.
+		internal static readonly HashSet<string> Prefabs = new HashSet<string>
+		{
+			// HomeManagerHunterMission.PageHunterMissionSelect.CreateMissionButton: a mission's button on the list.
+			"PageHunterMissionSelectData.missionButton",
 		};
 
 		// The fields of the stand-ins' own components that the game's code reads as the scene set them ("Type.field").
@@ -334,7 +347,7 @@ namespace UnityEngine
 				else if (v == null && !(typeof(MonoBehaviour).IsAssignableFrom(t) && !StandIns.Contains(t.Assembly.GetName().Name) && SetByCode(f)))
 				{
 					GameObject under = Parents.TryGetValue(key, out string parent) && filling?.GetType().GetField(parent)?.GetValue(filling) is Component p ? p.gameObject : owner;
-					v = Parts(Make(t.IsAbstract ? CastKind(target.GetType(), f) ?? t : t, f.Name, under, level), key);
+					v = Parts(Make(t.IsAbstract ? CastKind(target.GetType(), f) ?? t : t, f.Name, Prefabs.Contains(key) ? null : under, level), key);
 					if (v != null && TweenEnds.TryGetValue(key, out string end))
 					{
 						v.GetType().GetField("eventReceiver").SetValue(v, owner);
