@@ -24,6 +24,14 @@ public class UIInput : MonoBehaviour
 		}
 	}
 
+	// The device's keyboard: the typed text, then its done submits it, and the input sends functionName with its text to
+	// eventReceiver, or to itself when none is set (where a relay on the input passes it on).
+	public void Submit(string typed)
+	{
+		text = typed;
+		(eventReceiver != null ? eventReceiver : gameObject).SendMessage(functionName, mText, SendMessageOptions.DontRequireReceiver);
+	}
+
 	// While selected the label shows the carat after the text.
 	public bool selected
 	{

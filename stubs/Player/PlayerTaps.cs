@@ -1,15 +1,17 @@
 // The player's hand: the taps a user gives, since no screen is drawn. Setting GAME_TAPS lists the steps in order:
 // "screen:Message" presses the button on screen that the code built with that message, or else one that sends Message
 // to the loaded scene's manager (as the scene's UIButtonMessage would); "screen:Type.Message" one that sends it to the
-// object of that type; "screen:=text" types text into the input fields on screen. Where several buttons send one message
-// (a list's plates, the menu's entries), "screen:Message#N" presses the N-th (from 1) of the shown, active ones, counted
-// as they stand on screen: top to bottom, then left to right, by their world position; "screen:Message@text" the one
-// with a UILabel under it that shows text. In the form "Type.Message" these count the shown objects of that type, each
-// the button that sends Message; in the plain form, the buttons the code built with Message. A step waits for its
-// screen: the screen named (the mode a scene's manager shows: BootManager's transit mode, SceneConnect's phase, Home's transit
-// mode), its target present and active, input open (no NGUI camera held off, Home's front collider off), the screen
-// still and the client not waiting on a request. A number in place of the screen is the earliest frame, and the
-// screen may be left out. The Player also logs each page of Home that opens.
+// object of that type; "screen:=text" types text into the input fields on screen and submits it, as a device's keyboard
+// does. Where several buttons send one message (a list's plates, the menu's entries), "screen:Message#N" presses the
+// N-th (from 1) of the shown, active ones, counted as they stand on screen: top to bottom, then left to right, by their
+// world position; "screen:Message@text" the one with a UILabel under it that shows text. In the form "Type.Message"
+// these count the shown objects of that type, each the button that sends Message; in the plain form, the buttons the
+// code built with Message. A step waits for its screen: the screen named (the mode a scene's manager shows:
+// BootManager's transit mode, SceneConnect's phase, Home's transit mode, StoryEventPlayer's phase, Manager's phase in
+// battle), its target present and active, input open (no NGUI camera held off, Home's front collider off), the screen
+// still and the client not waiting on a request. A number in place of the screen is the earliest frame, and the screen
+// may be left out. A message of Main's dialogs goes from a button of its dialog once that is shown (Dialog). The Player
+// also logs each page of Home that opens.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -40,6 +42,8 @@ public class PlayerTaps : MonoBehaviour
 		{ "OnPressTreasureBox", () => (FindObjectOfType(typeof(TreasureBoxEffect)) as TreasureBoxEffect)?.GetComponentInChildren<BoxCollider>()?.gameObject },
 		// Main's full-screen tap after a treasure floor's box or an arena battle.
 		{ "OnPressFullscreenTap", () => Manager.inctance?.pressFullscreenTap.gameObject },
+		// Main's full-screen tap after a loss, once the mission-failed screen turns its collider on.
+		{ "OnPressMissionFailedFullscreenTap", () => Manager.inctance?.missionFailedFullscreenTap.gameObject },
 		// An effect scene's skip, once the page has started its effect: the Training and Awakening scenes' skip collider;
 		// the Gacha scene's End, which its effect's skip buttons call through GachaEffectManager.End (the call's target
 		// and message are the scene's settings), from the scene's object.
@@ -88,7 +92,7 @@ public class PlayerTaps : MonoBehaviour
 			foreach (UIInput input in FindObjectsOfType(typeof(UIInput)))
 				if (input.gameObject.activeInHierarchy)
 				{
-					input.text = step.Substring(1);
+					input.Submit(step.Substring(1));
 					typed = true;
 				}
 			if (!typed) return;
@@ -138,14 +142,38 @@ public class PlayerTaps : MonoBehaviour
 		GameObject scene = SceneButtons.TryGetValue(step.Substring(dot + 1), out pressed) ? pressed() : null;
 		if (pressed != null && (scene == null || !scene.activeInHierarchy || scene.GetComponent<Collider>() is Collider hit && !hit.enabled))
 			return;
+		Tween dialog = target is Manager ? Dialog((Manager)target, step.Substring(dot + 1)) : null;
+		if (dialog != null)
+		{
+			if (!dialog.isOn || !dialog.gameObject.activeInHierarchy) return;
+			scene = new GameObject(dialog.name + " button");
+			scene.transform.parent = dialog.transform;
+		}
 		steps.RemoveAt(0);
 		UIButtonMessage send = scene != null ? scene.AddComponent<UIButtonMessage>() : button;
 		send.target = target.gameObject;
 		send.functionName = step.Substring(dot + 1);
 		send.SendMessage("OnClick");
-		if (send != button)
+		if (dialog != null)
+			Destroy(scene);
+		else if (send != button)
 			Destroy(send);
 		Debug.Log("[Player] tapped " + send.functionName + (pick ?? string.Empty) + " on " + manager.Name + (send != button ? " from " + send.name : string.Empty) + (when.Length > 0 ? " (" + when + ")" : string.Empty));
+	}
+
+	// Main's dialogs take their buttons' messages only from a button under the dialog while it is on (Manager's
+	// IsEnableOnDialog): a message of Manager's that reads the pressed button goes from a button of the dialog it names
+	// after "OnPress" (OnPressContinueConfirmYes: continueConfirmDialog), once that dialog is shown.
+	static Tween Dialog(Manager manager, string message)
+	{
+		if (!message.StartsWith("OnPress") || typeof(Manager).GetMethod(message, Fields, null, new[] { typeof(GameObject) }, null) == null)
+			return null;
+		FieldInfo named = null;
+		foreach (FieldInfo f in typeof(Manager).GetFields(Fields))
+			if (f.FieldType == typeof(Tween) && f.Name.EndsWith("Dialog") && (named == null || f.Name.Length > named.Name.Length)
+				&& message.Substring(7).StartsWith(f.Name.Substring(0, f.Name.Length - 6), StringComparison.OrdinalIgnoreCase))
+				named = f;
+		return named != null ? (Tween)named.GetValue(manager) : null;
 	}
 
 	// One of several buttons of one kind shown: "#N" the N-th (from 1), counted as they stand on screen, top to bottom and
@@ -184,7 +212,8 @@ public class PlayerTaps : MonoBehaviour
 		return home == null || !home.isConnecting && !home.frontCollider.enabled;
 	}
 
-	// The screen is shown when a scene's manager is in the mode of that name.
+	// The screen is shown when a scene's manager is in the mode of that name (a field or, as StoryEventPlayer's phase, a
+	// property).
 	public static bool Shown(string screen)
 	{
 		foreach (Type type in Program.Managers.Values)
@@ -195,7 +224,9 @@ public class PlayerTaps : MonoBehaviour
 			foreach (string name in new[] { "transitMode", "currentPhase", "phase" })
 			{
 				FieldInfo field = type.GetField(name, Fields);
+				PropertyInfo property = field == null ? type.GetProperty(name, Fields) : null;
 				if (field != null) mode = field.GetValue(manager);
+				else if (property != null) mode = property.GetValue(manager);
 			}
 			if (mode != null && mode.ToString() == screen) return true;
 		}

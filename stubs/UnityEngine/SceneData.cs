@@ -149,6 +149,14 @@ namespace UnityEngine
 			"UISprite.mAtlas",
 		};
 
+		// The game's inputs as the scene wires them ("Owner.field" -> message): the input carries the game's relay
+		// SearchUserId, which passes the input's submit on to the owner's object as that message with the input.
+		internal static readonly Dictionary<string, string> InputRelays = new Dictionary<string, string>
+		{
+			// HomeManager.OnChangeInputSearchId: the friend search's id, read from its input.
+			{ "DataPageFriendSearchId.searchIdInput", "OnChangeInputSearchId" },
+		};
+
 		// Gives a blank prefab the parts the table lists for it.
 		internal static void AddParts(GameObject prefab, string key)
 		{
@@ -352,6 +360,12 @@ namespace UnityEngine
 					{
 						v.GetType().GetField("eventReceiver").SetValue(v, owner);
 						v.GetType().GetField("callWhenFinished").SetValue(v, end);
+					}
+					if (v is Component input && InputRelays.TryGetValue(key, out string message))
+					{
+						Component relay = input.gameObject.AddComponent(Resources.FindType("SearchUserId"));
+						foreach (var (field, value) in new (string, object)[] { ("m_Input", input), ("m_EventTarget", owner), ("m_FuncName", message) })
+							relay.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(relay, value);
 					}
 				}
 				// A data class the code already made (a field initializer) is still filled from the scene, as Unity does.

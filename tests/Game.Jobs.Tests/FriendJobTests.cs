@@ -66,9 +66,7 @@ public class FriendJobTests
 		Arrange(Aster, false, false, false);
 		FriendPage("OnPressFriendSearchId");
 		Client.Shows(TransitMode.FriendSearchId);
-		UIInput input = Client.Home.dataFriendSearchId.searchIdInput;
-		input.text = PlayerInfo.ToUserId(Aster);
-		Client.Home.SendMessage("OnChangeInputSearchId", input);
+		Client.Home.dataFriendSearchId.searchIdInput.Submit(PlayerInfo.ToUserId(Aster));
 		Client.Tap("OnPressStartSearchId");
 		Client.Shows(TransitMode.FriendConfirm);
 		Assert.Equal("Aster", Client.Home.friendInfo.name);
