@@ -388,7 +388,7 @@ namespace GameServer
 				string web = server.BaseUrl + "web/";
 				return Res(0, "rules", web + "rules", "settle", web + "settle", "commerce", web + "commerce", "credit", web + "credit",
 					"copyright", web + "copyright", "info", web + "info", "ginfo", web + "ginfo", "support", web + "support", "store", "",
-					"external", new object[0], "privilege", Privilege(), "gtbllinks", O("scout", "", "pre", "", "evn", ""));
+					"external", new[] { O("name", "News", "url", web + "news") }, "privilege", Privilege(), "gtbllinks", O("scout", "", "pre", "", "evn", ""));
 			});
 			R("info/assetlist/{p}", q => Res(0, "site", server.BaseUrl + "assets/" + q.path.Substring(q.path.LastIndexOf('/') + 1) + "/",
 				"term", q.I("term"), "assets", new object[0]));

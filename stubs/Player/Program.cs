@@ -56,7 +56,7 @@ public static class Program
 		RegisterScene("VersionCheck", loader, typeof(SceneConnect), typeof(WebViewPrefabLoader), typeof(WebViewWindow));
 		RegisterScene("SceneConnector", loader, typeof(SceneConnectManager));
 		RegisterScene("NetSwitcher", loader, typeof(NetSwitcher));
-		RegisterScene("Home", loader, typeof(HomeManager), typeof(MissionUIManager), typeof(ReferenceCountManager), typeof(HomeGachaResultIsNewChecker), typeof(EvoDetail));
+		RegisterScene("Home", loader, typeof(HomeManager), typeof(MissionUIManager), typeof(ReferenceCountManager), typeof(HomeGachaResultIsNewChecker), typeof(EvoDetail), typeof(WebViewPrefabLoader), typeof(WebViewWindow), typeof(EulaManager));
 		RegisterScene("Arena", loader, typeof(SceneManagerArena), typeof(HomeManagerArena));
 		RegisterScene("HunterMission", loader, typeof(SceneHunterMission), typeof(HomeManagerHunterMission));
 		RegisterScene("TreasureHunter", loader, typeof(SceneManagerTreasureHunter), typeof(HomeManagerTreasureHunter));

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine's Application: an Android player whose levels are the scenes registered with PlayerLoop,
 // with its data folders under GAME_DATA_DIR (default: a folder under the system temp dir).
 using System;
+using System.Collections.Generic;
 using System.IO;
 
 namespace UnityEngine
@@ -45,7 +46,13 @@ namespace UnityEngine
 		public static AsyncOperation LoadLevelAdditiveAsync(string levelName) { return PlayerLoop.QueueLoad(levelName, true); }
 
 		public static void Quit() { quitRequested = true; }
-		public static void OpenURL(string url) { Console.WriteLine("Application.OpenURL: " + url); }
+		// The addresses the game asked the device to open, oldest first; nothing is opened.
+		public static readonly List<string> OpenedURLs = new List<string>();
+		public static void OpenURL(string url)
+		{
+			lock (OpenedURLs) OpenedURLs.Add(url);
+			Console.WriteLine("Application.OpenURL: " + url);
+		}
 
 		internal static void OnLog(string condition, string stackTrace, LogType type)
 		{
