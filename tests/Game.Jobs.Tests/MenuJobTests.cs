@@ -29,6 +29,14 @@ public class MenuJobTests
 		Client.Shows(TransitMode.Home);
 		Client.Tap("OnClickButtonMenu");
 		Client.Shows(TransitMode.Etc);
+		Entry(label);
+	}
+
+	// The entry with that label on the menu shown, once the menu has built its entries anew (as it does each time it opens).
+	static void Entry(string label)
+	{
+		PlayerLoop.Tick();
+		Client.RunUntil(PlayerTaps.Idle, 300);
 		EtcButton entry = UnityEngine.Object.FindObjectsOfType(typeof(EtcButton)).Cast<EtcButton>().First(b => b.text == label);
 		Client.Tap(entry.gameObject, "OnClickEtcButton");
 	}
@@ -214,6 +222,65 @@ public class MenuJobTests
 		}
 		Client.Tap(optionDialog.gameObject, button);
 		Client.Tap(optionDialog.gameObject, "OnPressOptionBack");
+		Client.Shows(TransitMode.Etc);
+	}
+
+	// The menu's view pages, each entry tapped on the menu and left by the page's back button (HomeManager.OnPressBack), or
+	// the web view window's (WebViewWindow.CloseURL):
+	//  notices    Information -> OpenNews(the info link) -> PageViewText (Info) -> the web view window loads the link.
+	//  news       News (built when links are served as external) -> PageNews; a link's button opens it on the device.
+	//  book, help Book -> PageBook; Help -> PageHelp.
+	//  support    Support -> Application.OpenURL(the support link).
+	//  copyright  Copyright -> OpenEulaProxy(EulaCopy) -> ConnectTypeEula (the text read from the copyright link) ->
+	//             PageViewText (ViewText), the text on EulaManager's label.
+	//  terms      Eula -> OpenEulaProxy(Eula) -> PageViewText (EulaSelect).
+	[Fact]
+	public void ViewPagesOpenFromTheMenu()
+	{
+		Client.Boot();
+		int loads = Kogarasi.WebView.WebViewBehavior.Requests.Count;
+		Menu("公告");
+		Client.Shows(TransitMode.Info);
+		string info = "load:" + Go.infoLinks.GetLinks(InfoLinks.Key.info);
+		Assert.True(Client.RunUntil(() => Kogarasi.WebView.WebViewBehavior.Requests.Skip(loads).Contains(info) && PlayerTaps.Idle(), 300));
+		Client.Tap<WebViewWindow>("CloseURL");
+		Client.Shows(TransitMode.Etc);
+
+		Entry("最新消息/攻略情報");
+		Client.Shows(TransitMode.News);
+		var news = (NewsButton)UnityEngine.Object.FindObjectOfType(typeof(NewsButton));
+		Client.Tap(news.gameObject, "OnClickNewsButton");
+		Client.RunUntil(() => Application.OpenedURLs.Contains(Go.infoLinks.external[0].url), 30);
+		Assert.Contains(Go.infoLinks.external[0].url, Application.OpenedURLs);
+		Back();
+
+		Entry("圖鑑");
+		Client.Shows(TransitMode.Book);
+		Back();
+		Entry("遊戲說明");
+		Client.Shows(TransitMode.Help);
+		Back();
+
+		Entry("客戶服務");
+		Client.RunUntil(() => Application.OpenedURLs.Contains(Go.infoLinks.GetLinks(InfoLinks.Key.support)), 30);
+		Assert.Contains(Go.infoLinks.GetLinks(InfoLinks.Key.support), Application.OpenedURLs);
+
+		Entry("版權聲明");
+		Client.Shows(TransitMode.ViewText);
+		Assert.True(Client.Logged("GET web/copyright -> 200"));
+		Assert.Equal(AppNet.Phase.EulaCopy, Client.Home.EulaPhase);
+		Back();
+		Entry("使用條款");
+		Client.Shows(TransitMode.EulaSelect);
+		Back();
+
+		Client.Tap("OnPressTab3");
+		Client.Shows(TransitMode.Home);
+	}
+
+	static void Back()
+	{
+		Client.Tap("OnPressBack");
 		Client.Shows(TransitMode.Etc);
 	}
 }
