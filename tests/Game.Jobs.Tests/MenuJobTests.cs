@@ -231,8 +231,8 @@ public class MenuJobTests
 	//  news       News (built when links are served as external) -> PageNews; a link's button opens it on the device.
 	//  book, help Book -> PageBook; Help -> PageHelp.
 	//  support    Support -> Application.OpenURL(the support link).
-	//  copyright  Copyright -> OpenEulaProxy(EulaCopy) -> ConnectTypeEula (the text read from the copyright link) ->
-	//             PageViewText (ViewText), the text on EulaManager's label.
+	//  copyright  Copyright -> OpenEulaProxy(EulaCopy) -> ConnectTypeEula (the text read from the copyright link, laid out
+	//             by EulaManager) -> PageViewText (ViewText).
 	//  terms      Eula -> OpenEulaProxy(Eula) -> PageViewText (EulaSelect).
 	[Fact]
 	public void ViewPagesOpenFromTheMenu()
