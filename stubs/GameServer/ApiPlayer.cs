@@ -267,10 +267,11 @@ namespace GameServer
 			UnitMaster bm = b == null ? null : Um(b.uid);
 			if (b == null || bm == null)
 				return Res(1);
-			int cap = kind == "skillup" ? m.Conf("maxSkillLevel", 10) : kind == "abilityup" ? m.Conf("maxAbilityLevel", 5) : m.Conf("maxBoost", 10);
+			int cap = kind == "skillup" ? m.Conf("maxSkillLevel", 10) : kind == "abilityup" ? Math.Min(m.Conf("maxAbilityLevel", 5), bm.abilities) : m.Conf("maxBoost", 10);
 			if (kind == "skillup" && b.uslv >= cap) return Res(1500);
 			if (kind == "abilityup" && b.ablv >= cap) return Res(1501);
-			if (kind == "boost" && b.bst != null && Array.TrueForAll(b.bst, x => x >= cap)) return Res(1503);
+			// a boost raises each parameter up to the base's cap
+			if (kind == "boost" && Array.TrueForAll(new[] { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9 }, i => (b.bst == null ? 0 : b.bst[i]) >= bm.boost[i])) return Res(1503);
 			var mats = new List<Unit>();
 			foreach (int no in adds)
 				if (a.FindUnit(no) != null)
@@ -304,12 +305,11 @@ namespace GameServer
 				case "boost":
 					if (b.bst == null)
 						b.bst = new int[10];
-					for (int i = 0; i < mats.Count; i++)
+					foreach (var x in mats)
 					{
-						int slot = Array.FindIndex(b.bst, v => v < cap);
-						if (slot < 0)
-							break;
-						b.bst[slot]++;
+						var xm = Um(x.uid);
+						for (int i = 0; i < 10 && xm != null; i++)
+							b.bst[i] = Math.Max(b.bst[i], Math.Min(bm.boost[i], b.bst[i] + xm.boost[i]));
 					}
 					break;
 			}
@@ -358,8 +358,11 @@ namespace GameServer
 			else
 				a.ring -= m.Conf("evoRing", 1000);
 			b.uid = target;
-			b.ulv = 1;
-			b.uexp = 0;
+			// a degeneracy's result starts at its top level, with the abilities it has
+			b.ulv = type == 2 ? Um(target).maxLevel : 1;
+			b.uexp = (b.ulv - 1) * m.Conf("unitExpPerLevel", 100);
+			if (type == 2)
+				b.ablv = Math.Min(b.ablv, Um(target).abilities);
 			return Res(0, "ring", a.ring, "units", a.units, "hxr_clear_subj", 0);
 		}
 

@@ -11,6 +11,9 @@ namespace GameServer
 	{
 		public int id, rare, cost, price, mixExp, maxLevel, skillId, evoId, evo2Id, degId;
 		public int[] sozai = new int[5], sozai2 = new int[5], sozai3 = new int[5];
+		// the abilities a Ren mix opens one by one, and the boost caps in the order of the client's bst
+		public int abilities;
+		public int[] boost = new int[10];
 		public string name = "";
 	}
 
@@ -50,6 +53,11 @@ namespace GameServer
 					u.sozai2[i] = Int(row, "sozai2Id" + i);
 					u.sozai3[i] = Int(row, "sozai3Id" + i);
 				}
+				while (u.abilities < 6 && Int(row, "abilityID" + u.abilities) != 0)
+					u.abilities++;
+				string[] boost = { "hp", "atk", "def", "rng", "asp", "rsp", "spd", "stunHp", "stunAtk", "cri" };
+				for (int i = 0; i < boost.Length; i++)
+					u.boost[i] = Int(row, "bst_" + boost[i]);
 				string name;
 				row.TryGetValue("nameJP", out name);
 				u.name = name ?? "";

@@ -10,7 +10,8 @@ namespace GameServer
 	public static class Tables
 	{
 		const int UnitMagic = 1970632053;
-		const int UnitVersion = 1;
+		// unit rows go up to version 8: abilities, the degeneracy recipe, limited auras, explosions, groups and boost caps
+		const int UnitVersion = 8;
 		// enemy rows go up to version 4, whose last column is the enemy's AI pattern id (aiid, an id of &IDList/AIID)
 		const int EnemyVersion = 4;
 
@@ -21,7 +22,11 @@ namespace GameServer
 		const string EnemyOnly = "isLaserAttack:u1 abilityID0:i2 abilityID1:i2 abilityID2:i2 abilityID3:i2 abilityID4:i2 healRatio:u1 isAllHeal:u1 aiid:i2";
 		const string UnitOnly = "cardImageId:i2 iconImageId:i2 cutInImageId:i2 zukanId:i2 nameJP:s36 name2:s36 rare:u1 cost:u1 "
 			+ "exp_s:i4 exp_e:i4 exp_p:i2 price:i4 mixExp:i4 leaderSkillId:i2 evoId:i2 sozaiId0:i2 sozaiId1:i2 sozaiId2:i2 sozaiId3:i2 sozaiId4:i2 "
-			+ "evo2Id:i2 sozai2Id0:i2 sozai2Id1:i2 sozai2Id2:i2 sozai2Id3:i2 sozai2Id4:i2";
+			+ "evo2Id:i2 sozai2Id0:i2 sozai2Id1:i2 sozai2Id2:i2 sozai2Id3:i2 sozai2Id4:i2 "
+			+ "isLaserAttack:u1 abilityStartLevel:u1 abilityID0:i2 abilityID1:i2 abilityID2:i2 abilityID3:i2 abilityID4:i2 abilityID5:i2 "
+			+ "degId:i2 sozai3Id0:i2 sozai3Id1:i2 sozai3Id2:i2 sozai3Id3:i2 sozai3Id4:i2 isAllHeal:u1 limitedAuraIdBattle:i4 limitedAuraIdArena:i4 "
+			+ "isExplosionArea:u1 isExplosionRate:i2 groupId0:u1 groupId1:u1 groupId2:u1 "
+			+ "bst_hp:i2 bst_atk:i2 bst_def:i2 bst_rng:u1 bst_asp:u1 bst_rsp:u1 bst_spd:u1 bst_stunHp:i2 bst_stunAtk:i2 bst_cri:u1";
 		const string Skill = "id:i2 maxLevel:u1 series:u1 nameJP:z execPoint:u1 type:u1 isSupporterEnabled:u1 range:u1 phase:i1 filter:z script:z "
 			+ "secondScript:z explanationJP:z effectExplanationJP:z secondEffectExplanationJP:z maxCoop:u1 coopRate0:i2 coopRate1:i2 coopRate2:i2 "
 			+ "coopRate3:i2 coopRate4:i2 secondCoopRate0:i2 secondCoopRate1:i2 secondCoopRate2:i2 secondCoopRate3:i2 secondCoopRate4:i2";

@@ -237,11 +237,14 @@ public class UnitJobTests
 		Assert.True(Client.RunUntil(() => building.GetValue(p) == null, 300), page + " is not built");
 	}
 
-	// The mix page: the base's plate, the add button, the material's plate, back to the mix page and its OK.
-	static void Mix(string button, int baseNo, int material)
+	// The mix page: the base's plate (in the list the change button picks), the add button, the material's plate, back to
+	// the mix page and its OK.
+	static void Mix(string button, int baseNo, int material, string change = null)
 	{
 		UnitPage(button);
 		Client.Shows(TransitMode.ViewUnit);
+		if (change != null)
+			Client.Tap(change);
 		TapUnit(baseNo);
 		Client.Shows(TransitMode.EditStrMix);
 		Built("pageEditStrMix");
@@ -328,5 +331,85 @@ public class UnitJobTests
 		Assert.Equal(5, Player.GetMember(baseNo).unitId);
 		Assert.Equal(fighters - 1, Count(2));
 		Assert.Equal(archers - 1, Count(3));
+	}
+
+	// The Nen mix's other two kinds, picked on its list: Ren opens the base's next ability with a "Ren Stone" (7), Ten
+	// raises the base's boost with a "Ten Stone" (8), up to the Hunter's cap (20 HP).
+	[Fact]
+	public void RenAndTenMixesRaiseTheAbilityAndTheBoost()
+	{
+		Client.Boot();
+		int baseNo = Setup.Units(1, 1)[0], ren = Setup.Units(7, 1)[0], ten = Setup.Units(8, 1)[0];
+		Setup.Sync();
+
+		foreach (var mix in new[] { new { change = "OnPressChangeNenRen", material = ren }, new { change = "OnPressChangeNenTen", material = ten } })
+		{
+			Mix("OnPressNenStrMix", baseNo, mix.material, mix.change);
+			Client.Shows(TransitMode.Warning);
+			Client.Tap("OnPressWarningOk");
+			Client.Shows(TransitMode.GenericConfirmDialog);
+			Client.Tap("OnPressGenericConfirmDialogYes");
+			Client.Shows(TransitMode.EventMix);
+			Effects.Skip<SceneTraining>("TrainingEnd");
+			Client.Shows(TransitMode.ResultStrMix);
+			Client.Tap<PageResultTraining>("PressOk");
+			Client.Shows(TransitMode.EditStrMix);
+			Assert.Null(Player.GetMember(mix.material));
+		}
+
+		Assert.True(Client.Logged("mix/abilityup -> res 0"));
+		Assert.True(Client.Logged("mix/boost -> res 0"));
+		Assert.Equal(1, Player.GetMember(baseNo).abilityLevel);
+		Assert.Equal(10, Player.GetMember(baseNo).boost.Hp);
+		Setup.Server(a => { Assert.Equal(1, a.FindUnit(baseNo).ablv); Assert.Equal(10, a.FindUnit(baseNo).bst[0]); Assert.Null(a.FindUnit(ren)); });
+		Client.Tap("OnPressTab3");
+		Client.Shows(TransitMode.Home);
+	}
+
+	// The evolution list's other two kinds: a degeneracy turns a "Hunter" (1) into a "Master Hunter" (5) at its top level
+	// with a "Crystal" (9), and an ultimate evolution, which takes a base at its top level, turns that into a "Star
+	// Hunter" (10) with another.
+	[Fact]
+	public void DegeneracyAndUltimateChangeTheJob()
+	{
+		Client.Boot();
+		int baseNo = Setup.Units(1, 1)[0];
+		var crystals = Setup.Units(9, 2);
+		Setup.Server(a => a.ring = Math.Max(a.ring, 10000));
+		Setup.Sync();
+
+		foreach (var job in new[] { new { change = "OnPressChangeDeg", api = "mix/degjobchenge", unit = 5 }, new { change = "OnPressChangeEvoLimited", api = "mix/exjobchange", unit = 10 } })
+		{
+			UnitPage("OnPressEvoMix");
+			Client.Shows(TransitMode.ViewUnit);
+			Client.Tap(job.change);
+			TapUnit(baseNo);
+			Client.Shows(TransitMode.ConfirmUnit);
+			Client.Tap("OnPressConfirmUnitSelect");
+			Client.Shows(TransitMode.EditEvoMix);
+			Built("pageEditEvoMix");
+			Client.Tap("OnPressEditEvoMixOk");
+			if (job.unit == 5)
+			{
+				// a degeneracy is confirmed on the warning page and its dialog first
+				Client.Shows(TransitMode.Warning);
+				Client.Tap("OnPressWarningOk");
+				Client.Shows(TransitMode.GenericConfirmDialog);
+				Client.Tap("OnPressGenericConfirmDialogYes");
+			}
+			Client.Shows(TransitMode.EventEvo);
+			Effects.Skip<SceneAwakening>("AwakeningEnd");
+			Client.Shows(TransitMode.ResultEvoMix);
+			Client.Tap("OnPressEvoMixEnd");
+			Client.Shows(TransitMode.ViewUnit);
+			Assert.True(Client.Logged(job.api + " -> res 0"));
+			Assert.Equal(job.unit, Player.GetMember(baseNo).unitId);
+		}
+
+		Assert.Equal(1, Player.GetMember(baseNo).level);
+		Assert.All(crystals, no => Assert.Null(Player.GetMember(no)));
+		Setup.Server(a => Assert.Equal(10, a.FindUnit(baseNo).uid));
+		Client.Tap("OnPressTab3");
+		Client.Shows(TransitMode.Home);
 	}
 }
