@@ -31,6 +31,10 @@ using Xunit;
 //              (it picks the materials itself, so wrong ones cannot be sent); OnPressEditEvoMixOk ->
 //              ConnectTypeJobChange -> Finished -> PageEventMix (Awakening scene; its skip AwakeningEnd) ->
 //              PageResultEvoMix; OnPressEvoMixEnd.
+//  Nen kinds   the Nen mix's list changed by OnPressChangeNenRen / OnPressChangeNenTen -> PageViewUnit(NenRenMix / NenTenMix),
+//              then as the Nen mix -> ConnectTypePowerUp(Ability / Param) -> Finished. Job kinds: the evolution's list
+//              changed by OnPressChangeDeg / OnPressChangeEvoLimited -> PageViewUnit(DegMix / EvoLimitedMix), then as the
+//              evolution (a degeneracy through PageWarning and its dialog) -> ConnectTypeJobChange(Degeneracy / Ultimate).
 //  sell        OnPressSellUnit -> PageViewUnit(Sell); OnClickUnit (each unit; the deck's units can't be picked), the
 //              selection's OK (OnPressMultiSelectOk) -> PageWarning; OnPressWarningOk -> PageConfirmSell;
 //              OnPressConfirmSellOK -> ConnectTypeSellUnit -> Finished -> PageViewUnit.
