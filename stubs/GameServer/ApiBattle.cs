@@ -533,6 +533,8 @@ namespace GameServer
 			R("huntermission/clear", q =>
 			{
 				var a = q.acc;
+				// the clear's token (type 3, also made for a give up)
+				if (!UseToken(a, "hxm3", q.S("token"))) return Res(600);
 				var b = a.battle;
 				if (b == null || b.kind != "hxm" || b.hash != q.S("hash")) return Res(1);
 				a.battle = null;

@@ -53,10 +53,11 @@ public class BootJobTests
 		GiveUp();
 	}
 
-	// The battle given up from its menu (start, menu, exit, yes, the mission-failed screen's tap), back to Home.
-	static void GiveUp()
+	// The battle given up from its menu (start, menu, exit, yes, the mission-failed screen's tap, a hunter mission's
+	// epilogue skipped), back to Home.
+	static void GiveUp(string giveUp = "dungeon/giveupdungeon", string epilogue = null)
 	{
-		int giveups = Client.ServerLog.FindAll(l => l.Contains("dungeon/giveupdungeon -> res 0")).Count;
+		int giveups = Client.ServerLog.FindAll(l => l.Contains(giveUp + " -> res 0")).Count;
 		Manager m = Manager.inctance;
 		Client.Tap(m.gameObject, "OnPressStartButton");
 		Assert.True(Client.RunUntil(() => QuestJobTests.Phase() == "Game", 600));
@@ -65,8 +66,17 @@ public class BootJobTests
 		Client.Tap(m.exitDialog.gameObject, "OnPressExitYes", m.gameObject);
 		Assert.True(Client.RunUntil(() => QuestJobTests.Phase() == "Over" && m.missionFailedFullscreenTap.enabled, 600));
 		Client.Tap(m.missionFailedFullscreenTap.gameObject, "OnPressMissionFailedFullscreenTap", m.gameObject);
+		if (epilogue != null)
+			StoryJobTests.Skip(epilogue);
 		Assert.True(Client.RunUntil(() => Object.FindObjectOfType(typeof(HomeManager)) != null && Client.Go.net.isDone, 3000));
-		Assert.Equal(giveups + 1, Client.ServerLog.FindAll(l => l.Contains("dungeon/giveupdungeon -> res 0")).Count);
+		// A resumed battle's start skipped the day's login (notice, login bonus), which Home's first page then runs.
+		if (!Client.Go.IsLoginBonus())
+		{
+			Client.Tap("OnPressTab3");
+			Assert.True(Title.RunClosingNotices(() => Title.AtHome() && Client.Go.IsLoginBonus() && Client.Go.transitMode == TransitMode.Home && PlayerTaps.Idle(), 3000),
+				"no day's login: " + Client.Go.transitMode + " " + Title.LastRequests());
+		}
+		Assert.Equal(giveups + 1, Client.ServerLog.FindAll(l => l.Contains(giveUp + " -> res 0")).Count);
 	}
 
 	// The battle milestone: a battle left mid-way keeps its milestone on the device (Manager.SaveBattleMilestone at the
@@ -103,7 +113,49 @@ public class BootJobTests
 		Assert.Equal(sorties, Client.ServerLog.FindAll(l => l.Contains("dungeon/sneakdungeon -> res 0")).Count);
 		GiveUp();
 	}
+
+	// A hunter mission's battle and a treasure floor's, each left mid-way: the start sends the milestone's hash to the
+	// battle kind's own path by the kind the player data keeps (AppNet.StartBattleMilestone: huntermission/battlemilestone,
+	// treasurehunter/battlemilestone), the first dialog's yes resumes it in Main, and its give up from the menu ends it (a
+	// hunter mission's give up is Main's ConnectTypeHxMCreateToken(3), huntermission/token/create, then its clear).
+	[Fact]
+	public void HunterMissionAndTreasureBattlesLeftMidwayAreResumedFromTheirMilestones()
+	{
+		Client.Boot();
+		Setup.Server(a => { a.sta = Math.Max(a.sta, 20); a.treasure[1] = new[] { 0, 0, 0 }; });
+		Setup.Sync();
+		HunterMissionJobTests.SortieToMain();
+		Assert.True(Manager.inctance.isHxM);
+		int tokens = Client.ServerLog.FindAll(l => l.Contains("huntermission/token/create -> res 0")).Count;
+		ResumeAtTheNextStart("huntermission/battlemilestone -> res 0");
+		Assert.True(Manager.inctance.isHxM);
+		GiveUp("huntermission/clear", "story_m1_name_1");
+		Assert.Equal(tokens + 1, Client.ServerLog.FindAll(l => l.Contains("huntermission/token/create -> res 0")).Count);
+
+		TreasureJobTests.Sortie();
+		ResumeAtTheNextStart("treasurehunter/battlemilestone -> res 0");
+		Assert.True(Manager.inctance.isTreasureHunter);
+		GiveUp("treasurehunter/giveup");
+	}
+
+	// The battle in Main started, the game left for the title and started again: the milestone's dialog, its yes, and
+	// the same battle back in Main's deploy phase.
+	static void ResumeAtTheNextStart(string milestone)
+	{
+		Client.Tap(Manager.inctance.gameObject, "OnPressStartButton");
+		Assert.True(Client.RunUntil(() => QuestJobTests.Phase() == "Game", 600));
+		string hash = Client.Go.battleMilestone.hash;
+		Title.ToTitle();
+		Title.Tap("OnButtonTitleStart");
+		Assert.True(Client.RunUntil(() => PlayerTaps.Shown("BattleMilestone") && PlayerTaps.Idle(), 3000), "no milestone dialog: " + Title.LastRequests());
+		Assert.True(Client.Logged(milestone));
+		Client.Tap(new GameObject("Button"), "OnPressGenericConfirmDialogYes", SceneConnect.Instance.gameObject);
+		Assert.True(Client.RunUntil(() => QuestJobTests.Phase() == "Deploy", 3000), "no battle after the milestone: " + Title.LastRequests());
+		Assert.Equal("Main", Application.loadedLevelName);
+		Assert.Equal(hash, Client.Go.net.hash);
+	}
 }
+
 
 // The title's buttons, as their UIButtonMessages send them to BootManager, and the way back to the title.
 static class Title

@@ -144,6 +144,17 @@ static class Setup
 		}
 	}
 
+	// The master data the server stand-in serves from, as a test changes it for one battle (e.g. a floor's enemy set).
+	public static GameServer.Master Master
+	{
+		get
+		{
+			const BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
+			object api = typeof(GameServer.Server).GetField("api", flags).GetValue(Client.Server);
+			return (GameServer.Master)api.GetType().GetField("m", flags).GetValue(api);
+		}
+	}
+
 	public static void Server(Action<GameServer.Account> change)
 	{
 		change(State.accounts[Client.Go.net.userId]);

@@ -42,6 +42,21 @@ public class HunterMissionJobTests
 			.First(b => b.Data != null && b.Data.id == 0 && b.gameObject.activeInHierarchy);
 	}
 
+	// The first subdue mission's sortie with the first helper, its prologue skipped, up to Main's deploy phase.
+	internal static void SortieToMain()
+	{
+		Missions();
+		Client.Tap(Mission().gameObject, "OnPressMissionDecideButton");
+		Client.Shows(TransitMode.FriendList);
+		FriendPlate helper = Object.FindObjectsOfType(typeof(FriendPlate)).Cast<FriendPlate>().First(p => p.gameObject.activeInHierarchy && p.index == 0);
+		Client.Tap(helper.gameObject, "OnClickPlateButton");
+		Client.Shows(TransitMode.Confirm);
+		Client.Tap(Client.Home.mo.progressButton.gameObject, "OnPressProgress", Client.Home.gameObject);
+		// the stage's prologue, skipped
+		StoryJobTests.Skip("story_m1_name_1");
+		Assert.True(Client.RunUntil(() => QuestJobTests.Phase() == "Deploy", 3000), Go.transitMode + " " + QuestJobTests.Phase());
+	}
+
 	[Fact]
 	public void TopShowsTheMissions()
 	{
@@ -77,17 +92,8 @@ public class HunterMissionJobTests
 		Client.Boot();
 		Setup.Server(a => a.sta = Math.Max(a.sta, 20));
 		Setup.Sync();
-		Missions();
 		int stamina = Go.playerInfo.stamina;
-		Client.Tap(Mission().gameObject, "OnPressMissionDecideButton");
-		Client.Shows(TransitMode.FriendList);
-		FriendPlate helper = Object.FindObjectsOfType(typeof(FriendPlate)).Cast<FriendPlate>().First(p => p.gameObject.activeInHierarchy && p.index == 0);
-		Client.Tap(helper.gameObject, "OnClickPlateButton");
-		Client.Shows(TransitMode.Confirm);
-		Client.Tap(Client.Home.mo.progressButton.gameObject, "OnPressProgress", Client.Home.gameObject);
-		// the stage's prologue, skipped
-		StoryJobTests.Skip("story_m1_name_1");
-		Assert.True(Client.RunUntil(() => QuestJobTests.Phase() == "Deploy", 3000), Go.transitMode + " " + QuestJobTests.Phase());
+		SortieToMain();
 		Assert.True(Client.Logged("huntermission/sneak/subdue -> res 0"));
 		Assert.Equal(stamina - 5, Go.playerInfo.stamina);
 

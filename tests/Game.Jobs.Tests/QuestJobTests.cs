@@ -250,7 +250,7 @@ public class QuestJobTests
 
 	// The user's tap on a button of one of Main's dialogs once the dialog is shown: the button sits in the dialog and its
 	// message goes to the Manager.
-	static void Tap(Tween dialog, string message)
+	internal static void Tap(Tween dialog, string message)
 	{
 		Assert.True(Client.RunUntil(() => dialog.isOn, 6000), message + ": its dialog is not shown at " + Phase());
 		var button = new GameObject("Button");

@@ -32,7 +32,7 @@ public class TreasureJobTests
 	}
 
 	// The open tower's sortie from its top, on the floor the top selects, up to Main's deploy phase.
-	static Manager Sortie()
+	internal static Manager Sortie()
 	{
 		Top();
 		Client.Tap<HomeManagerTreasureHunter>("OnPressTreasureMissionEnter");
@@ -130,6 +130,42 @@ public class TreasureJobTests
 		Assert.True(Client.Logged("treasurehunter/giveup -> res 0"));
 		Top();
 		Assert.True(Go.GetTxHDungeonOpenNextTime(Tower) > TimeUtil.GetNowTime());
+	}
+
+	// A floor lost in Main: the floor's enemies beat the deck and the continue offer
+	// (Manager.OpenContinueDialog) opens. Its yes and the confirm's yes -> Main's ConnectTypeTreasureHunterCreateToken(1)
+	// (treasurehunter/continue/token) -> ConnectTypeTreasureHunterContinue (treasurehunter/continue, one gem) -> the
+	// deploy phase; the start lost again, the offer's no and the give up's yes -> treasurehunter/giveup, back to Home.
+	[Fact]
+	public void FloorLostOffersAContinueForAGem()
+	{
+		Client.Boot();
+		Setup.Server(a => a.treasure[Tower] = new[] { 0, 0, 0 });
+		// the first floor served with the second quest stage's enemy set, whose boss beats the deck
+		int[] tower = Setup.Master.treasureDungeons.Find(d => d[0] == Tower);
+		int floorSet = tower[2];
+		tower[2] = 2;
+		Manager m;
+		try { m = Sortie(); }
+		finally { tower[2] = floorSet; }
+		int gems = Go.playerInfo.gem, serverGems = 0;
+		Setup.Server(a => serverGems = a.jewel);
+		Client.Tap(m.gameObject, "OnPressStartButton");
+		QuestJobTests.Tap(m.continueDialog, "OnPressContinueYes");
+		QuestJobTests.Tap(m.continueConfirmDialog, "OnPressContinueConfirmYes");
+		Assert.True(Client.RunUntil(() => Client.Logged("treasurehunter/continue -> res 0") && !m.continueConfirmDialog.isOn, 600), QuestJobTests.Phase());
+		Assert.True(Client.Logged("treasurehunter/continue/token -> res 0"));
+		Assert.Equal(gems - 1, Go.playerInfo.gem);
+		Setup.Server(a => Assert.Equal(serverGems - 1, a.jewel));
+		Assert.Equal("Deploy", QuestJobTests.Phase());
+
+		Client.Tap(m.gameObject, "OnPressStartButton");
+		QuestJobTests.Tap(m.continueDialog, "OnPressContinueNo");
+		QuestJobTests.Tap(m.giveUpDialog, "OnPressGiveUpYes");
+		Assert.True(Client.RunUntil(() => QuestJobTests.Phase() == "Over" && m.missionFailedFullscreenTap.enabled, 600), QuestJobTests.Phase());
+		Assert.True(Client.Logged("treasurehunter/giveup -> res 0"));
+		Client.Tap(m.missionFailedFullscreenTap.gameObject, "OnPressMissionFailedFullscreenTap", m.gameObject);
+		Assert.True(Client.RunUntil(() => Object.FindObjectOfType(typeof(HomeManager)) != null && Go.net.isDone, 3000));
 	}
 
 	// The top's pick-up button opens the tower's drop rewards page, and its back button returns to the top.
