@@ -156,7 +156,6 @@ public class BootJobTests
 	}
 }
 
-
 // The title's buttons, as their UIButtonMessages send them to BootManager, and the way back to the title.
 static class Title
 {
