@@ -126,6 +126,14 @@ namespace UnityEngine
 			"TreasureBoxEffect.treasureCollider",
 		};
 
+		// The fields naming a component of their owner's own object, which the prefab's root carries ("Owner.field").
+		internal static readonly HashSet<string> OwnComponents = new HashSet<string>
+		{
+			// TransitDialog.SetOn turns its tween on, and HomeManager.PageGenericDialog.Back turns the dialog's own Tween off
+			// and waits for it to go out: one tween, on the dialog's root.
+			"TransitDialog.m_Tween",
+		};
+
 		// A label the scene's input field shows the user's typing in: its object also carries that UIInput, whose label it is
 		// ("Owner.field").
 		internal static readonly HashSet<string> InputLabels = new HashSet<string>
@@ -338,6 +346,8 @@ namespace UnityEngine
 				// A field naming the object another field names holds its component.
 				else if (v == null && SameObjects.TryGetValue(key, out string other) && target.GetType().GetField(other)?.GetValue(target) is Component named)
 					v = named.GetComponent(t) ?? named.gameObject.AddComponent(t);
+				else if (v == null && owner != null && OwnComponents.Contains(key))
+					v = owner.GetComponent(t) ?? owner.AddComponent(t);
 				// One of the game's components the code itself puts in the field is left to the code, as a scene leaves it.
 				else if (v == null && !(typeof(MonoBehaviour).IsAssignableFrom(t) && !StandIns.Contains(t.Assembly.GetName().Name) && SetByCode(f)))
 				{

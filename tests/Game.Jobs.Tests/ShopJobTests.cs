@@ -179,6 +179,11 @@ public class ShopJobTests
 		Assert.True(Client.Logged("shop/purchaseitemlist/"));
 		Client.Tap("OnPressGenericDialogOk");
 		Client.Shows(TransitMode.Shop);
+		// With the month kept, the shop goes straight to the product list, and its dialog closes again.
+		Client.Tap("OnPressGemShop");
+		Client.Shows(TransitMode.GenericDialog);
+		Client.Tap("OnPressGenericDialogOk");
+		Client.Shows(TransitMode.Shop);
 		Client.Tap("OnPressTab3");
 		Client.Shows(TransitMode.Home);
 	}
