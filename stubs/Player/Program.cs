@@ -64,7 +64,7 @@ public static class Program
 		RegisterScene("Training", loader, typeof(SceneTraining));
 		RegisterScene("Awakening", loader, typeof(SceneAwakening));
 		RegisterScene("StoryEvent", loader, typeof(StoryEventPlayer));
-		RegisterScene("Main", loader, typeof(Manager));
+		RegisterScene("Main", loader, typeof(Manager), typeof(EulaManager));
 	}
 
 	public static int Main(string[] args)

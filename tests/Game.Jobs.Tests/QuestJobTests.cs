@@ -254,6 +254,43 @@ public class QuestJobTests
 		Assert.True(Client.RunUntil(() => Object.FindObjectOfType(typeof(HomeManager)) != null, 3000));
 	}
 
+	// The battle's gem shop, offered when a continue finds no gem (the store listing the server's products): the no-gem
+	// dialog's yes -> ConnectTypeBirthDayCheck -> ConnectTypeGetProductIds* -> the shop dialog; its commerce terms button
+	// OnClickCondition1 -> ConnectTypeEula -> the text laid out by the scene's EulaManager -> the terms window. Its
+	// return, the shop's back, the no-gem dialog's no and the give up lead back to Home.
+	[Fact]
+	public void QuestLossWithoutGemsOpensTheShopAndItsTerms()
+	{
+		Client.Boot();
+		Stamina(50);
+		Setup.Server(a => { a.reached[0] = new[] { 0, 1 }; a.jewel = 0; });
+		Setup.Sync();
+		Go.ResetDungeonListUpdateTimer();
+		GoogleIAB.SetStoreAnswerForTests(new[] { "gem_001", "gem_006" }.Select(id => new GoogleSkuInfo { productId = id }), false);
+		SortieToMain(1);
+		Manager m = Manager.inctance;
+		Client.RunUntil(() => false, 70);
+		m.SendMessage("OnPressStartButton", m.gameObject);
+		int seen;
+		lock (Client.ServerLog) seen = Client.ServerLog.Count;
+		Tap(m.continueDialog, "OnPressContinueYes");
+		Tap(m.noGemDialog, "OnPressNoGemYes");
+		// The shop's buttons take a tap once its connecting is over.
+		Assert.True(Client.RunUntil(() => m.shopDialog.isOn && !m.isConnecting, 600), Phase());
+		Tap(m.shopDialog, "OnClickCondition1");
+		Assert.True(Client.RunUntil(() => m.EulaTween.isOn && !m.shopDialog.isOn, 600), Phase());
+		Assert.True(LoggedSince(seen, "GET web/commerce -> 200"));
+		Tap(m.EulaTween, "OnButtonShowEulaReturnFromEula");
+		Tap(m.shopDialog, "OnPressShopBack");
+		Tap(m.noGemDialog, "OnPressNoGemNo");
+		Tap(m.continueDialog, "OnPressContinueNo");
+		Tap(m.giveUpDialog, "OnPressGiveUpYes");
+		Assert.True(Client.RunUntil(() => Phase() == "Over" && m.missionFailedFullscreenTap.enabled, 600), Phase());
+		GoogleIAB.SetStoreAnswerForTests(null, false);
+		Client.Tap(m.missionFailedFullscreenTap.gameObject, "OnPressMissionFailedFullscreenTap", m.gameObject);
+		Assert.True(Client.RunUntil(() => Object.FindObjectOfType(typeof(HomeManager)) != null, 3000));
+	}
+
 	// The user's tap on a button of one of Main's dialogs once the dialog is shown: the button sits in the dialog and its
 	// message goes to the Manager.
 	static void Tap(Tween dialog, string message)
