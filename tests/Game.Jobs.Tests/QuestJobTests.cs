@@ -263,7 +263,8 @@ public class QuestJobTests
 	{
 		Client.Boot();
 		Stamina(50);
-		Setup.Server(a => { a.reached[0] = new[] { 0, 1 }; a.jewel = 0; });
+		int jewel = 0;
+		Setup.Server(a => { a.reached[0] = new[] { 0, 1 }; jewel = a.jewel; a.jewel = 0; });
 		Setup.Sync();
 		Go.ResetDungeonListUpdateTimer();
 		GoogleIAB.SetStoreAnswerForTests(new[] { "gem_001", "gem_006" }.Select(id => new GoogleSkuInfo { productId = id }), false);
@@ -288,7 +289,9 @@ public class QuestJobTests
 		Assert.True(Client.RunUntil(() => Phase() == "Over" && m.missionFailedFullscreenTap.enabled, 600), Phase());
 		GoogleIAB.SetStoreAnswerForTests(null, false);
 		Client.Tap(m.missionFailedFullscreenTap.gameObject, "OnPressMissionFailedFullscreenTap", m.gameObject);
-		Assert.True(Client.RunUntil(() => Object.FindObjectOfType(typeof(HomeManager)) != null, 3000));
+		Assert.True(Client.RunUntil(() => Object.FindObjectOfType(typeof(HomeManager)) != null && PlayerTaps.Idle() && Go.net.isDone, 3000));
+		Setup.Server(a => a.jewel = jewel);
+		Setup.Sync();
 	}
 
 	// The user's tap on a button of one of Main's dialogs once the dialog is shown: the button sits in the dialog and its
