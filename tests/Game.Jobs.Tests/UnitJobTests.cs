@@ -50,7 +50,7 @@ public class UnitJobTests
 		Client.Tap(button);
 	}
 
-	// The plate of the unit list that shows a unit matching, once the list page is on and shows it. Only the list's own
+	// The plate of the unit list that shows a unit matching, once the list page is on and shows it, scrolled to. Only the list's own
 	// plates count: the arena scene, which stays loaded once opened, holds unit icons of its own; and Home takes no plate's
 	// tap before the page's Update has turned the list on.
 	static CUnit Plate(Func<MemberInfo, CUnit, bool> match)
@@ -63,6 +63,11 @@ public class UnitJobTests
 			var shown = (List<SortUnit.UnitInfo>)infos.GetValue(page);
 			found = (page.isOn && page.viewUnits != null ? page.viewUnits : new EditDeckIcon[0]).FirstOrDefault(p => p.gameObject.activeInHierarchy
 				&& p.index >= 0 && p.index < shown.Count && shown[p.index].mi != null && match(shown[p.index].mi, p));
+			// The list's 35 plates show a window of it: the user drags the list a row further each frame, back to its top
+			// after its end, until the plate shows.
+			ScrollView scroll = Client.Home.scrollView;
+			if (found == null && page.isOn && scroll != null)
+				scroll.y = scroll.y >= scroll.height ? 0 : scroll.y + scroll.loopHeight;
 			return found != null;
 		}, 300), "no such unit plate");
 		return found;
