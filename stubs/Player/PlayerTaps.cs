@@ -35,6 +35,8 @@ public class PlayerTaps : MonoBehaviour
 		{ "OnPressButtonChangeLevel", () => LevelButton() },
 		{ "OnPressGainExpInDeckOk", () => CYSAREX.Singleton<HomeManager>.Instance.mo.gainExpInDeckOkButtonCollider },
 		{ "OnPressRewardOk", () => CYSAREX.Singleton<HomeManager>.Instance.mo.rewardOkButtonCollider },
+		// A hunter mission's reward window, once the reward page has opened it (a tap before that is lost).
+		{ "OnPressHxMRewardOk", () => CYSAREX.Singleton<HomeManager>.Instance.mo.hxmRewardWindowTween is Tween window && window.isOn ? window.gameObject : null },
 		// The unit list's first plate shown that holds a unit the page lets be picked.
 		{ "OnClickUnit", () => (Array.Find(FindObjectsOfType(typeof(EditDeckIcon)), o => ((EditDeckIcon)o).index >= 0 && ((EditDeckIcon)o).isEnabled && ((EditDeckIcon)o).gameObject.activeInHierarchy) as EditDeckIcon)?.gameObject },
 		// The arena result's closing tap, from its OK button once the page has counted the points and waits for it (a tap

@@ -1,6 +1,7 @@
 // The start: does the Unity player's part. It sets the run-time settings, brings up the server stand-in on
 // 127.0.0.1 (unless GAME_BASE_URL names a server), registers the scenes with their root components, loads
-// "Boot" and runs the frame loop until Application.Quit or the frame limit given as the first argument.
+// "Boot" and runs the frame loop until Application.Quit, Ctrl-C or the frame limit given as the first argument; each
+// ends as the Unity player's quit does (OnApplicationQuit, PlayerPrefs written).
 using System;
 using UnityEngine;
 
@@ -82,6 +83,7 @@ public static class Program
 		RegisterScenes();
 		PlayerLoop.SceneLoaded = (name, additive) => Console.WriteLine("[Player] scene " + name + (additive ? " loaded additively" : " loaded"));
 		PlayerLoop.Paced = Environment.GetEnvironmentVariable("GAME_UNPACED") != "1";
+		Console.CancelKeyPress += (s, e) => { e.Cancel = true; Application.Quit(); };
 		Application.LoadLevel("Boot");
 		PlayerTaps.Start(Environment.GetEnvironmentVariable("GAME_TAPS") ?? string.Format(NewPlayerTaps + " " + HomeTaps, Environment.GetEnvironmentVariable("GAME_PLAYER_NAME") ?? "Hunter"));
 		int ran = PlayerLoop.Run(frames);

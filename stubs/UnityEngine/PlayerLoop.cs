@@ -38,6 +38,8 @@ namespace UnityEngine
 				double ahead = n * FrameTime - clock.Elapsed.TotalSeconds;
 				if (Paced && ahead > 0) Thread.Sleep(TimeSpan.FromSeconds(ahead));
 			}
+			// The player stops as at quit: the frame limit reached, as when the app is closed.
+			SendQuit();
 			return n;
 		}
 
@@ -70,12 +72,17 @@ namespace UnityEngine
 			ProcessLoads();
 			objects.RemoveAll(g => g.destroyed);
 			behaviours.RemoveAll(b => b.destroyed);
-			if (Application.quitRequested && !quitSent)
-			{
-				quitSent = true;
-				foreach (MonoBehaviour b in behaviours.ToArray()) if (b.awoken && !b.destroyed) Call(b, "OnApplicationQuit");
-				PlayerPrefs.Save();
-			}
+			if (Application.quitRequested)
+				SendQuit();
+		}
+
+		// Unity's quit: OnApplicationQuit to every behaviour, then PlayerPrefs written to their file.
+		static void SendQuit()
+		{
+			if (quitSent) return;
+			quitSent = true;
+			foreach (MonoBehaviour b in behaviours.ToArray()) if (b.awoken && !b.destroyed) Call(b, "OnApplicationQuit");
+			PlayerPrefs.Save();
 		}
 
 		public static void Pause(bool paused)
