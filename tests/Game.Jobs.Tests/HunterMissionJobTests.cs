@@ -84,8 +84,8 @@ public class HunterMissionJobTests
 	}
 
 	// The first subdue mission with the first helper, won with auto battle (its enemies' skill hitting the deck on the way):
-	// the stamina the sneak takes, and the clear's
-	// exp, money and the mission's progress (its one map cleared).
+	// the stamina the sneak takes, and the clear's exp, money and the mission's progress (its one map cleared); then Home's
+	// reward pages, the mission's reward window among them, back to Home.
 	[Fact]
 	public void SortieWonInMainSendsTheClearWithItsProgress()
 	{
@@ -117,32 +117,6 @@ public class HunterMissionJobTests
 		Assert.True(Go.playerInfo.money > money);
 		Assert.Equal(1, Go.hxmManagerInfo.GetMissionNowRate((int)HunterMissionType.Subdue, 0));
 		Assert.Equal(90, Go.rewardExp);
-		// Home's exp gain, then the reward page: after the count-up it opens the mission's reward window (the map's
-		// reward), whose OK shows the page's own OK; then Home.
-		Client.Shows(TransitMode.GainExpInDeck);
-		int oldRank = Go.rewardOldPlayerRank;
-		Client.Tap("OnPressGainExpInDeckSkip");
-		GameObject ok = Client.Home.mo.gainExpInDeckOkButtonCollider;
-		Assert.True(Client.RunUntil(() => ok.activeInHierarchy, 1500));
-		Client.Tap(ok, "OnPressGainExpInDeckOk", Client.Home.gameObject);
-		Client.Shows(TransitMode.Reward);
-		Client.Tap("OnPressRewardSkip");
-		if (Go.playerInfo.rank > oldRank)
-		{
-			Assert.True(Client.RunUntil(() => Client.Home.mo.rootMissionRankup.GetComponent<Tween>().isOn, 1500));
-			Client.Tap("OnPressRankupOk");
-		}
-		Tween window = Client.Home.mo.hxmRewardWindowTween;
-		Assert.True(Client.RunUntil(() => window.isOn, 1500));
-		Assert.False(Client.Home.mo.rewardOkButtonCollider.activeInHierarchy);
-		Client.Tap("OnPressHxMRewardOk");
-		bool offered = !Go.IsInFriends(Go.playerInfo.friendInfo.userId);
-		Client.Tap(Client.Home.mo.rewardOkButtonCollider, "OnPressRewardOk", Client.Home.gameObject);
-		if (offered)
-		{
-			Client.Shows(TransitMode.FriendConfirm);
-			Client.Tap("OnPressFriendConfirmBack");
-		}
-		Client.Shows(TransitMode.Home);
+		QuestKindJobTests.RewardsToHome(true);
 	}
 }

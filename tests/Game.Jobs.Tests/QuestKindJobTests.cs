@@ -38,6 +38,14 @@ public class QuestKindJobTests
 		m.SendMessage("OnPressNextButton");
 		Assert.True(Client.RunUntil(() => Object.FindObjectOfType(typeof(HomeManager)) != null, 3000));
 		Assert.True(Client.Logged("dungeon/cleardungeon -> res 0"));
+		RewardsToHome(false);
+	}
+
+	// Home's exp gain and reward pages after a win, tapped through back to Home. A quest's reward page shows its first
+	// clear's gems; a hunter mission's, after the count-up, the mission's reward window (the map's reward), whose OK shows
+	// the page's own OK.
+	internal static void RewardsToHome(bool hunterMission)
+	{
 		Client.Shows(TransitMode.GainExpInDeck);
 		int oldRank = Go.rewardOldPlayerRank;
 		Client.Tap("OnPressGainExpInDeckSkip");
@@ -45,12 +53,20 @@ public class QuestKindJobTests
 		Assert.True(Client.RunUntil(() => ok.activeInHierarchy, 1500));
 		Client.Tap(ok, "OnPressGainExpInDeckOk", Client.Home.gameObject);
 		Client.Shows(TransitMode.Reward);
-		Client.Tap("OnPressRewardJewelOk");
+		if (!hunterMission)
+			Client.Tap("OnPressRewardJewelOk");
 		Client.Tap("OnPressRewardSkip");
 		if (Go.playerInfo.rank > oldRank)
 		{
 			Assert.True(Client.RunUntil(() => Client.Home.mo.rootMissionRankup.GetComponent<Tween>().isOn, 1500));
 			Client.Tap("OnPressRankupOk");
+		}
+		if (hunterMission)
+		{
+			Tween window = Client.Home.mo.hxmRewardWindowTween;
+			Assert.True(Client.RunUntil(() => window.isOn, 1500));
+			Assert.False(Client.Home.mo.rewardOkButtonCollider.activeInHierarchy);
+			Client.Tap("OnPressHxMRewardOk");
 		}
 		bool offered = !Go.IsInFriends(Go.playerInfo.friendInfo.userId);
 		Client.Tap(Client.Home.mo.rewardOkButtonCollider, "OnPressRewardOk", Client.Home.gameObject);
