@@ -50,9 +50,9 @@ public class UnitJobTests
 		Client.Tap(button);
 	}
 
-	// The plate of the unit list that shows a unit matching, once the list page is on and shows it, scrolled to. Only the list's own
-	// plates count: the arena scene, which stays loaded once opened, holds unit icons of its own; and Home takes no plate's
-	// tap before the page's Update has turned the list on.
+	// The plate of the unit list that shows a unit matching, once the list page is on and shows it, scrolled to. Only the
+	// list's own plates count: the arena scene, which stays loaded once opened, holds unit icons of its own; and Home takes
+	// no plate's tap before the page's Update has turned the list on.
 	static CUnit Plate(Func<MemberInfo, CUnit, bool> match)
 	{
 		var page = (HomeManager.PageViewUnit)typeof(HomeManager).GetField("pageViewUnit", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Client.Home);
