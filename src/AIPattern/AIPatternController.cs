@@ -243,10 +243,12 @@ namespace AIPattern
 		private bool UpdateAISkip(){
 			if( m_AISkip == -1){
 				m_AISkip = m_CurrentState.GetSeqId();
+				m_AISkipList.Clear();
+				m_AISkipList.Add(m_AISkip);
 				return true;
 			}
 
-			return m_AISkip != m_CurrentState.GetSeqId();
+			return m_AISkipList.Add(m_CurrentState.GetSeqId());
 		}
 
 		/// <summary>
@@ -871,6 +873,7 @@ namespace AIPattern
 		STStateTimer m_Timer;
 
 		int m_AISkip = -1;
+		HashSet<int> m_AISkipList = new HashSet<int>();
 
 		/// <summary>
 		/// スキルの使用状況リスト
