@@ -11,11 +11,15 @@ public class AbilityLevelUpEffectManager : MonoBehaviour {
 	private List<AbilityLevelUpEffect>	effects = new List<AbilityLevelUpEffect>();
 
 	/// <summary>
-	/// Each index moves the same single effect, so only the last index's position remains.
+	/// Places each effect in the list at the grid cell of its own index and plays it.
 	/// </summary>
 	public void PlayEffect(){
+		if( grid == null ){ return; }
 		for( int i = 0 ; i < effects.Count ; i++ ){
-			PlayEffect(i);
+			Vector3 vec = effects[i].transform.localPosition;
+			vec.x = grid.cellWidth * i;
+			effects[i].transform.localPosition = vec;
+			effects[i].PlayLoopEffect();
 		}
 	}
 
