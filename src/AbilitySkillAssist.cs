@@ -1096,7 +1096,7 @@ public class AbilitySkillAssist
     public AbilitySkillParam Export()
     {
         var param = new AbilitySkillParam();
-        param.script = string.Copy( script );
+        param.script = script != null ? string.Copy( script ) : string.Empty;
         param.condition = condition;
         param.conditionParam = conditionParam;
         param.conditionParam2 = conditionParam2;
