@@ -443,7 +443,7 @@ public ArenaApi ( GlobalObject go )
             {
                 for (int j = rare; j >= 0; --j)
                 {
-                    int id = GetRandomUnit(matchingUnit[j], costCount);
+                    int id = matchingUnit.ContainsKey(j) ? GetRandomUnit(matchingUnit[j], costCount) : -1;
                     if (0 <= id)
                     {
                         ResArenaUnit unit = new ResArenaUnit();
