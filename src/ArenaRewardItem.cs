@@ -67,7 +67,7 @@ public class ArenaRewardItem : MonoBehaviour
 
 	public void SetTitleLabel(string title)
 	{
-		titleLabel.text = string.Empty;
+		titleLabel.text = title;
 	}
 
 	public void SetClear(bool isClear)
