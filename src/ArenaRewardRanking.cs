@@ -68,7 +68,7 @@ public class ArenaRewardRanking : ArenaRewardBase
 		// ビューの位置合わせ
 		if (!_ScrollView.isEnable)
 		{
-			Hm.arenaRewardScrollPanel.ResetClipRange();
+			Hm.arenaRewardRankingScrollPanel.ResetClipRange();
 		}
 		else if (isUpdateItem)
 		{
