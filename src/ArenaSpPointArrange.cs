@@ -144,6 +144,12 @@ public class ArenaSpPointArrange
 			{
 				nextPoint.m_RSP	= prevPoint.m_RSP + 1;
 			}
+		}
+		
+		for(int i = m_PointList.Count - 2; i >= 0; i--)
+		{
+			Point prevPoint	= this[i + 0];
+			Point	nextPoint	= this[i + 1];
 			
 			if(prevPoint.m_Sec <= nextPoint.m_Sec)
 			{
