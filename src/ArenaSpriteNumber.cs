@@ -15,7 +15,7 @@ bool isRight{get{return _pivot == Pivot.TopRight || _pivot == Pivot.Right || _pi
 /// A negative value hides every digit and the label and stores 0; e.g. setting -5 shows nothing,
 /// while setting 0 shows a single "0".
 /// </summary>
-public int number{get{return _number;}set{if(_number != value){if(value >= 0){_number = value;mDisplay = true;}else{_number = 0;mDisplay = false;}mUpdate = true;UpdateSprite();}}}
+public int number{get{return _number;}set{if(_number != value || (value >= 0) != mDisplay){if(value >= 0){_number = value;mDisplay = true;}else{_number = 0;mDisplay = false;}mUpdate = true;UpdateSprite();}}}
 void Start(){mUpdate = true;mDisplay = true;}
 void Update(){UpdateSprite();}
 /// <summary>
