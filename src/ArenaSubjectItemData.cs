@@ -37,7 +37,7 @@ public class ArenaSubjectItemDataAchieve:ArenaSubjectItemData{SubjectAchieve m_A
 /// Clear state depends only on how many subjects are cleared; e.g. with m_NumClear 3, three or more
 /// cleared subjects mark it clear.
 /// </summary>
-public ArenaSubjectItemDataAchieve(SubjectAchieve achieve){m_Achieve = achieve;}public override int SubjectId{get{return INVALID_SUBJECTID;}}public override bool IsPoint{get{return true;}}int NeedClearSubject{get{return m_Achieve.m_NumClear;}}
+public ArenaSubjectItemDataAchieve(SubjectAchieve achieve){m_Achieve = achieve;}public override int SubjectId{get{return INVALID_SUBJECTID;}}public override bool IsPoint{get{return false;}}int NeedClearSubject{get{return m_Achieve.m_NumClear;}}
 // ポイントを取得する
 // Get points
 public override int GetPoint(){return 0;}public override SubjectRewardData GetReward(){
