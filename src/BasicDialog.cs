@@ -279,10 +279,10 @@ public class BasicDialog : MonoBehaviour {
 			// position 100 shows the bar at 0.2–0.8.
 			float contentHeight = clipPanel.clipRange.w;
 			float textHeight = GetTextHeight() + 20;
-			float current = Mathf.Clamp(value, 0, textHeight - contentHeight);
+			float current = Mathf.Clamp(value, 0, Mathf.Max(0, textHeight - contentHeight));
 			scrollRoot.localPosition = scrollRoot.localPosition.SetY(current);
 			scrollBar.start = current / textHeight;
-			scrollBar.end = (current + contentHeight) / textHeight;
+			scrollBar.end = Mathf.Min(1f, (current + contentHeight) / textHeight);
 		}
 	}
 #endregion
@@ -310,8 +310,9 @@ public class BasicDialog : MonoBehaviour {
 	
 	private void Start ()
 	{
-		for (int i = 0; i < buttonCount; ++i)
-			normalButtons[i].buttonEnabled = Rnd.value > 0.5f;
+		if (isTest)
+			for (int i = 0; i < buttonCount; ++i)
+				normalButtons[i].buttonEnabled = Rnd.value > 0.5f;
 		
 		scrollBar.start = 0.5f;
 		scrollBar.end = 0.75f;
