@@ -82,7 +82,6 @@ namespace CYSAREX
             {
                 // UnloadUnusedAssets runs asynchronously and scans every asset, so calling this
                 // often is expensive.
-                Resources.UnloadAsset(gobj);
                 GameObject.Destroy(gobj);
                 Resources.UnloadUnusedAssets();
             }
