@@ -192,10 +192,10 @@ public class CampaignBannerData
 
 	private bool IsRollOver(System.DateTime now, System.DateTime prev)
 	{
-		// The check is strictly greater than one day, so the gap between the two rollover points
-		// must be more than 24 hours. For example, prev = day 1 at 05:00 and now = day 2 at 05:00
-		// gives exactly 24h, which returns false.
-		return (now - prev).TotalSeconds > System.TimeSpan.FromDays(1).TotalSeconds;
+		// The check is one day or more, so the gap between the two rollover points must be at
+		// least 24 hours. For example, prev = day 1 at 05:00 and now = day 2 at 05:00 gives
+		// exactly 24h, which returns true.
+		return (now - prev).TotalSeconds >= System.TimeSpan.FromDays(1).TotalSeconds;
 	}
 
 	public List<Contents> GetCampaignBanner()
