@@ -249,13 +249,13 @@ public class CampaignHunterMissionManager
     public int LimitCampaignShortTime( int extrasId, int category, int id )
     {
         // Takes the earliest end date among records with the ID that also list the mission, e.g.
-        // ends 300 and 120 give 120. Records are not checked for being active here, so an ended or
-        // future record can still set the result. -1 means none matched.
+        // ends 300 and 120 give 120. Only records active now are considered, so an ended or
+        // future record cannot set the result. -1 means none matched.
         int endDate = -1;
 
         foreach ( CampaignHunterMission data in campaignList )
         {
-            if ( data.ExistExtrasId( extrasId ) == false )
+            if ( data.ExistExtrasId( extrasId ) == false || data.IsValid( TimeUtil.GetNowTime() ) == false )
             {
                 continue;
             }
@@ -308,12 +308,12 @@ public class CampaignHunterMissionManager
     public int LimitCampaignShortTime( int extrasId, int category )
     {
         // Like the overload above but without a mission filter: the earliest end over all records
-        // with the ID, active or not, or -1 if none.
+        // with the ID that are active now, or -1 if none.
         int endDate = -1;
 
         foreach ( CampaignHunterMission data in campaignList )
         {
-            if ( data.ExistExtrasId( extrasId ) == false )
+            if ( data.ExistExtrasId( extrasId ) == false || data.IsValid( TimeUtil.GetNowTime() ) == false )
             {
                 continue;
             }
