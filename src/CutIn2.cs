@@ -300,6 +300,10 @@ public class CutIn2 : ClipEventBase
 			}
 			else
 			{
+				if (frame >= 0)
+				{
+					enable6link = false;
+				}
 				// -1 marks the cut-in as idle. Every block above skips frames below zero.
 				frame = -1;
 			}
@@ -442,6 +446,10 @@ public class CutIn2 : ClipEventBase
 		}
 		else
 		{
+			if (frame >= 0)
+			{
+				enable6link = false;
+			}
 			frame = -1;
 		}
 	}
@@ -570,7 +578,7 @@ public class CutIn2 : ClipEventBase
 		reflectTypeIconSub.transform.localPosition = vector + reflectTypeIconSubOffset;
 		reflectTypeIcon2.transform.localPosition = vector2;
 		reflectTypeIconSub2.transform.localPosition = vector2 + reflectTypeIconSubOffset;
-		string text4 = (text2 == null) ? null : text2.Substring(0, Mathf.Min(text2.Length, WORDS_MAX));
+		string text4 = (text2 == null) ? string.Empty : text2.Substring(0, Mathf.Min(text2.Length, WORDS_MAX));
 		bool flag9;
 		if(text4 !=null && text4.Length > 0)
 		{
