@@ -455,13 +455,11 @@ public partial class DeckIcon : DeckIconBase
 			gaugeEffect = false;
 		}
 		if (spGaugeEffect) {
-			// An arena icon returns here, so spGaugeEffect stays set and the gauge, swap icon and
-			// support bar steps below are skipped each frame.
-			if (deckIconType == DeckIconType.ArenaLeft || deckIconType == DeckIconType.ArenaRight) {
-				return;
+			// An arena icon shows no effect here; the flag is cleared either way.
+			if (deckIconType != DeckIconType.ArenaLeft && deckIconType != DeckIconType.ArenaRight) {
+				var effectPos = new Vector3(66 + 212 * (slotIndex % 3) + 90, 884 + 190 * (slotIndex / 3), 50f);
+				Manager.inctance.CreateDeckAnimEffect(effectPos, 5047, 50f);
 			}
-			var effectPos = new Vector3(66 + 212 * (slotIndex % 3) + 90, 884 + 190 * (slotIndex / 3), 50f);
-			Manager.inctance.CreateDeckAnimEffect(effectPos, 5047, 50f);
 
 			spGaugeEffect = false;
 		}
