@@ -100,11 +100,11 @@ public partial class Defender : Chara, AIPattern.IAIPatternChara {
 	}
 	
 	public bool IsTargetDefender(){
-		return targetChara != null && defenderType == targetOpponent.defenderType;
+		return targetOpponent != null && defenderType == targetOpponent.defenderType;
 	}
 	
 	public bool IsTargetOpponent(){
-		return targetChara != null && defenderType != targetOpponent.defenderType;
+		return targetOpponent != null && defenderType != targetOpponent.defenderType;
 	}
 	
 	/// <summary>
@@ -261,7 +261,9 @@ public partial class Defender : Chara, AIPattern.IAIPatternChara {
 					if(currentNavigationNum >= go.Valtevik.PARAM.Navi.COUNT_CHANGE_TARGET){
 						aimChara = null;
 					} else {
+						int navigationNum = currentNavigationNum;
 						ResetNavigation(aimChara);
+						currentNavigationNum = navigationNum;
 					}
 				}
 			}
