@@ -82,7 +82,7 @@ public class DefenderHpBar : MonoBehaviour {
 				barSprite.enabled = false;
 			} else {
 				hpLabel.text = string.Format("{0:D4}/{1:D4}", hp, maxHp);
-				barSprite.enabled = true;
+				barSprite.enabled = type != Type.None;
 				float rate = hp / (float)maxHp;
 				// A minimum width of 0.001 keeps the scale nonzero at 0 HP.
 				barSprite.transform.localScale = new Vector3(Mathf.Max(0.001f, srcScale.x * rate), srcScale.y, srcScale.z);
@@ -96,6 +96,7 @@ public class DefenderHpBar : MonoBehaviour {
 					float light = Mathf.Sin(Mathf.PI * 2f * t1) * 0.5f + 0.5f;
 					light = light * 0.75f + 0.25f;
 					barSprite.color = new Color(light, light, light, 1f);
+					isModifed = true;
 				} else {
 					barSprite.color = Color.white;
 				}
