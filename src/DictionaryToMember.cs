@@ -135,7 +135,7 @@ public class DictionaryToMember : ICloneable
                     mi.Invoke(addInstance, new object[] { convertedData });
                 }
             }
-            else if (data.GetType().IsGenericType && data.GetType().GetGenericTypeDefinition() == typeof(Dictionary<,>))
+            else if (data != null && data.GetType().IsGenericType && data.GetType().GetGenericTypeDefinition() == typeof(Dictionary<,>))
             {
                 // Only Dictionary<string, object> fits this cast. Other dictionary types fail
                 // here.
@@ -195,7 +195,7 @@ public class DictionaryToMember : ICloneable
             if (data == null)
             {
                 //0で返す
-                return 0;
+                return (uint)0;
             }
 
             uint tmp;
@@ -314,6 +314,20 @@ public class DictionaryToMember : ICloneable
         }
         else if (type.IsClass)
         {
+            if (data != null && type.IsInstanceOfType(data))
+            {
+                return data;
+            }
+            if (type.IsArray)
+            {
+                List<object> srcList = data as List<object>;
+                Array array = Array.CreateInstance(type.GetElementType(), srcList == null ? 0 : srcList.Count);
+                for (int i = 0; i < array.Length; i++)
+                {
+                    array.SetValue(CovertType(srcList[i], type.GetElementType(), key), i);
+                }
+                return array;
+            }
             return type.InvokeMember(null, BindingFlags.CreateInstance, null, null, new object[] { });
         }
         else if(type == typeof(bool))
@@ -352,10 +366,15 @@ public class DictionaryToMember : ICloneable
     }
 
     /// <summary>
-    /// data must not be null, because GetType is called on it before any other check.
+    /// A null data gives an empty dictionary of the member's type.
     /// </summary>
     private object CovertTypeDictionary(object data, System.Type type)
     {
+        if (data == null)
+        {
+            return Activator.CreateInstance(type);
+        }
+
         Type keyType = type.GetGenericArguments()[0];
         Type valueType = type.GetGenericArguments()[1];
 
@@ -365,11 +384,11 @@ public class DictionaryToMember : ICloneable
         {
             if( keyType == typeof(string) && valueType == typeof(string) )
             {
-                return (data == null) ? new Dictionary<string, string>() : ((Dictionary<string,string>)data);
+                return new Dictionary<string, string>();
             }
             else if (keyType == typeof(string) && valueType == typeof(object))
             {
-                return (data == null) ? new Dictionary<string, object>() : ((Dictionary<string, object>)data);
+                return new Dictionary<string, object>();
             }
         }
         else if (dataType.GetGenericTypeDefinition()  == typeof(List<>))
