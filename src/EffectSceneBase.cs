@@ -412,8 +412,11 @@ public abstract class EffectSceneBase<T> : CYSAREX.Singleton<T>
         }
 
         //アセットバンドルから取得しているリソースを破棄
-        m_loader.Clear(null);
-        // Called after the loader is cleared; m_loader must be set by Start or this throws.
+        if (m_loader != null)
+        {
+            m_loader.Clear(null);
+        }
+        // Called after the loader, if any, is cleared.
         CallUnload();
 
         //リソースを開放している
