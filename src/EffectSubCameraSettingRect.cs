@@ -124,14 +124,14 @@ public class EffectSubCameraSettingRect : MonoBehaviour
 
         //描画カメラのYが少しずれている問題に対する応急対応
         float positionDiffY = scr_tl.transform.position.y;
-        // The top-left marker is moved down a second time, and the world-space change is taken off
-        // the rect's y.
+        // The top-left marker is moved down a second time, and the change, as a fraction of the
+        // screen height, is taken off the rect's y.
         scr_tl.transform.localPosition =
             new Vector3(scr_tl.transform.localPosition.x, scr_tl.transform.localPosition.y - headerValueByTwo, scr_tl.transform.localPosition.z);
         positionDiffY -= scr_tl.transform.position.y;
 
-        // This subtracts a world-space distance from a viewport fraction.
-        _screenSize.y -= positionDiffY;
+        // The world-space distance is scaled to a viewport fraction before it is subtracted.
+        _screenSize.y -= positionDiffY / m_screenSize.y;
 
         return _screenSize;
     }
