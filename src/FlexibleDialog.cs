@@ -233,9 +233,12 @@ public partial class FlexibleDialog : MonoBehaviour
 				// Each item is centred at its half width plus everything before it. The trailing
 				// gap is removed, so the row can then be centred by moving back half its width.
 				currentList.x += lineBoundList[i][j].extents.x;
-				// A null instance is not skipped here, unlike the other loops.
-				context.instance.transform.localPosition = new Vector3(
-					currentList.x, current.y, context.instance.transform.localPosition.z);
+				// A null instance is skipped here, like the other loops.
+				if(context.instance != null)
+				{
+					context.instance.transform.localPosition = new Vector3(
+						currentList.x, current.y, context.instance.transform.localPosition.z);
+				}
 				currentList.x += lineBoundList[i][j].extents.x;
 				currentList.x += offset.buttonToButtonX;
 			}
