@@ -56,8 +56,8 @@ public abstract class GachaPageBase
     /// </summary>
     protected string[] MarkerName = new string[]
         {
-            "選択時のマーカー名",
-            "未選択時のマーカー名"
+            "未選択時のマーカー名",
+            "選択時のマーカー名"
         };
 
     private const string MARKER_NONE_NAME = "MarkerEmpty";
