@@ -118,13 +118,8 @@ public class GachaPageManager
 
     public void Update()
     {
-        // The modulo uses the total page count, not the active count, and a negative remainder is
-        // flipped to positive rather than wrapped.
-        int index = m_flickView.index % m_pageList.Count;
-        if (index < 0)
-        {
-            index = -index;
-        }
+        // The index wraps within the active page count, so a negative flick index wraps around.
+        int index = WrapIndex(m_activePageList.Count);
         for (int i = 0; i < m_activePageList.Count; ++i)
         {
             bool isSelect = (i == index);
@@ -159,10 +154,22 @@ public class GachaPageManager
 
     public GachaPageBase GetCurrentPage()
     {
-        // Indexes the full page list, not the active one, so when a page is inactive the result
-        // can differ from the page shown at that position.
-        int index = m_flickView.index % m_pageList.Count;
-        return m_pageList[index];
+        // Indexes the active page list, so the result matches the page shown at that position.
+        if (m_activePageList.Count == 0)
+        {
+            return m_pageList[WrapIndex(m_pageList.Count)];
+        }
+        return m_activePageList[WrapIndex(m_activePageList.Count)];
+    }
+
+    private int WrapIndex(int count)
+    {
+        if (count <= 0)
+        {
+            return -1;
+        }
+        int index = m_flickView.index % count;
+        return (index < 0) ? index + count : index;
     }
 
     public void Reloading()
