@@ -171,7 +171,7 @@ public static class GameStateXML
     private static string DecryptRJ(string prmText, string prmKey, string prmIv, int size)
     {
         if (size == 256)
-            return Encoding.UTF8.GetString(Rijndael256(false, prmKey, prmIv, Convert.FromBase64String(prmText)));
+            return Encoding.UTF8.GetString(Rijndael256(false, prmKey, prmIv, Convert.FromBase64String(prmText))).TrimEnd('\0');
         var rijndael = new RijndaelManaged();
 
         rijndael.Padding = PaddingMode.Zeros;
@@ -198,7 +198,7 @@ public static class GameStateXML
             csDecrypt.Read(decrypted, 0, decrypted.Length);
 
             //バイト配列の文字列を返します
-            return System.Text.Encoding.UTF8.GetString(decrypted);
+            return System.Text.Encoding.UTF8.GetString(decrypted).TrimEnd('\0');
         }
     }
  
