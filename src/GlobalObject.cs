@@ -2534,11 +2534,11 @@ public partial class GlobalObject : MonoBehaviour
 				int maxPossess = GetAuraBook(record.id).GetMaxPossess();
 
 				// Counts how many stacks of up to maxPossess each record takes. Example:
-				// possess=25 with maxPossess=10 takes 3 slots. If maxPossess is 0, Mathf.Min
-				// subtracts nothing and the loop never ends.
+				// possess=25 with maxPossess=10 takes 3 slots. If maxPossess is 0 or less, the
+				// whole record takes a single slot.
 				while (possess > 0)
 				{
-					possess -= Mathf.Min(maxPossess, possess);
+					possess -= maxPossess > 0 ? Mathf.Min(maxPossess, possess) : possess;
 					count++;
 				}
 			}
