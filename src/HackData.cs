@@ -72,7 +72,7 @@ public class HackData
 	}
 	private bool IsHack(Hack hack)
 	{
-		return (((int)hack) & ((int)HackParam)) > 0;
+		return (((int)hack) & ((int)HackParam)) != 0;
 	}
 
 	public bool CheckSend()
