@@ -96,6 +96,7 @@ class PageConnecting : PageBase {
         _DataPageConnecting.connectWindow.SetStartIn(Tween.Type.Fix);
         _DataPageConnecting.connectWindow.transform.parent.gameObject.SetActive(true);
         m_dialogFlow = flowData;
+        m_callback = null;
 	}
 
     public void Start( 
