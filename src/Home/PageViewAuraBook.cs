@@ -661,7 +661,7 @@ namespace Home
 		/// </summary>
 		public override bool isOnTransitMode(TransitMode transitMode)
 		{
-			return transitMode == TransitMode.AuraBookTradeSell || hm.CheckParentPageConfirmDialog(this);
+			return transitMode == TransitMode.AuraBookTradeSell || transitMode == TransitMode.GenericConfirmDialog && hm.CheckParentPageConfirmDialog(this);
 		}
 
 		/// <summary>
