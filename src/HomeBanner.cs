@@ -53,7 +53,7 @@ public class HomeBanner : MonoBehaviour, IHomeBanner
 	{
 		// Visibility comes only from the new parent. Position and scale are reset so the grid can
 		// lay the banner out from a clean state.
-		if (gameObject.activeInHierarchy == isEnable)
+		if (transform.parent == (isEnable ? ActiveRoot : CacheRoot))
 			return;
 
 		transform.parent		= isEnable ? ActiveRoot : CacheRoot;
