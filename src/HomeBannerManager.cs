@@ -28,7 +28,7 @@ public partial class HomeBannerManager : MonoBehaviour
 
 	private void Unload ()
 	{
-		if (!IsExistBanner())
+		if (m_BannerList == null)
 			return;
 
 		for (int i = 0; i < m_BannerList.Length; ++i)
