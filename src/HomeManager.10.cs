@@ -569,12 +569,12 @@ public partial class HomeManager : CYSAREX.Singleton<HomeManager> {
 		private int arenaId;
 		public ConnectTypeArenaRankingFriend( int arenaId ) {
 			int nowTime = TimeUtil.GetNowTime();
-			// One timer covers all arenas, so switching arenas within 600 s shows the previous
-			// friend ranking.
+			// A different arena always refetches. The same arena refetches only after more than
+			// 600 s.
 			int num = nowTime - go.arenaRankingFriendUpdateTime;
 			isConnect = false;
 			this.arenaId = arenaId;
-			if ( num > minArenaRankingFriendUpdateTime ) {
+			if ( arenaId != go.arenaId || num > minArenaRankingFriendUpdateTime ) {
 				isConnect = true;
 				go.net.StartArenaRankingFriend( arenaId );
 			} else {
@@ -584,7 +584,9 @@ public partial class HomeManager : CYSAREX.Singleton<HomeManager> {
 		public override void Finished( HomeManager hm ) {
 			if ( isConnect ) {
 				go.ApplyArenaRankingFriend( go.net.resArenaRankingFriend, arenaId );
-				go.arenaRankingFriendUpdateTime = TimeUtil.GetNowTime();
+				if ( arenaId == go.arenaId ) {
+					go.arenaRankingFriendUpdateTime = TimeUtil.GetNowTime();
+				}
 			}
 			hm.arenaApi.OnArenaRankingFinished();
 		}
