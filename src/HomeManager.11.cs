@@ -453,7 +453,11 @@ public partial class HomeManager
                                 }
                                 else
                                 {
-                                    swapUnit = go.GetUnit(selectedDeckIndex);
+                                    var swapMember = go.playerInfo.GetMember(selectedDeckIndex);
+                                    if (swapMember != null)
+                                    {
+                                        swapUnit = go.GetUnit(swapMember.unitId);
+                                    }
                                 }
                                 // If either the swapped unit or the new one has a pair, the
                                 // neighbor slot's cost is also freed.
