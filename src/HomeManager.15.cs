@@ -536,6 +536,7 @@ public partial class HomeManager : Singleton<HomeManager>
 		
 		
 		List<GameObject> contentTextures = new List<GameObject>();
+		int contentLoadId = 0;
 		
 		public PageHelp(HomeManager hm, Transform root) : base(hm, root)
 		{
@@ -549,6 +550,7 @@ public partial class HomeManager : Singleton<HomeManager>
 
 			hm.helpContentTween.callWhenTweenOut = () => 
 			{
+				contentLoadId++;
 				DeleteTextures();
 				go.LoadingHelpTextureUnload();
 			};
@@ -831,6 +833,7 @@ public partial class HomeManager : Singleton<HomeManager>
 			List<string> texNameList = GetTextureNameList(baseText);
 
 			int cnt = 0;
+			int loadId = ++contentLoadId;
 
 			// Rewrite every "[(2D)name]" marker as "[name.png]". That form is the one
 			// SettingFormatAndTextures splits on and DrawContentText strips out.
@@ -852,6 +855,10 @@ public partial class HomeManager : Singleton<HomeManager>
 				// the label.
 				hm.StartCoroutine( GlobalObject.instance.LoadTextureHelpCoroutine( ( 2f + 2f * cnt ) , texName, (asset) => 
 				{
+					if (loadId != contentLoadId)
+					{
+						return;
+					}
 					
 
 					int rawCnt = 0;
