@@ -159,8 +159,8 @@ public partial class HomeManager : CYSAREX.Singleton<HomeManager>
 		{
 			// 編成の中にいるユニットが引っかかる禁止属性かどうか確認 育成交換の編集しているユニットを編成に入れていない場合、編成の中にいるので、チェックをかいくぐる可能性がある
 			int baseUnitId = hm.editMixBaseMemberInfo.unitId;
-			// The result unit is evo2Id for ultimate evolution and evoId for every other kind.
-			int evoId = (hm.evoType == JobType.Ultimate) ? go.GetUnit(baseUnitId).evo2Id : go.GetUnit(baseUnitId).evoId;
+			// The result unit is evo2Id for ultimate evolution, degId for degeneracy and evoId for every other kind.
+			int evoId = (hm.evoType == JobType.Ultimate) ? go.GetUnit(baseUnitId).evo2Id : (hm.evoType == JobType.Degeneracy) ? go.GetUnit(baseUnitId).degId : go.GetUnit(baseUnitId).evoId;
 			Unit targetUnit = go.GetUnit(evoId);
 			// targetUnitが進化素材に使われるかどうか
 			if (targetUnit.IsEvoMaterial == false && targetUnit.IsStrMaterial == false && targetUnit.IsEvo2Material == false)
