@@ -39,7 +39,7 @@ public partial class HomeManager : Singleton<HomeManager>
         Tutorial = 1 << 3,
         Maintenance = 1 << 4, // メンテナンス中
         
-        SaveAuraBook      = 1 << 2, // オーラ図鑑保存		
+        SaveAuraBook      = 1 << 5, // オーラ図鑑保存		
     }
 
     enum DailyUpdate
