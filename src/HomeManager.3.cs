@@ -733,7 +733,7 @@ public partial class HomeManager : CYSAREX.Singleton<HomeManager> {
 
 	void UpdateTutorialCollider(){
 		bool b						= false;
-		if(TutorialController.instance.isTutorial == true){
+		if(TutorialController.isReady && TutorialController.instance.isTutorial == true){
 			b						= TutorialController.instance.homeConfig.master.disableAll;
 		}
 
