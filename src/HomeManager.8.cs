@@ -366,7 +366,16 @@ public partial class HomeManager : CYSAREX.Singleton<HomeManager>
 
 	void TreasureHunterStartConfirmDialogYes()
 	{
-		StartDungeionSneak(pressProgressObject);
+		if (isChangedDeck())
+		{
+			SetBackTransitMode(TransitMode.Confirm);
+			SetConnectWaitStatus(ConnectWaitStatus.SaveDeck);
+			StartConnecting(new ConnectTypeSaveDeck(true), Home.DialogFlowData.ReadToBackPage);
+		}
+		else
+		{
+			StartDungeionSneak(pressProgressObject);
+		}
 	}
 
 	/// <summary>
