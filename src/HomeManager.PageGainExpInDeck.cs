@@ -171,6 +171,7 @@ public partial class HomeManager
         unit.Destroy();
       }
       go.UnloadCharaTextureAll();
+      dicImageId.Clear();
     }
 
     //!< 毎フレーム
