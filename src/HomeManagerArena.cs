@@ -2910,7 +2910,7 @@ public partial class HomeManagerArena
         {
             foreach (MUnit mUnit in units)
             {
-                UnityEngine.Object.Destroy(mUnit);
+                UnityEngine.Object.Destroy(mUnit.gameObject);
             }
             units.Clear();
         }
