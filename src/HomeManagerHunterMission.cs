@@ -157,9 +157,14 @@ public class HomeManagerHunterMission : CYSAREX.Singleton<HomeManagerHunterMissi
 	void OnPressMissionDecide(object obj)
 	{
 		var button = obj as HunterMissionMissionButtonBase;
-		// The check uses the button's UseStamina, not the possibly halved campaign cost. When
-		// stamina falls short the player goes to the shop and nothing else changes.
-		if(go.playerInfo.stamina < button.UseStamina()) {
+		// The check uses the button's UseStamina, halved and rounded up while the aura-down
+		// campaign is active. When stamina falls short the player goes to the shop and nothing
+		// else changes.
+		int prevDungeonIndex = go.dungeonIndex;
+		go.dungeonIndex = button.Data.id;
+		int needStamina = IsAuraDown() ? Mathf.CeilToInt(button.UseStamina() * 0.5f) : button.UseStamina();
+		if(go.playerInfo.stamina < needStamina) {
+			go.dungeonIndex = prevDungeonIndex;
 			TransitTo(TransitMode.StaminaShop);
 			return;
 		}
