@@ -173,11 +173,15 @@ public partial class HomeManager
 				{
 					// Page index of the selected mission, counted among valid missions only. If
 					// the mission isn't found, the result falls back to page 0. This count
-					// includes cleared one-time missions, which ShowMissions hides, so the two can
-					// differ.
+					// skips cleared one-time missions, which ShowMissions hides, so the two
+					// match.
 					return iMission/5;
 				}
-				iMission++;
+				// A cleared one-time mission is hidden by ShowMissions and takes no page slot.
+				if (!(dd.dungeonData.onlyOnce && Array.TrueForAll(dd.clears, c => c != 0)))
+				{
+					iMission++;
+				}
 			}
 
 			return 0;
