@@ -330,6 +330,7 @@ public partial class HomeManager : CYSAREX.Singleton<HomeManager>
                         // flag as its rewards run out.
                         isAnyToHxMAchieveReward = go.rewardHxMPresentBits > 0;
                         isAnyToHxMMapReward = go.rewardResultMapIndex > 0;
+                        hxmGetRewardIndex = 0;
 
                         if (!(isAnyToHxMAchieveReward || isAnyToHxMMapReward)) {
                             ChangePhase(Phase.None);
