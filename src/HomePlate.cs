@@ -424,7 +424,7 @@ public class HomePlate : MonoBehaviour
         string pSpriteName = "PlateFlameMu";
 
         // ダブルキャラの場合はダブルキャラ用の計算にする.
-        float posX = (!IsDoubleCharacterMain) ? 320f : GetPosX(this.slotIndex);
+        float posX = GetPosX(this.slotIndex);
 
         float scaleSingleFactor = (!IsDoubleCharacterMain) ? 1f : 0.96f;
         float scaleTextureX = (!IsDoubleCharacterMain) ? 120 : 240;
