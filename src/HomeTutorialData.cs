@@ -47,7 +47,7 @@ public class HomeTutorial
 	public TutorialController.PhaseMain GetCheckPointPhaseMain() { return (TutorialController.PhaseMain)targetType2; }
 	public string GetTag() { return this.text; }
 	public DisableType GetDisableType() { return (DisableType)targetType; }
-	public ErrorAction GetErrorAction() { return (ErrorAction)targetType; }
+	public ErrorAction GetErrorAction() { return errorAction; }
 	public MasterDisableFlags GetMasterDisableFlags() { return (MasterDisableFlags)targetType2; }
 	public MainDisableFlags GetMainDisableFlags() { return (MainDisableFlags)targetType2; }
 	public HomeDisableFlags GetHomeDisableFlags() { return (HomeDisableFlags)targetType2; }
