@@ -135,6 +135,7 @@ public class HunterMissionDungeonCategoryButton : MonoBehaviour
 		m_updateStat = CampaignType.None;
 		m_effectTaskList = new List<CampaignType>();
 		shortLimitGuerrillaMissionData = null;
+		m_isEmergency = false;
 	}
 	
 	private void Update()
@@ -226,6 +227,7 @@ public class HunterMissionDungeonCategoryButton : MonoBehaviour
 			ActiveCampaign(false);
 			return;
 		}
+		ActiveCampaign(true);
 		m_effectUpdate = UpdateDrawCampaign;
 	}
 	
