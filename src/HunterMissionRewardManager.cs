@@ -1119,8 +1119,8 @@ public class HunterMissionRewardManager {
 		clearRewardIndex.Clear ();
 		// Decodes a bit field back into clear indices, lowest bit first; the loop stops once every
 		// set bit is consumed. Example: 0b1010 (10) yields indices 1 and 3. A negative saveData
-		// (bit 31 set) never enters the loop and yields an empty list.
-		for (int i = 0; bit > 0; ++i) {
+		// (bit 31 set) also yields index 31.
+		for (int i = 0; bit != 0; ++i) {
 			var checkBit = 1 << i;
 			if ((bit & checkBit) == checkBit) {
 				bit -= checkBit;
