@@ -26,7 +26,7 @@ public class InputEnterButtonController : MonoBehaviour
 	private void Update()
 	{
 		// The selection or caret character is removed so it does not count toward the length.
-		this.m_inputAgeText = this.m_inputAgeLabel.text.Replace(this.m_selectChar, string.Empty);
+		this.m_inputAgeText = (!string.IsNullOrEmpty(this.m_selectChar)) ? this.m_inputAgeLabel.text.Replace(this.m_selectChar, string.Empty) : this.m_inputAgeLabel.text;
 		if (this.m_inputLength == this.m_inputAgeText.Length)
 		{
 			return;
