@@ -35,7 +35,7 @@ public class InputEnterButtonServer : MonoBehaviour
 
 	private void Update()
 	{
-		this.m_inputAgeText = this.m_inputAgeLabel.text.Replace(this.m_selectChar, string.Empty);
+		this.m_inputAgeText = string.IsNullOrEmpty(this.m_selectChar) ? this.m_inputAgeLabel.text : this.m_inputAgeLabel.text.Replace(this.m_selectChar, string.Empty);
 		// Recomputed only when the length changes, so an edit that keeps the length keeps the
 		// previous result.
 		if (this.m_inputAgeText.Length == this.m_inputLength)
