@@ -16,17 +16,16 @@ public class LimitedAuraExecute : LimitedAuraBase
 	private static int percentStatic{ get{ return percent[0]; } }
 	
 	/// <summary>ランダム判定率</summary>
-	private static int percentRandom{ get{ return UnityEngine.Random.Range( 0, 101 ); } }
+	private static int percentRandom{ get{ return UnityEngine.Random.Range( 1, 101 ); } }
 
 ////// PUBLIC STATIC FUNCTION //////
 	
 	/// <summary>対象判定率か.</summary>
 	public static bool IsValidPercent( int percent ){
-		// Random.Range with int bounds excludes the upper bound, so this draws 0 to 100 inclusive,
+		// Random.Range with int bounds excludes the upper bound, so this draws 1 to 100 inclusive,
 		// fresh on every call.
 		int rnd = percentRandom; // 乱数をここで決めると、呼び出した場所でコントロールできるので固定化できる
-		// A draw of 0 is rejected, so a percent of 100 succeeds 100 times in 101 and a percent of
-		// 0 never succeeds.
+		// A percent of 100 always succeeds and a percent of 0 never succeeds.
 		if( 0 < rnd && percent >= rnd ){ // 0以下はあり得ない
 			return true;
 		}
@@ -52,7 +51,7 @@ public class LimitedAuraExecute : LimitedAuraBase
 				LimiteAuraCommand limit = new LimiteAuraCommand(assist.command);
 				LimitedAuraCommandAddSkillPhase command = limit.GetCommandAddSkillPhase();
 				// Here a roll of 0 passes any non-negative percent, unlike IsValidPercent, which
-				// rejects a draw of 0.
+				// never draws 0.
 				if( percentStatic <= command.percent ){
 					// Phases from every passing command are summed, so two passing commands of 1
 					// and 2 give 3.
