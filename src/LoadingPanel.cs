@@ -68,6 +68,7 @@ public class LoadingPanel : Singleton<LoadingPanel>
     public void StartLoading()
     {
         loading.localPosition = Vector3.zero;
+        currentRate = 0.001f;
         gameObject.SetActive(true);
         StartCoroutine(_StartLoading());
     }
