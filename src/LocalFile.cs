@@ -145,7 +145,7 @@ public static class LocalFile
     {
         // Each running request advances one step per call, so Update has to be called every frame
         // for downloads to make progress.
-        foreach( var request in running )
+        foreach( var request in running.ToArray() )
         {
             request.MoveNext();
         }
@@ -775,7 +775,7 @@ public static class LocalFile
         {
             this.taskType = TaskType.Clean;
             this.path = path;
-            this.Hash = Manifest.GetAssetBundleHash( path );
+            this.Hash = Version.GetHash( path );
             this.onError = onError;
         }
 
