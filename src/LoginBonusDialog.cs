@@ -278,6 +278,7 @@ public class LoginBonusDialog : MonoBehaviour
     private void SetBonus(LoginBonusInfo lbonus, LoginType type)
 	{   
         m_currentLoginType = type;
+        IsNextBalloonOpen = false;
 
         LoginBonusInfo.Bonus[] _bonus = lbonus.bonus;
         m_checkBonusIndex = lbonus.index;
@@ -867,8 +868,8 @@ public class LoginBonusDialog : MonoBehaviour
 	{
 		HomeCRL.BonusId retBonusId = HomeCRL.BonusId.None;
 		
-		// Ids below 10000 are units, and 20000 to 20059 are aura books. Every other non-negative
-		// id passes the next condition, which is always true, and is cast as an offset from 10000.
+		// Ids below 10000 are units, and 20000 to 20059 are aura books. Ids 10000 to 10006 are
+		// cast as an offset from 10000, and any other id is None.
 		if( bonusId < 0 )
 		{
 			retBonusId = HomeCRL.BonusId.None;
@@ -881,7 +882,7 @@ public class LoginBonusDialog : MonoBehaviour
 		{
 			retBonusId = HomeCRL.BonusId.AuraBook;
 		}
-		else if( bonusId >= 10000 || bonusId < 20000 || bonusId < 10007)
+		else if( bonusId >= 10000 && bonusId < 10007)
 		{
 			retBonusId = ( HomeCRL.BonusId )( bonusId - 10000 );
 		}
@@ -1138,8 +1139,8 @@ public class LoginBonusDialog : MonoBehaviour
 	
 	public void EndFlow( Action callback = null )
 	{
-		// Returns without calling the callback while either tween is active. PlayAllFlow's wait
-		// would then never end.
+		// Returns without calling the callback while either tween is active. PlayAllFlow waits
+		// for both tweens to stop before calling it.
 		if( IsNaviTweenActive || IsMainTweenActive )
 			return;
 
@@ -1299,6 +1300,11 @@ public class LoginBonusDialog : MonoBehaviour
 			}
 			
 			// テーブルが終わったら消す.
+			while( IsNaviTweenActive || IsMainTweenActive )
+			{
+				yield return null;
+			}
+
 			isFlowStop = true;
 			EndFlow( () =>
 			{
