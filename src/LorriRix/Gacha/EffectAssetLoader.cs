@@ -114,7 +114,7 @@ public class EffectAssetLoader : CYSAREX.Singleton<EffectAssetLoader>
 	/// <summary>
 	/// Registers one asset under a bundle path, creating the path entry if new. An entry of the
 	/// same type and name whose rank matches, or is All, is not added again. If the existing rank
-	/// differs, the new entry is widened to All.
+	/// differs, the existing entry is widened to All.
 	/// </summary>
 	public void AddLoadTarget( string path, LoadType type, AssetLoadType rank, string name )
 	{
@@ -134,7 +134,8 @@ public class EffectAssetLoader : CYSAREX.Singleton<EffectAssetLoader>
 					if( data.LoadRank == rank || data.LoadRank == AssetLoadType.All ){
 						check = true;
 					}else{
-						isLoadData = true;
+						data.LoadRank = AssetLoadType.All;
+						check = true;
 						break;
 					}
 				}
@@ -300,8 +301,8 @@ public class EffectAssetLoader : CYSAREX.Singleton<EffectAssetLoader>
 	}
 
 	private void	EffectAssetDownload( AssetLoadList list, System.Action callback ){
-		// Every requested name of this bundle is added with Dictionary.Add, so a name already
-		// loaded from an earlier call throws.
+		// Every requested name of this bundle is stored by name, so a name already
+		// loaded from an earlier call is replaced.
 		LocalFile.AssetBundleCtl.Download( list.Path + ".unity3d",
 		    delegate(Object assetBundle) {
 				Object[] allObject = AssetBundleCompatible.LoadAll( (AssetBundle)assetBundle );
@@ -309,7 +310,7 @@ public class EffectAssetLoader : CYSAREX.Singleton<EffectAssetLoader>
 				foreach( GetAssetData data in list.GetList ){
 					switch( data.Type ){
 					   case LoadType.OBJECT:
-					   	m_loadObjectList.Add( data.ObjectName, AssetBundleCompatible.Load( (AssetBundle)assetBundle, data.ObjectName ) );
+					   	m_loadObjectList[data.ObjectName] = AssetBundleCompatible.Load( (AssetBundle)assetBundle, data.ObjectName );
 						break;
 					   case LoadType.ATLAS:
 						UIAtlas atlas = null;
@@ -335,10 +336,10 @@ public class EffectAssetLoader : CYSAREX.Singleton<EffectAssetLoader>
 						}
 					   	// A missing atlas is still stored as null, so lookups find the key and
 					   	// then log it as null.
-					   	m_loadAtlasList.Add( data.ObjectName, atlas );
+					   	m_loadAtlasList[data.ObjectName] = atlas;
 						break;
 					   case LoadType.TEXTURE:
-						m_loadTextureList.Add( data.ObjectName, AssetBundleCompatible.Load( (AssetBundle)assetBundle, data.ObjectName ) as Texture2D );
+						m_loadTextureList[data.ObjectName] = AssetBundleCompatible.Load( (AssetBundle)assetBundle, data.ObjectName ) as Texture2D;
 						break;
 					}
 				}
@@ -441,8 +442,11 @@ public class EffectAssetLoader : CYSAREX.Singleton<EffectAssetLoader>
 				}
 				if( getter.Type == LoadType.ATLAS ){
 					UISprite sprite = getter.GetComponent<UISprite>();
-					// GetComponent is not checked here, so an ATLAS getter without a UISprite
-					// throws.
+					// An ATLAS getter without a UISprite is only logged and skipped.
+					if( sprite == null ){
+						EffectLog.Log( "Not Attach UISprite Don't Set Atlas" );
+						continue;
+					}
 					sprite.atlas = null;
 					sprite.mainTexture = null;
 				}
