@@ -340,7 +340,7 @@ namespace LorriRix.Gacha
 		/// A flowID of 0 on any draw other than Scout is replaced by 2. If no LilleFlowData has the
 		/// requested ID, the method retries with an ID taken from the rarity. Scout, or a rarity
 		/// outside 1..6, retries with 0, which then becomes 2 for non-Scout draws; if neither ID is
-		/// configured, the recursion never ends.
+		/// configured, an error is logged and the current flow data is kept.
 		/// </summary>
 		public void SetFlow( int rare, int flowID, GachaRank rank )
 		{
@@ -357,6 +357,10 @@ namespace LorriRix.Gacha
 			int argmentFlowID = 0;
 			if( rank != GachaRank.Scout ){
 				argmentFlowID = GetArgmentId( rare );
+			}
+			if( argmentFlowID == flowID || ( argmentFlowID == 0 && flowID == 2 && rank != GachaRank.Scout ) ){
+				EffectLog.LogError( "Error : Not Flow Data : flowID -> " + flowID );
+				return;
 			}
 			SetFlow( rare, argmentFlowID, rank );
 		}
