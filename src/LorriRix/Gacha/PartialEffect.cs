@@ -148,12 +148,6 @@ namespace LorriRix.Gacha{
                 yield return null;
             } while (!activeTarget.gameObject.activeSelf);
             activateAction();
-
-            // After starting, every target in the flow is set inactive, this one included.
-            foreach (EffectPartialFlowState flow in m_effectFlow)
-            {
-                flow.Target.SetActive(false);
-            }
         }
 
         private IEnumerator DelayPlay(EffectPartialFlowState flow)
