@@ -159,9 +159,9 @@ public partial class Manager : MonoBehaviour
 							DeckIcon deckIcon = GetDeckIcon((Vector2)vector - new Vector2(0f, deckY));
 							if ((UnityEngine.Object)deckIcon != (UnityEngine.Object)null)
 							{
-								// In CutIn the touch becomes TouchDeckOut, which releases with no
-								// action; in Game and Deploy it becomes a normal deck touch.
-								touchMode = ((phase != Phase.Game && phase != Phase.Deploy) ? TouchMode.TouchDeckOut : TouchMode.TouchDeck);
+								// In CutIn the touch becomes TouchDeckSkill, which can join the
+								// combo on release; in Game and Deploy it becomes a normal deck touch.
+								touchMode = ((phase != Phase.Game && phase != Phase.Deploy) ? TouchMode.TouchDeckSkill : TouchMode.TouchDeck);
 								selectDeckIcon = deckIcon;
 								RiseDeckIcon(deckIcon);
 							}
@@ -668,21 +668,21 @@ public partial class Manager : MonoBehaviour
 						attacker4.lockOnMarker.SetTargetToOff();
 					}
 				}
-				// The aim line and marker updates below run only while a defender is selected.
-				if (attacker4.markers.Count > 0)
+			}
+			// The aim line and marker updates below run for every attacker.
+			if (attacker4.markers.Count > 0)
+			{
+				if ((UnityEngine.Object)attacker4.targetChara != (UnityEngine.Object)null && attacker4.targetChara.isAlive && attacker4.targetChara.isOnMap)
 				{
-					if ((UnityEngine.Object)attacker4.targetChara != (UnityEngine.Object)null && attacker4.targetChara.isAlive && attacker4.targetChara.isOnMap)
-					{
-						Vector2 vector10 = attacker4.targetChara.mapPosition - attacker4.mapPosition;
-						attacker4.markers[0].SetAimLine(vector10, attacker4.targetChara);
-						attacker4.markers[0].range = attacker4.RangeDistance;
-					}
-					else
-					{
-						attacker4.markers[0].SetAimLine(0f, 0);
-					}
-					attacker4.markers[0].SetColor(new Color(0.5f, 0.5f, 0.5f), new Color(0.5f, 0.5f, 0.5f));
+					Vector2 vector10 = attacker4.targetChara.mapPosition - attacker4.mapPosition;
+					attacker4.markers[0].SetAimLine(vector10, attacker4.targetChara);
+					attacker4.markers[0].range = attacker4.RangeDistance;
 				}
+				else
+				{
+					attacker4.markers[0].SetAimLine(0f, 0);
+				}
+				attacker4.markers[0].SetColor(new Color(0.5f, 0.5f, 0.5f), new Color(0.5f, 0.5f, 0.5f));
 			}
 			attacker4.hpBarColor = attacker4.typeColor;
 			if ((bool)attacker4.attackBar)
