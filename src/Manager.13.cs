@@ -475,8 +475,9 @@ public partial class Manager : MonoBehaviour
 
 
 
-						if (this.cutInFrame == this.cutIn2.InFrame + 2)
-							this.cutIn2.isOn = false;
+					}
+					if (!isAttackBonus && this.cutInFrame == this.cutIn2.InFrame + 2)
+						this.cutIn2.isOn = false;
 
 						// A full six-unit coop keeps its cut-ins open for 8 frames; otherwise they
 						// stay for 14.
@@ -492,7 +493,6 @@ public partial class Manager : MonoBehaviour
 							}
 
 						}
-					}
 				}
 			}
 			break;
