@@ -316,7 +316,7 @@ public partial class Manager : MonoBehaviour {
 				//リーダー追撃
 				if (leader.isOnMap) {
 					vAim = leader.mapPosition - attacker.mapPosition;
-				} else {
+				} else if (nearestDefender != null) {
 					//リーダーが出撃していない場合は、距離的に近い相手へ向かう
 					vAim = nearestDefender.mapPosition - attacker.mapPosition;
 				}
