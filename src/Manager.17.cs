@@ -85,13 +85,14 @@ public partial class Manager : MonoBehaviour
 									}
 								}
 								this.SetDefenderAssist();
+								int k = 0;
 								for (int j = 0; j < this.defenders.Count; j++)
 								{
 									if (!this.defenders[j].isVip)
 									{
 										// This puts back the HP saved above, so the 1 HP never
 										// lasts beyond this step.
-										this.defenders[j].hp = list[j];
+										this.defenders[j].hp = list[k++];
 									}
 								}
 							}
