@@ -130,6 +130,7 @@ public partial class Manager :MonoBehaviour
 								CreateCharaAnimEffect(charaTarget.mapEffectPosition, 5056, "Make");
 							}
 							go.PlaySe("status_paralysis");
+							return AddSkillResult.Success;
 						}
 						else
 						{
