@@ -476,12 +476,14 @@ public partial class Manager : MonoBehaviour
 		{
 			defender2.ResetAssists();
 			this.ApplyDefenderAssist(defender2);
+			defender2.maxHp = defender2.InitialHp;
 			defender2.hp = defender2.maxHp;
 		}
 		foreach (Defender opponent2 in this.opponents)
 		{
 			opponent2.ResetAssists();
 			this.ApplyDefenderAssist(opponent2);
+			opponent2.maxHp = opponent2.InitialHp;
 			opponent2.hp = opponent2.maxHp;
 		}
 		this.vip = this.CreateVIP();
