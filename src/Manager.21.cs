@@ -601,11 +601,12 @@ public partial class Manager : MonoBehaviour {
         if (anim != null) {
             action = anim.actions[0].name;
         }
-        // This relies on the effect having an animation; the null check above only guards the
-        // action name.
-        var act = anim.GetAction(action, Dir16.Down);
-        // Recorded so the character can wait for the full animation length.
-        chara.gionFrames = act.GetTotalFrame();
+        // The animation length is only read when the effect has an animation.
+        if (anim != null) {
+            var act = anim.GetAction(action, Dir16.Down);
+            // Recorded so the character can wait for the full animation length.
+            chara.gionFrames = act.GetTotalFrame();
+        }
 
         return CreateCharaAnimEffect(chara.mapCharaPosition + new Vector3(Rnd.value - 0.5f, -2, 0) * screenMarginCenter * (0.5f + chara.gionCount * 0.5f), effectId, color, 50);
     }
