@@ -842,7 +842,7 @@ public partial class Manager : MonoBehaviour
                 }
             }
 
-            defender.deckIcon.SetChange(status);
+            if (deckIcon != null) deckIcon.SetChange(status);
         }
     }
 
