@@ -973,9 +973,8 @@ public partial class Manager : MonoBehaviour {
       if (summonFriendText != null) {
         Object.Destroy(summonFriendText.gameObject);
       }
-      // The loop stops at index 1, so the frame at index 0 is never destroyed, but the list is
-      // still cleared.
-      for (int i = summonFriendFrame.Count - 1; i > 0; --i) {
+      // Every frame is destroyed before the list is cleared.
+      for (int i = summonFriendFrame.Count - 1; i >= 0; --i) {
         Object.Destroy(summonFriendFrame[i].gameObject);
       }
       summonFriendFrame.Clear();
