@@ -658,7 +658,7 @@ public partial class Manager : MonoBehaviour
                                                 Defender defender3 = enumerator.Current;
                                                 // The main target is already in the list and must
                                                 // not be hit twice by the same beam.
-                                                if (!(defender3 == defender.targetOpponent))
+                                                if (!(defender3 == defender.targetOpponent) && defender3.isAlive)
                                                 {
                                                     Vector2 vector2 = defender3.mapPosition - defender.mapPosition;
                                                     float num5 = Vector2.Dot(vector, vector2);
