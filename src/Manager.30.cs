@@ -476,7 +476,7 @@ public partial class Manager : MonoBehaviour
 
 				case BattleTutorial.TargetType.DeckSomeChara:
 					{
-						Defender defender = manager.GetSomeSkillMaxDefender();
+						Defender defender = manager.GetNearestDefender(new Vector3(320.0f, 320.0f, 0.0f), 1000.0f, false, false, -1, -1, -1);
 						if (defender ==  null)
 							return;
 
