@@ -33,8 +33,10 @@ public partial class Manager : MonoBehaviour {
 			} else if (defender.tacticsType == Chara.TacticsType.Guard) {
 				if (aiType == Defender.AIType.Heal) {
 					Defender highestDamageOpponent = this.GetHighestDamageOpponent (defenders, defender, 0);
-					if (defender.aimChara != highestDamageOpponent) {
-						this.ResetLockonOpponent (defender);
+					if (highestDamageOpponent != null) {
+						if (defender.aimChara != highestDamageOpponent) {
+							this.ResetLockonOpponent (defender);
+						}
 					}
 					else {
 						// The large float is used as an effectively unlimited search radius.
