@@ -295,9 +295,9 @@ public partial class Manager
         if (arenaAITacticsDisableFrames <= 0 && arenaAITacticsDelayFrames <= 0)
         {
             arenaAITacticsType = tacticsType;
-            // Random.Range with int arguments excludes the max. A delay of 0 sets no wait, and the
-            // check in UpdateAIOrderToTactics then never fires the order.
-            arenaAITacticsDelayFrames = UnityEngine.Random.Range(0, go.arenaParamData.arenaParam_AIMaxDelayTacticsFrame);
+            // Random.Range with int arguments excludes the max. The delay is kept at one frame or
+            // more so the countdown in UpdateAIOrderToTactics always fires the order.
+            arenaAITacticsDelayFrames = Mathf.Max(UnityEngine.Random.Range(0, go.arenaParamData.arenaParam_AIMaxDelayTacticsFrame), 1);
         }
     }
 
