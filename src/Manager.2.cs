@@ -8,10 +8,10 @@ public partial class Manager : MonoBehaviour
 	private static int keyShift = 10000;
 
 	/// <summary>
-	/// Cache keyed by int. Entries stay valid only while the positions they were computed from are
+	/// Cache keyed by long. Entries stay valid only while the positions they were computed from are
 	/// unchanged. arenaCacheHitCount counts lookups that were served from it.
 	/// </summary>
-	private Dictionary<int, float> cacheSqrDistance = new Dictionary<int, float>();
+	private Dictionary<long, float> cacheSqrDistance = new Dictionary<long, float>();
 
 	public static readonly int hitInterval = 5;
 

@@ -497,19 +497,19 @@ public partial class Manager : MonoBehaviour
 	{
 	}
 	/// <summary>
-	/// The key is the sum of both packed points, so (a,b) and (b,a) share one cache entry.
+	/// The key combines both packed points in sorted order, so (a,b) and (b,a) share one cache entry.
 	/// Coordinates are truncated to int first: positions inside the same integer cell map to the
 	/// same key and reuse its cached distance.
 	/// </summary>
-	private static int CreateArenaCacheKey(Vector2 a, Vector2 b)
+	private static long CreateArenaCacheKey(Vector2 a, Vector2 b)
 	{
 		int num = (int)a.x * Manager.keyShift + (int)a.y;
 		int num2 = (int)b.x * Manager.keyShift + (int)b.y;
 		if (num > num2)
 		{
-			return num2 + num;
+			return (long)num2 * Manager.keyShift * Manager.keyShift + num;
 		}
-		return num + num2;
+		return (long)num * Manager.keyShift * Manager.keyShift + num2;
 	}
 	private void ClearArenaCache()
 	{
@@ -522,7 +522,7 @@ public partial class Manager : MonoBehaviour
 	/// </summary>
 	private float GetSqrDistance(Vector2 a, Vector2 b)
 	{
-		int key = Manager.CreateArenaCacheKey(a, b);
+		long key = Manager.CreateArenaCacheKey(a, b);
 		float num;
 		if (this.cacheSqrDistance.ContainsKey(key))
 		{
