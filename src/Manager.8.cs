@@ -422,6 +422,7 @@ public partial class Manager : MonoBehaviour {
 					// value.
 					listParam.loopParam = Mathf.Max(1, param.loopParam);
 				}
+				bm.loopList.Add(listParam);
 			}
 		}
 
