@@ -169,6 +169,7 @@ public partial class Manager : MonoBehaviour
         {
             defender.ResetAssists();
             ApplyDefenderAssist(defender);
+            defender.maxHp = defender.InitialHp;
             defender.hp = defender.maxHp;
         }
 
@@ -714,13 +715,13 @@ public partial class Manager : MonoBehaviour
             }
             else
             {
-                // Find returns null when no defender sits in that slot, and the next line would
-                // then throw.
+                // Find returns null when no defender sits in that slot, and the leader is then
+                // shown instead.
                 var backLead = defenders.Find((defender) =>
                 {
                     return defender.deckIcon != null &&
                           defender.deckIcon.slotIndex == (leader.deckIcon.slotIndex - 3);
-                });
+                }) ?? leader;
                 progressMapChara.isDoubleCharacterSub = backLead.isDoubleCharacterSub;
                 progressMapChara.charaType = backLead.charaType;
             }
