@@ -95,7 +95,7 @@ public partial class MapLoader
         {
             adaptor.map.Init(mapInfo, mapBgInfo, adaptor.enemySetData, adaptor.driverType);
         }
-        catch (Exception e) { yield break; }
+        catch (Exception) { throw; }
 
         // Textures are only reloaded when the background changes. prevMapBgId is then updated so
         // the next load can compare against it.
