@@ -243,6 +243,8 @@ public class Deck
 	/// </summary>
 	public static bool operator == (Deck lhs, Deck rhs)
 	{
+        if( ReferenceEquals( lhs, rhs ) ) return true;
+        if( ReferenceEquals( lhs, null ) || ReferenceEquals( rhs, null ) ) return false;
         for( int i = 0; i < lhs.deck.Length; ++i ) {
             if( lhs[i] != rhs[i] ) return false;
         }
