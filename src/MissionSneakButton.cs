@@ -36,6 +36,7 @@ public class MissionSneakButton : MonoBehaviour {
 			// from the same point.
 			this.m_SneakTween.transform.localPosition = m_SneakTween.from;
 			this.m_SneakTween.Reset();
+			this.m_SneakTween.enabled = true;
 			TweenAlpha.Begin(this.m_IsSneakLabel.gameObject, 0.25f, 1.0f );
 			GlobalObject go = GlobalObject.instance;
 
