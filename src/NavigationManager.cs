@@ -36,8 +36,8 @@ public class NavigationManager {
         astarAlgorithm = new AStar();
 
         // The map array is [y, x] while the node array is [x, y], so its two lengths are swapped
-        // here. Every bounds check below compares x against GetLength(1) and y against
-        // GetLength(0), which only matches when the map is square.
+        // here. Every bounds check below compares x against the node array's GetLength(0) and y
+        // against its GetLength(1).
         astarNodes = new AStarNode[mapManager.map.GetLength(1), mapManager.map.GetLength(0)];
 
         for (int i = 0; i < mapManager.map.GetLength(1); ++i)
@@ -120,26 +120,26 @@ public class NavigationManager {
         if (isMarutai)
         {
             if (x < 0) return false;
-            if (x >= astarNodes.GetLength(1)) return false;
+            if (x >= astarNodes.GetLength(0)) return false;
             if (y < 0) return false;
-            if (y >= astarNodes.GetLength(0)) return false;
+            if (y >= astarNodes.GetLength(1)) return false;
 
             if (tx < 0) return false;
-            if (tx >= astarNodes.GetLength(1)) return false;
+            if (tx >= astarNodes.GetLength(0)) return false;
             if (ty < 0) return false;
-            if (ty >= astarNodes.GetLength(0)) return false;
+            if (ty >= astarNodes.GetLength(1)) return false;
         }
         else
         {
             if (x < 1) return false;
-            if (x >= astarNodes.GetLength(1) - 1) return false;
+            if (x >= astarNodes.GetLength(0) - 1) return false;
             if (y < 1) return false;
-            if (y >= astarNodes.GetLength(0) - 1) return false;
+            if (y >= astarNodes.GetLength(1) - 1) return false;
 
             if (tx < 1) return false;
-            if (tx >= astarNodes.GetLength(1) - 1) return false;
+            if (tx >= astarNodes.GetLength(0) - 1) return false;
             if (ty < 1) return false;
-            if (ty >= astarNodes.GetLength(0) - 1) return false;
+            if (ty >= astarNodes.GetLength(1) - 1) return false;
         }
 
         // 移動不可能
@@ -254,7 +254,7 @@ public class NavigationManager {
 
                 rest += d;
 
-                if (rest >= 0.5f)
+                if (rest >= 0.5f && x != x1)
                 {
                     y += ySign;
                     // After a minor-axis step, the newly entered cell is tested at the same x
@@ -288,7 +288,7 @@ public class NavigationManager {
 
                 rest += d;
 
-                if (rest >= 0.5f)
+                if (rest >= 0.5f && y != y1)
                 {
                     x += xSign;
                     if (GetMapchip(x, y).IsDismovableChip())
@@ -345,14 +345,14 @@ public class NavigationManager {
         // These bounds use the full grid. In non-Marutai mode, border cells pass this check but
         // have no connections.
         if (x0 < 0) return false;
-        if (x0 >= astarNodes.GetLength(1)) return false;
+        if (x0 >= astarNodes.GetLength(0)) return false;
         if (y0 < 0) return false;
-        if (y0 >= astarNodes.GetLength(0)) return false;
+        if (y0 >= astarNodes.GetLength(1)) return false;
 
         if (x1 < 0) return false;
-        if (x1 >= astarNodes.GetLength(1)) return false;
+        if (x1 >= astarNodes.GetLength(0)) return false;
         if (y1 < 0) return false;
-        if (y1 >= astarNodes.GetLength(0)) return false;
+        if (y1 >= astarNodes.GetLength(1)) return false;
 
         var start = astarNodes[x0, y0];
         var end = astarNodes[x1, y1];
