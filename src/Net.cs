@@ -154,6 +154,7 @@ public class Net : MonoBehaviour {
     }
 
     protected Net.PostParam cachePostParam = null;
+    private bool cacheIsEncrypt = true;
     public string authckey = string.Empty;
     public string akey = string.Empty;
 
@@ -170,7 +171,7 @@ public class Net : MonoBehaviour {
     /// </summary>
     protected void Retry()
     {
-        Connecting(cachePostParam, true);
+        Connecting(cachePostParam, cacheIsEncrypt);
     }
 
     /// <summary>
@@ -181,6 +182,7 @@ public class Net : MonoBehaviour {
     protected void StartConnecting(Net.PostParam postParam, bool isEncrypt = true)
     {
         cachePostParam = postParam;
+        cacheIsEncrypt = isEncrypt;
         Connecting(postParam, isEncrypt);
     }
 
