@@ -12,8 +12,8 @@ public static class OptimizeUtility {
 	/// <param name="field">比較値</param>
 	/// <param name="value">比較される値</param>
 	public static bool TrySet<T>( string label, ref T field, T value ) {
-		// Throws if field is a null reference; label is not used.
-		if ( field.Equals( value ) ) return false;
+		// A null field is compared safely; label is not used.
+		if ( object.Equals( field, value ) ) return false;
 		field = value;
 		return true;
 	}
