@@ -295,7 +295,7 @@ public class OptionDialog : MonoBehaviour
 	}
 	void OnPressLoseTips(bool isOn)
 	{
-		go.playerInfo.isEnableLoseTips = false;
+		go.playerInfo.isEnableLoseTips = isOn;
 		
 		ResetLoseTips();
 	}
