@@ -121,6 +121,7 @@ public partial class HomeManager : Singleton<HomeManager>
 				break;
 			default:
 				hm.editDeckType = HomeCRL.DeckType.Mission;
+				_previousTransit = hm.previousTransitMode;
 				break;
 			}
 		}
