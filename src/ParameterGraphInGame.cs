@@ -49,6 +49,7 @@ public class ParameterGraphControllerInGame : ParameterGraphControllerBase
         var param = UnitBase.GetAssistParam(member);
 
         var level = member.level;
+        m_ParamGraph.SetUnit(member);
 
         SetHp(UnitBase.GetHpWithAbilityAndBoost(unit, level, param, member.boost.Hp), unit.GetHp(level), false);
         SetAttackPower(UnitBase.GetAtkWithAbilityAndBoost(unit, level, param, member.boost.Atk), unit.GetAtk(level), unit.hit, false);
