@@ -822,10 +822,9 @@ public partial class PlayerInfo
 		int staminaUp = Mathf.FloorToInt ((float)(timeDiff / playerParamInfo.secondPerStamina));
 		int timeLeft = 0;
 		if (staminaUp > 0) {
-			stamina += staminaUp;
-			// Any gain clamps stamina to the rank's cap, so a value that was over the cap drops
-			// back to the cap as soon as one point is gained.
-			stamina = Mathf.Min (stamina, GetStamina());
+			// Gains fill stamina only up to the rank's cap, and a value already over the cap is
+			// kept as it is.
+			stamina = Mathf.Max (stamina, Mathf.Min (stamina + staminaUp, GetStamina()));
 			lastStaminaTime += playerParamInfo.secondPerStamina * staminaUp;
 			// After a gain this returns a full interval rather than the carried remainder. With no
 			// gain it returns the time still missing, e.g. 180 - 40 = 140.
@@ -1080,6 +1079,7 @@ public partial class PlayerInfo
 		if( data == null ) {
 			//データがないために作成 
 			data = new PlayerInfo();
+			data.saveSlot = saveSlot;
 			data.Reset();
 		}
 		//Full スタミナ時間
