@@ -215,6 +215,7 @@ public class ScrollView
 		// The touch is centred on a thumb of length len, and the result is mapped to 0..1 over the
 		// free track (size - len), then scaled to height. Example: size 400 and a thumb of 100
 		// give a 300-pixel track, so a thumb top at 150 gives y = height * 0.5.
+		if (!this.isEnable) return;
 		float barBasePos = mousePosition.y - (BAR_BASE_POS_Y - top);
 		float len = (this.size * (end - start));
 		float pos = Mathf.Clamp(barBasePos - (len / 2f), 0f, size - len) / (size - len);
