@@ -387,10 +387,9 @@ public class SerialCodeManager : MonoBehaviour {
 			InitTween();
 		}
 
-		// Branch and InOROut are always turned off here, even when Branch or InOROut is requested,
-		// so those two screens are never shown through this method.
-		tweenAction (branchTween, false);
-		tweenAction (InOROutTween, false);
+		// Only the screen matching the requested event is turned on; every other screen is turned off.
+		tweenAction (branchTween, _Event == eSerialEvent.Branch);
+		tweenAction (InOROutTween, _Event == eSerialEvent.InOROut);
 		tweenAction (topTween, _Event == eSerialEvent.Top);    
 		tweenAction (confirmTween, _Event == eSerialEvent.Confirm);
 		tweenAction (successTween, _Event == eSerialEvent.Success);
