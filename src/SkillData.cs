@@ -789,15 +789,17 @@ public class Skill {
 		// secondCoopRate with this skill; the code below copies the values into the clone's arrays
 		// element by element.
 		var c = (Skill)MemberwiseClone();
-		// If the shared array is not exactly 5 long, the clone gets a fresh five-element default
+		c.coopRate = (int[])coopRate.Clone();
+		c.secondCoopRate = (int[])secondCoopRate.Clone();
+		// If the copied array is not exactly 5 long, the clone gets a fresh five-element default
 		// array instead. The copy loop below still runs over this skill's own length, so a source
 		// array longer than 5 would index past the end.
 		if (c.coopRate.Length != 5) {
 			var go = new Skill();
 			c.coopRate = go.coopRate;
 		}
-		// When the length is 5, c.coopRate is still the same array object as coopRate, so this
-		// loop copies each value onto itself. The clone still shares the array with the original.
+		// When the length is 5, c.coopRate is already a separate copy of coopRate, so this
+		// loop writes the same values again. The clone does not share the array with the original.
 		for (int i = 0; i < coopRate.Length; i++) {
 			c.coopRate[i] = coopRate[i];
 		}
