@@ -271,6 +271,9 @@ public class StoryEvent : ScriptableObject
 			public ColorKeyframe(ColorKeyframe copy)
 				: base(copy)
 			{
+				this.length = copy.length;
+				this.start = copy.start;
+				this.end = copy.end;
 			}
 		}
 		[Serializable]
@@ -891,6 +894,7 @@ public class StoryEvent : ScriptableObject
 				this.type = copy.type;
 				this.audioClip = new AssetReference(copy.audioClip);
 				this.volume = copy.volume;
+				this.length = copy.length;
 			}
 			public AudioClipLoader CreateLoader()
 			{
@@ -957,6 +961,8 @@ public class StoryEvent : ScriptableObject
 				this.type = copy.type;
 				this.audioClip = new AssetReference(copy.audioClip);
 				this.volume = copy.volume;
+				this.length = copy.length;
+				this.option = copy.option;
 			}
 			/// <summary>
 			/// Loop and OneShot share one stored option, so setting one to true clears the other.
