@@ -173,7 +173,7 @@ public class StoryEventAutoDebugger : MonoBehaviour
 				com.cachedTarget = GameObject.Find(com.targetFindName);
 			}
 
-			wait = (com.cachedTarget != null);
+			wait = (com.cachedTarget == null);
 			break;
 
 		case WaitCommand.Skip:
