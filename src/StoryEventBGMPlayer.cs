@@ -188,8 +188,8 @@ public class StoryEventBGMPlayer : MonoBehaviour, IStoryEventPlayer{
 	}
 	
 	IEnumerator TaskFadeOut(int length) {
-		// Ramps progress down; the old source's volume rises by the same amount, though it is
-		// normally stopped.
+		// Ramps progress down; the old source is stopped first so its rising volume stays silent.
+		AudioOld.Stop();
 		IEnumerator taskVolume = TaskFadeVolume(start: 1f, end: 0f, length: length); while(taskVolume.MoveNext()){yield return null;}
 	}
 	
