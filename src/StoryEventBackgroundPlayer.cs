@@ -183,10 +183,6 @@ public class StoryEventBackgroundPlayerUnit : MonoBehaviour, IStoryEventPlayer {
 	IEnumerator TaskCrossfade(StoryEvent.Background.TextureLoader loader, int timeLength) {
 		int timeStart = timeAsync;
 
-		// The result is read before the loader finishes, so tex holds whatever result held at that
-		// moment.
-		Texture2D tex = loader.result;
-
 		while(!loader.isDone) {
 			yield return null;
 		}
@@ -195,13 +191,16 @@ public class StoryEventBackgroundPlayerUnit : MonoBehaviour, IStoryEventPlayer {
 			throw new System.Exception("[StoryEventBackgroundPlayer].TaskCrossfade " + loader.error);
 		}
 
+		// The result is read once the loader finishes.
+		Texture2D tex = loader.result;
+
 		// The old front image moves to the back so it can fade out under the new one.
 		uiTextureBack.mainTexture = uiTextureFront.mainTexture;
 		uiTextureFront.mainTexture = tex;
 
 		// Alpha goes from 0 to 1 over timeLength ticks of timeAsync, e.g. 10 ticks: after 5, front
 		// 0.5 and back 0.5.
-		while(timeStart + timeLength > timeAsync) {
+		while(timeStart + timeLength >= timeAsync) {
 			int time = timeAsync - timeStart;
 			uiTextureFront.alpha = Mathf.Clamp01(time / (float)timeLength);
 			uiTextureBack.alpha = Mathf.Clamp01(1f - time / (float)timeLength);
@@ -264,8 +263,8 @@ public class StoryEventBackgroundPlayerUnit : MonoBehaviour, IStoryEventPlayer {
 		var loopFunc = iTween.GetLoopingFunction(loopType);
 		
 		while(length >= 0) {
-			// A length of 0 makes max 0, and this division then gives NaN.
-			float scale = length / (float)max;
+			// A length of 0 makes max 0, so the end rect is used directly.
+			float scale = max > 0 ? length / (float)max : 0f;
 			float progress = loopFunc(scale);
 
 			uiTextureFront.uvRect = new Rect(
@@ -277,9 +276,9 @@ public class StoryEventBackgroundPlayerUnit : MonoBehaviour, IStoryEventPlayer {
 
 			yield return null;
 
-			// Reached only after length went below zero; a none loop stops, others add max to
+			// Reached when length hits zero; a none loop stops, others add max to
 			// restart the cycle.
-			if(length < 0) {
+			if(length <= 0) {
 				if(loopType == iTween.LoopType.none) {
 					break;
 				}
