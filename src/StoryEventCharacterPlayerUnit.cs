@@ -491,8 +491,9 @@ public class StoryEventCharacterPlayerUnit : MonoBehaviour, IStoryEventPlayer
 		// The loop runs frame+1 times and ends with front at 1 and back at 0; with 30 frames the
 		// front alpha rises by 1/30 per update.
 		while(frame >= 0){
-			uiFront.fadeAlpha = 1f-(float)frame / frameMax;
-			uiBack.fadeAlpha = (float)frame / frameMax;
+			float rest = frameMax > 0 ? (float)frame / frameMax : 0f;
+			uiFront.fadeAlpha = 1f-rest;
+			uiBack.fadeAlpha = rest;
 			yield return null;
 			frame--;
 		}
@@ -513,10 +514,9 @@ public class StoryEventCharacterPlayerUnit : MonoBehaviour, IStoryEventPlayer
 		this.uiBack.fadeAlpha = 0f;
 
 		int frameMax = frame;
-		// The do-while runs at least once, so a zero frame count divides by zero on the first
-		// pass.
+		// The do-while runs at least once, so a zero frame count takes one pass at full alpha.
 		do{
-            this.uiFront.fadeAlpha = 1f - (float)frame / frameMax;
+            this.uiFront.fadeAlpha = 1f - (frameMax > 0 ? (float)frame / frameMax : 0f);
 			yield return null;
 			frame--;
 		}while(frame >= 0);
@@ -539,7 +539,7 @@ public class StoryEventCharacterPlayerUnit : MonoBehaviour, IStoryEventPlayer
 		int frameMax = frame;
 		do{
             // Fade out runs the front alpha from 1 down to 0 over frame+1 updates.
-            this.uiFront.fadeAlpha = (float)frame / frameMax;
+            this.uiFront.fadeAlpha = frameMax > 0 ? (float)frame / frameMax : 0f;
 			yield return null;
 			frame--;
 		}while(frame >= 0);
