@@ -272,7 +272,7 @@ public class StoryEventController : MonoBehaviour {
 		StoryEventPlayer.FinishCallback wrappedCallbackOnFinish = (StoryEventEnviroment env)=>{
 			switch( currentScene ) {
 			case Scene.Boot:
-				UnityEngine.Object.Destroy( this.player.gameObject );
+				if( this.player != null ) UnityEngine.Object.Destroy( this.player.gameObject );
 				this.player = null;
 				
 				this.StartCoroutine( TaskCallbackOnFinish( callbackOnFinish, env, ()=>{
@@ -283,7 +283,7 @@ public class StoryEventController : MonoBehaviour {
 				break;
 			case Scene.Home:
 				// 後始末
-				UnityEngine.Object.Destroy( this.player.gameObject );
+				if( this.player != null ) UnityEngine.Object.Destroy( this.player.gameObject );
 				this.player = null;
 				
 				this.StartCoroutine( TaskCallbackOnFinish( callbackOnFinish, env, ()=>{
