@@ -168,11 +168,12 @@ namespace StoryEventUtil
 
 		public void Update()
 		{
-			// Finished handlers are collected first, because removing them inside the foreach
-			// would break the enumeration.
+			// Finished handlers are collected first and removed after the loop. The loop walks a
+			// copy so that tasks may add or remove tasks while it runs.
 			List<Handler> removeList = new List<Handler>();
-			foreach( Handler handler in this.handlers )
+			foreach( Handler handler in this.handlers.ToArray() )
 			{
+				if ( !this.handlers.Contains( handler ) ) continue;
 				if ( !handler.Step() )
 				{
 					removeList.Add(handler);
