@@ -263,7 +263,7 @@ public partial class SubDeckDialog : MonoBehaviour
 	public bool OnInputBackKey()
 	{
 		if( m_ConfirmDialog.OnInputBackKey() )
-			return false;
+			return true;
 
 		if( tween.isOn == false )
 			return false;
