@@ -41,7 +41,7 @@ public class SummonFriendUIController : MonoBehaviour
 
 	public void SetPoint( int setPoint, bool isUse )
 	{
-		if( m_SummonPoint == setPoint ) return;
+		if( m_SummonPoint == setPoint && IsEnableButton == isUse ) return;
 		m_SummonPoint = setPoint;
 		UpdateGauge();
 		UpdateColor( isUse );
