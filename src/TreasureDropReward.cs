@@ -104,6 +104,11 @@ public class TreasureDropReward : MonoBehaviour
 	{
 		for(int i = 0; i < m_icons.Count; i++)
 		{
+			Transform iconTransform = m_icons[i].transform;
+
+			m_buttonColliders.RemoveAll(
+				(BoxCollider _collider) => _collider.transform.IsChildOf(iconTransform));
+
 			GameObject.Destroy(m_icons[i].gameObject);
 
 			m_icons[i] = null;
