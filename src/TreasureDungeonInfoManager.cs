@@ -30,6 +30,8 @@ public class TreasureDungeonInfoManager : TreasureFactoryBase<TreasurePickUpIcon
 
 	private bool m_isLoad = false;
 
+	private int m_loadVersion = 0;
+
 	private bool m_isClear = false;
 
 	private List<int> m_loadIdList = new List<int>();
@@ -101,13 +103,15 @@ public class TreasureDungeonInfoManager : TreasureFactoryBase<TreasurePickUpIcon
 		
 		int id = m_loadIdList[m_loadIndex];
 
+		int version = m_loadVersion;
+
 		m_isLoad = true;
 
 		CYSAREX.Singleton<HomeManager>.Instance.StartCoroutine(
 			go.AddCharaTextureCorouitne(id, () =>
 		{
 			// Runs when the coroutine finishes; m_isLoad holds OnUpdate back until then.
-			m_loadIndex++;
+			if(version == m_loadVersion){ m_loadIndex++; }
 			
 			m_isLoad = false;
 		}));
@@ -195,6 +199,8 @@ public class TreasureDungeonInfoManager : TreasureFactoryBase<TreasurePickUpIcon
 		}
 
 		m_loadIndex = 0;
+
+		m_loadVersion++;
 	}
 
 	private void SetIcon(List<int> pickUpList)
