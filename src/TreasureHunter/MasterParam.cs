@@ -156,9 +156,9 @@ public class MasterParam
         /// </summary>
         public List<MapItemData> CreateMapItemData(int layer, int maxLayer)
         {
-            // Integer progress is 0 for every layer below maxLayer and 1 only at or above it, for
-            // example 19/20 gives 0 and 20/20 gives 1. A maxLayer of 0 divides by zero in float.
-            int progress = UnityEngine.Mathf.FloorToInt((float)layer / (float)maxLayer);
+            // Progress is the layer's share of maxLayer on the 0-100 scale passed to Exponent, for
+            // example 19/20 gives 95 and 20/20 gives 100. A maxLayer of 0 divides by zero in float.
+            int progress = UnityEngine.Mathf.FloorToInt((float)layer * 100f / (float)maxLayer);
             var list = new List<MapItemData>();
             foreach (var item in m_ParamData.m_DropItem.m_Contents)
             {
