@@ -54,15 +54,15 @@ public class TreasurePickUpIconManager : MonoBehaviour
         foreach(TreasureDeckIcon icon in m_iconCacheList)
         {
             if (icon == null) { continue; }
-            // Destroy is called on the component here, not on its GameObject.
-            Object.Destroy(icon);
+            // Destroy is called on the icon's GameObject so the whole object is removed.
+            Object.Destroy(icon.gameObject);
         }
         m_iconCacheList.Clear();
 
         foreach (TreasureDeckIcon icon in m_iconList)
         {
             if (icon == null) { continue; }
-            Object.Destroy(icon);
+            Object.Destroy(icon.gameObject);
         }
         m_iconList.Clear();
     }
@@ -98,7 +98,9 @@ public class TreasurePickUpIconManager : MonoBehaviour
             TreasureDeckIcon icon = m_iconCacheList[0];
             m_iconCacheList.RemoveAt(0);
             icon.transform.parent = m_iconParentRoot;
-            icon.SetInfo(bonuses[index], CYSAREX.Singleton<HomeManagerTreasureHunter>.Instance.gameObject);
+            int calcRewardIndex = repeatCount * ICON_WIDTH_NUM + index;
+            int calcBonusId = bonuses.Count <= calcRewardIndex ? 0 : bonuses[calcRewardIndex];
+            icon.SetInfo(calcBonusId, CYSAREX.Singleton<HomeManagerTreasureHunter>.Instance.gameObject);
             m_iconList.Add(icon);
         }
         SortRewardIcon();
