@@ -356,9 +356,9 @@ public class TutorialController : MonoBehaviour
 	//	指定した進行度を済ませているか
 	public bool IsCompletePhaseMain(PhaseMain phase)
 	{
-		// The comparison is reversed relative to the name: it is true while the current phase is
-		// at or before the argument. TaskWaitCheckPoint depends on this exact form.
-		return phaseMain <= phase;
+		// True once the current phase is at or beyond the argument. TaskWaitCheckPoint depends on
+		// this exact form.
+		return phaseMain >= phase;
 	}
 
 	public bool IsNextPhaseMain(PhaseMain phase)
@@ -507,9 +507,12 @@ public class TutorialController : MonoBehaviour
 		PhaseMain cachePhaseMain = phaseMain;
 
 		bool success = false;
-		yield return StartCoroutine(TaskDownloadPhaseMain (()=> {
+		IEnumerator downloadTask = TaskDownloadPhaseMain (()=> {
 			success = true;
-		}, null));
+		}, null);
+		while (downloadTask.MoveNext ()) {
+			yield return null;
+		}
 
 		//	前回の値と相違が有れば
 		if (success && cachePhaseMain != phaseMain) {
