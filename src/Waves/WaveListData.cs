@@ -69,7 +69,7 @@ namespace Waves
 					// 全滅待ちごとにウェーブが区切られる
 					waveCount++;
 				}
-				else
+				else if( !info.isCommand() )
 				{
 					// Command entries add no attackers; only non-command waves count toward
 					// totalAttackerCount.
@@ -176,7 +176,19 @@ namespace Waves
 				sourceWaveList[i].Reset();
 				Wave wave = sourceWaveList[i];
 				WaveInfo info = sourceWaveList[i].waveInfo;
-				waveAttackerCount[wave.wIndex] = info.GetCount();
+				if( info.isCommand() )
+				{
+					if( info.GetCommand() == WaveInfo.Command.WaitDestroyAll )
+					{
+						waveCount++;
+					}
+					wave.restCount = 0;
+					waveAttackerCount[wave.wIndex] = 0;
+				}
+				else
+				{
+					waveAttackerCount[wave.wIndex] = info.GetCount();
+				}
 			}
 
 			waveList.Clear();
