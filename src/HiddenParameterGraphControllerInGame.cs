@@ -51,6 +51,7 @@ public class HiddenParameterGraphControllerInGame : HiddenParameterGraphControll
 		Unit unit = GlobalObject.instance.GetDoubleCharacterUnit( member);
 		Chara.AssistParam assistParam = UnitBase.GetAssistParam( member);
 		int lv = member.level;
+		m_ParamGraph.SetUnit( member, -1, false);
 		SetDef( UnitBase.GetDefWithAbilityAndBoost( unit, lv, assistParam, member.boost.Def), UnitBase.GetDef( unit, lv), false);
 		SetStunHp( UnitBase.GetStunHpWithAbilityAndBoost( unit, lv, assistParam, member.boost.StunHp), UnitBase.GetStunHp( unit), false);
 		SetStun( UnitBase.GetStunAtkWithAbilityAndBoost( unit, lv, assistParam, member.boost.StunAtk), UnitBase.GetStunAtk( unit), false);
