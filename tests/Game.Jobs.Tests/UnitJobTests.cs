@@ -129,6 +129,26 @@ public class UnitJobTests
 		Assert.Equal(chosen.no, Player.deck[Player.teamIndex].deck[1]);
 	}
 
+	// A deck opened from the quest page returns there on Back; one opened afterwards from Home's deck button returns to
+	// the Unit page, as a deck opened outside a quest does.
+	[Fact]
+	public void BackFromTheDeckOpenedOnHomeAfterTheQuestPagesReturnsToTheUnitPage()
+	{
+		Client.Boot();
+		QuestJobTests.QuestPage();
+		Client.Tap("OnPressEditDeck");
+		Client.Shows(TransitMode.EditDeck);
+		Client.Tap("OnPressBack");
+		Client.Shows(TransitMode.Dungeon);
+
+		Client.Tap("OnPressTab3");
+		Client.Shows(TransitMode.Home);
+		Client.Tap("OnPressEditDeck");
+		Client.Shows(TransitMode.EditDeck);
+		Client.Tap("OnPressBack");
+		Client.Shows(TransitMode.Unit);
+	}
+
 	[Fact]
 	public void SavingTheArenaDeckStoresIt()
 	{
