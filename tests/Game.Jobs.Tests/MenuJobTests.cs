@@ -205,6 +205,8 @@ public class MenuJobTests
 		Assert.False(PlayerInfo.Load(Go.playerInfo.saveSlot).isHpBarOn);
 		Option("OnPressHpOn");
 		Assert.True(PlayerInfo.Load(Go.playerInfo.saveSlot).isHpBarOn);
+		Option("OnPressLoseTipsOn");
+		Assert.True(PlayerInfo.Load(Go.playerInfo.saveSlot).isEnableLoseTips);
 	}
 
 	static OptionDialog optionDialog;
