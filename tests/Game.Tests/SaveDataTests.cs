@@ -37,6 +37,15 @@ public class SaveDataTests
 	}
 
 	[Fact]
+	public void NewProfileInAnotherSlotKeepsTheBattleMilestoneOfSlotZero()
+	{
+		World.Global();
+		new BattleMilestone { version = BattleMilestone.GetVersion(), date = TimeUtil.GetNowTime(), hash = "h" }.Save(0);
+		PlayerInfo.Load(37);
+		Assert.NotNull(BattleMilestone.Load(0));
+	}
+
+	[Fact]
 	public void SystemDataKeepsTheConsumeKeyOfItsSlot()
 	{
 		World.Global();
@@ -62,6 +71,18 @@ public class SaveDataTests
 		p.lastStaminaTime -= 1800;
 		p.UpdateStamina();
 		Assert.Equal(20, p.stamina);
+	}
+
+	[Fact]
+	public void StaminaAboveTheCapIsKeptWhenTimeAddsStamina()
+	{
+		World.Global(stamina: 20, secondPerStamina: 180);
+		var p = PlayerInfo.Load(38);
+		p.stamina = 30;
+		p.lastStaminaTime = TimeUtil.GetNowTime() - 400;
+		Assert.True(p.IsOverStamina());
+		p.UpdateStamina();
+		Assert.Equal(30, p.stamina);
 	}
 
 	[Fact]
