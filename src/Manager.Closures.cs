@@ -1,6 +1,6 @@
 using UnityEngine;
 
-/* Manager.26 のスキル処理が使うクロージャ */
+/* Manager.SkillTargets のスキル処理が使うクロージャ */
 public partial class Manager : MonoBehaviour
 {
 	/// <summary>

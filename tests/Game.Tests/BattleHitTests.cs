@@ -51,14 +51,14 @@ public class BattleHitTests
 
 	static object Field(Manager m, string name) => typeof(Manager).GetField(name, Members).GetValue(m);
 
-	// AttackChara(..., int damage, ...) of Manager.17.cs, with no popup.
+	// AttackChara(..., int damage, ...) of Manager.Damage.cs, with no popup.
 	static int Hit(Manager m, Chara src, Chara dst, int damage, SkillAttack skill = null, bool disableReturn = false)
 	{
 		var method = typeof(Manager).GetMethod("AttackChara", Members, null, new[] { typeof(Chara), typeof(Chara), typeof(int), typeof(SkillAttack), typeof(int), typeof(bool), typeof(bool), typeof(bool), typeof(SkillEffect.AutoType), typeof(bool) }, null);
 		return ((Manager.AttackResult)method.Invoke(m, new object[] { src, dst, damage, skill, 0, disableReturn, false, false, SkillEffect.AutoType.None, false })).damage;
 	}
 
-	// AttackOpponent(..., int damage, ...) of Manager.4.cs (the arena), with no popup.
+	// AttackOpponent(..., int damage, ...) of Manager.ArenaMove.cs (the arena), with no popup.
 	static int HitOpponent(Manager m, Defender src, Defender dst, int damage)
 	{
 		var method = typeof(Manager).GetMethod("AttackOpponent", Members, null, new[] { typeof(Defender), typeof(Defender), typeof(int), typeof(SkillAttack), typeof(int), typeof(bool), typeof(bool), typeof(SkillEffect.AutoType), typeof(bool) }, null);
