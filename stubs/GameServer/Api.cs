@@ -434,7 +434,7 @@ namespace GameServer
 			{
 				q.acc.inheritInfo = q.S("info").Length > 0 ? q.S("info") : q.acc.inheritInfo;
 				string code;
-				// the client shows the code in four groups of four characters (HomeManager.7.cs TransferYesProxy)
+				// the client shows the code in four groups of four characters (HomeManager.SerialAndMix.cs TransferYesProxy)
 				do code = NewKey(16); while (Exists(a => a.inheritCode == code));
 				q.acc.inheritCode = code;
 				q.acc.inheritPlatform = q.acc.platform;
