@@ -7,11 +7,11 @@ public partial class Manager : MonoBehaviour
 	/// Collects the ailment bits on a unit for the cure check, with the bits of the cure mask: 1
 	/// poison, 2 paralysis, 4 curse, 8 seal.
 	/// </summary>
-	private sealed class pf
+	private sealed class AilmentBitsClosure
 	{
 		public int bits;
 
-		public void dus(SkillEffect skillEffect)
+		public void AddBits(SkillEffect skillEffect)
 		{
 			if (skillEffect is SkillEffectPoison)
 			{
@@ -35,13 +35,13 @@ public partial class Manager : MonoBehaviour
 	/// <summary>
 	/// What AddSkillParamChange shares with the parameter closures below.
 	/// </summary>
-	private sealed class pg
+	private sealed class ParamChangeClosure
 	{
 		public Skill skill;
 		public SkillEffect.AutoType isAuto;
 		public Chara target;
 		public bool isSecond;
-		public Manager dut;
+		public Manager manager;
 		public string[] words;
 		public Manager.SkillParam skillParam;
 		public float addRate;
@@ -55,7 +55,7 @@ public partial class Manager : MonoBehaviour
 			skillEffect.labelText = skillParam.GetSkillParamText(skill);
 			skillEffect._isAutoSkill = isAuto;
 			target.skillEffects.Add(skillEffect);
-			dut.CreateSkillEffectRiseLabel(target, skillEffect, paramType, isSecond, paramSign);
+			manager.CreateSkillEffectRiseLabel(target, skillEffect, paramType, isSecond, paramSign);
 		}
 
 		/// <summary>
@@ -67,120 +67,120 @@ public partial class Manager : MonoBehaviour
 		}
 	}
 
-	private sealed class ph
+	private sealed class HPUpClosure
 	{
-		public pg duu;
-		public Manager duv;
+		public ParamChangeClosure paramChange;
+		public Manager manager;
 		public SkillHPUp skillHPUp;
 
-		public void duw(int frame)
+		public void Apply(int frame)
 		{
-			var e = new SkillEffectHPUp(duu.skill, frame, skillHPUp.rate + duu.addRate);
+			var e = new SkillEffectHPUp(paramChange.skill, frame, skillHPUp.rate + paramChange.addRate);
 			// The recover rate is capped at 1, so a recoverPercent above 100 acts as 100.
 			e.recoverRate = Mathf.Min(skillHPUp.recoverPercent / 100f, 1f);
-			duu.AddEffect(e, Chara.ParamType.Hp, e.rate);
+			paramChange.AddEffect(e, Chara.ParamType.Hp, e.rate);
 		}
 	}
 
-	private sealed class pj
+	private sealed class MSPUpClosure
 	{
-		public pg dux;
-		public Manager duy;
+		public ParamChangeClosure paramChange;
+		public Manager manager;
 		public SkillMSPUp skillMSPUp;
 
-		public void duz(int frame)
+		public void Apply(int frame)
 		{
-			var e = new SkillEffectMSPUp(dux.skill, frame, skillMSPUp.delta + dux.addDelta);
+			var e = new SkillEffectMSPUp(paramChange.skill, frame, skillMSPUp.delta + paramChange.addDelta);
 			e.recoverRate = Mathf.Min(skillMSPUp.recoverPercent / 100f, 1f);
-			dux.AddEffect(e, Chara.ParamType.SkillPoint, e.delta);
+			paramChange.AddEffect(e, Chara.ParamType.SkillPoint, e.delta);
 		}
 	}
 
-	private sealed class pk
+	private sealed class AtkUpClosure
 	{
-		public pg dva;
-		public Manager dvb;
+		public ParamChangeClosure paramChange;
+		public Manager manager;
 		public SkillAtkUp skillAtkUp;
 
-		public void dvc(int frame)
+		public void Apply(int frame)
 		{
-			var e = new SkillEffectAtkUp(dva.skill, frame, skillAtkUp.rate + dva.addRate);
-			dva.AddEffect(e, Chara.ParamType.Atk, e.rate);
+			var e = new SkillEffectAtkUp(paramChange.skill, frame, skillAtkUp.rate + paramChange.addRate);
+			paramChange.AddEffect(e, Chara.ParamType.Atk, e.rate);
 		}
 	}
 
-	private sealed class pl
+	private sealed class DefUpClosure
 	{
-		public pg dvd;
-		public Manager dve;
+		public ParamChangeClosure paramChange;
+		public Manager manager;
 		public SkillDefUp skillDefUp;
 
-		public void dvf(int frame)
+		public void Apply(int frame)
 		{
 			// The correction goes to whichever part the script sets: the amount for Offset, the
 			// multiplier otherwise.
 			SkillEffectDefUp e;
 			if (skillDefUp.defUpType == SkillDefUp.DefUpType.Offset)
 			{
-				e = new SkillEffectDefUp(dvd.skill, frame, skillDefUp.delta + dvd.addDelta, skillDefUp.rate);
+				e = new SkillEffectDefUp(paramChange.skill, frame, skillDefUp.delta + paramChange.addDelta, skillDefUp.rate);
 			}
 			else
 			{
-				e = new SkillEffectDefUp(dvd.skill, frame, skillDefUp.delta, skillDefUp.rate + dvd.addRate);
+				e = new SkillEffectDefUp(paramChange.skill, frame, skillDefUp.delta, skillDefUp.rate + paramChange.addRate);
 			}
-			dvd.AddEffect(e, Chara.ParamType.Def, e.delta);
+			paramChange.AddEffect(e, Chara.ParamType.Def, e.delta);
 		}
 	}
 
-	private sealed class pm
+	private sealed class AspUpClosure
 	{
-		public pg dvg;
-		public Manager dvh;
+		public ParamChangeClosure paramChange;
+		public Manager manager;
 		public SkillAspUp skillAspUp;
 
-		public void dvi(int frame)
+		public void Apply(int frame)
 		{
-			var e = new SkillEffectAspUp(dvg.skill, frame, skillAspUp.delta + dvg.addDelta);
-			dvg.AddEffect(e, Chara.ParamType.Asp, e.delta);
+			var e = new SkillEffectAspUp(paramChange.skill, frame, skillAspUp.delta + paramChange.addDelta);
+			paramChange.AddEffect(e, Chara.ParamType.Asp, e.delta);
 		}
 	}
 
-	private sealed class pn
+	private sealed class RspUpClosure
 	{
-		public pg dvj;
-		public Manager dvk;
+		public ParamChangeClosure paramChange;
+		public Manager manager;
 		public SkillRspUp skillRspUp;
 
-		public void dvl(int frame)
+		public void Apply(int frame)
 		{
-			var e = new SkillEffectRspUp(dvj.skill, frame, skillRspUp.delta + dvj.addDelta);
-			dvj.AddEffect(e, Chara.ParamType.Rsp, e.delta);
+			var e = new SkillEffectRspUp(paramChange.skill, frame, skillRspUp.delta + paramChange.addDelta);
+			paramChange.AddEffect(e, Chara.ParamType.Rsp, e.delta);
 		}
 	}
 
-	private sealed class po
+	private sealed class RngUpClosure
 	{
-		public pg dvm;
-		public Manager dvn;
+		public ParamChangeClosure paramChange;
+		public Manager manager;
 		public SkillRngUp skillRngUp;
 
-		public void dvo(int frame)
+		public void Apply(int frame)
 		{
-			var e = new SkillEffectRngUp(dvm.skill, frame, skillRngUp.delta + dvm.addDelta);
-			dvm.AddEffect(e, Chara.ParamType.Range, e.delta);
+			var e = new SkillEffectRngUp(paramChange.skill, frame, skillRngUp.delta + paramChange.addDelta);
+			paramChange.AddEffect(e, Chara.ParamType.Range, e.delta);
 		}
 	}
 
-	private sealed class pp
+	private sealed class SpdUpClosure
 	{
-		public pg dvp;
-		public Manager dvq;
+		public ParamChangeClosure paramChange;
+		public Manager manager;
 		public SkillSpdUp skillSpdUp;
 
-		public void dvr(int frame)
+		public void Apply(int frame)
 		{
-			var e = new SkillEffectSpdUp(dvp.skill, frame, skillSpdUp.delta + dvp.addDelta);
-			dvp.AddEffect(e, Chara.ParamType.Speed, e.delta);
+			var e = new SkillEffectSpdUp(paramChange.skill, frame, skillSpdUp.delta + paramChange.addDelta);
+			paramChange.AddEffect(e, Chara.ParamType.Speed, e.delta);
 		}
 	}
 }

@@ -177,19 +177,19 @@ public partial class Manager : MonoBehaviour
 			{
 			case "cure":
 			{
-				Manager.pf pf = new Manager.pf();
+				Manager.AilmentBitsClosure ailments = new Manager.AilmentBitsClosure();
 				// A cure cast by an attacker never counts as having something to do.
 				if (skillChara != null && skillChara.isAttacker)
 				{
 					value = false;
 					return;
 				}
-				pf.bits = 0;
-				chara.skillEffects.ForEach(new Action<SkillEffect>(pf.dus));
+				ailments.bits = 0;
+				chara.skillEffects.ForEach(new Action<SkillEffect>(ailments.AddBits));
 				SkillCure skillCure = new SkillCure(array);
 				// Cure is useful only when none of the status bits in the skill's mask is set on
 				// the unit. Example: mask 3 and bits 4 gives 3 & 4 = 0, so the result is true.
-				value = ((skillCure.mask & pf.bits) == 0);
+				value = ((skillCure.mask & ailments.bits) == 0);
 				break;
 			}
 			case "dispel":
@@ -592,13 +592,13 @@ public partial class Manager : MonoBehaviour
 	/// </summary>
 	private Manager.AddSkillResult AddSkillParamChange(Chara caster, Chara target, Skill skill, bool reflectable, bool isSecond, SkillEffect.AutoType isAuto)
 	{
-		Manager.pg pg = new Manager.pg();
-		pg.skill = skill;
-		pg.isAuto = isAuto;
-		pg.target = target;
-		pg.isSecond = isSecond;
-		pg.dut = this;
-		pg.words = pg.skill.script.Split(new char[]
+		Manager.ParamChangeClosure paramChange = new Manager.ParamChangeClosure();
+		paramChange.skill = skill;
+		paramChange.isAuto = isAuto;
+		paramChange.target = target;
+		paramChange.isSecond = isSecond;
+		paramChange.manager = this;
+		paramChange.words = paramChange.skill.script.Split(new char[]
 		{
 			' '
 		});
@@ -609,114 +609,114 @@ public partial class Manager : MonoBehaviour
 			arenaSkillKeepFrameAttenuation = new Func<Skill, string[], float>(this.ApplyArenaAttenuationPhase);
 			arenaApplyRateAttenuation = new Func<Skill, string[], float>(this.ApplyArenaAttenuationRate);
 		}
-		pg.skillParam = new Manager.SkillParam(caster, pg.skill, this._skillCoop, arenaSkillKeepFrameAttenuation, arenaApplyRateAttenuation);
-		Manager.SkillTarget skillTarget = new Manager.SkillTarget(pg.target);
+		paramChange.skillParam = new Manager.SkillParam(caster, paramChange.skill, this._skillCoop, arenaSkillKeepFrameAttenuation, arenaApplyRateAttenuation);
+		Manager.SkillTarget skillTarget = new Manager.SkillTarget(paramChange.target);
 		ISkillParamChange skillParamChange = null;
 		Action<int> action = null;
-		int num = 0;
-		pg.addRate = 0f;
+		int applyFrame = 0;
+		paramChange.addRate = 0f;
 		if (caster != null)
 		{
 			// The last word of the script may scale the effect by the caster's HP percentage.
 			// Example: 40% HP passes 40.
-			SkillCommandExecute.CommandChangeRate(pg.words[pg.words.Length - 1], caster.HpRatio * 100f, out pg.addRate);
+			SkillCommandExecute.CommandChangeRate(paramChange.words[paramChange.words.Length - 1], caster.HpRatio * 100f, out paramChange.addRate);
 		}
-		string text = pg.words[0].ToLower();
+		string text = paramChange.words[0].ToLower();
 		switch (text)
 		{
 		case "hpup":
 		{
-			Manager.ph ph = new Manager.ph();
-			ph.duu = pg;
-			ph.duv = this;
-			ph.skillHPUp = new SkillHPUp(pg.words);
-			skillParamChange = ph.skillHPUp;
+			Manager.HPUpClosure hpUp = new Manager.HPUpClosure();
+			hpUp.paramChange = paramChange;
+			hpUp.manager = this;
+			hpUp.skillHPUp = new SkillHPUp(paramChange.words);
+			skillParamChange = hpUp.skillHPUp;
 			// Each ApplyResist call turns the full duration into the target's resisted duration.
 			// The full one is kept for when the check signals a bypass.
-			num = pg.target.ApplyResistHp(pg.skillParam.skillKeepFrame);
-			action = new Action<int>(ph.duw);
+			applyFrame = paramChange.target.ApplyResistHp(paramChange.skillParam.skillKeepFrame);
+			action = new Action<int>(hpUp.Apply);
 			break;
 		}
 		case "mspup":
 		{
 			// A VIP is never affected by SP changes, but the result still counts as success.
-			if (pg.target.IsVip)
+			if (paramChange.target.IsVip)
 			{
 				return Manager.AddSkillResult.Success;
 			}
-			Manager.pj pj = new Manager.pj();
-			pj.dux = pg;
-			pj.duy = this;
-			pj.skillMSPUp = new SkillMSPUp(pg.words);
-			skillParamChange = pj.skillMSPUp;
-			num = pg.target.ApplyResistMsp(pg.skillParam.skillKeepFrame);
-			action = new Action<int>(pj.duz);
+			Manager.MSPUpClosure mspUp = new Manager.MSPUpClosure();
+			mspUp.paramChange = paramChange;
+			mspUp.manager = this;
+			mspUp.skillMSPUp = new SkillMSPUp(paramChange.words);
+			skillParamChange = mspUp.skillMSPUp;
+			applyFrame = paramChange.target.ApplyResistMsp(paramChange.skillParam.skillKeepFrame);
+			action = new Action<int>(mspUp.Apply);
 			break;
 		}
 		case "atkup":
 		{
-			Manager.pk pk = new Manager.pk();
-			pk.dva = pg;
-			pk.dvb = this;
-			pk.skillAtkUp = new SkillAtkUp(pg.words);
-			skillParamChange = pk.skillAtkUp;
-			num = pg.target.ApplyResistAtk(pg.skillParam.skillKeepFrame);
-			action = new Action<int>(pk.dvc);
+			Manager.AtkUpClosure atkUp = new Manager.AtkUpClosure();
+			atkUp.paramChange = paramChange;
+			atkUp.manager = this;
+			atkUp.skillAtkUp = new SkillAtkUp(paramChange.words);
+			skillParamChange = atkUp.skillAtkUp;
+			applyFrame = paramChange.target.ApplyResistAtk(paramChange.skillParam.skillKeepFrame);
+			action = new Action<int>(atkUp.Apply);
 			break;
 		}
 		case "defup":
 		{
-			Manager.pl pl = new Manager.pl();
-			pl.dvd = pg;
-			pl.dve = this;
-			pl.skillDefUp = new SkillDefUp(pg.words);
-			skillParamChange = pl.skillDefUp;
-			num = pg.target.ApplyResistDef(pg.skillParam.skillKeepFrame);
-			action = new Action<int>(pl.dvf);
+			Manager.DefUpClosure defUp = new Manager.DefUpClosure();
+			defUp.paramChange = paramChange;
+			defUp.manager = this;
+			defUp.skillDefUp = new SkillDefUp(paramChange.words);
+			skillParamChange = defUp.skillDefUp;
+			applyFrame = paramChange.target.ApplyResistDef(paramChange.skillParam.skillKeepFrame);
+			action = new Action<int>(defUp.Apply);
 			break;
 		}
 		case "aspup":
 		{
-			Manager.pm pm = new Manager.pm();
-			pm.dvg = pg;
-			pm.dvh = this;
-			pm.skillAspUp = new SkillAspUp(pg.words);
-			skillParamChange = pm.skillAspUp;
-			num = pg.target.ApplyResistAsp(pg.skillParam.skillKeepFrame);
-			action = new Action<int>(pm.dvi);
+			Manager.AspUpClosure aspUp = new Manager.AspUpClosure();
+			aspUp.paramChange = paramChange;
+			aspUp.manager = this;
+			aspUp.skillAspUp = new SkillAspUp(paramChange.words);
+			skillParamChange = aspUp.skillAspUp;
+			applyFrame = paramChange.target.ApplyResistAsp(paramChange.skillParam.skillKeepFrame);
+			action = new Action<int>(aspUp.Apply);
 			break;
 		}
 		case "rspup":
 		{
-			Manager.pn pn = new Manager.pn();
-			pn.dvj = pg;
-			pn.dvk = this;
-			pn.skillRspUp = new SkillRspUp(pg.words);
-			skillParamChange = pn.skillRspUp;
-			num = pg.target.ApplyResistRsp(pg.skillParam.skillKeepFrame);
-			action = new Action<int>(pn.dvl);
+			Manager.RspUpClosure rspUp = new Manager.RspUpClosure();
+			rspUp.paramChange = paramChange;
+			rspUp.manager = this;
+			rspUp.skillRspUp = new SkillRspUp(paramChange.words);
+			skillParamChange = rspUp.skillRspUp;
+			applyFrame = paramChange.target.ApplyResistRsp(paramChange.skillParam.skillKeepFrame);
+			action = new Action<int>(rspUp.Apply);
 			break;
 		}
 		case "rngup":
 		{
-			Manager.po po = new Manager.po();
-			po.dvm = pg;
-			po.dvn = this;
-			po.skillRngUp = new SkillRngUp(pg.words);
-			skillParamChange = po.skillRngUp;
-			num = pg.target.ApplyResistRange(pg.skillParam.skillKeepFrame);
-			action = new Action<int>(po.dvo);
+			Manager.RngUpClosure rngUp = new Manager.RngUpClosure();
+			rngUp.paramChange = paramChange;
+			rngUp.manager = this;
+			rngUp.skillRngUp = new SkillRngUp(paramChange.words);
+			skillParamChange = rngUp.skillRngUp;
+			applyFrame = paramChange.target.ApplyResistRange(paramChange.skillParam.skillKeepFrame);
+			action = new Action<int>(rngUp.Apply);
 			break;
 		}
 		case "spdup":
 		{
-			Manager.pp pp = new Manager.pp();
-			pp.dvp = pg;
-			pp.dvq = this;
-			pp.skillSpdUp = new SkillSpdUp(pg.words);
-			skillParamChange = pp.skillSpdUp;
-			num = pg.target.ApplyResistSpeed(pg.skillParam.skillKeepFrame);
-			action = new Action<int>(pp.dvr);
+			Manager.SpdUpClosure spdUp = new Manager.SpdUpClosure();
+			spdUp.paramChange = paramChange;
+			spdUp.manager = this;
+			spdUp.skillSpdUp = new SkillSpdUp(paramChange.words);
+			skillParamChange = spdUp.skillSpdUp;
+			applyFrame = paramChange.target.ApplyResistSpeed(paramChange.skillParam.skillKeepFrame);
+			action = new Action<int>(spdUp.Apply);
 			break;
 		}
 		}
@@ -724,27 +724,27 @@ public partial class Manager : MonoBehaviour
 		// never applied to it.
 		if (reflectable)
 		{
-			SkillReflectAction skillReflectAction = this.TryReflectParamChange(caster, pg.skill, pg.target, skillParamChange, pg.isAuto);
+			SkillReflectAction skillReflectAction = this.TryReflectParamChange(caster, paramChange.skill, paramChange.target, skillParamChange, paramChange.isAuto);
 			if (skillReflectAction != null)
 			{
-				pg.target.reflectActions.Add(skillReflectAction);
+				paramChange.target.reflectActions.Add(skillReflectAction);
 				return Manager.AddSkillResult.Reflect;
 			}
 		}
 		if (skillParamChange is SkillAlterParam)
 		{
-			bool flag = false;
-			if (skillTarget.CheckApplyParamSkill(skillParamChange as SkillAlterParam, num, ref flag))
+			bool isUp = false;
+			if (skillTarget.CheckApplyParamSkill(skillParamChange as SkillAlterParam, applyFrame, ref isUp))
 			{
-				// When flag comes back true, the full duration is applied instead of the resisted
+				// When isUp comes back true, the full duration is applied instead of the resisted
 				// one.
-				action(flag ? pg.skillParam.skillKeepFrame : num);
+				action(isUp ? paramChange.skillParam.skillKeepFrame : applyFrame);
 				return Manager.AddSkillResult.Success;
 			}
 		}
 		else
 		{
-			action(pg.skillParam.skillKeepFrame);
+			action(paramChange.skillParam.skillKeepFrame);
 			return Manager.AddSkillResult.Success;
 		}
 		// Reached when the resistance check fails.
