@@ -61,8 +61,8 @@ public class ArenaRuleWindow : MonoBehaviour {
 	/// The title and message are always the exhibition texts; arenaMatch is not read here.
 	/// </summary>
 	private void SetInfo(ArenaMatchingType arenaMatch) {
-		m_WndTitleLabel.text = Go.homeStringList.GetString((HomeArenaEnum)HomeArenaEnum.Title_RuleExhibition );
-		m_WndInfoLabel.text = Go.homeStringList.GetString((HomeArenaEnum)HomeArenaEnum.Mes_RuleExhibition);
+		m_WndTitleLabel.text = Go.homeStringList.GetString(HomeArenaEnum.Title_RuleExhibition );
+		m_WndInfoLabel.text = Go.homeStringList.GetString(HomeArenaEnum.Mes_RuleExhibition);
 		// Restoring the cached clip and position before measuring drops any scroll left over from
 		// the last time the window was open.
 		m_WndPanel.clipRange = m_CacheClip;

@@ -2823,7 +2823,7 @@ public class Chara : MonoBehaviour
 					// Only the first 8 of the 9 type slots can be set from a mask.
 					for (int i = 0; i < 8; ++i)
 					{
-						if ((assist.typeMask & ((int)1 << i)) != 0)
+						if ((assist.typeMask & (1 << i)) != 0)
 						{
 							assistLimitAtk[i] *= assist.value;
 						}
@@ -2834,7 +2834,7 @@ public class Chara : MonoBehaviour
 				case AbilitySkillAssist.Param.LDef:
 					for (int i = 0; i < 8; ++i)
 					{
-						if ((assist.typeMask & ((int)1 << i)) != 0)
+						if ((assist.typeMask & (1 << i)) != 0)
 						{
 							assistLimitDef[i] += (int)assist.value;
 						}

@@ -243,15 +243,15 @@ public class DictionaryToMember : ICloneable
                 string str = Convert.ToString(data);
                 if (str == "False")
                 {
-                    return (int)0;
+                    return 0;
                 }
                 else if (str == "True")
                 {
-                    return (int)1;
+                    return 1;
                 }
                 else
                 {
-                    return (int)0;
+                    return 0;
                 }
             }
         }
@@ -296,7 +296,7 @@ public class DictionaryToMember : ICloneable
             }
             else
             {
-                return (float)0f;
+                return 0f;
             }
         }
         else if (type.IsSubclassOf(typeof(DictionaryToMember)))
@@ -350,15 +350,15 @@ public class DictionaryToMember : ICloneable
                 string str = Convert.ToString(data);
                 if (str == "False")
                 {
-                    return (bool)false;
+                    return false;
                 }
                 else if (str == "True")
                 {
-                    return (bool)true;
+                    return true;
                 }
                 else
                 {
-                    return (bool)false;
+                    return false;
                 }
             }
         }

@@ -775,13 +775,13 @@ public partial class HomeManager : CYSAREX.Singleton<HomeManager>
 			switch (mode)
 			{
 				case TransitMode.EventMix:
-					message = (string)hm.go.homeStringList.GetString(HomeStrMixEnum.Telop_Effect);
+					message = hm.go.homeStringList.GetString(HomeStrMixEnum.Telop_Effect);
 					break;
 				case TransitMode.EventEvo:
-					message = (string)hm.go.homeStringList.GetString(HomeEvoMixEnum.Telop_Effect);
+					message = hm.go.homeStringList.GetString(HomeEvoMixEnum.Telop_Effect);
 					break;
 				default:
-					message = (string)hm.go.homeStringList.GetString(HomeStrMixEnum.Telop_Effect);
+					message = hm.go.homeStringList.GetString(HomeStrMixEnum.Telop_Effect);
 					break;
 			}
 

@@ -191,9 +191,9 @@ public abstract class HunterMissionMissionButtonBase : MonoBehaviour
     /// These match UITweener.tweenGroup values set on the badge tweens. 1 starts on fade-in, -1 on
     /// fade-out, and 2 is the looping colour effect, which runs only while the badge is held.
     /// </summary>
-    private static readonly int TWEEN_FADE_IN       = ( int )1;
-    private static readonly int TWEEN_FADE_OUT      = ( int )-1;
-    private static readonly int TWEEN_COLOR_EFFECT  = ( int )2;
+    private static readonly int TWEEN_FADE_IN       = 1;
+    private static readonly int TWEEN_FADE_OUT      = -1;
+    private static readonly int TWEEN_COLOR_EFFECT  = 2;
 
     public HunterMissionData Data{ get{ return m_hmData; } }
     public Tween MyTween{ get{ return m_tween; } }

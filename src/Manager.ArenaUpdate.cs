@@ -699,7 +699,7 @@ public partial class Manager : MonoBehaviour
                                 {
                                     Defender defender4 = enumerator.Current;
                                     AttackHit attackHit = this.CalculateDamage(defender, defender4);
-                                    int damage = this.AttackOpponent(defender, defender4, attackHit, (SkillAttack)null, defender.hitCount, true, false, SkillEffect.AutoType.None).damage;
+                                    int damage = this.AttackOpponent(defender, defender4, attackHit, null, defender.hitCount, true, false, SkillEffect.AutoType.None).damage;
                                     // Damage to opponents with damage return is totalled and sent
                                     // back to the attacker as one hit after all extra attacks.
                                     if (defender4.isDamageReturn)
@@ -716,7 +716,7 @@ public partial class Manager : MonoBehaviour
                                     {
                                         Defender defender5 = enumerator.Current;
                                         AttackHit attackHit2 = this.CalculateDamage(defender, defender5);
-                                        int value = this.AttackOpponent(defender, defender5, attackHit2, (SkillAttack)null, defender.hitCount, true, false, SkillEffect.AutoType.None).damage;
+                                        int value = this.AttackOpponent(defender, defender5, attackHit2, null, defender.hitCount, true, false, SkillEffect.AutoType.None).damage;
                                         if (defender5.isDamageReturn)
                                         {
                                             num7 += value;
@@ -726,7 +726,7 @@ public partial class Manager : MonoBehaviour
                             }
                             if (num7 > 0)
                             {
-                                this.AttackOpponent((Defender)null, defender, num7, (SkillAttack)null, 0, true, false, SkillEffect.AutoType.None, false);
+                                this.AttackOpponent(null, defender, num7, null, 0, true, false, SkillEffect.AutoType.None, false);
                             }
                         }
                         // hitCount advances even when the target already has 0 HP, so the

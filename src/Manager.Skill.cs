@@ -68,7 +68,7 @@ public partial class Manager : MonoBehaviour
 				{
 					if (attacker.isAlive)
 					{
-						float range = (attacker.mapPosition - (Vector2)skillChara.mapPosition).magnitude;
+						float range = (attacker.mapPosition - skillChara.mapPosition).magnitude;
 						if (range < skillChara.RangeDistance)
 						{
 							skillTargets.Add(new SkillTarget(attacker));
@@ -93,7 +93,7 @@ public partial class Manager : MonoBehaviour
 							}
 						}
 
-						float range = (defender.mapPosition - (Vector2)skillChara.mapPosition).magnitude;
+						float range = (defender.mapPosition - skillChara.mapPosition).magnitude;
 						if (range < skillChara.RangeDistance)
 						{
 							skillTargets.Add(new SkillTarget(defender));
@@ -109,7 +109,7 @@ public partial class Manager : MonoBehaviour
 				{
 					if (attacker.isAlive)
 					{
-						float range = (attacker.mapPosition - (Vector2)skillChara.mapPosition).magnitude;
+						float range = (attacker.mapPosition - skillChara.mapPosition).magnitude;
 						if (range < skillChara.RangeDistance)
 						{
 							skillTargets.Add(new SkillTarget(attacker));
@@ -137,7 +137,7 @@ public partial class Manager : MonoBehaviour
 							}
 						}
 
-						float range = (defender.mapPosition - (Vector2)skillChara.mapPosition).magnitude;
+						float range = (defender.mapPosition - skillChara.mapPosition).magnitude;
 						if (range < skillChara.RangeDistance)
 						{
 							skillTargets.Add(new SkillTarget(defender));

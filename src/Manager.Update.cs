@@ -1208,7 +1208,7 @@ public partial class Manager : MonoBehaviour
 		bool flag14 = (phase == Phase.Deploy && CheckAllDeployed()) || phase == Phase.Game;
 		pauseButtonTween.isOn = (phase == Phase.Deploy || ((phase == Phase.DragDeckIcon || phase == Phase.ChangeDeck) && prevPhase == Phase.Deploy));
 		((Component)pauseButtonTween).gameObject.SetActive(pauseButtonTween.isAlive);
-		((Collider)((Component)pauseButton).GetComponent<Collider>()).enabled = flag14;
+		pauseButton.GetComponent<Collider>().enabled = flag14;
 		if (pauseButtonTween.isAlive)
 		{
 			((Component)pauseButton).GetComponentInChildren<UISprite>().color = ((!flag14) ? new Color(0.5f, 0.5f, 0.5f) : new Color(1f, 1f, 1f));
@@ -1302,7 +1302,7 @@ public partial class Manager : MonoBehaviour
 		{
 			gemButtons[j].tween.isOn = shopDialog.isOn;
 		}
-		((Collider)((Component)dialogRoot).GetComponent<BoxCollider>()).enabled = (IsTalkEventStepMove || dialogsIsAlive || isPhaseOver);
+		dialogRoot.GetComponent<BoxCollider>().enabled = (IsTalkEventStepMove || dialogsIsAlive || isPhaseOver);
 		((Component)dialogFadeTween).gameObject.SetActive(false);
 		autoBattleSprite.color = ((!isAutoBattle) ? new Color(0.5f, 0.5f, 0.5f) : Color.white);
 		for (int k = 0; k < fastForwardSprites.Length; k++)
