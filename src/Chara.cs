@@ -678,7 +678,7 @@ public class Chara : MonoBehaviour
 	{
 		// The paralysis resistance is given in seconds: 2 adds 120 frames. The total never drops
 		// below 0.
-		return Mathf.Max(0, frame + assistParam.resistParalyzed * 60);
+		return Mathf.Max(0, frame + assistParam.resistParalyzed * ParamFramePerSecond);
 	}
 	
 	// ＠覇者への道では引数負です
@@ -690,7 +690,7 @@ public class Chara : MonoBehaviour
 		{
 			return frame; // デバフ無効(無条件成功)
 		}
-		return Mathf.Max(0, frame + assistParam.resistAtk * 60);
+		return Mathf.Max(0, frame + assistParam.resistAtk * ParamFramePerSecond);
 	}
 	
 	// ＠覇者への道では引数負です
@@ -700,7 +700,7 @@ public class Chara : MonoBehaviour
 		{
 			return frame; // デバフ無効(無条件成功)
 		}
-		return Mathf.Max(0, frame + assistParam.resistDef * 60);
+		return Mathf.Max(0, frame + assistParam.resistDef * ParamFramePerSecond);
 	}
 	
 	// ＠覇者への道では引数負です
@@ -710,7 +710,7 @@ public class Chara : MonoBehaviour
 		{
 			return frame; // デバフ無効(無条件成功)
 		}
-		return Mathf.Max(0, frame + assistParam.resistAsp * 60);
+		return Mathf.Max(0, frame + assistParam.resistAsp * ParamFramePerSecond);
 	}
 
 	// ＠覇者への道では引数負です
@@ -720,7 +720,7 @@ public class Chara : MonoBehaviour
 		{
 			return frame; // デバフ無効(無条件成功)
 		}
-		return Mathf.Max(0, frame + assistParam.resistRange * 60);
+		return Mathf.Max(0, frame + assistParam.resistRange * ParamFramePerSecond);
 	}
 
 	// ＠覇者への道では引数負です
@@ -730,7 +730,7 @@ public class Chara : MonoBehaviour
 		{
 			return frame; // デバフ無効(無条件成功)
 		}
-		return Mathf.Max(0, frame + assistParam.resistSpeed * 60);
+		return Mathf.Max(0, frame + assistParam.resistSpeed * ParamFramePerSecond);
 	}
 
 	// ＠覇者への道では引数負です
@@ -740,7 +740,7 @@ public class Chara : MonoBehaviour
 		{
 			return frame; // デバフ無効(無条件成功)
 		}
-		return Mathf.Max(0, frame + assistParam.resistRsp * 60);
+		return Mathf.Max(0, frame + assistParam.resistRsp * ParamFramePerSecond);
 	}
 
 	// ＠覇者への道では引数負です
@@ -750,7 +750,7 @@ public class Chara : MonoBehaviour
 		{
 			return frame; // デバフ無効(無条件成功)
 		}
-		return Mathf.Max(0, frame + assistParam.resistHp * 60);
+		return Mathf.Max(0, frame + assistParam.resistHp * ParamFramePerSecond);
 	}
 
 	// ＠覇者への道では引数負です
@@ -760,7 +760,7 @@ public class Chara : MonoBehaviour
 		{
 			return frame; // デバフ無効(無条件成功)
 		}
-		return Mathf.Max(0, frame + assistParam.resistMsp * 60);
+		return Mathf.Max(0, frame + assistParam.resistMsp * ParamFramePerSecond);
 	}
 
 	public bool isLastStunned
@@ -2920,7 +2920,7 @@ public class Chara : MonoBehaviour
 				
 				case AbilitySkillAssist.Param.StunTime:
 					// Ability values here are in seconds and stored in frames, 60 per second.
-					assistStunFrame += (int)assist.value * 60;
+					assistStunFrame += (int)assist.value * ParamFramePerSecond;
 					break;
 				
 				case AbilitySkillAssist.Param.SuperCompensation:
@@ -2967,7 +2967,7 @@ public class Chara : MonoBehaviour
 					break;
 				
 				case AbilitySkillAssist.Param.ResistStunAdd:
-					resistStunTimeAdd += (int)assist.value * 60;
+					resistStunTimeAdd += (int)assist.value * ParamFramePerSecond;
 					break;
 				
 				case AbilitySkillAssist.Param.EnableSupport:

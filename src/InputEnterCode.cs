@@ -37,17 +37,17 @@ public class InputEnterCode : MonoBehaviour
 				this.fieldList[i].text = string.Empty;
 				if (!flag2)
 				{
-					int num = 4 * (i + 1);
+					int num = INPUT_FIELD_LENGTH * (i + 1);
 					// The group reaching the end of the code is the last one filled.
 					if (this.code.Length <= num)
 					{
 						flag2 = true;
 					}
-					int num2 = this.code.Length - 4 * i;
+					int num2 = this.code.Length - INPUT_FIELD_LENGTH * i;
 					// The final group may be shorter than 4; for a code of 10 characters the
 					// groups are 4, 4 and 2.
-					int num3 = (num2 < 4) ? num2 : 4;
-					int num4 = 4 * i;
+					int num3 = (num2 < INPUT_FIELD_LENGTH) ? num2 : INPUT_FIELD_LENGTH;
+					int num4 = INPUT_FIELD_LENGTH * i;
 					int startIndex = (num4 >= 0) ? num4 : 0;
 					this.fieldList[i].text = this.code.Substring(startIndex, num3);
 				}

@@ -23,7 +23,7 @@ public class ShopMenuManager : MonoBehaviour
 	public void Reload()
 	{
 		// Assumes m_ShopMenu holds at least MAX_MENU entries.
-		for (int i = 0; i < 7; i++)
+		for (int i = 0; i < MAX_MENU; i++)
 		{
 			Reload(this[i]);
 		}
@@ -72,7 +72,7 @@ public class ShopMenuManager : MonoBehaviour
 			{
 				// Visible entries are stacked 105 apart in array order with no gaps; the third one
 				// lands at -210.
-				shopMenuButton.m_Tween.WriteOrgPositionY((float)num * -105f + 0f);
+				shopMenuButton.m_Tween.WriteOrgPositionY((float)num * POS_SEPARATOR_Y + POS_BASE_Y);
 				num++;
 			}
 		}
@@ -80,7 +80,7 @@ public class ShopMenuManager : MonoBehaviour
 
 	public void SetCollider(bool isEnable)
 	{
-		for (int i = 0; i < 7; i++)
+		for (int i = 0; i < MAX_MENU; i++)
 		{
 			this[i].m_Root.GetComponent<Collider>().enabled = isEnable;
 		}

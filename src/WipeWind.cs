@@ -21,8 +21,8 @@ public class WipeWind : WipeBase
 	private bool _isRight = false;
 	public Color wipeColor = Color.black;
 
-	private float[] pxs = new float[(320 + 1)];
-	private float[] vxs = new float[(320 + 1)];
+	private float[] pxs = new float[(SZ + 1)];
+	private float[] vxs = new float[(SZ + 1)];
 	private bool isUpdate = true;
 
 	public bool isOn
