@@ -37,16 +37,16 @@ public class DeckWindowSupport : MonoBehaviour
 		supportChangeTime = 0f;
 		leaderSkillId = unit.leaderSkillId;
 		LeaderSkill leaderSkill = instance.GetLeaderSkill(leaderSkillId);
-		List<LeaderSkillAssist> list = LeaderSkillAssist.CreateAssists(leaderSkill.script, leaderSkill.condition, leaderSkill.conditionParam, leaderSkill.conditionParam2, leaderSkill.limited);
-		int num = 0;
-		bool flag = false;
-		for (int i = 0; i < list.Count; i++)
+		List<LeaderSkillAssist> assists = LeaderSkillAssist.CreateAssists(leaderSkill.script, leaderSkill.condition, leaderSkill.conditionParam, leaderSkill.conditionParam2, leaderSkill.limited);
+		int page = 0;
+		bool isPaired = false;
+		for (int i = 0; i < assists.Count; i++)
 		{
 			if (supportBarPrefab == null)
 			{
 				continue;
 			}
-			LeaderSkillAssist leaderSkillAssist = list[i];
+			LeaderSkillAssist leaderSkillAssist = assists[i];
 			int paramCount = leaderSkillAssist.GetParamCount();
 			for (int j = 0; j < paramCount; j++)
 			{
@@ -62,18 +62,18 @@ public class DeckWindowSupport : MonoBehaviour
 				}
 				if ((int)leaderSkillAssist.condition != 0)
 				{
-					int num2 = (int)leaderSkillAssist.condition - 1 + 21;
-					component.typeMarkIconTypes.Add((MarkIcon.Type)Mathf.Clamp(num2, 0, 29));
+					int conditionMarker = (int)leaderSkillAssist.condition - 1 + 21;
+					component.typeMarkIconTypes.Add((MarkIcon.Type)Mathf.Clamp(conditionMarker, 0, 29));
 				}
 				if (leaderSkillAssist.typeMask > 0)
 				{
 					for (int k = 1; k <= 31; k++)
 					{
-						int num3;
+						int typeMarker;
 						if ((leaderSkillAssist.typeMask & (1 << k)) != 0)
 						{
-							num3 = 5 + k;
-							component.typeMarkIconTypes.Add((MarkIcon.Type)Mathf.Clamp(num3, 0, 29));
+							typeMarker = 5 + k;
+							component.typeMarkIconTypes.Add((MarkIcon.Type)Mathf.Clamp(typeMarker, 0, 29));
 						}
 					}
 				}
@@ -81,42 +81,42 @@ public class DeckWindowSupport : MonoBehaviour
 				{
 					for (int l = 1; l <= 31; l++)
 					{
-						int num4;
+						int attrMarker;
 						if ((leaderSkillAssist.attrMask & (1 << l)) != 0)
 						{
-							num4 = 13 + l;
-							component.typeMarkIconTypes.Add((MarkIcon.Type)Mathf.Clamp(num4, 0, 29));
+							attrMarker = 13 + l;
+							component.typeMarkIconTypes.Add((MarkIcon.Type)Mathf.Clamp(attrMarker, 0, 29));
 						}
 					}
 				}
 				component.assistIndex = i;
-				component.assistPage = num;
+				component.assistPage = page;
 				component.statusSpriteName = LeaderSkillAssist.spriteNames[index];
 				component.paramText = leaderSkillAssist.GetParamValueTextAtDeckIcon(j);
 				component.Init(LeaderSkillAssist.IsDisableSkill((LeaderSkillAssist.Param)index));
 				supportBars.Add(component);
 				component.gameObject.SetActive(false);
-				supportMaxPage = num;
+				supportMaxPage = page;
 			}
-			if (i < list.Count - 1)
+			if (i < assists.Count - 1)
 			{
-				if (!flag && paramCount == 1 && list[i + 1].GetParamCount() == 1)
+				if (!isPaired && paramCount == 1 && assists[i + 1].GetParamCount() == 1)
 				{
-					flag = true;
+					isPaired = true;
 				}
 				else
 				{
-					flag = false;
-					num++;
+					isPaired = false;
+					page++;
 				}
 			}
 		}
-		int num5 = 0;
-		foreach (LeaderSkillAssist item in list)
+		int assistNo = 0;
+		foreach (LeaderSkillAssist item in assists)
 		{
 			bool supportEnabled = IsAssistable(item, partner, numUnits);
-			SetSupportEnabled(supportEnabled, num5, true);
-			num5++;
+			SetSupportEnabled(supportEnabled, assistNo, true);
+			assistNo++;
 		}
 		CenteringSupportBar(true);
 		SetSupportBarPage(0);
@@ -175,32 +175,32 @@ public class DeckWindowSupport : MonoBehaviour
 
 	protected void CenteringSupportBar(bool isAll)
 	{
-		float[] array = new float[supportBars.Count];
-		int num = 0;
+		float[] widths = new float[supportBars.Count];
+		int pageBarCount = 0;
 		for (int i = 0; i < supportBars.Count; i++)
 		{
 			SupportBar supportBar = supportBars[i];
-			array[i] = supportBar.GetWidth();
+			widths[i] = supportBar.GetWidth();
 			if (supportBar.assistPage == supportChangePage)
 			{
-				num++;
+				pageBarCount++;
 			}
 		}
-		int num2 = 0;
+		int row = 0;
 		for (int j = 0; j < supportBars.Count; j++)
 		{
-			float num3 = (210f - array[j]) / 2f;
+			float offsetX = (210f - widths[j]) / 2f;
 			SupportBar supportBar2 = supportBars[j];
 			if (isAll)
 			{
-				supportBar2.transform.localPosition = new Vector3(num3, (float)((supportBars.Count - 1) * 11 - num2 * 24), 0f);
-				num2++;
+				supportBar2.transform.localPosition = new Vector3(offsetX, (float)((supportBars.Count - 1) * 11 - row * 24), 0f);
+				row++;
 				continue;
 			}
-			supportBar2.transform.localPosition = new Vector3(num3, (float)((num - 1) * 11 - num2 * 24), 0f);
+			supportBar2.transform.localPosition = new Vector3(offsetX, (float)((pageBarCount - 1) * 11 - row * 24), 0f);
 			if (supportBar2.assistPage == supportChangePage)
 			{
-				num2++;
+				row++;
 			}
 		}
 	}

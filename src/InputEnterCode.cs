@@ -25,43 +25,43 @@ public class InputEnterCode : MonoBehaviour
 
 	private void Update()
 	{
-		bool flag = true;
+		bool isActive = true;
 		// Splits the code into groups of 4 characters, one per label; labels after the last group
 		// are left empty.
 		if (this.code != this.buttonServer.m_inputAgeLabel.text)
 		{
-			bool flag2 = false;
+			bool isLastGroup = false;
 			this.code = this.buttonServer.m_inputAgeLabel.text;
 			for (int i = 0; i < this.fieldList.Count; i++)
 			{
 				this.fieldList[i].text = string.Empty;
-				if (!flag2)
+				if (!isLastGroup)
 				{
-					int num = INPUT_FIELD_LENGTH * (i + 1);
+					int groupEnd = INPUT_FIELD_LENGTH * (i + 1);
 					// The group reaching the end of the code is the last one filled.
-					if (this.code.Length <= num)
+					if (this.code.Length <= groupEnd)
 					{
-						flag2 = true;
+						isLastGroup = true;
 					}
-					int num2 = this.code.Length - INPUT_FIELD_LENGTH * i;
+					int restLength = this.code.Length - INPUT_FIELD_LENGTH * i;
 					// The final group may be shorter than 4; for a code of 10 characters the
 					// groups are 4, 4 and 2.
-					int num3 = (num2 < INPUT_FIELD_LENGTH) ? num2 : INPUT_FIELD_LENGTH;
-					int num4 = INPUT_FIELD_LENGTH * i;
-					int startIndex = (num4 >= 0) ? num4 : 0;
-					this.fieldList[i].text = this.code.Substring(startIndex, num3);
+					int groupLength = (restLength < INPUT_FIELD_LENGTH) ? restLength : INPUT_FIELD_LENGTH;
+					int groupStart = INPUT_FIELD_LENGTH * i;
+					int startIndex = (groupStart >= 0) ? groupStart : 0;
+					this.fieldList[i].text = this.code.Substring(startIndex, groupLength);
 				}
 			}
 		}
 		if (!this.buttonServer.isPressOk)
 		{
-			flag = false;
+			isActive = false;
 		}
-		if (this.m_isActive == flag)
+		if (this.m_isActive == isActive)
 		{
 			return;
 		}
-		this.m_isActive = flag;
+		this.m_isActive = isActive;
 		this.m_inputEnterButton.enabled = this.m_isActive;
 		this.m_inputButtonBG.color = ((!this.m_isActive) ? new Color(0.5f, 0.5f, 0.5f, 1f) : Color.white);
 	}
