@@ -62,8 +62,8 @@ public class DeckWindowSupport : MonoBehaviour
 				}
 				if ((int)leaderSkillAssist.condition != 0)
 				{
-					int conditionMarker = (int)leaderSkillAssist.condition - 1 + 21;
-					component.typeMarkIconTypes.Add((MarkIcon.Type)Mathf.Clamp(conditionMarker, 0, 29));
+					int conditionMarker = (int)leaderSkillAssist.condition - 1 + (int)MarkIcon.Type.SelfHpOver;
+					component.typeMarkIconTypes.Add((MarkIcon.Type)Mathf.Clamp(conditionMarker, 0, (int)MarkIcon.Type.Count - 1));
 				}
 				if (leaderSkillAssist.typeMask > 0)
 				{
@@ -72,8 +72,8 @@ public class DeckWindowSupport : MonoBehaviour
 						int typeMarker;
 						if ((leaderSkillAssist.typeMask & (1 << k)) != 0)
 						{
-							typeMarker = 5 + k;
-							component.typeMarkIconTypes.Add((MarkIcon.Type)Mathf.Clamp(typeMarker, 0, 29));
+							typeMarker = (int)MarkIcon.Type.Type1 - 1 + k;
+							component.typeMarkIconTypes.Add((MarkIcon.Type)Mathf.Clamp(typeMarker, 0, (int)MarkIcon.Type.Count - 1));
 						}
 					}
 				}
@@ -84,8 +84,8 @@ public class DeckWindowSupport : MonoBehaviour
 						int attrMarker;
 						if ((leaderSkillAssist.attrMask & (1 << l)) != 0)
 						{
-							attrMarker = 13 + l;
-							component.typeMarkIconTypes.Add((MarkIcon.Type)Mathf.Clamp(attrMarker, 0, 29));
+							attrMarker = (int)MarkIcon.Type.Attr1 - 1 + l;
+							component.typeMarkIconTypes.Add((MarkIcon.Type)Mathf.Clamp(attrMarker, 0, (int)MarkIcon.Type.Count - 1));
 						}
 					}
 				}
