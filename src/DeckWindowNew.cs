@@ -69,64 +69,64 @@ public class DeckWindowNew : MonoBehaviour
 	private void UpdateAll()
 	{
 		GlobalObject instance = GlobalObject.instance;
-		MemberInfo[] array;
-		bool flag = false;
+		MemberInfo[] members;
+		bool isTeamDeck = false;
 		if (instance.transitMode == TransitMode.TreasureHunterConfirm || instance.transitMode == TransitMode.TreasureHunterReserveConfirm)
 		{
 			if (m_deckType == DeckType.DeckTypeGeneral)
 			{
-				array = instance.playerInfo.CreateTreasureEditSelectionDeck(instance.dungeonIndex);
+				members = instance.playerInfo.CreateTreasureEditSelectionDeck(instance.dungeonIndex);
 			}
 			else
 			{
-				array = instance.playerInfo.CreateTreasureEditWaitDeck(instance.dungeonIndex);
+				members = instance.playerInfo.CreateTreasureEditWaitDeck(instance.dungeonIndex);
 			}
 		}
 		else
 		{
-			array = instance.playerInfo.CreateDeck(_teamIndex);
-			flag = true;
+			members = instance.playerInfo.CreateDeck(_teamIndex);
+			isTeamDeck = true;
 		}
-		int num = 0;
-		bool[] array2 = new bool[array.Length];
-		for (int i = 0; i < array.Length; i++)
+		int numUnits = 0;
+		bool[] isSet = new bool[members.Length];
+		for (int i = 0; i < members.Length; i++)
 		{
-			array2[i] = false;
+			isSet[i] = false;
 		}
-		for (int j = 0; j < array.Length; j++)
+		for (int j = 0; j < members.Length; j++)
 		{
-			int num2;
-			if (flag && j >= array.Length - 2)
+			int deckIndex;
+			if (isTeamDeck && j >= members.Length - 2)
 			{
-				num2 = array.Length - 3 + (array.Length - j);
+				deckIndex = members.Length - 3 + (members.Length - j);
 			}
 			else
 			{
-				num2 = j;
+				deckIndex = j;
 			}
-			bool flag2 = m_deckType == DeckType.DeckTypeGeneral;
-			int num3 = ((!flag2) ? num2 : _memberIndex[num2]);
-			if (array2[num3])
+			bool isGeneral = m_deckType == DeckType.DeckTypeGeneral;
+			int slot = ((!isGeneral) ? deckIndex : _memberIndex[deckIndex]);
+			if (isSet[slot])
 			{
 				continue;
 			}
-			if (memberUnits[num3] == null)
+			if (memberUnits[slot] == null)
 			{
 				continue;
 			}
-			memberUnits[num3].SetMember(array[num2]);
-			array2[num3] = true;
-			if (array[num2] != null)
+			memberUnits[slot].SetMember(members[deckIndex]);
+			isSet[slot] = true;
+			if (members[deckIndex] != null)
 			{
-				num++;
-				if (flag2 && array[num2].IsDoubleCharacterMain())
+				numUnits++;
+				if (isGeneral && members[deckIndex].IsDoubleCharacterMain())
 				{
-					MemberInfo memberInfo = instance.CreateDoubleCharacterSubMemberInfo(array[num2], null);
+					MemberInfo memberInfo = instance.CreateDoubleCharacterSubMemberInfo(members[deckIndex], null);
 					if (memberInfo != null)
 					{
-						memberUnits[_pairIndex[num3]].SetMember(memberInfo);
-						array2[_pairIndex[num3]] = true;
-						num++;
+						memberUnits[_pairIndex[slot]].SetMember(memberInfo);
+						isSet[_pairIndex[slot]] = true;
+						numUnits++;
 					}
 				}
 			}
@@ -135,35 +135,35 @@ public class DeckWindowNew : MonoBehaviour
 		{
 			return;
 		}
-		for (int k = 0; k < array.Length; k++)
+		for (int k = 0; k < members.Length; k++)
 		{
-			int num4 = _memberIndex[k];
-			int num5 = _suppoterIndex[k];
-			if (array[k] != null)
+			int memberSlot = _memberIndex[k];
+			int supporterSlot = _suppoterIndex[k];
+			if (members[k] != null)
 			{
-				if (num5 < 0)
+				if (supporterSlot < 0)
 				{
 					continue;
 				}
-				Unit unit = instance.GetUnit(memberUnits[num4].charaType);
-				Unit unit2 = instance.GetUnit(memberUnits[_supportTarget[k]].charaType);
-				supportParams[num5].SetSupport(unit, unit2, num);
+				Unit unit = instance.GetUnit(memberUnits[memberSlot].charaType);
+				Unit partner = instance.GetUnit(memberUnits[_supportTarget[k]].charaType);
+				supportParams[supporterSlot].SetSupport(unit, partner, numUnits);
 			}
 			else
 			{
-				if (num5 < 0)
+				if (supporterSlot < 0)
 				{
 					continue;
 				}
-				if (memberUnits[num4].IsDoubleCharacterSub)
+				if (memberUnits[memberSlot].IsDoubleCharacterSub)
 				{
-					Unit pairUnit = instance.GetPairUnit(memberUnits[num4].charaType);
-					Unit unitFromPairId = instance.GetUnitFromPairId(memberUnits[num4].charaType);
-					supportParams[num5].SetSupport(pairUnit, unitFromPairId, num);
+					Unit pairUnit = instance.GetPairUnit(memberUnits[memberSlot].charaType);
+					Unit unitFromPairId = instance.GetUnitFromPairId(memberUnits[memberSlot].charaType);
+					supportParams[supporterSlot].SetSupport(pairUnit, unitFromPairId, numUnits);
 				}
 				else
 				{
-					supportParams[num5].ResetSupport();
+					supportParams[supporterSlot].ResetSupport();
 				}
 			}
 		}
@@ -172,15 +172,15 @@ public class DeckWindowNew : MonoBehaviour
 		{
 			gameObject.SetActive(false);
 		}
-		if (array[0] != null && array[0].IsDoubleCharacter())
+		if (members[0] != null && members[0].IsDoubleCharacter())
 		{
 			doubleFrames[0].SetActive(true);
 		}
-		if (array[1] != null && array[1].IsDoubleCharacter())
+		if (members[1] != null && members[1].IsDoubleCharacter())
 		{
 			doubleFrames[1].SetActive(true);
 		}
-		if (array[5] != null && array[5].IsDoubleCharacter())
+		if (members[5] != null && members[5].IsDoubleCharacter())
 		{
 			doubleFrames[2].SetActive(true);
 		}
