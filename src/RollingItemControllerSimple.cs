@@ -162,14 +162,14 @@ public class RollingItemControllerSimple : MonoBehaviour
 		}
 		// Maps f from [m_ScaleRate, 1] onto [0, 1]; with rate 0.8, f = 0.9 gives 0.5 and
 		// brightness 0.7. A rate of 1 divides by zero.
-		float num = 1f / (1f - m_ScaleRate);
-		float num2 = num * (f - m_ScaleRate);
-		float num3 = 0.4f + 0.6f * num2;
-		Color color = new Color(num3, num3, num3);
+		float rateScale = 1f / (1f - m_ScaleRate);
+		float frontRate = rateScale * (f - m_ScaleRate);
+		float brightness = 0.4f + 0.6f * frontRate;
+		Color color = new Color(brightness, brightness, brightness);
 		UIWidget[] array = componentsInChildren;
-		foreach (UIWidget uIWidget in array)
+		foreach (UIWidget widget in array)
 		{
-			uIWidget.color = color;
+			widget.color = color;
 		}
 	}
 
@@ -196,21 +196,21 @@ public class RollingItemControllerSimple : MonoBehaviour
 
 	private void MoveFuncX(GameObject gobj, float f)
 	{
-		float num = 1f / (1f - m_ScaleRate);
+		float rateScale = 1f / (1f - m_ScaleRate);
 		// Maps f onto [-1, 1], so the back item is offset by -m_MoveDistance and the front by
 		// +m_MoveDistance.
-		float num2 = num * (f - m_ScaleRate) * 2f - 1f;
+		float offset = rateScale * (f - m_ScaleRate) * 2f - 1f;
 		Vector3 localPosition = gobj.transform.localPosition;
-		localPosition.x = num2 * m_MoveDistance;
+		localPosition.x = offset * m_MoveDistance;
 		gobj.transform.localPosition = localPosition;
 	}
 
 	private void MoveFuncY(GameObject gobj, float f)
 	{
-		float num = 1f / (1f - m_ScaleRate);
-		float num2 = num * (f - m_ScaleRate) * 2f - 1f;
+		float rateScale = 1f / (1f - m_ScaleRate);
+		float offset = rateScale * (f - m_ScaleRate) * 2f - 1f;
 		Vector3 localPosition = gobj.transform.localPosition;
-		localPosition.y = num2 * m_MoveDistance;
+		localPosition.y = offset * m_MoveDistance;
 		gobj.transform.localPosition = localPosition;
 	}
 
