@@ -167,8 +167,7 @@ public class DeckWindowNew : MonoBehaviour
 				}
 			}
 		}
-		GameObject[] array3 = doubleFrames;
-		foreach (GameObject gameObject in array3)
+		foreach (GameObject gameObject in doubleFrames)
 		{
 			gameObject.SetActive(false);
 		}

@@ -166,8 +166,7 @@ public class RollingItemControllerSimple : MonoBehaviour
 		float frontRate = rateScale * (f - m_ScaleRate);
 		float brightness = 0.4f + 0.6f * frontRate;
 		Color color = new Color(brightness, brightness, brightness);
-		UIWidget[] array = componentsInChildren;
-		foreach (UIWidget widget in array)
+		foreach (UIWidget widget in componentsInChildren)
 		{
 			widget.color = color;
 		}
