@@ -6,8 +6,8 @@ public partial class Manager : MonoBehaviour
 {
 	private void FixedUpdateSkillEffectsChara(Chara chara)
 	{
-		List<SkillEffect> list = new List<SkillEffect>();
-		List<SkillEffect> list2 = new List<SkillEffect>();
+		List<SkillEffect> delayedEffects = new List<SkillEffect>();
+		List<SkillEffect> expiredEffects = new List<SkillEffect>();
 		// Walks the list backwards and stops at the first effect whose Update returns false.
 		// Effects after it in walk order (lower indexes) are not ticked this frame, so expiry
 		// handles one effect per call.
@@ -20,7 +20,7 @@ public partial class Manager : MonoBehaviour
 				// removal, and its delayed follow-up, if any, is queued to be appended.
 				if (!skillEffect.Update())
 				{
-					list2.Add(skillEffect);
+					expiredEffects.Add(skillEffect);
 					SkillEffect delaySkillEffect = skillEffect.GetDelaySkillEffect();
 					if (delaySkillEffect != null)
 					{
@@ -29,7 +29,7 @@ public partial class Manager : MonoBehaviour
 							this.CreateCharaAnimEffect(chara.mapEffectPosition, 5041, "Make", 50f);
 							this.go.PlaySe("status_curse");
 						}
-						list.Add(delaySkillEffect);
+						delayedEffects.Add(delaySkillEffect);
 					}
 					// The break means later effects skip poison and regeneration until a later
 					// frame. Expired effects and their delayed follow-ups are only applied after
@@ -73,11 +73,11 @@ public partial class Manager : MonoBehaviour
 		}
 		// Removal comes before AddRange so a delayed effect that equals an expired one is not
 		// removed straight after being added.
-		foreach (SkillEffect item in list2)
+		foreach (SkillEffect item in expiredEffects)
 		{
 			chara.skillEffects.Remove(item);
 		}
-		chara.skillEffects.AddRange(list);
+		chara.skillEffects.AddRange(delayedEffects);
 		// When a stun has just ended, a stun-immunity window starts. Its length comes from player
 		// parameters and counts down one per fixed frame.
 		if (chara.isLastStunned && !chara.isStunned)
@@ -131,18 +131,18 @@ public partial class Manager : MonoBehaviour
 	/// </summary>
 	private bool CheckSkillTargetEffect(Chara skillChara, Chara targetChara, Skill skill)
 	{
-		bool flag = false;
-		bool flag2 = false;
-		bool flag3 = false;
-		this.CheckSkillTargetEffectInternal(skillChara, targetChara, skill.script, ref flag);
+		bool firstValue = false;
+		bool secondValue = false;
+		bool hasSecond = false;
+		this.CheckSkillTargetEffectInternal(skillChara, targetChara, skill.script, ref firstValue);
 		if (!skill.secondScript.IsNullOrEmpty())
 		{
-			this.CheckSkillTargetEffectInternal(skillChara, targetChara, skill.secondScript, ref flag2);
-			flag3 = true;
+			this.CheckSkillTargetEffectInternal(skillChara, targetChara, skill.secondScript, ref secondValue);
+			hasSecond = true;
 		}
 		// The internal check can leave the flag unchanged, so the result is false for keywords it
 		// does not handle.
-		return flag3 ? (flag && flag2) : flag;
+		return hasSecond ? (firstValue && secondValue) : firstValue;
 	}
 
 	/// <summary>
@@ -201,27 +201,27 @@ public partial class Manager : MonoBehaviour
 				}
 				// Bit 1 is no-damage, bit 2 is a parameter raise, and bit 4 is a parameter drop.
 				// Effects from auto skills are ignored.
-				int num2 = 0;
+				int bits = 0;
 				foreach (SkillEffect skillEffect in chara.skillEffects)
 				{
 					if (!skillEffect.isAutoSkill)
 					{
 						if (skillEffect.CheckParamUp())
 						{
-							num2 |= 2;
+							bits |= 2;
 						}
 						if (skillEffect.IsNoDamage())
 						{
-							num2 |= 1;
+							bits |= 1;
 						}
 						if (skillEffect.CheckParamDown())
 						{
-							num2 |= 4;
+							bits |= 4;
 						}
 					}
 				}
 				SkillDispel skillDispel = new SkillDispel(array);
-				value = ((skillDispel.mask & num2) == 0);
+				value = ((skillDispel.mask & bits) == 0);
 				break;
 			}
 			case "copy":
@@ -514,8 +514,8 @@ public partial class Manager : MonoBehaviour
 		{
 			' '
 		});
-		string text2 = words[0].ToLower();
-		switch (text2)
+		string keyword = words[0].ToLower();
+		switch (keyword)
 		{
 		case "paralyze":
 		case "atkup":
@@ -547,12 +547,12 @@ public partial class Manager : MonoBehaviour
 		}
 		// secondScript is split with no empty check, so a null second script would throw. An empty
 		// one falls through both switches and leaves the text unchanged.
-		string[] words2 = skill.secondScript.Split(new char[]
+		string[] secondWords = skill.secondScript.Split(new char[]
 		{
 			' '
 		});
-		string text3 = words2[0].ToLower();
-		switch (text3)
+		string secondKeyword = secondWords[0].ToLower();
+		switch (secondKeyword)
 		{
 		case "paralyze":
 		case "atkup":
@@ -572,7 +572,7 @@ public partial class Manager : MonoBehaviour
 		}
 		case "attack":
 		{
-			SkillAttack skillAttack2 = new SkillAttack(words2);
+			SkillAttack skillAttack2 = new SkillAttack(secondWords);
 			if (skillAttack2.attackType == SkillAttack.AttackType.Drain)
 			{
 				Manager.SkillParam skillParam4 = new Manager.SkillParam(null, skill.SecondSkill(), 1, null, new Func<Skill, string[], float>(this.ApplyArenaAttenuationRate));
