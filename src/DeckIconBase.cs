@@ -215,14 +215,14 @@ public abstract class DeckIconBase : MonoBehaviour
 		{
 			if (iconTexture!=null)
 			{
-				float num, num2;
-				num = iconTexture.transform.localPosition.z;
-				num2 = iconRareSprite.transform.localPosition.z;
+				float textureZ, frameZ;
+				textureZ = iconTexture.transform.localPosition.z;
+				frameZ = iconRareSprite.transform.localPosition.z;
 				// Swaps the z values so the rarity frame draws on top of the icon texture.
-				if (num2 >= num)
+				if (frameZ >= textureZ)
 				{
-					iconRareSprite.transform.localPosition = Vector3Extensions.SetZ(iconRareSprite.transform.localPosition, num);
-					iconTexture.transform.localPosition = Vector3Extensions.SetZ(iconTexture.transform.localPosition, num2);
+					iconRareSprite.transform.localPosition = Vector3Extensions.SetZ(iconRareSprite.transform.localPosition, textureZ);
+					iconTexture.transform.localPosition = Vector3Extensions.SetZ(iconTexture.transform.localPosition, frameZ);
 				}
 			}
 		}

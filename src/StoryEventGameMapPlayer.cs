@@ -397,58 +397,58 @@ public class StoryEventGameMapPlayer : MonoBehaviour, IStoryEventPlayer
 
 	private void FixedUpdateMapEffects()
 	{
-		foreach (EnvEffect current in this.mapEffects)
+		foreach (EnvEffect mapEffect in this.mapEffects)
 		{
-			current.MyFixedUpdate();
+			mapEffect.MyFixedUpdate();
 		}
-		List<EffectBase> list = new List<EffectBase>();
-		foreach (EffectBase current2 in this.effects)
+		List<EffectBase> removedEffects = new List<EffectBase>();
+		foreach (EffectBase effect in this.effects)
 		{
-			bool flag = current2.MyUpdate();
+			bool isRunning = effect.MyUpdate();
 			// An effect is destroyed and dropped only when it is marked for auto removal and its
 			// update returned false; others stay even after finishing.
-			if (current2.isAutoRemove && !flag)
+			if (effect.isAutoRemove && !isRunning)
 			{
-				list.Add(current2);
-				UnityEngine.Object.DestroyObject(current2.gameObject);
+				removedEffects.Add(effect);
+				UnityEngine.Object.DestroyObject(effect.gameObject);
 			}
 		}
 		// Removal is done after the loop because removing from a list while enumerating it with
 		// foreach throws.
-		foreach (EffectBase current3 in list)
+		foreach (EffectBase effect in removedEffects)
 		{
-			this.effects.Remove(current3);
+			this.effects.Remove(effect);
 		}
 		// Effects added during this step only join the list after the update loop, so an effect
 		// added while the loop runs is not updated or sorted until it has been appended here.
 		this.effects.AddRange(this.newEffects);
 		this.newEffects.Clear();
-		int num = 0;
-		List<Manager.SortObject> list2 = new List<Manager.SortObject>();
-		foreach (MapObjSort current4 in this.mapObjSorts)
+		int sortIndex = 0;
+		List<Manager.SortObject> sortObjects = new List<Manager.SortObject>();
+		foreach (MapObjSort mapObjSort in this.mapObjSorts)
 		{
 			// Sort objects are placed from their map position with Y flipped before their y is
 			// read for sorting, so the sort always uses this frame's position.
-			current4.transform.localPosition = current4.mapPosition.FlipY();
+			mapObjSort.transform.localPosition = mapObjSort.mapPosition.FlipY();
 		}
-		foreach (EffectBase current5 in this.effects)
+		foreach (EffectBase effect in this.effects)
 		{
 			// Effects and sort objects share one list and one running index, so their draw depth
 			// is decided together by the y value minus each object's own offset.
-			list2.Add(new Manager.SortObject(num++, current5.transform.localPosition.y - current5.sortDeltaY, current5.transform));
+			sortObjects.Add(new Manager.SortObject(sortIndex++, effect.transform.localPosition.y - effect.sortDeltaY, effect.transform));
 		}
-		foreach (MapObjSort current6 in this.mapObjSorts)
+		foreach (MapObjSort mapObjSort in this.mapObjSorts)
 		{
-			list2.Add(new Manager.SortObject(num++, current6.transform.localPosition.y - current6.baseLine, current6.transform));
+			sortObjects.Add(new Manager.SortObject(sortIndex++, mapObjSort.transform.localPosition.y - mapObjSort.baseLine, mapObjSort.transform));
 		}
-		list2.Sort(new Manager.CompareSortObject());
-		for (int i = 0; i < list2.Count; i++)
+		sortObjects.Sort(new Manager.CompareSortObject());
+		for (int i = 0; i < sortObjects.Count; i++)
 		{
-			Manager.SortObject sortObject = list2[i];
+			Manager.SortObject sortObject = sortObjects[i];
 			// Sorted entries get z from -5 stepping back by mapItemOffset: with 3 entries and
 			// offset 10, indices 0, 1, 2 get z -25, -15, -5, so the last entry after sorting sits
 			// at -5 and each earlier one is pushed further by the offset.
-			sortObject.transform.localPosition = sortObject.transform.localPosition.SetZ(-5f - (float)(list2.Count - 1 - i) * this.mapItemOffset);
+			sortObject.transform.localPosition = sortObject.transform.localPosition.SetZ(-5f - (float)(sortObjects.Count - 1 - i) * this.mapItemOffset);
 		}
 	}
 

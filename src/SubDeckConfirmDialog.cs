@@ -100,23 +100,23 @@ public class SubDeckConfirmDialog : MonoBehaviour
 		this.m_MissMatch = missMatchDefender;
 		this.m_Count = 0;
 		GlobalObject instance = GlobalObject.instance;
-		Unit unit = null;
-		Unit unit2 = null;
+		Unit beforeUnit = null;
+		Unit afterUnit = null;
 		if (before.IsDoubleCharacterSub())
 		{
-			unit = instance.GetPairUnit(before.unitId);
+			beforeUnit = instance.GetPairUnit(before.unitId);
 		}
 		else
 		{
-			unit = instance.GetUnit(before.unitId);
+			beforeUnit = instance.GetUnit(before.unitId);
 		}
 		if (after.IsDoubleCharacterSub())
 		{
-			unit2 = instance.GetPairUnit(after.unitId);
+			afterUnit = instance.GetPairUnit(after.unitId);
 		}
 		else
 		{
-			unit2 = instance.GetUnit(after.unitId);
+			afterUnit = instance.GetUnit(after.unitId);
 		}
 		if (before.IsDoubleCharacterSub())
 		{
@@ -125,21 +125,21 @@ public class SubDeckConfirmDialog : MonoBehaviour
 		}
 		else
 		{
-			this.m_SubDeckIconBefore.SetCharaType(before.IsDoubleCharacterSub(), unit.id, true);
+			this.m_SubDeckIconBefore.SetCharaType(before.IsDoubleCharacterSub(), beforeUnit.id, true);
 		}
-		this.m_SubDeckIconAfter.SetCharaType(after.IsDoubleCharacterSub(), unit2.id, true);
+		this.m_SubDeckIconAfter.SetCharaType(after.IsDoubleCharacterSub(), afterUnit.id, true);
 		this.m_SubDeckIconBefore.ForceSetInfo();
 		this.m_SubDeckIconAfter.ForceSetInfo();
-		string name = unit.GetName();
-		string name2 = unit2.GetName();
+		string beforeName = beforeUnit.GetName();
+		string afterName = afterUnit.GetName();
 		if (missMatchDefender)
 		{
-			string text = string.Format(instance.homeStringList.GetString(BattleStringEnum.ChangeConfirm2), name2);
+			string text = string.Format(instance.homeStringList.GetString(BattleStringEnum.ChangeConfirm2), afterName);
 			this.m_InfoLabel.text = text;
 		}
 		else
 		{
-			string text = string.Format(instance.homeStringList.GetString(BattleStringEnum.ChangeConfirm), name, name2);
+			string text = string.Format(instance.homeStringList.GetString(BattleStringEnum.ChangeConfirm), beforeName, afterName);
 			this.m_InfoLabel.text = text;
 		}
 		this.m_DecideCallback = yesCallback;
