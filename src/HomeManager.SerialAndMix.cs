@@ -274,11 +274,11 @@ public partial class HomeManager : Singleton<HomeManager>
 
 	private void OnPressUserRenameStart()
 	{
-		string text = this.userRenameInputField.GetComponentInChildren<UILabel>().text;
-		string text2 = OutputUserName.ConvertName(this.userRenameInputField.GetComponentInChildren<UILabel>());
+		string labelText = this.userRenameInputField.GetComponentInChildren<UILabel>().text;
+		string convertedName = OutputUserName.ConvertName(this.userRenameInputField.GetComponentInChildren<UILabel>());
 		// Confirmation is only offered when the name survives ConvertName unchanged; otherwise the
 		// press is ignored silently.
-		if (text != text2)
+		if (labelText != convertedName)
 		{
 			return;
 		}
@@ -320,19 +320,19 @@ public partial class HomeManager : Singleton<HomeManager>
 	private void OnUpdateUserRenameInput(string name)
 	{
 		EffectLog.Log("name:" + name);
-		string text = this.userRenameInputField.GetComponentInChildren<UILabel>().text;
+		string labelText = this.userRenameInputField.GetComponentInChildren<UILabel>().text;
 		// The caret character is stripped from both strings before comparing, so the blinking
 		// cursor alone never counts as a difference.
-		text = text.Replace("|", string.Empty);
-		string text2 = OutputUserName.ConvertName(this.userRenameInputField.GetComponentInChildren<UILabel>());
-		text2 = text2.Replace("|", string.Empty);
+		labelText = labelText.Replace("|", string.Empty);
+		string convertedName = OutputUserName.ConvertName(this.userRenameInputField.GetComponentInChildren<UILabel>());
+		convertedName = convertedName.Replace("|", string.Empty);
 		// The converted name differs from the raw label text when ConvertName altered it, so the
 		// page is marked Failed; the converted text is still written back to the field below.
-		if (text != text2)
+		if (labelText != convertedName)
 		{
 			this.pageUserRename.mode = HomeManager.PageUserRename.Mode.Failed;
 		}
-		this.userRenameInputField.text = text2.Replace(this.userRenameInputField.caratChar, string.Empty);
+		this.userRenameInputField.text = convertedName.Replace(this.userRenameInputField.caratChar, string.Empty);
 	}
 
 	private void OnPressOptionBack()
