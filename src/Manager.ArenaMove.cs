@@ -204,12 +204,12 @@ public partial class Manager : MonoBehaviour {
 				} else {
 					vector = new Vector2 (-1f, 0f);
 				}
-				float num = vector.x * mapPosition.x + vector.y * mapPosition.y;
-				float num2 = Mathf.Acos (num / mapPosition.magnitude);
+				float dot = vector.x * mapPosition.x + vector.y * mapPosition.y;
+				float angle = Mathf.Acos (dot / mapPosition.magnitude);
 				// 0.7853982 is pi/4, which is 45 degrees. The forward direction is +x for the
 				// defender side and -x for the opponent side. A target at the same position gives
 				// 0/0, so Acos returns NaN and the comparison is false.
-				return Mathf.Abs (num2) > 0.7853982f;
+				return Mathf.Abs (angle) > 0.7853982f;
 			}
 		}
 		return false;
@@ -218,11 +218,11 @@ public partial class Manager : MonoBehaviour {
 	private Manager.DefenderVector ApproachDefenderToRadius(Defender defender, Defender opponent, float distance) {
 		Manager.DefenderVector defenderVector = new Manager.DefenderVector ();
 		if (opponent != null) {
-			float num = this.GetSqrDistance (defender.mapPosition, opponent.mapPosition);
+			float sqrDistance = this.GetSqrDistance (defender.mapPosition, opponent.mapPosition);
 			// The distance term is added on both sides of the radii sum. With distance 0 the ally
 			// stops once the two circles touch.
-			float num2 = distance + defender.radius + opponent.radius + distance;
-			if (num >= num2 * num2) {
+			float stopDistance = distance + defender.radius + opponent.radius + distance;
+			if (sqrDistance >= stopDistance * stopDistance) {
 				defenderVector.aimVector = (opponent.mapPosition - defender.mapPosition).normalized;
 			}
 		}
@@ -232,11 +232,11 @@ public partial class Manager : MonoBehaviour {
 	private Manager.DefenderVector ApproachOpponentToRange(Defender defender) {
 		Manager.DefenderVector defenderVector = new Manager.DefenderVector ();
 		if (defender.aimChara != null) {
-			float num = this.GetSqrDistance (defender.mapPosition, defender.aimChara.mapPosition);
+			float sqrDistance = this.GetSqrDistance (defender.mapPosition, defender.aimChara.mapPosition);
 			// The approach stops at 90% of range, multiplied by the charge coefficient, so the
 			// character ends up just inside its reach instead of at the edge.
-			float num2 = (float)defender.RangeDistance * 0.9f * this.GetTacticsChargeCoeff (defender);
-			if (num >= num2 * num2) {
+			float stopDistance = (float)defender.RangeDistance * 0.9f * this.GetTacticsChargeCoeff (defender);
+			if (sqrDistance >= stopDistance * stopDistance) {
 				defenderVector.aimVector = (defender.aimChara.mapPosition - defender.mapPosition).normalized;
 			}
 		}
@@ -246,11 +246,11 @@ public partial class Manager : MonoBehaviour {
 	private Manager.DefenderVector DepartOpponentToRange(Defender defender) {
 		Manager.DefenderVector defenderVector = new Manager.DefenderVector ();
 		if (defender.aimChara != null) {
-			float num = this.GetSqrDistance (defender.aimChara.mapPosition, defender.mapPosition);
+			float sqrDistance = this.GetSqrDistance (defender.aimChara.mapPosition, defender.mapPosition);
 			// The character retreats until it is 10% beyond the target's own range, which is not
 			// its own range.
-			float num2 = (float)defender.aimChara.RangeDistance * 1.1f;
-			if (num <= num2 * num2) {
+			float stopDistance = (float)defender.aimChara.RangeDistance * 1.1f;
+			if (sqrDistance <= stopDistance * stopDistance) {
 				defenderVector.aimVector = (defender.mapPosition - defender.aimChara.mapPosition).normalized;
 			}
 		}
@@ -260,16 +260,16 @@ public partial class Manager : MonoBehaviour {
 	private Manager.DefenderVector KeepDistanceBetweenOpponent(Defender defender, float t, float min) {
 		Manager.DefenderVector defenderVector = new Manager.DefenderVector ();
 		if (defender.aimChara != null) {
-			float num = this.GetSqrDistance (defender.mapPosition, defender.aimChara.mapPosition);
-			float num2 = (float)defender.RangeDistance * 0.9f * this.GetTacticsChargeCoeff (defender);
-			if (num >= num2 * num2) {
+			float sqrDistance = this.GetSqrDistance (defender.mapPosition, defender.aimChara.mapPosition);
+			float stopDistance = (float)defender.RangeDistance * 0.9f * this.GetTacticsChargeCoeff (defender);
+			if (sqrDistance >= stopDistance * stopDistance) {
 				defenderVector.aimVector = (defender.aimChara.mapPosition - defender.mapPosition).normalized;
 			} else {
 				// The back-off radius is range squared times t, capped at min. For example, range
 				// 5 with t 0.2 gives 5, capped to min if min is smaller.
-				float num3 = Mathf.Min ((float)defender.RangeDistance * (float)defender.RangeDistance * t, min);
-				if (num <= num3 * num3) {
-					Vector2 srcVector = (defender.mapPosition - defender.aimChara.mapPosition).normalized * num3;
+				float backOffDistance = Mathf.Min ((float)defender.RangeDistance * (float)defender.RangeDistance * t, min);
+				if (sqrDistance <= backOffDistance * backOffDistance) {
+					Vector2 srcVector = (defender.mapPosition - defender.aimChara.mapPosition).normalized * backOffDistance;
 					defenderVector.moveVector = this.AdjustMoveVector (defender, srcVector);
 				}
 			}
@@ -286,14 +286,14 @@ public partial class Manager : MonoBehaviour {
 		// The current target is excluded so that separation never pushes a character away from
 		// what it is attacking.
 		if (opponent != null && opponent != defender.aimChara) {
-			float num				= this.GetSqrDistance (opponent.mapPosition, defender.mapPosition);
-			float num2				= distance + defender.radius + opponent.radius;
+			float sqrDistance				= this.GetSqrDistance (opponent.mapPosition, defender.mapPosition);
+			float separation				= distance + defender.radius + opponent.radius;
 			// The separation radius never exceeds this character's attack range, so an attacker is
 			// not pushed out of reach of its target.
-			if (num2 > (float)defender.RangeDistance) {
-				num2				= (float)defender.RangeDistance;
+			if (separation > (float)defender.RangeDistance) {
+				separation				= (float)defender.RangeDistance;
 			}
-			if (num < num2 * num2) {
+			if (sqrDistance < separation * separation) {
 				vector				= defender.mapPosition - opponent.mapPosition;
 				vector				= this.AdjustMoveVector (defender, vector);
 			}
@@ -572,20 +572,20 @@ public partial class Manager : MonoBehaviour {
 
 					// 衝突ベクトルとの交点を求める
 					float sqrDistance = this.GetSqrDistance (b, current3.mapPosition);
-					float num		= defender.radius + current3.radius;
-					if (sqrDistance < num * num) {
+					float radiusSum		= defender.radius + current3.radius;
+					if (sqrDistance < radiusSum * radiusSum) {
 						result		= true;
 
 						Vector2 normalized		= vector.normalized;
-						Vector2 vector2 		= new Vector2 (normalized.y, -normalized.x);
-						float num2 				= Vector2.Dot (normalized, velocity);
-						float num3 				= Vector2.Dot (vector2, velocity);
+						Vector2 acrossVector 		= new Vector2 (normalized.y, -normalized.x);
+						float along 				= Vector2.Dot (normalized, velocity);
+						float across 				= Vector2.Dot (acrossVector, velocity);
 						// The velocity is split into a component along the line to the other
 						// character and one across it. The along component is reduced by the
 						// overlap depth, so the push-out only removes penetration and sideways
 						// motion is kept. For example, radii 10 and 12 at distance 18 subtract 4.
-						num2 					-= num - Mathf.Sqrt (sqrDistance);
-						velocity 				= num2 * normalized + num3 * vector2;
+						along 					-= radiusSum - Mathf.Sqrt (sqrDistance);
+						velocity 				= along * normalized + across * acrossVector;
 					}
 				}
 			}
@@ -696,11 +696,11 @@ public partial class Manager : MonoBehaviour {
 		if (this.phase == Manager.Phase.Game && !isPause) {
 			Manager.ResultType resultType 	= Manager.ResultType.None;
 
-			int num = 0;
+			int aliveDefenders = 0;
 			foreach (Defender current in this.defenders) {
 				if (current.isAlive) {
 					if (!current.isVip) {
-						num++;
+						aliveDefenders++;
 						// Each loop stops at the first living non-VIP character, so the counts are
 						// only 0 or 1.
 						break;
@@ -708,21 +708,21 @@ public partial class Manager : MonoBehaviour {
 				}
 			}
 
-			int num2 = 0;
+			int aliveOpponents = 0;
 			foreach (Defender opponent in this.opponents) {
 				if (opponent.isAlive) {
 					if (!opponent.isVip) {
-						num2++;
+						aliveOpponents++;
 						break;
 					}
 				}
 			}
-			bool flag = num > 0;
-			bool flag2 = num2 > 0;
+			bool hasDefender = aliveDefenders > 0;
+			bool hasOpponent = aliveOpponents > 0;
 			// Checking the opponent side first means a mutual wipe counts as a win.
-			if (!flag2) {
+			if (!hasOpponent) {
 				resultType	= Manager.ResultType.Win;
-			} else if (!flag && flag2) {
+			} else if (!hasDefender && hasOpponent) {
 				resultType	= Manager.ResultType.Lose;
 			} else {
 				if (this.arenaTime == 0) {
