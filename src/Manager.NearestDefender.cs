@@ -9,13 +9,13 @@ public partial class Manager : MonoBehaviour
 		Manager.SkillTarget skillTarget = null;
 		if (!skill.isSelectType)
 		{
-			bool flag = false;
+			bool isCancelled = false;
 			// Area skills without target selection are cancelled when no character of the affected
 			// side is strictly within RangeDistance. Which list counts as the affected side
 			// depends on the caster's type.
 			if (skill.targetType == Skill.TargetType.RangeAllAttacker)
 			{
-				bool flag2 = false;
+				bool anyInRange = false;
 				if (skillDefender.IsDefenderType())
 				{
 					using (List<Defender>.Enumerator enumerator = this.aliveOpponents.GetEnumerator())
@@ -27,7 +27,7 @@ public partial class Manager : MonoBehaviour
 							float magnitude = vector.magnitude;
 							if (magnitude < (float)skillDefender.RangeDistance)
 							{
-								flag2 = true;
+								anyInRange = true;
 								break;
 							}
 						}
@@ -44,19 +44,19 @@ public partial class Manager : MonoBehaviour
 							float magnitude2 = vector2.magnitude;
 							if (magnitude2 < (float)skillDefender.RangeDistance)
 							{
-								flag2 = true;
+								anyInRange = true;
 								break;
 							}
 						}
 					}
 				}
-				flag = !flag2;
+				isCancelled = !anyInRange;
 			}
 			else
 			{
 				if (skill.targetType == Skill.TargetType.RangeAllDefender)
 				{
-					bool flag3 = false;
+					bool anyInRange = false;
 					if (skillDefender.IsDefenderType())
 					{
 						using (List<Defender>.Enumerator enumerator3 = this.aliveDefenders.GetEnumerator())
@@ -68,7 +68,7 @@ public partial class Manager : MonoBehaviour
 								float magnitude3 = vector3.magnitude;
 								if (magnitude3 < (float)skillDefender.RangeDistance)
 								{
-									flag3 = true;
+									anyInRange = true;
 									break;
 								}
 							}
@@ -85,16 +85,16 @@ public partial class Manager : MonoBehaviour
 								float magnitude4 = vector4.magnitude;
 								if (magnitude4 < (float)skillDefender.RangeDistance)
 								{
-									flag3 = true;
+									anyInRange = true;
 									break;
 								}
 							}
 						}
 					}
-					flag = !flag3;
+					isCancelled = !anyInRange;
 				}
 			}
-			if (flag)
+			if (isCancelled)
 			{
 				skillTarget = null;
 			}
