@@ -12,16 +12,16 @@ public partial class Manager : MonoBehaviour
 		{
 			if (!this.isPause)
 			{
-				bool flag = false;
+				bool isCleared = false;
 				if (this.map.clearCound == MapInfo.ClearCond.DestroyAll)
 				{
-					flag = this.CheckAllAttackerDestroy();
+					isCleared = this.CheckAllAttackerDestroy();
 				}
 				else if (this.map.clearCound == MapInfo.ClearCond.DestroyBoss)
 				{
-					flag = (this.bossCount == this.bossDeadCount);
+					isCleared = (this.bossCount == this.bossDeadCount);
 				}
-				if (flag)
+				if (isCleared)
 				{
 					foreach (Attacker attacker in this.attackers)
 					{
@@ -104,16 +104,16 @@ public partial class Manager : MonoBehaviour
 									// A fallen defender comes back with dyingRecoverHp, or with 0
 									// when resurrection is off for the stage. The value is capped
 									// at maxHp.
-									int num = (!this.stageInfo.disableResurrect) ? defender.dyingRecoverHp : 0;
-									defender.hpAfterResurrect = Mathf.Min(num, defender.maxHp);
+									int recoverHp = (!this.stageInfo.disableResurrect) ? defender.dyingRecoverHp : 0;
+									defender.hpAfterResurrect = Mathf.Min(recoverHp, defender.maxHp);
 								}
 								else
 								{
 									// Stages that disable HP recovery still heal by
 									// recoverHpWithoutMap rather than by nothing.
-									int num = (!this.stageInfo.disableHpRecover) ? defender.recoverHp : defender.recoverHpWithoutMap;
-									int num2 = defender.hp + num;
-									defender.hpAfterResurrect = Mathf.Min(num2, defender.maxHp);
+									int recoverHp = (!this.stageInfo.disableHpRecover) ? defender.recoverHp : defender.recoverHpWithoutMap;
+									int recoveredHp = defender.hp + recoverHp;
+									defender.hpAfterResurrect = Mathf.Min(recoveredHp, defender.maxHp);
 									int addValue;
 									if (LimitedAuraExecute.CommandSpHealAtClearMap(defender.limitedAuraAssists, out addValue))
 									{
@@ -156,61 +156,61 @@ public partial class Manager : MonoBehaviour
 		{
 			if (!this.isPause)
 			{
-				bool flag2 = false;
+				bool isLost = false;
 				if (this.map.marutai == MapInfo.Marutai.None)
 				{
-					bool flag3 = false;
+					bool anyAlive = false;
 					foreach (Defender defender3 in this.defenders)
 					{
 						if (defender3.isAlive)
 						{
-							flag3 = true;
+							anyAlive = true;
 							break;
 						}
 					}
-					if (!flag3)
+					if (!anyAlive)
 					{
-						flag2 = true;
+						isLost = true;
 					}
 				}
 				else if (this.map.marutai == MapInfo.Marutai.Goal)
 				{
-					bool flag4 = false;
+					bool anyAlive = false;
 					foreach (Defender defender4 in this.defenders)
 					{
 						if (defender4.isAlive)
 						{
-							flag4 = true;
+							anyAlive = true;
 							break;
 						}
 					}
-					if (!flag4)
+					if (!anyAlive)
 					{
-						flag2 = true;
+						isLost = true;
 					}
 					// In Hp mode, defeat comes either when every defender is down or when the
 					// shared hp pool reaches 0.
 					if (this.hp <= 0)
 					{
-						flag2 = true;
+						isLost = true;
 					}
 				}
 				else if (this.map.marutai == MapInfo.Marutai.Leader)
 				{
 					if (!this.leader.isAlive)
 					{
-						flag2 = true;
+						isLost = true;
 					}
 				}
 				else if (this.map.marutai == MapInfo.Marutai.Vip)
 				{
 					if (!this.vip.isAlive)
 					{
-						flag2 = true;
+						isLost = true;
 					}
-					if (!flag2)
+					if (!isLost)
 					{
-						bool flag5 = false;
+						bool anyAlive = false;
 						using (List<Defender>.Enumerator enumerator5 = this.defenders.GetEnumerator())
 						{
 							while (enumerator5.MoveNext())
@@ -222,19 +222,19 @@ public partial class Manager : MonoBehaviour
 								{
 									if (defender5.isAlive)
 									{
-										flag5 = true;
+										anyAlive = true;
 										break;
 									}
 								}
 							}
 						}
-						if (!flag5)
+						if (!anyAlive)
 						{
-							flag2 = true;
+							isLost = true;
 						}
 					}
 				}
-				if (flag2)
+				if (isLost)
 				{
 					// Before any game over, back-row or sub members are brought in. The continue
 					// dialog opens only when no replacements are left.
@@ -261,10 +261,10 @@ public partial class Manager : MonoBehaviour
 	
 	private bool CheckEndMap()
 	{
-		bool flag = this.mapIndex == this.stageInfo.mapCount;
+		bool isLastMap = this.mapIndex == this.stageInfo.mapCount;
 		// On the last map a treasure hunter run still goes on while another floor exists, so no
 		// clear bonus is given yet.
-		return flag && (!this.isTreasureHunter || !this.CheckNextTreasureHunterFloor());
+		return isLastMap && (!this.isTreasureHunter || !this.CheckNextTreasureHunterFloor());
 	}
 
 	
@@ -310,18 +310,18 @@ public partial class Manager : MonoBehaviour
 		{
 			if (this.dropManager.IsDrop())
 			{
-				bool flag = false;
+				bool isCleared = false;
 				if (this.map.clearCound == MapInfo.ClearCond.DestroyAll)
 				{
-					flag = this.CheckAllAttackerDestroy();
+					isCleared = this.CheckAllAttackerDestroy();
 				}
 				else if (this.map.clearCound == MapInfo.ClearCond.DestroyBoss)
 				{
-					flag = (this.bossCount == this.bossDeadCount);
+					isCleared = (this.bossCount == this.bossDeadCount);
 				}
 				// When the clear condition is already met, no items drop. The clear pass tears the
 				// map down in the same frame.
-				if (!flag)
+				if (!isCleared)
 				{
 					foreach (Attacker attacker in this.dieAttackerList)
 					{
