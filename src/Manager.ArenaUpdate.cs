@@ -899,8 +899,7 @@ public partial class Manager : MonoBehaviour
         }
         else
         {
-            Defender.AIType aiType2 = aiType;
-            if (aiType2 == Defender.AIType.Heal)
+            if (aiType == Defender.AIType.Heal)
             {
                 Defender highestDamageOpponent = this.GetHighestDamageOpponent(defenders, defender, this.go.arenaParamData.arenaParamHealer_LimitDamage);
                 if (highestDamageOpponent != null)

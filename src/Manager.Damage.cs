@@ -325,18 +325,17 @@ public partial class Manager : MonoBehaviour
 				{
 					foreach (Attacker attacker in this.dieAttackerList)
 					{
-						Attacker attacker2 = attacker;
 						// Entries may already be destroyed Unity objects. The == operator is
 						// overloaded to catch those.
-						if (!(attacker2 == null))
+						if (!(attacker == null))
 						{
 							// Looping attackers respawn, so they never drop items.
-							if (!attacker2.isLoop)
+							if (!attacker.isLoop)
 							{
 								MapItemData itemData = this.dropManager.GetRandomDrop();
 								if (itemData != null)
 								{
-									Vector2 pos = attacker2.mapPosition;
+									Vector2 pos = attacker.mapPosition;
 									this.CreateAndAddMapItem(itemData, pos);
 								}
 							}
@@ -1046,8 +1045,7 @@ public partial class Manager : MonoBehaviour
 		List<int> list = new List<int>();
 		list.Add(651);
 		list.Add(652);
-		List<int> list2 = list;
-		foreach (int num in list2)
+		foreach (int num in list)
 		{
 			// Units 651 and 652 always use the special hit sound effect.
 			if (attackChara.unit.id == num)
