@@ -319,28 +319,28 @@ public partial class Manager : MonoBehaviour
     {
         this.ClearArenaCache();
         Defender shortestRangeDefender = this.GetShortestRangeDefender(this.defenders);
-        Defender shortestRangeDefender2 = this.GetShortestRangeDefender(this.opponents);
-        if (shortestRangeDefender2 != null && shortestRangeDefender != null)
+        Defender shortestRangeOpponent = this.GetShortestRangeDefender(this.opponents);
+        if (shortestRangeOpponent != null && shortestRangeDefender != null)
         {
-            int count = this.aliveDefenders.Count;
-            int count2 = this.aliveOpponents.Count;
-            float num = (float)count / 5f;
-            float num2 = (float)count2 / 5f;
+            int defenderCount = this.aliveDefenders.Count;
+            int opponentCount = this.aliveOpponents.Count;
+            float defenderShare = (float)defenderCount / 5f;
+            float opponentShare = (float)opponentCount / 5f;
             // The defender limit is pushed 352 plus the range gap, scaled by the defenders' alive
             // share (count / 5), and never less than 352 + 64 = 416. Example: ranges 200 and 100
             // with 5 defenders alive give 352 + max(200 - 100, 64) = 452.
-            float num3 = 352f + Mathf.Max(shortestRangeDefender2.RangeDistance - shortestRangeDefender.RangeDistance * num, 64f);
+            float defenderLimit = 352f + Mathf.Max(shortestRangeOpponent.RangeDistance - shortestRangeDefender.RangeDistance * defenderShare, 64f);
             // Mirror of the defender limit for the opponent side; it never exceeds 352 - 64 = 288.
-            float num4 = 352f - Mathf.Max(shortestRangeDefender.RangeDistance - shortestRangeDefender2.RangeDistance * num2, 64f);
+            float opponentLimit = 352f - Mathf.Max(shortestRangeDefender.RangeDistance - shortestRangeOpponent.RangeDistance * opponentShare, 64f);
             // When either side is down to one fighter or none, the limits open fully to the screen
             // edges.
-            bool flag = count <= 1 || count2 <= 1;
-            float b = (!flag) ? Mathf.Min(num3, this.screenLimitRight) : this.screenLimitRight;
-            float b2 = (!flag) ? Mathf.Max(num4, this.screenLimitLeft) : this.screenLimitLeft;
+            bool isOpen = defenderCount <= 1 || opponentCount <= 1;
+            float defenderRight = (!isOpen) ? Mathf.Min(defenderLimit, this.screenLimitRight) : this.screenLimitRight;
+            float opponentLeft = (!isOpen) ? Mathf.Max(opponentLimit, this.screenLimitLeft) : this.screenLimitLeft;
             // Taking the max (and the min for opponents) means the limits only ever widen over a
             // battle and never pull back.
-            this.defenderScreenLimitRight = Mathf.Max(this.defenderScreenLimitRight, b);
-            this.opponentScreenLimitLeft = Mathf.Min(this.opponentScreenLimitLeft, b2);
+            this.defenderScreenLimitRight = Mathf.Max(this.defenderScreenLimitRight, defenderRight);
+            this.opponentScreenLimitLeft = Mathf.Min(this.opponentScreenLimitLeft, opponentLeft);
         }
     }
 
