@@ -401,7 +401,7 @@ public partial class Manager : MonoBehaviour
         defender.UpdateShake();
         int attr = this.map.GetAttr(defender.mapCharaPosition);
         defender.hateTarget = null;
-        bool flag = false;
+        bool isHate = false;
         using (List<SkillEffect>.Enumerator enumerator = defender.skillEffects.GetEnumerator())
         {
             while (enumerator.MoveNext())
@@ -415,16 +415,16 @@ public partial class Manager : MonoBehaviour
                     // front; the first such effect wins.
                     if (deckIndexDefender != null && deckIndexDefender.deckIcon != null && deckIndexDefender.deckIcon.isFront && deckIndexDefender.isAlive)
                     {
-                        flag = true;
+                        isHate = true;
                         defender.hateTarget = deckIndexDefender;
                         break;
                     }
                 }
             }
         }
-        if (defender.isHate != flag)
+        if (defender.isHate != isHate)
         {
-            defender.isHate = flag;
+            defender.isHate = isHate;
         }
         // Outside active gameplay or while paused, fighters only pose or drift back to their
         // origin and take no combat steps.
@@ -476,8 +476,8 @@ public partial class Manager : MonoBehaviour
         }
         else if (this.go.arenaAttackSpeed < 0)
         {
-            int num2 = Mathf.Abs(this.go.arenaAttackSpeed);
-            if (this.gameFrame % num2 == 0)
+            int frameInterval = Mathf.Abs(this.go.arenaAttackSpeed);
+            if (this.gameFrame % frameInterval == 0)
             {
                 defender.AddAttackFrame(1);
             }
@@ -527,12 +527,12 @@ public partial class Manager : MonoBehaviour
             }
             // With simultaneous attack on, a roll below the percent for this attribute suppresses
             // the attack this frame. The attribute value indexes the table from 1.
-            bool flag2 = defender.IsAttackFrame && (!this.go.arenaSimultaneousAttack || !(UnityEngine.Random.Range(0, 101) < this.arenaParam_AttackPercent[defender.attr - 1]));
-            if (flag2 && !this.EnableAttackOpponent(defender))
+            bool canAttack = defender.IsAttackFrame && (!this.go.arenaSimultaneousAttack || !(UnityEngine.Random.Range(0, 101) < this.arenaParam_AttackPercent[defender.attr - 1]));
+            if (canAttack && !this.EnableAttackOpponent(defender))
             {
-                flag2 = false;
+                canAttack = false;
             }
-            if (defender.targetChara != null && flag2)
+            if (defender.targetChara != null && canAttack)
             {
                 defender.ChangePhase(Chara.Phase.Attack);
                 defender.hitCount = 0;
@@ -555,12 +555,12 @@ public partial class Manager : MonoBehaviour
                 }
                 // This estimate ignores buffs and randomness and only decides whether to start the
                 // lethal-blow zoom.
-                int num3 = 0;
+                int estimatedDamage = 0;
                 for (int i = 0; i < defender.unit.hit; i++)
                 {
-                    num3 += Mathf.Max(defender.Atk - defender.targetChara.Def, 1);
+                    estimatedDamage += Mathf.Max(defender.Atk - defender.targetChara.Def, 1);
                 }
-                if (num3 >= defender.targetChara.hp)
+                if (estimatedDamage >= defender.targetChara.hp)
                 {
                     if (defender.IsDefenderType())
                     {
@@ -628,8 +628,8 @@ public partial class Manager : MonoBehaviour
                                         if (defender2.isAlive)
                                         {
                                             Vector2 lhs2 = defender2.mapPosition - defender.mapPosition;
-                                            float num4 = lhs2.magnitude;
-                                            if (num4 < (float)defender.RangeDistance)
+                                            float distance = lhs2.magnitude;
+                                            if (distance < (float)defender.RangeDistance)
                                             {
                                                 list.Add(defender2);
                                             }
