@@ -807,14 +807,14 @@ public partial class Manager : MonoBehaviour
 			this.SetEventDeadCharacter(defender);
 			// The back-row member behind the fallen defender sits 3 slots further on.
 			DeckIcon deckIcon = this.GetDeckIcon(defender.deckIcon.slotIndex + 3);
-			Defender defender2 = null;
+			Defender backDefender = null;
 			if (deckIcon != null)
 			{
-				defender2 = deckIcon.defender;
+				backDefender = deckIcon.defender;
 			}
-			if (defender2 != null)
+			if (backDefender != null)
 			{
-				if (defender2.isAlive)
+				if (backDefender.isAlive)
 				{
 					// The slot indices are swapped, so the fallen defender moves to the back and
 					// the living one to the front.
@@ -823,16 +823,16 @@ public partial class Manager : MonoBehaviour
 					deckIcon.slotIndex = slotIndex;
 					defender.deckIcon.targetPosition = DeckIcon.GetPosition(defender.deckIcon.slotIndex).FlipY();
 					deckIcon.targetPosition = DeckIcon.GetPosition(deckIcon.slotIndex).FlipY();
-					this.EnterDefender(defender2, defender);
-					defender2.enterFrame = 30;
-					defender2.exitFrame = 0;
+					this.EnterDefender(backDefender, defender);
+					backDefender.enterFrame = 30;
+					backDefender.exitFrame = 0;
 				}
 			}
 			if (this.touchMode == Manager.TouchMode.DragDeck)
 			{
 				// An active drag involving either swapped icon is cancelled, and the icon snaps
 				// back to its slot.
-				if (this.selectDeckIcon.defender == defender || this.selectDeckIcon.defender == defender2)
+				if (this.selectDeckIcon.defender == defender || this.selectDeckIcon.defender == backDefender)
 				{
 					this.selectDeckIcon.targetPosition = DeckIcon.GetPosition(this.selectDeckIcon.slotIndex).FlipY();
 					this.touchMode = Manager.TouchMode.None;
@@ -938,24 +938,24 @@ public partial class Manager : MonoBehaviour
 		{
 			return false;
 		}
-		Defender defender2 = null;
+		Defender partner = null;
 		if (this.isArena)
 		{
-			defender2 = this.GetPartnerDefenderInArena(defender);
+			partner = this.GetPartnerDefenderInArena(defender);
 		}
 		else
 		{
-			defender2 = this.GetPartnerDefender(defender);
+			partner = this.GetPartnerDefender(defender);
 		}
-		if (defender2 == null)
+		if (partner == null)
 		{
 			return false;
 		}
-		if (defender2.isVip)
+		if (partner.isVip)
 		{
 			return false;
 		}
-		if (!defender2.isAlive)
+		if (!partner.isAlive)
 		{
 			return false;
 		}
@@ -971,16 +971,16 @@ public partial class Manager : MonoBehaviour
 		// point.
 		if (spType == 0)
 		{
-			addPoint = defender2.unit.hit;
+			addPoint = partner.unit.hit;
 		}
 		else
 		{
 			addPoint = 1;
 		}
-		defender2.AddSkillPoint(addPoint);
-		if (defender2.deckIcon != null)
+		partner.AddSkillPoint(addPoint);
+		if (partner.deckIcon != null)
 		{
-			defender2.deckIcon.spGaugeEffect = true;
+			partner.deckIcon.spGaugeEffect = true;
 		}
 		return true;
 	}
