@@ -22,11 +22,11 @@ public partial class Manager : MonoBehaviour
 			fadeSprite.color = new Color(0f, 0f, 0f);
 			return;
 		}
-		VirtualResolution component = GetComponent<VirtualResolution>();
-		// Positions are flipped on Y so everything below works in a downward-growing space; vector
-		// is in screen space, vector2 in map space.
-		Vector3 vector = Vector3Extensions.FlipY(component.GetMousePosition(Input.mousePosition));
-		Vector3 vector2 = ScreenToMap(vector);
+		VirtualResolution virtualResolution = GetComponent<VirtualResolution>();
+		// Positions are flipped on Y so everything below works in a downward-growing space;
+		// touchScreenPosition is in screen space, touchMapPosition in map space.
+		Vector3 touchScreenPosition = Vector3Extensions.FlipY(virtualResolution.GetMousePosition(Input.mousePosition));
+		Vector3 touchMapPosition = ScreenToMap(touchScreenPosition);
 		bool mouseButtonDown = Input.GetMouseButtonDown(0);
 		bool mouseButton = Input.GetMouseButton(0);
 		bool mouseButtonUp = Input.GetMouseButtonUp(0);
@@ -39,84 +39,84 @@ public partial class Manager : MonoBehaviour
 			// between Began and Ended.
 			mouseButton = (Input.touches[0].phase == TouchPhase.Stationary || Input.touches[0].phase == TouchPhase.Moved);
 			mouseButtonUp = (Input.touches[0].phase == TouchPhase.Canceled || Input.touches[0].phase == TouchPhase.Ended);
-			vector = Vector3Extensions.FlipY(component.GetMousePosition(Input.touches[0].position));
-			vector2 = ScreenToMap(vector);
+			touchScreenPosition = Vector3Extensions.FlipY(virtualResolution.GetMousePosition(Input.touches[0].position));
+			touchMapPosition = ScreenToMap(touchScreenPosition);
 		}
 		// The point is lifted by fingerAbove so that a dragged unit is drawn above the finger
 		// rather than under it.
-		Vector3 v2 = vector2 - new Vector3(0f, fingerAbove, 0f);
-		// vector3 is the drag point clamped to the range screenMarginCenter to 640 on both axes,
+		Vector3 liftedMapPosition = touchMapPosition - new Vector3(0f, fingerAbove, 0f);
+		// dragPosition is the drag point clamped to the range screenMarginCenter to 640 on both axes,
 		// for example a raw x of -20 becomes screenMarginCenter.
-		Vector3 vector3 = new Vector3(Mathf.Clamp(v2.x, screenMarginCenter, 640f), Mathf.Clamp(v2.y, screenMarginCenter, 640f), 0f);
-		IVector2 iVector = new IVector2(Mathf.FloorToInt(v2.x / screenMarginCenter), Mathf.FloorToInt(v2.y / screenMarginCenter));
+		Vector3 dragPosition = new Vector3(Mathf.Clamp(liftedMapPosition.x, screenMarginCenter, 640f), Mathf.Clamp(liftedMapPosition.y, screenMarginCenter, 640f), 0f);
+		IVector2 dragCell = new IVector2(Mathf.FloorToInt(liftedMapPosition.x / screenMarginCenter), Mathf.FloorToInt(liftedMapPosition.y / screenMarginCenter));
 		// After this clamp both cell coordinates lie in 1 to 9, so the out-of-range test on the
 		// next line is always false and the deploy marker below is never hidden by it.
-		iVector.x = Mathf.Clamp(iVector.x, 1, 9);
-		iVector.y = Mathf.Clamp(iVector.y, 1, 9);
-		bool flag = iVector.x < 0 || iVector.x > 10 || iVector.y < 0 || iVector.y > 10;
-		// flag2 allows touch input; an open dialog, a moving talk event or a boss cut-in each
+		dragCell.x = Mathf.Clamp(dragCell.x, 1, 9);
+		dragCell.y = Mathf.Clamp(dragCell.y, 1, 9);
+		bool isDragCellOutOfRange = dragCell.x < 0 || dragCell.x > 10 || dragCell.y < 0 || dragCell.y > 10;
+		// isTouchEnabled allows touch input; an open dialog, a moving talk event or a boss cut-in each
 		// block it for the whole frame.
-		bool flag2 = true;
+		bool isTouchEnabled = true;
 		if (dialogsIsOn)
 		{
-			flag2 = false;
+			isTouchEnabled = false;
 		}
 		if (IsTalkEventStepMove)
 		{
-			flag2 = false;
+			isTouchEnabled = false;
 		}
 		if (IsBossCutin)
 		{
-			flag2 = false;
+			isTouchEnabled = false;
 		}
 		// Handled before the touch block so the back key works even while touch input is blocked.
 		AndroidBack();
-		// flag3 records that a deck drag was dropped this frame; it keeps the deck blocking
+		// isDeckDropped records that a deck drag was dropped this frame; it keeps the deck blocking
 		// collider on for that frame.
-		bool flag3 = false;
-		if (flag2)
+		bool isDeckDropped = false;
+		if (isTouchEnabled)
 		{
 			if (mouseButtonDown)
 			{
-				startMousePosition = vector;
-				lastMousePosition = vector;
+				startMousePosition = touchScreenPosition;
+				lastMousePosition = touchScreenPosition;
 				mouseTouchTime = 0f;
 				// Touches in the top band while the debug menu is open go to the menu and start no
 				// battle action.
-				bool isDebugMenuTouch = debugPanel && debugMenuTween.isOn && vector.y > 1076f;
+				bool isDebugMenuTouch = debugPanel && debugMenuTween.isOn && touchScreenPosition.y > 1076f;
 				if (!isDebugMenuTouch)
 				{
-					float y = mapRootOrgPosition.y;
+					float fieldTop = mapRootOrgPosition.y;
 					// The field band runs from mapRootOrgPosition.y to that value plus fieldY in
 					// screen space; the deck band is tested only when the touch is outside it.
-					if (vector.y >= y && vector.y < y + fieldY)
+					if (touchScreenPosition.y >= fieldTop && touchScreenPosition.y < fieldTop + fieldY)
 					{
 						if (phase == Phase.ConfirmSkill)
 						{
 							touchMode = TouchMode.TouchSkillPosition;
 							if (IsSkillNoActuate)
 							{
-								SetSkillPositionNoActuate(vector2, _skill, SkillNoActuate.AuraBook);
+								SetSkillPositionNoActuate(touchMapPosition, _skill, SkillNoActuate.AuraBook);
 							}
 							else
 							{
-								SetSkillPosition(vector2, _skillChara, _skill);
+								SetSkillPosition(touchMapPosition, _skillChara, _skill);
 							}
 							// The phase test repeats the enclosing condition; in the arena the map
 							// also scrolls and zooms toward the chosen skill point.
 							if (isArena && phase == Phase.ConfirmSkill)
 							{
-								mapScrollManager.StartScroll(vector2, 4f / 3f, 10, isForce: true);
+								mapScrollManager.StartScroll(touchMapPosition, 4f / 3f, 10, isForce: true);
 							}
 						}
 						else if (phase == Phase.Game && !isDisableStat(BattleTutorial.DisableStat.AimDrag) && !isDisableStat(BattleTutorial.DisableStat.StayGame) && !isArena)
 						{
 							selectDefender = null;
-							Defender defender = null;
+							Defender nearestDefender = null;
 							// Start distance 1000 acts as infinity; a defender is picked only
 							// inside its own touch radius, and the nearest one wins when radii
 							// overlap.
-							float num = 1000f;
+							float nearestDistance = 1000f;
 							using (List<Defender>.Enumerator enumerator = aliveDefenders.GetEnumerator())
 							{
 								while (enumerator.MoveNext())
@@ -127,22 +127,22 @@ public partial class Manager : MonoBehaviour
 									// index, so slot 0 is 128 and slot 1 is 256.
 									if (!((UnityEngine.Object)current.deckIcon != (UnityEngine.Object)null) || !isDisableStat((BattleTutorial.DisableStat)(128 << current.deckIcon.slotIndex)))
 									{
-										float magnitude = (current.touchCollisionPosition - (Vector2)vector2).magnitude;
-										if (magnitude < current.touchCollisionRadius && magnitude < num)
+										float touchDistance = (current.touchCollisionPosition - (Vector2)touchMapPosition).magnitude;
+										if (touchDistance < current.touchCollisionRadius && touchDistance < nearestDistance)
 										{
-											defender = current;
-											num = magnitude;
+											nearestDefender = current;
+											nearestDistance = touchDistance;
 										}
 									}
 								}
 							}
-							if ((UnityEngine.Object)defender != (UnityEngine.Object)null)
+							if ((UnityEngine.Object)nearestDefender != (UnityEngine.Object)null)
 							{
 								touchMode = TouchMode.TouchDefender;
 								// Touching a defender pauses the game until the touch ends;
 								// isTouchPause is cleared on release.
 								isTouchPause = true;
-								selectDefender = defender;
+								selectDefender = nearestDefender;
 							}
 							else
 							{
@@ -150,13 +150,13 @@ public partial class Manager : MonoBehaviour
 							}
 						}
 					}
-					else if (vector.y >= deckY && vector.y < deckY + deckH)
+					else if (touchScreenPosition.y >= deckY && touchScreenPosition.y < deckY + deckH)
 					{
 						if (!isDisableStat(BattleTutorial.DisableStat.Deck) && (phase == Phase.Game || phase == Phase.CutIn || phase == Phase.Deploy))
 						{
 							// Deck hit-testing takes coordinates relative to the top of the deck
 							// band.
-							DeckIcon deckIcon = GetDeckIcon((Vector2)vector - new Vector2(0f, deckY));
+							DeckIcon deckIcon = GetDeckIcon((Vector2)touchScreenPosition - new Vector2(0f, deckY));
 							if ((UnityEngine.Object)deckIcon != (UnityEngine.Object)null)
 							{
 								// In CutIn the touch becomes TouchDeckSkill, which can join the
@@ -178,23 +178,23 @@ public partial class Manager : MonoBehaviour
 				mouseTouchTime += Time.deltaTime;
 				// A movement of 4 pixels from the touch start counts as a drag, and holding longer
 				// than 0.75 s counts as a long press.
-				float num2 = (vector - startMousePosition).magnitude;
-				bool flag4 = num2 >= 4f;
-				bool flag5 = mouseTouchTime > 0.75f;
+				float dragDistance = (touchScreenPosition - startMousePosition).magnitude;
+				bool isDragged = dragDistance >= 4f;
+				bool isLongPress = mouseTouchTime > 0.75f;
 				if (touchMode == TouchMode.TouchSkillPosition)
 				{
 					if (IsSkillNoActuate)
 					{
-						SetSkillPositionNoActuate(vector2, _skill, SkillNoActuate.AuraBook);
+						SetSkillPositionNoActuate(touchMapPosition, _skill, SkillNoActuate.AuraBook);
 					}
 					else
 					{
-						SetSkillPosition(vector2, _skillChara, _skill);
+						SetSkillPosition(touchMapPosition, _skillChara, _skill);
 					}
 				}
 				else if (touchMode == TouchMode.TouchDefender)
 				{
-					if (flag4)
+					if (isDragged)
 					{
 						if (phase == Phase.Game)
 						{
@@ -232,31 +232,31 @@ public partial class Manager : MonoBehaviour
 				}
 				else if (touchMode == TouchMode.TouchDeckSkill)
 				{
-					if (flag4)
+					if (isDragged)
 					{
 						touchMode = TouchMode.TouchDeckSkillOut;
 					}
 				}
 				else if (touchMode == TouchMode.TouchDeck)
 				{
-					if (flag4 || flag5)
+					if (isDragged || isLongPress)
 					{
-						bool flag8 = false;
+						bool isSwapLocked = false;
 						// Deck slots form columns of three; slotIndex modulo 3 picks the left,
 						// centre or right swap lock, for example slot 4 uses the centre lock.
 						switch (selectDeckIcon.slotIndex % 3)
 						{
 						case 0:
-							flag8 = isDisableDeckSkillStat(BattleTutorial.DisableDeckSkillStat.SwapLeft);
+							isSwapLocked = isDisableDeckSkillStat(BattleTutorial.DisableDeckSkillStat.SwapLeft);
 							break;
 						case 1:
-							flag8 = isDisableDeckSkillStat(BattleTutorial.DisableDeckSkillStat.SwapCenter);
+							isSwapLocked = isDisableDeckSkillStat(BattleTutorial.DisableDeckSkillStat.SwapCenter);
 							break;
 						case 2:
-							flag8 = isDisableDeckSkillStat(BattleTutorial.DisableDeckSkillStat.SwapRight);
+							isSwapLocked = isDisableDeckSkillStat(BattleTutorial.DisableDeckSkillStat.SwapRight);
 							break;
 						}
-						if (!flag8)
+						if (!isSwapLocked)
 						{
 							// A living unit's icon can be dragged; a dead or empty slot only opens
 							// its info on a long press. Neither is allowed in the arena.
@@ -266,7 +266,7 @@ public partial class Manager : MonoBehaviour
 								ChangePhase(Phase.DragDeckIcon);
 								infoDialog.Open(selectDeckIcon.defender);
 							}
-							else if (flag5 && !isArena && !selectDeckIcon.IsNullDeck)
+							else if (isLongPress && !isArena && !selectDeckIcon.IsNullDeck)
 							{
 								touchMode = TouchMode.LongPressDeck;
 								ChangePhase(Phase.DragDeckIcon);
@@ -279,21 +279,21 @@ public partial class Manager : MonoBehaviour
 				{
 					// The icon follows the movement since the last frame; lastMousePosition is
 					// updated at the end of Update.
-					Vector2 vector4 = vector - lastMousePosition;
+					Vector2 dragDelta = touchScreenPosition - lastMousePosition;
 					if (isDeckMoveVerticalOnly)
 					{
-						vector4.x = 0f;
+						dragDelta.x = 0f;
 					}
-					Vector3 position = DeckIcon.GetPosition(0);
+					Vector3 frontSlotPosition = DeckIcon.GetPosition(0);
 					// Slot 0 and slot 3 give the vertical limits for a dragged icon, so it cannot
 					// leave the span between those two rows.
-					float num3 = 0f - position.y;
-					Vector3 position2 = DeckIcon.GetPosition(3);
-					float num4 = 0f - position2.y;
-					selectDeckIcon.position += Vector2Extensions.FlipY(vector4);
-					selectDeckIcon.targetPosition += Vector2Extensions.FlipY(vector4);
-					selectDeckIcon.position.y = Mathf.Clamp(selectDeckIcon.position.y, num4, num3);
-					selectDeckIcon.targetPosition.y = Mathf.Clamp(selectDeckIcon.targetPosition.y, num4, num3);
+					float iconMaxY = 0f - frontSlotPosition.y;
+					Vector3 rearSlotPosition = DeckIcon.GetPosition(3);
+					float iconMinY = 0f - rearSlotPosition.y;
+					selectDeckIcon.position += Vector2Extensions.FlipY(dragDelta);
+					selectDeckIcon.targetPosition += Vector2Extensions.FlipY(dragDelta);
+					selectDeckIcon.position.y = Mathf.Clamp(selectDeckIcon.position.y, iconMinY, iconMaxY);
+					selectDeckIcon.targetPosition.y = Mathf.Clamp(selectDeckIcon.targetPosition.y, iconMinY, iconMaxY);
 				}
 			}
 			if (mouseButtonUp)
@@ -347,8 +347,8 @@ public partial class Manager : MonoBehaviour
 				{
 					// With vertical-only dragging, the drop slot is found from the start x, so
 					// sideways drift of the finger cannot change the column.
-					Vector2 vector5 = (!isDeckMoveVerticalOnly) ? ((Vector2)vector) : new Vector2(startMousePosition.x, vector.y);
-					int slotIndex = DeckIcon.GetSlotIndex(vector5 - new Vector2(0f, deckY));
+					Vector2 dropPosition = (!isDeckMoveVerticalOnly) ? ((Vector2)touchScreenPosition) : new Vector2(startMousePosition.x, touchScreenPosition.y);
+					int slotIndex = DeckIcon.GetSlotIndex(dropPosition - new Vector2(0f, deckY));
 					// A negative slot index means the drop point was outside every slot; the icon
 					// then only returns to its own slot.
 					if (slotIndex >= 0)
@@ -356,7 +356,7 @@ public partial class Manager : MonoBehaviour
 						DropDeckIcon(slotIndex);
 					}
 					selectDeckIcon.targetPosition = Vector3Extensions.FlipY(DeckIcon.GetPosition(selectDeckIcon.slotIndex));
-					flag3 = true;
+					isDeckDropped = true;
 					ChangePhase(prevPhase);
 					infoDialog.Close();
 				}
@@ -368,21 +368,21 @@ public partial class Manager : MonoBehaviour
 						{
 							selectDefender.deckIcon.targetPosition = Vector3Extensions.FlipY(DeckIcon.GetPosition(selectDefender.deckIcon.slotIndex));
 						}
-						Defender defender2 = selectDefender;
-						int nearestDeployFloorIndex = GetNearestDeployFloorIndex(vector3);
+						Defender draggedDefender = selectDefender;
+						int nearestDeployFloorIndex = GetNearestDeployFloorIndex(dragPosition);
 						Defender deployFloorDefender = GetDeployFloorDefender(nearestDeployFloorIndex);
 						// If the target floor is occupied, the two defenders swap: the occupant
 						// takes the dragged unit's old position and floor index.
 						if ((UnityEngine.Object)deployFloorDefender != (UnityEngine.Object)null)
 						{
-							deployFloorDefender.mapPosition = defender2.mapPosition;
-							deployFloorDefender.deployFloorIndex = defender2.deployFloorIndex;
+							deployFloorDefender.mapPosition = draggedDefender.mapPosition;
+							deployFloorDefender.deployFloorIndex = draggedDefender.deployFloorIndex;
 						}
-						defender2.isDragMoving = false;
-						defender2.mapPosition = Map.ToPosition(map.deployFloors[nearestDeployFloorIndex]);
-						defender2.deployFloorIndex = nearestDeployFloorIndex;
-						defender2.dir = Dir16.Down;
-						defender2.isDragMoving = false;
+						draggedDefender.isDragMoving = false;
+						draggedDefender.mapPosition = Map.ToPosition(map.deployFloors[nearestDeployFloorIndex]);
+						draggedDefender.deployFloorIndex = nearestDeployFloorIndex;
+						draggedDefender.dir = Dir16.Down;
+						draggedDefender.isDragMoving = false;
 					}
 					else if (touchMode == TouchMode.MoveAim)
 					{
@@ -390,19 +390,19 @@ public partial class Manager : MonoBehaviour
 						{
 							selectDefender.deckIcon.targetPosition = Vector3Extensions.FlipY(DeckIcon.GetPosition(selectDefender.deckIcon.slotIndex));
 						}
-						Chara chara = null;
+						Chara aimChara = null;
 						// A VIP defender can aim at characters only when the map allows VIP
 						// attacks.
 						if ((UnityEngine.Object)selectDefender != (UnityEngine.Object)null && (!selectDefender.isVip || (selectDefender.isVip && map.isPossibleAttackVip)))
 						{
 							// Healers pass themselves so the nearest-character search can treat
 							// them specially; the search radius is 80.
-							chara = GetNearestCharaTouchCollision(vector2, selectDefender.unit.IsTypeHealer ? selectDefender : null, 80f);
+							aimChara = GetNearestCharaTouchCollision(touchMapPosition, selectDefender.unit.IsTypeHealer ? selectDefender : null, 80f);
 						}
-						if ((UnityEngine.Object)chara != (UnityEngine.Object)null)
+						if ((UnityEngine.Object)aimChara != (UnityEngine.Object)null)
 						{
 							selectDefender.actionStat = Defender.ActionStat.AimChara;
-							selectDefender.aimChara = chara;
+							selectDefender.aimChara = aimChara;
 							go.PlaySe("lockon");
 						}
 						else if (!isDisableStat(BattleTutorial.DisableStat.MoveCtrl))
@@ -411,7 +411,7 @@ public partial class Manager : MonoBehaviour
 							// The aim point is kept between x 96 and 608 and between the wall
 							// rows, 64 units per row plus half a row; for example upperWallCount 2
 							// gives a y of at least 160.
-							selectDefender.aimPosition = new Vector2(Mathf.Clamp(vector2.x, 96f, 608f), Mathf.Clamp(vector2.y, (float)(map.upperWallCount * 64 + 32), (float)(map.downWallCount * 64 + 32)));
+							selectDefender.aimPosition = new Vector2(Mathf.Clamp(touchMapPosition.x, 96f, 608f), Mathf.Clamp(touchMapPosition.y, (float)(map.upperWallCount * 64 + 32), (float)(map.downWallCount * 64 + 32)));
 						}
 						// Any path in progress is dropped so the new aim takes effect at once.
 						selectDefender.currentAstarPath = null;
@@ -466,7 +466,7 @@ public partial class Manager : MonoBehaviour
 		Chara chara2 = null;
 		if (touchMode == TouchMode.MoveAim)
 		{
-			Vector3 v = new Vector2(Mathf.Clamp(vector2.x, 96f, 608f), Mathf.Clamp(vector2.y, (float)(map.upperWallCount * 64 + 32), (float)(map.downWallCount * 64 + 32)));
+			Vector3 v = new Vector2(Mathf.Clamp(touchMapPosition.x, 96f, 608f), Mathf.Clamp(touchMapPosition.y, (float)(map.upperWallCount * 64 + 32), (float)(map.downWallCount * 64 + 32)));
 			Vector3 vector6 = selectDefender.mapPosition;
 			Vector3 vector7 = vector6 - v;
 			Vector3 normalized = vector7.normalized;
@@ -493,7 +493,7 @@ public partial class Manager : MonoBehaviour
 			}
 			// flag9 is set when the finger is over a defender; the range circle then uses its
 			// second color.
-			chara2 = GetNearestCharaTouchCollision(vector2, selectDefender.unit.IsTypeHealer ? selectDefender : null, 80f);
+			chara2 = GetNearestCharaTouchCollision(touchMapPosition, selectDefender.unit.IsTypeHealer ? selectDefender : null, 80f);
 			if ((UnityEngine.Object)chara2 != (UnityEngine.Object)null && chara2.isDefender)
 			{
 				flag9 = true;
@@ -536,15 +536,15 @@ public partial class Manager : MonoBehaviour
 		}
 		else if (touchMode == TouchMode.MoveDefender || touchMode == TouchMode.MoveAim || touchMode == TouchMode.TouchDefender)
 		{
-			Vector3 rangeCenter = vector3;
+			Vector3 rangeCenter = dragPosition;
 			if (touchMode == TouchMode.MoveAim)
 			{
-				Vector3 v3 = new Vector2(Mathf.Clamp(vector2.x, 96f, 608f), Mathf.Clamp(vector2.y, (float)(map.upperWallCount * 64 + 32), (float)(map.downWallCount * 64 + 32)));
+				Vector3 v3 = new Vector2(Mathf.Clamp(touchMapPosition.x, 96f, 608f), Mathf.Clamp(touchMapPosition.y, (float)(map.upperWallCount * 64 + 32), (float)(map.downWallCount * 64 + 32)));
 				rangeCenter = v3;
 			}
 			else if (touchMode == TouchMode.MoveDefender)
 			{
-				rangeCenter = vector3;
+				rangeCenter = dragPosition;
 			}
 			else if (touchMode == TouchMode.TouchDefender)
 			{
@@ -564,14 +564,14 @@ public partial class Manager : MonoBehaviour
 			rangeCircle.GetComponent<Renderer>().enabled = false;
 			rangeCircle2.GetComponent<Renderer>().enabled = false;
 		}
-		if (touchMode == TouchMode.MoveDefender && !flag)
+		if (touchMode == TouchMode.MoveDefender && !isDragCellOutOfRange)
 		{
 			allocateMarker.markerColor = new Color(1f, 0f, 0f, 0.8f);
-			int nearestDeployFloorIndex2 = GetNearestDeployFloorIndex(vector3);
+			int nearestDeployFloorIndex2 = GetNearestDeployFloorIndex(dragPosition);
 			IVector2 iVector2 = map.deployFloors[nearestDeployFloorIndex2];
 			allocateMarker.transform.localPosition = Vector2Extensions.FlipY(Map.ToPosition(iVector2));
 			defenderCursor.gameObject.SetActive(true);
-			defenderCursor.transform.localPosition = Vector3Extensions.FlipY(vector3);
+			defenderCursor.transform.localPosition = Vector3Extensions.FlipY(dragPosition);
 			Vector3 localPosition = defenderCursor.chara.transform.localPosition;
 			// totalFrame shifted left by 11 over 65536 is a sine with a period of 32 frames, so
 			// the dragged cursor bobs 4 units around a height of 26.
@@ -1277,7 +1277,7 @@ public partial class Manager : MonoBehaviour
 			fadeSprite.color = ((!(fade < 0f)) ? new Color(1f, 1f, 1f, num20) : new Color(0f, 0f, 0f, num20));
 		}
 		deckTween.isOn = true;
-		deckDisableCollider.enabled = (touchMode == TouchMode.DragDeck || flag3 || phase == Phase.ConfirmSkill || phase == Phase.CutIn || phase == Phase.Effect || phase == Phase.SummonFriends);
+		deckDisableCollider.enabled = (touchMode == TouchMode.DragDeck || isDeckDropped || phase == Phase.ConfirmSkill || phase == Phase.CutIn || phase == Phase.Effect || phase == Phase.SummonFriends);
 		ao.deckTween.isOn = true;
 		dropIconDisableFadeTween.isOn = !(phase == Phase.Game || phase == Phase.Effect || phase == Phase.SummonFriends || phase == Phase.CutIn || phase == Phase.DragDeckIcon || phase == Phase.Deploy || phase == Phase.Resurrecting || phase == Phase.ChangeDeck);
 		selectConfirmDialog.isOn = (phase == Phase.ConfirmSkill);
@@ -1335,6 +1335,6 @@ public partial class Manager : MonoBehaviour
 		}
 		mapScrollManager.UpdateZoom();
 		// Saved last so that next frame's drag delta is measured from this frame's point.
-		lastMousePosition = vector;
+		lastMousePosition = touchScreenPosition;
 	}
 }
