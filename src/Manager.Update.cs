@@ -425,25 +425,25 @@ public partial class Manager : MonoBehaviour
 		}
 		for (int m = 0; m < deckIconOrders.Count; m++)
 		{
-			DeckIcon deckIcon2 = deckIconOrders[m];
+			DeckIcon deckIcon = deckIconOrders[m];
 			// The first icon in deckIconOrders is moved to z -10 so it draws in front of the other
 			// icons.
-			deckIcon2.transform.localPosition = new Vector3(deckIcon2.position.x + deckIcon2.shakeMove.x, deckIcon2.position.y + deckIcon2.shakeMove.y, (float)((m != 0) ? 0 : (-10)));
+			deckIcon.transform.localPosition = new Vector3(deckIcon.position.x + deckIcon.shakeMove.x, deckIcon.position.y + deckIcon.shakeMove.y, (float)((m != 0) ? 0 : (-10)));
 		}
 		if (phase == Phase.ConfirmSkill && _skill.isSelectType && skillTarget != null && skillTarget.isPositionValid)
 		{
 			// totalFrame & 0x1F cycles 0 to 31, giving a ramp from 0 to just under 1 that repeats
 			// every 32 frames and drives the target pulse.
-			float num3 = (float)(totalFrame & 0x1F) / 32f;
+			float targetPulse = (float)(totalFrame & 0x1F) / 32f;
 			if (skillTarget.isChara)
 			{
-				skillTarget.chara.charaColor = Color.Lerp(Color.white, new Color(0f, 1f, 0f), num3);
+				skillTarget.chara.charaColor = Color.Lerp(Color.white, new Color(0f, 1f, 0f), targetPulse);
 			}
 			if (skillTarget.isPosition)
 			{
 				skillMarkerSprite.enabled = true;
 				Color color = skillMarkerSprite.color;
-				color.a = 1f - num3;
+				color.a = 1f - targetPulse;
 				skillMarkerSprite.color = color;
 				skillMarker.localPosition = Vector3Extensions.FlipY(new Vector3(skillTarget.validPosition.x, skillTarget.validPosition.y, 0f));
 			}
@@ -453,8 +453,8 @@ public partial class Manager : MonoBehaviour
 			}
 			// The cursor bobs 30 units: its base offset is -30 above a position target or -100
 			// above a character target.
-			float num4 = ((!skillTarget.isPosition) ? (-100) : (-30)) - 30f * num3;
-			skillPositionCursor.transform.localPosition = Vector3Extensions.FlipY(new Vector3(skillTarget.validPosition.x, skillTarget.validPosition.y + num4, 0f));
+			float cursorOffsetY = ((!skillTarget.isPosition) ? (-100) : (-30)) - 30f * targetPulse;
+			skillPositionCursor.transform.localPosition = Vector3Extensions.FlipY(new Vector3(skillTarget.validPosition.x, skillTarget.validPosition.y + cursorOffsetY, 0f));
 			skillPositionCursor.enabled = true;
 		}
 		else
@@ -462,18 +462,18 @@ public partial class Manager : MonoBehaviour
 			skillPositionCursor.enabled = false;
 			skillMarkerSprite.enabled = false;
 		}
-		bool flag9 = false;
-		Chara chara2 = null;
+		bool isOverDefender = false;
+		Chara pointedChara = null;
 		if (touchMode == TouchMode.MoveAim)
 		{
-			Vector3 v = new Vector2(Mathf.Clamp(touchMapPosition.x, 96f, 608f), Mathf.Clamp(touchMapPosition.y, (float)(map.upperWallCount * 64 + 32), (float)(map.downWallCount * 64 + 32)));
-			Vector3 vector6 = selectDefender.mapPosition;
-			Vector3 vector7 = vector6 - v;
-			Vector3 normalized = vector7.normalized;
-			float magnitude2 = vector7.magnitude;
+			Vector3 aimPoint = new Vector2(Mathf.Clamp(touchMapPosition.x, 96f, 608f), Mathf.Clamp(touchMapPosition.y, (float)(map.upperWallCount * 64 + 32), (float)(map.downWallCount * 64 + 32)));
+			Vector3 defenderPosition = selectDefender.mapPosition;
+			Vector3 aimOffset = defenderPosition - aimPoint;
+			Vector3 aimDirection = aimOffset.normalized;
+			float aimLength = aimOffset.magnitude;
 			// The aim arrow is hidden when it is shorter than 8 units, where its direction would
 			// jitter.
-			if (magnitude2 < 8f)
+			if (aimLength < 8f)
 			{
 				aimArrowSprite.enabled = false;
 			}
@@ -482,21 +482,21 @@ public partial class Manager : MonoBehaviour
 				aimArrowSprite.enabled = true;
 				// Atan2 takes x before y, and the quarter turn rotates the sprite's axis onto the
 				// defender-to-aim line.
-				float num5 = Mathf.Atan2(vector7.x, vector7.y) + (float)Math.PI / 2f;
+				float arrowAngle = Mathf.Atan2(aimOffset.x, aimOffset.y) + (float)Math.PI / 2f;
 				// The normalized offset is multiplied by 0, so the arrow is always centred midway
 				// between the defender and the aim point.
-				aimArrowSprite.transform.localPosition = Vector3Extensions.FlipY(MapToScreen((vector6 + v) / 2f + normalized * 24f * 0f));
+				aimArrowSprite.transform.localPosition = Vector3Extensions.FlipY(MapToScreen((defenderPosition + aimPoint) / 2f + aimDirection * 24f * 0f));
 				// The arrow's X scale is its length, with a floor of 0.01 so the scale never
 				// reaches zero.
-				aimArrowSprite.transform.localScale = new Vector3(Mathf.Max(0.01f, magnitude2), 100f, 1f);
-				aimArrowSprite.transform.eulerAngles = new Vector3(0f, 0f, num5 * 180f / (float)Math.PI);
+				aimArrowSprite.transform.localScale = new Vector3(Mathf.Max(0.01f, aimLength), 100f, 1f);
+				aimArrowSprite.transform.eulerAngles = new Vector3(0f, 0f, arrowAngle * 180f / (float)Math.PI);
 			}
-			// flag9 is set when the finger is over a defender; the range circle then uses its
+			// isOverDefender is set when the finger is over a defender; the range circle then uses its
 			// second color.
-			chara2 = GetNearestCharaTouchCollision(touchMapPosition, selectDefender.unit.IsTypeHealer ? selectDefender : null, 80f);
-			if ((UnityEngine.Object)chara2 != (UnityEngine.Object)null && chara2.isDefender)
+			pointedChara = GetNearestCharaTouchCollision(touchMapPosition, selectDefender.unit.IsTypeHealer ? selectDefender : null, 80f);
+			if ((UnityEngine.Object)pointedChara != (UnityEngine.Object)null && pointedChara.isDefender)
 			{
-				flag9 = true;
+				isOverDefender = true;
 			}
 		}
 		else
@@ -512,23 +512,23 @@ public partial class Manager : MonoBehaviour
 				selectDefender.deckIcon.targetPosition = Vector3Extensions.FlipY(DeckIcon.GetPosition(selectDefender.deckIcon.slotIndex) + new Vector3(0f, -10f, 0f));
 			}
 		}
-		bool flag10 = false;
-		Vector2 a = Vector2.zero;
-		float b = 0f;
+		bool isRangeShown = false;
+		Vector2 shownRangeCenter = Vector2.zero;
+		float shownRangeDistance = 0f;
 		if (phase == Phase.ConfirmSkill && _skill.isRangeType)
 		{
 			if (_skillChara.isDefender)
 			{
-				Defender defender3 = _skillChara as Defender;
+				Defender skillDefender = _skillChara as Defender;
 				// A rear unit's range circle is drawn from the front unit in the same column,
 				// three slots earlier. This writes that position into the skill user's
 				// mapPosition.
-				if (!defender3.deckIcon.isFront)
+				if (!skillDefender.deckIcon.isFront)
 				{
-					DeckIcon deckIcon3 = GetDeckIcon(defender3.deckIcon.slotIndex - 3);
-					if ((UnityEngine.Object)deckIcon3 != (UnityEngine.Object)null)
+					DeckIcon frontDeckIcon = GetDeckIcon(skillDefender.deckIcon.slotIndex - 3);
+					if ((UnityEngine.Object)frontDeckIcon != (UnityEngine.Object)null)
 					{
-						_skillChara.mapPosition = deckIcon3.defender.mapPosition;
+						_skillChara.mapPosition = frontDeckIcon.defender.mapPosition;
 					}
 				}
 			}
@@ -539,8 +539,8 @@ public partial class Manager : MonoBehaviour
 			Vector3 rangeCenter = dragPosition;
 			if (touchMode == TouchMode.MoveAim)
 			{
-				Vector3 v3 = new Vector2(Mathf.Clamp(touchMapPosition.x, 96f, 608f), Mathf.Clamp(touchMapPosition.y, (float)(map.upperWallCount * 64 + 32), (float)(map.downWallCount * 64 + 32)));
-				rangeCenter = v3;
+				Vector3 aimPoint = new Vector2(Mathf.Clamp(touchMapPosition.x, 96f, 608f), Mathf.Clamp(touchMapPosition.y, (float)(map.upperWallCount * 64 + 32), (float)(map.downWallCount * 64 + 32)));
+				rangeCenter = aimPoint;
 			}
 			else if (touchMode == TouchMode.MoveDefender)
 			{
@@ -552,12 +552,13 @@ public partial class Manager : MonoBehaviour
 			}
 			if ((UnityEngine.Object)selectDefender != (UnityEngine.Object)null && (!selectDefender.isVip || (selectDefender.isVip && map.isPossibleAttackVip)))
 			{
-				DispRangeCircle(rangeCenter, selectDefender.RangeDistance, selectDefender.rangeDistance, !flag9);
+				DispRangeCircle(rangeCenter, selectDefender.RangeDistance, selectDefender.rangeDistance, !isOverDefender);
 			}
-			// flag10, a and b keep the range centre and radius for the attacker highlight below.
-			flag10 = true;
-			a = rangeCenter;
-			b = selectDefender.RangeDistance;
+			// isRangeShown, shownRangeCenter and shownRangeDistance keep the range centre and radius
+			// for the attacker highlight below.
+			isRangeShown = true;
+			shownRangeCenter = rangeCenter;
+			shownRangeDistance = selectDefender.RangeDistance;
 		}
 		else
 		{
@@ -567,9 +568,9 @@ public partial class Manager : MonoBehaviour
 		if (touchMode == TouchMode.MoveDefender && !isDragCellOutOfRange)
 		{
 			allocateMarker.markerColor = new Color(1f, 0f, 0f, 0.8f);
-			int nearestDeployFloorIndex2 = GetNearestDeployFloorIndex(dragPosition);
-			IVector2 iVector2 = map.deployFloors[nearestDeployFloorIndex2];
-			allocateMarker.transform.localPosition = Vector2Extensions.FlipY(Map.ToPosition(iVector2));
+			int nearestDeployFloorIndex = GetNearestDeployFloorIndex(dragPosition);
+			IVector2 deployFloor = map.deployFloors[nearestDeployFloorIndex];
+			allocateMarker.transform.localPosition = Vector2Extensions.FlipY(Map.ToPosition(deployFloor));
 			defenderCursor.gameObject.SetActive(true);
 			defenderCursor.transform.localPosition = Vector3Extensions.FlipY(dragPosition);
 			Vector3 localPosition = defenderCursor.chara.transform.localPosition;
@@ -615,11 +616,11 @@ public partial class Manager : MonoBehaviour
 			{
 				if (!selectDefender.isVip || (selectDefender.isVip && map.isPossibleAttackVip))
 				{
-					if (flag10)
+					if (isRangeShown)
 					{
-						Vector2 vector8 = attacker4.mapPosition - a;
+						Vector2 vector8 = attacker4.mapPosition - shownRangeCenter;
 						float magnitude4 = vector8.magnitude;
-						if (magnitude4 < b)
+						if (magnitude4 < shownRangeDistance)
 						{
 							// Attackers inside the selected defender's range pulse in saturation
 							// at hue 0.1, with one cycle every 16 frames of rangeAnimFrame.
@@ -632,13 +633,13 @@ public partial class Manager : MonoBehaviour
 					}
 					if (touchMode == TouchMode.MoveAim)
 					{
-						Vector2 vector9 = attacker4.mapPosition - a;
+						Vector2 vector9 = attacker4.mapPosition - shownRangeCenter;
 						float magnitude5 = vector9.magnitude;
-						if ((UnityEngine.Object)chara2 == (UnityEngine.Object)attacker4)
+						if ((UnityEngine.Object)pointedChara == (UnityEngine.Object)attacker4)
 						{
 							// The lock-on sound plays only when SetTargetOn reports a new lock, so
 							// it does not repeat every frame.
-							if (attacker4.lockOnMarker.SetTargetOn(chara2))
+							if (attacker4.lockOnMarker.SetTargetOn(pointedChara))
 							{
 								go.PlaySe("active_lockon");
 							}
@@ -648,7 +649,7 @@ public partial class Manager : MonoBehaviour
 							bool flag11 = false;
 							// All-attack units mark every attacker in range with a multiple-target
 							// marker.
-							if ((bool)(UnityEngine.Object)selectDefender && selectDefender.isAllAttack && magnitude5 < b)
+							if ((bool)(UnityEngine.Object)selectDefender && selectDefender.isAllAttack && magnitude5 < shownRangeDistance)
 							{
 								attacker4.lockOnMarker.SetTargetOn(attacker4, fakeLockOn: true);
 								flag11 = true;
@@ -734,9 +735,9 @@ public partial class Manager : MonoBehaviour
 			defender4.transform.localScale = Vector3.Lerp(defender4.transform.localScale, new Vector3(1f, 1f, 1f), 0.2f);
 			if (touchMode == TouchMode.MoveAim)
 			{
-				if ((UnityEngine.Object)chara2 == (UnityEngine.Object)defender4)
+				if ((UnityEngine.Object)pointedChara == (UnityEngine.Object)defender4)
 				{
-					if (defender4.isAlive && chara2.lockOnMarker.SetTargetOn(chara2))
+					if (defender4.isAlive && pointedChara.lockOnMarker.SetTargetOn(pointedChara))
 					{
 						go.PlaySe("active_lockon");
 					}
@@ -746,9 +747,9 @@ public partial class Manager : MonoBehaviour
 					bool flag12 = false;
 					if (defender4.isAlive)
 					{
-						float magnitude3 = (defender4.mapPosition - a).magnitude;
+						float magnitude3 = (defender4.mapPosition - shownRangeCenter).magnitude;
 						// All-heal healers also mark every ally they could heal within range.
-						if (selectDefender != null && selectDefender.unit.IsTypeHealer && selectDefender.isAllHeal && selectDefender.CheckHeal(defender4, map.isPossibleAttackVip) && magnitude3 < b)
+						if (selectDefender != null && selectDefender.unit.IsTypeHealer && selectDefender.isAllHeal && selectDefender.CheckHeal(defender4, map.isPossibleAttackVip) && magnitude3 < shownRangeDistance)
 						{
 							defender4.lockOnMarker.SetTargetOn(defender4, fakeLockOn: true);
 							flag12 = true;
