@@ -600,17 +600,17 @@ public partial class Manager : MonoBehaviour
 			mapObjSort2.transform.localPosition = Vector2Extensions.FlipY(mapObjSort2.mapPosition);
 		}
 		rangeAnimFrame++;
-		Attacker attacker = null;
+		Attacker bossAttacker = null;
 		// PreUpdate and PostUpdate wrap the attacker loop, so the boss gauge is fed only by the
 		// attackers flagged as boss during this pass.
 		bossGauge.PreUpdate();
-		foreach (Attacker attacker4 in attackers)
+		foreach (Attacker attacker in attackers)
 		{
-			attacker4.UpdatePosition();
-			if (attacker4.isBoss)
+			attacker.UpdatePosition();
+			if (attacker.isBoss)
 			{
-				attacker = attacker4;
-				bossGauge.Apply(attacker);
+				bossAttacker = attacker;
+				bossGauge.Apply(bossAttacker);
 			}
 			if ((UnityEngine.Object)selectDefender != (UnityEngine.Object)null)
 			{
@@ -618,108 +618,108 @@ public partial class Manager : MonoBehaviour
 				{
 					if (isRangeShown)
 					{
-						Vector2 vector8 = attacker4.mapPosition - shownRangeCenter;
-						float magnitude4 = vector8.magnitude;
-						if (magnitude4 < shownRangeDistance)
+						Vector2 offsetFromRangeCenter = attacker.mapPosition - shownRangeCenter;
+						float distanceFromRangeCenter = offsetFromRangeCenter.magnitude;
+						if (distanceFromRangeCenter < shownRangeDistance)
 						{
 							// Attackers inside the selected defender's range pulse in saturation
 							// at hue 0.1, with one cycle every 16 frames of rangeAnimFrame.
-							attacker4.charaColor = new Utility.Hsv(0.1f, Mathf.Sin((float)(((int)rangeAnimFrame << 12) & 0xFFFF) * 2f * (float)Math.PI / 65536f) * 0.5f + 0.5f, 1f).ToColor();
+							attacker.charaColor = new Utility.Hsv(0.1f, Mathf.Sin((float)(((int)rangeAnimFrame << 12) & 0xFFFF) * 2f * (float)Math.PI / 65536f) * 0.5f + 0.5f, 1f).ToColor();
 						}
 						else
 						{
-							attacker4.charaColor = Color.white;
+							attacker.charaColor = Color.white;
 						}
 					}
 					if (touchMode == TouchMode.MoveAim)
 					{
-						Vector2 vector9 = attacker4.mapPosition - shownRangeCenter;
-						float magnitude5 = vector9.magnitude;
-						if ((UnityEngine.Object)pointedChara == (UnityEngine.Object)attacker4)
+						Vector2 offsetFromRangeCenter = attacker.mapPosition - shownRangeCenter;
+						float distanceFromRangeCenter = offsetFromRangeCenter.magnitude;
+						if ((UnityEngine.Object)pointedChara == (UnityEngine.Object)attacker)
 						{
 							// The lock-on sound plays only when SetTargetOn reports a new lock, so
 							// it does not repeat every frame.
-							if (attacker4.lockOnMarker.SetTargetOn(pointedChara))
+							if (attacker.lockOnMarker.SetTargetOn(pointedChara))
 							{
 								go.PlaySe("active_lockon");
 							}
 						}
 						else
 						{
-							bool flag11 = false;
+							bool isFakeLocked = false;
 							// All-attack units mark every attacker in range with a multiple-target
 							// marker.
-							if ((bool)(UnityEngine.Object)selectDefender && selectDefender.isAllAttack && magnitude5 < shownRangeDistance)
+							if ((bool)(UnityEngine.Object)selectDefender && selectDefender.isAllAttack && distanceFromRangeCenter < shownRangeDistance)
 							{
-								attacker4.lockOnMarker.SetTargetOn(attacker4, fakeLockOn: true);
-								flag11 = true;
+								attacker.lockOnMarker.SetTargetOn(attacker, fakeLockOn: true);
+								isFakeLocked = true;
 							}
-							if (!flag11)
+							if (!isFakeLocked)
 							{
-								attacker4.lockOnMarker.SetTargetOff();
+								attacker.lockOnMarker.SetTargetOff();
 							}
 						}
 					}
-					else if (attacker4.lockOnMarker.isFakeLock)
+					else if (attacker.lockOnMarker.isFakeLock)
 					{
-						attacker4.lockOnMarker.SetTargetOff();
+						attacker.lockOnMarker.SetTargetOff();
 					}
 					else
 					{
-						attacker4.lockOnMarker.SetTargetToOff();
+						attacker.lockOnMarker.SetTargetToOff();
 					}
 				}
 			}
 			// The aim line and marker updates below run for every attacker.
-			if (attacker4.markers.Count > 0)
+			if (attacker.markers.Count > 0)
 			{
-				if ((UnityEngine.Object)attacker4.targetChara != (UnityEngine.Object)null && attacker4.targetChara.isAlive && attacker4.targetChara.isOnMap)
+				if ((UnityEngine.Object)attacker.targetChara != (UnityEngine.Object)null && attacker.targetChara.isAlive && attacker.targetChara.isOnMap)
 				{
-					Vector2 vector10 = attacker4.targetChara.mapPosition - attacker4.mapPosition;
-					attacker4.markers[0].SetAimLine(vector10, attacker4.targetChara);
-					attacker4.markers[0].range = attacker4.RangeDistance;
+					Vector2 targetOffset = attacker.targetChara.mapPosition - attacker.mapPosition;
+					attacker.markers[0].SetAimLine(targetOffset, attacker.targetChara);
+					attacker.markers[0].range = attacker.RangeDistance;
 				}
 				else
 				{
-					attacker4.markers[0].SetAimLine(0f, 0);
+					attacker.markers[0].SetAimLine(0f, 0);
 				}
-				attacker4.markers[0].SetColor(new Color(0.5f, 0.5f, 0.5f), new Color(0.5f, 0.5f, 0.5f));
+				attacker.markers[0].SetColor(new Color(0.5f, 0.5f, 0.5f), new Color(0.5f, 0.5f, 0.5f));
 			}
-			attacker4.hpBarColor = attacker4.typeColor;
-			if ((bool)attacker4.attackBar)
+			attacker.hpBarColor = attacker.typeColor;
+			if ((bool)attacker.attackBar)
 			{
-				float attackFrameRatio = attacker4.AttackFrameRatio;
-				attacker4.attackFreeze = Mathf.Clamp(attackFrameRatio, 0f, 1f);
+				float attackFrameRatio = attacker.AttackFrameRatio;
+				attacker.attackFreeze = Mathf.Clamp(attackFrameRatio, 0f, 1f);
 			}
-			if (!attacker4.skillEffectRestTime)
+			if (!attacker.skillEffectRestTime)
 			{
 				continue;
 			}
 			// -100 is a floor under any real rest frame, so the effect with the most frames left
 			// is shown; only zero or negative values fall to the infinite check.
 			int maxRestFrame = -100;
-			SkillEffect skillEffect = null;
-			foreach (SkillEffect skillEffect7 in attacker4.skillEffects)
+			SkillEffect longestEffect = null;
+			foreach (SkillEffect skillEffect in attacker.skillEffects)
 			{
-				if (skillEffect7.restFrame > maxRestFrame)
+				if (skillEffect.restFrame > maxRestFrame)
 				{
-					maxRestFrame = skillEffect7.restFrame;
-					skillEffect = skillEffect7;
+					maxRestFrame = skillEffect.restFrame;
+					longestEffect = skillEffect;
 				}
 			}
 			if (maxRestFrame > 0)
 			{
-				attacker4.skillEffectRestTime.SetActive(true);
-				attacker4.skillEffectRestTime.SetSkillInfomation(attacker4, skillEffect, maxRestFrame);
+				attacker.skillEffectRestTime.SetActive(true);
+				attacker.skillEffectRestTime.SetSkillInfomation(attacker, longestEffect, maxRestFrame);
 			}
-			else if (skillEffect != null && skillEffect.isInfinity)
+			else if (longestEffect != null && longestEffect.isInfinity)
 			{
-				attacker4.skillEffectRestTime.SetActive(true);
-				attacker4.skillEffectRestTime.SetSkillInfomation(attacker4, skillEffect, maxRestFrame);
+				attacker.skillEffectRestTime.SetActive(true);
+				attacker.skillEffectRestTime.SetSkillInfomation(attacker, longestEffect, maxRestFrame);
 			}
 			else
 			{
-				attacker4.skillEffectRestTime.SetActive(false);
+				attacker.skillEffectRestTime.SetActive(false);
 			}
 		}
 		bossGauge.PostUpdate();
