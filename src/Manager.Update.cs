@@ -723,169 +723,169 @@ public partial class Manager : MonoBehaviour
 			}
 		}
 		bossGauge.PostUpdate();
-		// Shifting by 11 gives a 32-frame pulse; num7 and num9 swing between 0.6 and 1.0.
-		float num6 = (float)(((int)totalFrame << 11) & 0xFFFF) * 2f * (float)Math.PI / 65536f;
-		float num7 = Mathf.Sin(num6) * 0.2f + 0.8f;
-		float num8 = (float)(((int)deckIconAnimFrame << 11) & 0xFFFF) * 2f * (float)Math.PI / 65536f;
-		float num9 = Mathf.Sin(num8) * 0.2f + 0.8f;
-		foreach (Defender defender4 in defenders)
+		// Shifting by 11 gives a 32-frame pulse; pulse and deckIconPulse swing between 0.6 and 1.0.
+		float pulseAngle = (float)(((int)totalFrame << 11) & 0xFFFF) * 2f * (float)Math.PI / 65536f;
+		float pulse = Mathf.Sin(pulseAngle) * 0.2f + 0.8f;
+		float deckIconPulseAngle = (float)(((int)deckIconAnimFrame << 11) & 0xFFFF) * 2f * (float)Math.PI / 65536f;
+		float deckIconPulse = Mathf.Sin(deckIconPulseAngle) * 0.2f + 0.8f;
+		foreach (Defender defender in defenders)
 		{
-			defender4.UpdatePosition();
+			defender.UpdatePosition();
 			// Scale eases 20% toward 1 each frame, undoing any pop effect applied elsewhere.
-			defender4.transform.localScale = Vector3.Lerp(defender4.transform.localScale, new Vector3(1f, 1f, 1f), 0.2f);
+			defender.transform.localScale = Vector3.Lerp(defender.transform.localScale, new Vector3(1f, 1f, 1f), 0.2f);
 			if (touchMode == TouchMode.MoveAim)
 			{
-				if ((UnityEngine.Object)pointedChara == (UnityEngine.Object)defender4)
+				if ((UnityEngine.Object)pointedChara == (UnityEngine.Object)defender)
 				{
-					if (defender4.isAlive && pointedChara.lockOnMarker.SetTargetOn(pointedChara))
+					if (defender.isAlive && pointedChara.lockOnMarker.SetTargetOn(pointedChara))
 					{
 						go.PlaySe("active_lockon");
 					}
 				}
-				else if ((UnityEngine.Object)selectDefender != (UnityEngine.Object)defender4)
+				else if ((UnityEngine.Object)selectDefender != (UnityEngine.Object)defender)
 				{
-					bool flag12 = false;
-					if (defender4.isAlive)
+					bool isFakeLocked = false;
+					if (defender.isAlive)
 					{
-						float magnitude3 = (defender4.mapPosition - shownRangeCenter).magnitude;
+						float distanceFromRangeCenter = (defender.mapPosition - shownRangeCenter).magnitude;
 						// All-heal healers also mark every ally they could heal within range.
-						if (selectDefender != null && selectDefender.unit.IsTypeHealer && selectDefender.isAllHeal && selectDefender.CheckHeal(defender4, map.isPossibleAttackVip) && magnitude3 < shownRangeDistance)
+						if (selectDefender != null && selectDefender.unit.IsTypeHealer && selectDefender.isAllHeal && selectDefender.CheckHeal(defender, map.isPossibleAttackVip) && distanceFromRangeCenter < shownRangeDistance)
 						{
-							defender4.lockOnMarker.SetTargetOn(defender4, fakeLockOn: true);
-							flag12 = true;
+							defender.lockOnMarker.SetTargetOn(defender, fakeLockOn: true);
+							isFakeLocked = true;
 						}
 					}
-					if (!flag12)
+					if (!isFakeLocked)
 					{
-						defender4.lockOnMarker.SetTargetOff();
+						defender.lockOnMarker.SetTargetOff();
 					}
 				}
 			}
-			else if (defender4.lockOnMarker.isFakeLock)
+			else if (defender.lockOnMarker.isFakeLock)
 			{
-				defender4.lockOnMarker.SetTargetOff();
+				defender.lockOnMarker.SetTargetOff();
 			}
 			else
 			{
-				defender4.lockOnMarker.SetTargetToOff();
+				defender.lockOnMarker.SetTargetToOff();
 			}
-			UpdateDefenderAimLine(defender4);
-			defender4.hpBarColor = defender4.typeColor;
-			if (defender4.isExecSkill)
+			UpdateDefenderAimLine(defender);
+			defender.hpBarColor = defender.typeColor;
+			if (defender.isExecSkill)
 			{
-				defender4.hpBarColor *= new Color(num7, num7, num7);
+				defender.hpBarColor *= new Color(pulse, pulse, pulse);
 			}
-			if ((bool)defender4.attackBar)
+			if ((bool)defender.attackBar)
 			{
-				defender4.attackFreeze = Mathf.Clamp(defender4.AttackFrameRatio, 0f, 1f);
+				defender.attackFreeze = Mathf.Clamp(defender.AttackFrameRatio, 0f, 1f);
 			}
-			defender4.isDispHpBar = go.playerInfo.isHpBarOn;
-			if ((bool)defender4.skillEffectRestTime)
+			defender.isDispHpBar = go.playerInfo.isHpBarOn;
+			if ((bool)defender.skillEffectRestTime)
 			{
-				int num10 = -100;
-				SkillEffect skillEffect2 = null;
-				foreach (SkillEffect skillEffect3 in defender4.skillEffects)
+				int maxRestFrame = -100;
+				SkillEffect longestEffect = null;
+				foreach (SkillEffect skillEffect in defender.skillEffects)
 				{
-					if (skillEffect3.restFrame > num10)
+					if (skillEffect.restFrame > maxRestFrame)
 					{
-						num10 = skillEffect3.restFrame;
-						skillEffect2 = skillEffect3;
+						maxRestFrame = skillEffect.restFrame;
+						longestEffect = skillEffect;
 					}
 				}
-				if (num10 > 0)
+				if (maxRestFrame > 0)
 				{
-					defender4.skillEffectRestTime.SetActive(true);
-					defender4.skillEffectRestTime.SetSkillInfomation(defender4, skillEffect2, num10);
+					defender.skillEffectRestTime.SetActive(true);
+					defender.skillEffectRestTime.SetSkillInfomation(defender, longestEffect, maxRestFrame);
 				}
-				else if ((int)defender4.limitedAuraIconParam >= 0)
+				else if ((int)defender.limitedAuraIconParam >= 0)
 				{
-					int num11 = (int)defender4.limitedAuraIconParam;
-					if (num11 >= 0)
+					int auraIconParam = (int)defender.limitedAuraIconParam;
+					if (auraIconParam >= 0)
 					{
-						defender4.skillEffectRestTime.SetActive(true);
-						defender4.skillEffectRestTime.SetLimitedAuraInfomation(defender4.limitedAuraIconParam, defender4.limitedAuraIconParamValue);
+						defender.skillEffectRestTime.SetActive(true);
+						defender.skillEffectRestTime.SetLimitedAuraInfomation(defender.limitedAuraIconParam, defender.limitedAuraIconParamValue);
 					}
 				}
-				else if (skillEffect2 != null && skillEffect2.isInfinity)
+				else if (longestEffect != null && longestEffect.isInfinity)
 				{
-					defender4.skillEffectRestTime.SetActive(true);
-					defender4.skillEffectRestTime.SetSkillInfomation(defender4, skillEffect2, num10);
+					defender.skillEffectRestTime.SetActive(true);
+					defender.skillEffectRestTime.SetSkillInfomation(defender, longestEffect, maxRestFrame);
 				}
 				else
 				{
-					defender4.skillEffectRestTime.SetActive(false);
+					defender.skillEffectRestTime.SetActive(false);
 				}
 			}
-			if ((bool)defender4.markIcon)
+			if ((bool)defender.markIcon)
 			{
-				if (defender4.isExecSkill)
+				if (defender.isExecSkill)
 				{
-					defender4.markIcon.sprite.color = new Color(num7, num7, num7);
+					defender.markIcon.sprite.color = new Color(pulse, pulse, pulse);
 				}
 				else
 				{
-					defender4.markIcon.sprite.color = Color.white;
+					defender.markIcon.sprite.color = Color.white;
 				}
 			}
-			if ((bool)defender4.actionStatIcon)
+			if ((bool)defender.actionStatIcon)
 			{
-				if (defender4.actionStat == Defender.ActionStat.Charge || defender4.actionStat == Defender.ActionStat.AimChara)
+				if (defender.actionStat == Defender.ActionStat.Charge || defender.actionStat == Defender.ActionStat.AimChara)
 				{
-					defender4.actionStatIcon.sprite.color = new Color(num7, num7, num7);
+					defender.actionStatIcon.sprite.color = new Color(pulse, pulse, pulse);
 				}
 				else
 				{
-					defender4.actionStatIcon.sprite.color = new Color(0f, 0f, 0f, 0f);
+					defender.actionStatIcon.sprite.color = new Color(0f, 0f, 0f, 0f);
 				}
 			}
-			if ((bool)defender4.skillIcon)
+			if ((bool)defender.skillIcon)
 			{
-				defender4.skillIcon.gameObject.SetActive(defender4.skillEffects.Count > 0);
+				defender.skillIcon.gameObject.SetActive(defender.skillEffects.Count > 0);
 			}
-			if (!defender4.deckIcon)
+			if (!defender.deckIcon)
 			{
 				continue;
 			}
 			// HP of 10,000 or more is shown with 5 digits and smaller HP with 4 digits, for
 			// example 00850/01200.
-			if (Mathf.Log10(defender4.maxHp) >= 4f)
+			if (Mathf.Log10(defender.maxHp) >= 4f)
 			{
-				defender4.deckIcon.hpLabel.text = string.Format("{0:D5}/{1:D5}", defender4.hp, defender4.maxHp);
+				defender.deckIcon.hpLabel.text = string.Format("{0:D5}/{1:D5}", defender.hp, defender.maxHp);
 			}
 			else
 			{
-				defender4.deckIcon.hpLabel.text = string.Format("{0:D4}/{1:D4}", defender4.hp, defender4.maxHp);
+				defender.deckIcon.hpLabel.text = string.Format("{0:D4}/{1:D4}", defender.hp, defender.maxHp);
 			}
-			defender4.deckIcon.hpLabel.color = ((!defender4.isAlive) ? new Color(0.4f, 0.4f, 0.4f) : ((!defender4.isDying) ? new Color(0.8235294f, 0.9254902f, 0.972549f) : new Color(0.7f, 0f, 0f)));
-			int num12 = defender4.skillPoint;
+			defender.deckIcon.hpLabel.color = ((!defender.isAlive) ? new Color(0.4f, 0.4f, 0.4f) : ((!defender.isDying) ? new Color(0.8235294f, 0.9254902f, 0.972549f) : new Color(0.7f, 0f, 0f)));
+			int shownSkillPoint = defender.skillPoint;
 			if (phase == Phase.CutIn || phase == Phase.Effect)
 			{
 				// During a cut-in or effect, units taking part in the combo show 0 skill points,
 				// as their points are treated as spent.
-				if (skillCoopCharas.Contains(defender4))
+				if (skillCoopCharas.Contains(defender))
 				{
-					num12 = 0;
+					shownSkillPoint = 0;
 				}
 			}
-			defender4.deckIcon.spLabel.text = string.Format("{0}/{1}", num12, defender4.skillLimit);
+			defender.deckIcon.spLabel.text = string.Format("{0}/{1}", shownSkillPoint, defender.skillLimit);
 			// A skillLimit of 0 or less gives an empty gauge, avoiding a division by zero.
-			defender4.deckIcon.skillGauge = ((defender4.skillLimit <= 0) ? 0f : ((float)num12 / (float)defender4.skillLimit));
+			defender.deckIcon.skillGauge = ((defender.skillLimit <= 0) ? 0f : ((float)shownSkillPoint / (float)defender.skillLimit));
 			Color skillGaugeColor = Color.white;
-			if (defender4.isAlive)
+			if (defender.isAlive)
 			{
-				if (num12 >= defender4.skillLimit)
+				if (shownSkillPoint >= defender.skillLimit)
 				{
-					if (!defender4.isSkillSeal)
+					if (!defender.isSkillSeal)
 					{
 						// A full gauge pulses; it is dimmed to 30% for rear units unless a cut-in
 						// is running.
-						if (defender4.deckIcon.isFront || isPhaseCutIn)
+						if (defender.deckIcon.isFront || isPhaseCutIn)
 						{
-							skillGaugeColor = new Utility.Hsv(0f, 0f, num9).ToColor();
+							skillGaugeColor = new Utility.Hsv(0f, 0f, deckIconPulse).ToColor();
 						}
 						else
 						{
-							skillGaugeColor = new Utility.Hsv(0f, 0f, num9 * 0.3f).ToColor();
+							skillGaugeColor = new Utility.Hsv(0f, 0f, deckIconPulse * 0.3f).ToColor();
 						}
 					}
 					else
@@ -904,88 +904,88 @@ public partial class Manager : MonoBehaviour
 			{
 				skillGaugeColor = new Utility.Hsv(0f, 0f, 0.5f).ToColor();
 			}
-			defender4.deckIcon.skillGaugeColor = skillGaugeColor;
-			Defender partnerDefender = isArena ? GetPartnerDefenderInArena(defender4) : GetPartnerDefender(defender4);
+			defender.deckIcon.skillGaugeColor = skillGaugeColor;
+			Defender partnerDefender = isArena ? GetPartnerDefenderInArena(defender) : GetPartnerDefender(defender);
 			// The double-skill icon appears only when both partners are alive, both have full
 			// gauges and one of them is a double-character sub.
-			if ((UnityEngine.Object)partnerDefender != (UnityEngine.Object)null && (defender4.isDoubleCharacterSub || partnerDefender.isDoubleCharacterSub) && defender4.skillPoint >= defender4.skillLimit && partnerDefender.skillPoint >= partnerDefender.skillLimit && defender4.isAlive && partnerDefender.isAlive)
+			if ((UnityEngine.Object)partnerDefender != (UnityEngine.Object)null && (defender.isDoubleCharacterSub || partnerDefender.isDoubleCharacterSub) && defender.skillPoint >= defender.skillLimit && partnerDefender.skillPoint >= partnerDefender.skillLimit && defender.isAlive && partnerDefender.isAlive)
 			{
-				defender4.deckIcon.attributeSprite.spriteName = Unit.doubleSkillIconName;
+				defender.deckIcon.attributeSprite.spriteName = Unit.doubleSkillIconName;
 			}
 			else
 			{
-				defender4.deckIcon.attributeSprite.spriteName = defender4.attrSpriteName;
+				defender.deckIcon.attributeSprite.spriteName = defender.attrSpriteName;
 			}
 			// maxHp is assumed non-zero here.
-			defender4.deckIcon.gauge = (float)defender4.hp / (float)defender4.maxHp;
-			defender4.deckIcon.gaugeType = defender4.type;
-			if ((UnityEngine.Object)defender4.deckIcon.supportLabel != (UnityEngine.Object)null)
+			defender.deckIcon.gauge = (float)defender.hp / (float)defender.maxHp;
+			defender.deckIcon.gaugeType = defender.type;
+			if ((UnityEngine.Object)defender.deckIcon.supportLabel != (UnityEngine.Object)null)
 			{
-				defender4.deckIcon.supportLabel.text = string.Empty;
+				defender.deckIcon.supportLabel.text = string.Empty;
 			}
-			if ((UnityEngine.Object)defender4.deckIcon.supportBarRoot != (UnityEngine.Object)null)
+			if ((UnityEngine.Object)defender.deckIcon.supportBarRoot != (UnityEngine.Object)null)
 			{
-				defender4.deckIcon.supportBarRoot.gameObject.SetActive(!defender4.deckIcon.isFront);
+				defender.deckIcon.supportBarRoot.gameObject.SetActive(!defender.deckIcon.isFront);
 			}
-			if (defender4.deckIcon.isFront)
+			if (defender.deckIcon.isFront)
 			{
-				defender4.deckIcon.SetSupportEnabled(defender4.isAlive && !defender4.isDisableState);
+				defender.deckIcon.SetSupportEnabled(defender.isAlive && !defender.isDisableState);
 			}
-			else if ((UnityEngine.Object)partnerDefender != (UnityEngine.Object)null && partnerDefender.isAlive && (defender4.IsAttribute(Chara.AssistParam.Attribute.EnableSupport) || (!defender4.IsAttribute(Chara.AssistParam.Attribute.EnableSupport) && defender4.isAlive && !defender4.isDisableState)))
+			else if ((UnityEngine.Object)partnerDefender != (UnityEngine.Object)null && partnerDefender.isAlive && (defender.IsAttribute(Chara.AssistParam.Attribute.EnableSupport) || (!defender.IsAttribute(Chara.AssistParam.Attribute.EnableSupport) && defender.isAlive && !defender.isDisableState)))
 			{
-				int num13 = 0;
-				foreach (LeaderSkillAssist assist in defender4.assists)
+				int assistIndex = 0;
+				foreach (LeaderSkillAssist assist in defender.assists)
 				{
-					bool flag13 = true;
+					bool isAssistEnabled = true;
 					if (!assist.enabled)
 					{
-						flag13 = false;
+						isAssistEnabled = false;
 					}
 					// Each assist is checked against the front unit in the same column, three
 					// slots earlier.
-					DeckIcon deckIcon = GetDeckIcon(defender4.deckIcon.slotIndex - 3);
-					if ((UnityEngine.Object)deckIcon != (UnityEngine.Object)null && !LeaderSkillAssist.IsAssistable(assist, deckIcon.defender.unit))
+					DeckIcon frontDeckIcon = GetDeckIcon(defender.deckIcon.slotIndex - 3);
+					if ((UnityEngine.Object)frontDeckIcon != (UnityEngine.Object)null && !LeaderSkillAssist.IsAssistable(assist, frontDeckIcon.defender.unit))
 					{
-						flag13 = false;
+						isAssistEnabled = false;
 					}
-					if (!CheckAssistCondition(defender4, assist))
+					if (!CheckAssistCondition(defender, assist))
 					{
-						flag13 = false;
+						isAssistEnabled = false;
 					}
-					defender4.deckIcon.SetSupportEnabled(flag13, num13++);
+					defender.deckIcon.SetSupportEnabled(isAssistEnabled, assistIndex++);
 				}
 			}
 			else
 			{
-				defender4.deckIcon.SetSupportEnabled(false);
+				defender.deckIcon.SetSupportEnabled(false);
 			}
-			defender4.deckIcon.UpdateSuppotPage();
+			defender.deckIcon.UpdateSuppotPage();
 			if ((UnityEngine.Object)selectDefender != (UnityEngine.Object)null && (touchMode == TouchMode.TouchDefender || touchMode == TouchMode.MoveAim))
 			{
-				Color color = new Color(0.5f, 0.5f, 0.5f);
-				if ((UnityEngine.Object)selectDefender == (UnityEngine.Object)defender4)
+				Color dimmedColor = new Color(0.5f, 0.5f, 0.5f);
+				if ((UnityEngine.Object)selectDefender == (UnityEngine.Object)defender)
 				{
 					// The selected unit's icon pulses in brightness between 0.3 and 1.0; other
 					// icons are dimmed to half.
-					float num14 = (Mathf.Sin((float)(((int)bonusPlayFrame << 10) * 2) * (float)Math.PI / 65536f) * 0.5f + 0.5f) * 0.7f + 0.3f;
-					defender4.deckIcon.iconTexture.color = new Color(num14, num14, num14);
-					defender4.deckIcon.frameSprite.color = ((!defender4.isAlive) ? new Color(0.2f, 0.2f, 0.2f) : Color.white);
+					float brightness = (Mathf.Sin((float)(((int)bonusPlayFrame << 10) * 2) * (float)Math.PI / 65536f) * 0.5f + 0.5f) * 0.7f + 0.3f;
+					defender.deckIcon.iconTexture.color = new Color(brightness, brightness, brightness);
+					defender.deckIcon.frameSprite.color = ((!defender.isAlive) ? new Color(0.2f, 0.2f, 0.2f) : Color.white);
 				}
 				else
 				{
-					defender4.deckIcon.iconTexture.color = ((!defender4.isAlive) ? new Color(0.4f, 0.4f, 0.4f) : ((!defender4.isDying) ? color : new Color(0.35f, 0f, 0f)));
-					defender4.deckIcon.frameSprite.color = ((!defender4.isAlive) ? new Color(0.2f, 0.2f, 0.2f) : color);
+					defender.deckIcon.iconTexture.color = ((!defender.isAlive) ? new Color(0.4f, 0.4f, 0.4f) : ((!defender.isDying) ? dimmedColor : new Color(0.35f, 0f, 0f)));
+					defender.deckIcon.frameSprite.color = ((!defender.isAlive) ? new Color(0.2f, 0.2f, 0.2f) : dimmedColor);
 				}
 			}
 			else
 			{
-				defender4.deckIcon.frameSprite.color = ((!defender4.isAlive) ? new Color(0.2f, 0.2f, 0.2f) : Color.white);
-				defender4.deckIcon.iconTexture.color = ((!defender4.isAlive) ? new Color(0.4f, 0.4f, 0.4f) : ((!defender4.isDying) ? Color.white : new Color(0.7f, 0f, 0f)));
-				Color color2 = (!defender4.isAlive) ? new Color(0.4f, 0.4f, 0.4f) : Color.white;
-				defender4.deckIcon.iconRareSprite.color = color2;
-				defender4.deckIcon.iconTypeSprite1.color = color2;
-				defender4.deckIcon.iconTypeSprite2.color = color2;
-				defender4.deckIcon.iconFrameSprite.color = color2;
+				defender.deckIcon.frameSprite.color = ((!defender.isAlive) ? new Color(0.2f, 0.2f, 0.2f) : Color.white);
+				defender.deckIcon.iconTexture.color = ((!defender.isAlive) ? new Color(0.4f, 0.4f, 0.4f) : ((!defender.isDying) ? Color.white : new Color(0.7f, 0f, 0f)));
+				Color iconPartsColor = (!defender.isAlive) ? new Color(0.4f, 0.4f, 0.4f) : Color.white;
+				defender.deckIcon.iconRareSprite.color = iconPartsColor;
+				defender.deckIcon.iconTypeSprite1.color = iconPartsColor;
+				defender.deckIcon.iconTypeSprite2.color = iconPartsColor;
+				defender.deckIcon.iconFrameSprite.color = iconPartsColor;
 			}
 		}
 		// The top HP bar follows either the leader or the VIP, depending on the map's marutai
@@ -1013,7 +1013,7 @@ public partial class Manager : MonoBehaviour
 			opponent.hpBarColor = opponent.typeColor;
 			if (opponent.isExecSkill)
 			{
-				opponent.hpBarColor *= new Color(num7, num7, num7);
+				opponent.hpBarColor *= new Color(pulse, pulse, pulse);
 			}
 			if ((bool)opponent.attackBar)
 			{
@@ -1022,34 +1022,34 @@ public partial class Manager : MonoBehaviour
 			opponent.isDispHpBar = go.playerInfo.isHpBarOn;
 			if ((bool)opponent.skillEffectRestTime)
 			{
-				int num15 = -100;
-				SkillEffect skillEffect4 = null;
-				foreach (SkillEffect skillEffect5 in opponent.skillEffects)
+				int maxRestFrame = -100;
+				SkillEffect longestEffect = null;
+				foreach (SkillEffect skillEffect in opponent.skillEffects)
 				{
-					if (skillEffect5.restFrame > num15)
+					if (skillEffect.restFrame > maxRestFrame)
 					{
-						num15 = skillEffect5.restFrame;
-						skillEffect4 = skillEffect5;
+						maxRestFrame = skillEffect.restFrame;
+						longestEffect = skillEffect;
 					}
 				}
-				if (num15 > 0)
+				if (maxRestFrame > 0)
 				{
 					opponent.skillEffectRestTime.SetActive(true);
-					opponent.skillEffectRestTime.SetSkillInfomation(opponent, skillEffect4, num15);
+					opponent.skillEffectRestTime.SetSkillInfomation(opponent, longestEffect, maxRestFrame);
 				}
 				else if ((int)opponent.limitedAuraIconParam >= 0)
 				{
-					int num16 = (int)opponent.limitedAuraIconParam;
-					if (num16 >= 0)
+					int auraIconParam = (int)opponent.limitedAuraIconParam;
+					if (auraIconParam >= 0)
 					{
 						opponent.skillEffectRestTime.SetActive(true);
 						opponent.skillEffectRestTime.SetLimitedAuraInfomation(opponent.limitedAuraIconParam, opponent.limitedAuraIconParamValue);
 					}
 				}
-				else if (skillEffect4 != null && skillEffect4.isInfinity)
+				else if (longestEffect != null && longestEffect.isInfinity)
 				{
 					opponent.skillEffectRestTime.SetActive(true);
-					opponent.skillEffectRestTime.SetSkillInfomation(opponent, skillEffect4, num15);
+					opponent.skillEffectRestTime.SetSkillInfomation(opponent, longestEffect, maxRestFrame);
 				}
 				else
 				{
@@ -1060,7 +1060,7 @@ public partial class Manager : MonoBehaviour
 			{
 				if (opponent.isExecSkill)
 				{
-					opponent.markIcon.sprite.color = new Color(num7, num7, num7);
+					opponent.markIcon.sprite.color = new Color(pulse, pulse, pulse);
 				}
 				else
 				{
@@ -1071,7 +1071,7 @@ public partial class Manager : MonoBehaviour
 			{
 				if (opponent.actionStat == Defender.ActionStat.Charge || opponent.actionStat == Defender.ActionStat.AimChara)
 				{
-					opponent.actionStatIcon.sprite.color = new Color(num7, num7, num7);
+					opponent.actionStatIcon.sprite.color = new Color(pulse, pulse, pulse);
 				}
 				else
 				{
@@ -1095,49 +1095,49 @@ public partial class Manager : MonoBehaviour
 				opponent.deckIcon.hpLabel.text = string.Format("{0:D4}/{1:D4}", opponent.hp, opponent.maxHp);
 			}
 			opponent.deckIcon.hpLabel.color = ((!opponent.isAlive) ? new Color(0.4f, 0.4f, 0.4f) : ((!opponent.isDying) ? new Color(0.8235294f, 0.9254902f, 0.972549f) : new Color(0.7f, 0f, 0f)));
-			int num17 = opponent.skillPoint;
+			int shownSkillPoint = opponent.skillPoint;
 			if (phase == Phase.CutIn || phase == Phase.Effect)
 			{
 				if (skillCoopCharas.Contains(opponent))
 				{
-					num17 = 0;
+					shownSkillPoint = 0;
 				}
 			}
-			opponent.deckIcon.spLabel.text = string.Format("{0}/{1}", num17, opponent.skillLimit);
-			opponent.deckIcon.skillGauge = ((opponent.skillLimit <= 0) ? 0f : ((float)num17 / (float)opponent.skillLimit));
-			Color skillGaugeColor2 = Color.white;
+			opponent.deckIcon.spLabel.text = string.Format("{0}/{1}", shownSkillPoint, opponent.skillLimit);
+			opponent.deckIcon.skillGauge = ((opponent.skillLimit <= 0) ? 0f : ((float)shownSkillPoint / (float)opponent.skillLimit));
+			Color skillGaugeColor = Color.white;
 			if (opponent.isAlive)
 			{
-				if (num17 >= opponent.skillLimit)
+				if (shownSkillPoint >= opponent.skillLimit)
 				{
 					if (!opponent.isSkillSeal)
 					{
 						if (opponent.deckIcon.isFront || isPhaseCutIn)
 						{
-							skillGaugeColor2 = new Utility.Hsv(0f, 0f, num9).ToColor();
+							skillGaugeColor = new Utility.Hsv(0f, 0f, deckIconPulse).ToColor();
 						}
 						else
 						{
-							skillGaugeColor2 = new Utility.Hsv(0f, 0f, num9 * 0.3f).ToColor();
+							skillGaugeColor = new Utility.Hsv(0f, 0f, deckIconPulse * 0.3f).ToColor();
 						}
 					}
 					else
 					{
-						skillGaugeColor2 = new Utility.Hsv(0f, 0f, 0.5f).ToColor();
+						skillGaugeColor = new Utility.Hsv(0f, 0f, 0.5f).ToColor();
 					}
 					if (phase == Phase.CutIn && _skillCoop >= 1 + _skill.maxCoop)
 					{
-						skillGaugeColor2 = new Utility.Hsv(0f, 0f, 0.5f).ToColor();
+						skillGaugeColor = new Utility.Hsv(0f, 0f, 0.5f).ToColor();
 					}
 				}
 			}
 			else
 			{
-				skillGaugeColor2 = new Utility.Hsv(0f, 0f, 0.5f).ToColor();
+				skillGaugeColor = new Utility.Hsv(0f, 0f, 0.5f).ToColor();
 			}
-			opponent.deckIcon.skillGaugeColor = skillGaugeColor2;
-			Defender partnerDefender2 = isArena ? GetPartnerDefenderInArena(opponent) : GetPartnerDefender(opponent);
-			if ((UnityEngine.Object)partnerDefender2 != (UnityEngine.Object)null && (opponent.isDoubleCharacterSub || partnerDefender2.isDoubleCharacterSub) && opponent.skillPoint >= opponent.skillLimit && partnerDefender2.skillPoint >= partnerDefender2.skillLimit && opponent.isAlive && partnerDefender2.isAlive)
+			opponent.deckIcon.skillGaugeColor = skillGaugeColor;
+			Defender partnerDefender = isArena ? GetPartnerDefenderInArena(opponent) : GetPartnerDefender(opponent);
+			if ((UnityEngine.Object)partnerDefender != (UnityEngine.Object)null && (opponent.isDoubleCharacterSub || partnerDefender.isDoubleCharacterSub) && opponent.skillPoint >= opponent.skillLimit && partnerDefender.skillPoint >= partnerDefender.skillLimit && opponent.isAlive && partnerDefender.isAlive)
 			{
 				opponent.deckIcon.attributeSprite.spriteName = Unit.doubleSkillIconName;
 			}
@@ -1158,11 +1158,11 @@ public partial class Manager : MonoBehaviour
 			opponent.deckIcon.SetSupportEnabled(opponent.isAlive && !opponent.isDisableState);
 			opponent.deckIcon.frameSprite.color = ((!opponent.isAlive) ? new Color(0.2f, 0.2f, 0.2f) : Color.white);
 			opponent.deckIcon.iconTexture.color = ((!opponent.isAlive) ? new Color(0.4f, 0.4f, 0.4f) : ((!opponent.isDying) ? Color.white : new Color(0.7f, 0f, 0f)));
-			Color color3 = (!opponent.isAlive) ? new Color(0.4f, 0.4f, 0.4f) : Color.white;
-			opponent.deckIcon.iconRareSprite.color = color3;
-			opponent.deckIcon.iconTypeSprite1.color = color3;
-			opponent.deckIcon.iconTypeSprite2.color = color3;
-			opponent.deckIcon.iconFrameSprite.color = color3;
+			Color iconPartsColor = (!opponent.isAlive) ? new Color(0.4f, 0.4f, 0.4f) : Color.white;
+			opponent.deckIcon.iconRareSprite.color = iconPartsColor;
+			opponent.deckIcon.iconTypeSprite1.color = iconPartsColor;
+			opponent.deckIcon.iconTypeSprite2.color = iconPartsColor;
+			opponent.deckIcon.iconFrameSprite.color = iconPartsColor;
 		}
 		// The sort key is the flipped Y of a shadow or a baseline; the running index is passed
 		// with each key and can keep equal keys in a fixed order.
