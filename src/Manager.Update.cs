@@ -595,9 +595,9 @@ public partial class Manager : MonoBehaviour
 			exitMarker.color = exitMarkerColor;
 		}
 		UpdateMapItems();
-		foreach (MapObjSort mapObjSort2 in mapObjSorts)
+		foreach (MapObjSort mapObjSort in mapObjSorts)
 		{
-			mapObjSort2.transform.localPosition = Vector2Extensions.FlipY(mapObjSort2.mapPosition);
+			mapObjSort.transform.localPosition = Vector2Extensions.FlipY(mapObjSort.mapPosition);
 		}
 		rangeAnimFrame++;
 		Attacker bossAttacker = null;
@@ -1166,53 +1166,53 @@ public partial class Manager : MonoBehaviour
 		}
 		// The sort key is the flipped Y of a shadow or a baseline; the running index is passed
 		// with each key and can keep equal keys in a fixed order.
-		List<SortObject> list = new List<SortObject>();
-		int num18 = 0;
-		foreach (Attacker attacker3 in attackers)
+		List<SortObject> sortObjects = new List<SortObject>();
+		int sortIndex = 0;
+		foreach (Attacker attacker in attackers)
 		{
-			list.Add(new SortObject(num18++, Vector3Extensions.FlipY(attacker3.mapShadowPosition).y, attacker3.transform));
+			sortObjects.Add(new SortObject(sortIndex++, Vector3Extensions.FlipY(attacker.mapShadowPosition).y, attacker.transform));
 		}
 		foreach (Defender aliveDefender in aliveDefenders)
 		{
-			list.Add(new SortObject(num18++, Vector3Extensions.FlipY(aliveDefender.mapShadowPosition).y, aliveDefender.transform));
+			sortObjects.Add(new SortObject(sortIndex++, Vector3Extensions.FlipY(aliveDefender.mapShadowPosition).y, aliveDefender.transform));
 		}
 		foreach (Defender aliveOpponent in aliveOpponents)
 		{
-			list.Add(new SortObject(num18++, Vector3Extensions.FlipY(aliveOpponent.mapShadowPosition).y, aliveOpponent.transform));
+			sortObjects.Add(new SortObject(sortIndex++, Vector3Extensions.FlipY(aliveOpponent.mapShadowPosition).y, aliveOpponent.transform));
 		}
 		foreach (EffectBase effect in effects)
 		{
 			if ((bool)effect && effect.isSort)
 			{
-				list.Add(new SortObject(num18++, effect.transform.localPosition.y - effect.sortDeltaY, effect.transform));
+				sortObjects.Add(new SortObject(sortIndex++, effect.transform.localPosition.y - effect.sortDeltaY, effect.transform));
 			}
 		}
 		foreach (MapItem mapItem in mapItems)
 		{
-			list.Add(new SortObject(num18++, mapItem.transform.localPosition.y - mapItem.sortDeltaY, mapItem.transform));
+			sortObjects.Add(new SortObject(sortIndex++, mapItem.transform.localPosition.y - mapItem.sortDeltaY, mapItem.transform));
 		}
 		foreach (MapObjSort mapObjSort in mapObjSorts)
 		{
-			list.Add(new SortObject(num18++, mapObjSort.transform.localPosition.y - mapObjSort.baseLine, mapObjSort.transform));
+			sortObjects.Add(new SortObject(sortIndex++, mapObjSort.transform.localPosition.y - mapObjSort.baseLine, mapObjSort.transform));
 		}
-		list.Sort(new CompareSortObject());
-		for (int i = 0; i < list.Count; i++)
+		sortObjects.Sort(new CompareSortObject());
+		for (int i = 0; i < sortObjects.Count; i++)
 		{
 			// Sorted entries are spaced 10 apart in z, ending at -5; with 3 entries the z values
 			// are -25, -15 and -5.
-			list[i].transform.localPosition = Vector3Extensions.SetZ(list[i].transform.localPosition, (float)(-5 - (list.Count - 1 - i) * 10));
+			sortObjects[i].transform.localPosition = Vector3Extensions.SetZ(sortObjects[i].transform.localPosition, (float)(-5 - (sortObjects.Count - 1 - i) * 10));
 		}
 		connectManager.Update();
 		((Component)progressMapTween).GetComponent<UIPanel>().enabled = (Mathf.Abs(progressMapX) < 1f);
 		((Component)progressMapTween).transform.localPosition = new Vector3(progressMapX * 640f, ((Component)progressMapTween).transform.localPosition.y, ((Component)progressMapTween).transform.localPosition.z);
 		// Pause is enabled in battle and during deploy only once every unit is placed.
-		bool flag14 = (phase == Phase.Deploy && CheckAllDeployed()) || phase == Phase.Game;
+		bool isPauseEnabled = (phase == Phase.Deploy && CheckAllDeployed()) || phase == Phase.Game;
 		pauseButtonTween.isOn = (phase == Phase.Deploy || ((phase == Phase.DragDeckIcon || phase == Phase.ChangeDeck) && prevPhase == Phase.Deploy));
 		((Component)pauseButtonTween).gameObject.SetActive(pauseButtonTween.isAlive);
-		pauseButton.GetComponent<Collider>().enabled = flag14;
+		pauseButton.GetComponent<Collider>().enabled = isPauseEnabled;
 		if (pauseButtonTween.isAlive)
 		{
-			((Component)pauseButton).GetComponentInChildren<UISprite>().color = ((!flag14) ? new Color(0.5f, 0.5f, 0.5f) : new Color(1f, 1f, 1f));
+			((Component)pauseButton).GetComponentInChildren<UISprite>().color = ((!isPauseEnabled) ? new Color(0.5f, 0.5f, 0.5f) : new Color(1f, 1f, 1f));
 		}
 		((Component)purposeLabel).GetComponent<Tween>().isOn = (phase == Phase.Deploy || ((phase == Phase.DragDeckIcon || phase == Phase.ChangeDeck) && prevPhase == Phase.Deploy));
 		((Component)nextDialog).gameObject.SetActive(nextDialog.isAlive);
@@ -1260,8 +1260,8 @@ public partial class Manager : MonoBehaviour
 					fadeSprite.enabled = true;
 					// The alert goes through alertFrame/alertPhase cosine cycles of red at up to
 					// 50% alpha, ending when alertFrame reaches 0.
-					float num19 = 0.5f - Mathf.Cos((float)Math.PI * 2f * (float)alertFrame / alertPhase) * 0.5f;
-					fadeSprite.color = new Color(1f, 0f, 0f, num19 * 0.5f);
+					float alertLevel = 0.5f - Mathf.Cos((float)Math.PI * 2f * (float)alertFrame / alertPhase) * 0.5f;
+					fadeSprite.color = new Color(1f, 0f, 0f, alertLevel * 0.5f);
 					alertFrame--;
 				}
 			}
@@ -1274,8 +1274,8 @@ public partial class Manager : MonoBehaviour
 		{
 			fadeSprite.enabled = true;
 			// Squaring the fade eases it in; a negative fade is black and a positive one is white.
-			float num20 = Mathf.Pow(Mathf.Abs(fade), 2f);
-			fadeSprite.color = ((!(fade < 0f)) ? new Color(1f, 1f, 1f, num20) : new Color(0f, 0f, 0f, num20));
+			float fadeAlpha = Mathf.Pow(Mathf.Abs(fade), 2f);
+			fadeSprite.color = ((!(fade < 0f)) ? new Color(1f, 1f, 1f, fadeAlpha) : new Color(0f, 0f, 0f, fadeAlpha));
 		}
 		deckTween.isOn = true;
 		deckDisableCollider.enabled = (touchMode == TouchMode.DragDeck || isDeckDropped || phase == Phase.ConfirmSkill || phase == Phase.CutIn || phase == Phase.Effect || phase == Phase.SummonFriends);
