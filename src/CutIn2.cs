@@ -212,36 +212,36 @@ public class CutIn2 : ClipEventBase
 				if (frame == InFrame + 1)
 				{
 					Vector3 position = new Vector3(320f, 320f, -1f);
-					CharaAnimEffect charaAnimEffect = charaAnimEffectPrefab.Instantiate<CharaAnimEffect>(effectRoot, position.FlipY());
-					if (charaAnimEffect != null)
+					CharaAnimEffect comboEffect = charaAnimEffectPrefab.Instantiate<CharaAnimEffect>(effectRoot, position.FlipY());
+					if (comboEffect != null)
 					{
-						charaAnimEffect.sprite.atlas = GlobalObject.instance.atlasBlend;
-						charaAnimEffect.Init(5051, "cutin1", Color.white, 0f, CharaAnimEffect.Usage.CutIn);
+						comboEffect.sprite.atlas = GlobalObject.instance.atlasBlend;
+						comboEffect.Init(5051, "cutin1", Color.white, 0f, CharaAnimEffect.Usage.CutIn);
 					}
-					effects[0] = charaAnimEffect;
+					effects[0] = comboEffect;
 					GlobalObject.instance.PlaySe("skillcombo");
 				}
 				if (frame == InFrame + 6)
 				{
-					Vector3 position2 = new Vector3(320f, 320f, 0f);
-					CharaAnimEffect charaAnimEffect2 = charaAnimEffectPrefab.Instantiate<CharaAnimEffect>(effectRoot, position2.FlipY());
-					if (charaAnimEffect2 != null)
+					Vector3 position = new Vector3(320f, 320f, 0f);
+					CharaAnimEffect comboEffect = charaAnimEffectPrefab.Instantiate<CharaAnimEffect>(effectRoot, position.FlipY());
+					if (comboEffect != null)
 					{
-						charaAnimEffect2.sprite.atlas = GlobalObject.instance.atlasBlend;
-						charaAnimEffect2.Init(5051, "cutin2", Color.white, 0f, CharaAnimEffect.Usage.CutIn);
+						comboEffect.sprite.atlas = GlobalObject.instance.atlasBlend;
+						comboEffect.Init(5051, "cutin2", Color.white, 0f, CharaAnimEffect.Usage.CutIn);
 					}
-					effects[1] = charaAnimEffect2;
+					effects[1] = comboEffect;
 				}
 				if (frame == InFrame + 33)
 				{
-					Vector3 position3 = new Vector3(320f, 320f, -2f);
-					CharaAnimEffect charaAnimEffect3 = charaAnimEffectPrefab.Instantiate<CharaAnimEffect>(effectRoot, position3.FlipY());
-					if (charaAnimEffect3 != null)
+					Vector3 position = new Vector3(320f, 320f, -2f);
+					CharaAnimEffect comboEffect = charaAnimEffectPrefab.Instantiate<CharaAnimEffect>(effectRoot, position.FlipY());
+					if (comboEffect != null)
 					{
-						charaAnimEffect3.sprite.atlas = GlobalObject.instance.atlasBlend;
-						charaAnimEffect3.Init(5052, "idle", Color.white, 0f, CharaAnimEffect.Usage.CutIn);
+						comboEffect.sprite.atlas = GlobalObject.instance.atlasBlend;
+						comboEffect.Init(5052, "idle", Color.white, 0f, CharaAnimEffect.Usage.CutIn);
 					}
-					effects[2] = charaAnimEffect3;
+					effects[2] = comboEffect;
 				}
 			}
 		}
@@ -268,35 +268,35 @@ public class CutIn2 : ClipEventBase
 			{
 				// The short version hides the art and effects and shows only the name and
 				// parameter text.
-				int num = frame;
+				int inPhaseFrame = frame;
 				fadeSprite.color = new Color(0f, 0f, 0f, 0f);
 				charaTexture.color = new Color(1f, 1f, 1f, 0f);
 				shadowTexture.color = new Color(0f, 0f, 0f, 0f);
 				radiationSprite.color = GetRadiationSpriteColor(0f);
 				yellowSprite.color = new Color(1f, 1f, 1f, 0f);
-				nameShadowSprite.color = new Color(1f, 1f, 1f, ClampLerp(12, 0f, 20, 1f, num));
-				SetSkillName(num, 1f);
+				nameShadowSprite.color = new Color(1f, 1f, 1f, ClampLerp(12, 0f, 20, 1f, inPhaseFrame));
+				SetSkillName(inPhaseFrame, 1f);
 				whiteFadeSprite.color = new Color(0f, 0f, 0f, 0f);
 				whiteFadeSprite2.color = new Color(0f, 0f, 0f, 0f);
 			}
 			else
 			{
-				int num7 = Mathf.Min(frame - InFrame, OutFrame);
-				float alpha3 = ClampLerp(12, 1f, 18, 0f, num7);
+				int outPhaseFrame = Mathf.Min(frame - InFrame, OutFrame);
+				float fadeOutAlpha = ClampLerp(12, 1f, 18, 0f, outPhaseFrame);
 				charaTexture.color = new Color(1f, 1f, 1f, 0f);
 				shadowTexture.color = new Color(0f, 0f, 0f, 0f);
 				radiationSprite.color = GetRadiationSpriteColor(0f);
 				yellowSprite.color = new Color(1f, 1f, 1f, 0f);
-				nameShadowSprite.color = new Color(1f, 1f, 1f, alpha3);
-				SetSkillName(InFrame, alpha3);
+				nameShadowSprite.color = new Color(1f, 1f, 1f, fadeOutAlpha);
+				SetSkillName(InFrame, fadeOutAlpha);
 			}
 			UpdateActive();
 			if (frame >= 0 && frame < TotalFrame)
 			{
 				// The scroll offset repeats every 10 animation frames. For example, animFrame 7
 				// gives 7 * 505 * 1.5 / 10 = 530.25.
-				float num12 = (float)(animFrame % 10 * 505) * 1.5f / 10f;
-				lineTransform.localPosition = new Vector3(320f, -320f + num12, lineTransform.localPosition.z);
+				float lineScrollOffset = (float)(animFrame % 10 * 505) * 1.5f / 10f;
+				lineTransform.localPosition = new Vector3(320f, -320f + lineScrollOffset, lineTransform.localPosition.z);
 			}
 			else
 			{
@@ -313,12 +313,12 @@ public class CutIn2 : ClipEventBase
 		{
 			coopWhiteOut++;
 		}
-		int num2 = coopWhiteOut;
+		int coopWhiteOutCount = coopWhiteOut;
 		// This counter starts at 1 and advances once per rendered Update, not with frame. Zero
 		// means the coop white-out was never started, so the yellow sprite stays hidden.
-		yellowSpriteCoop.color = new Color(1f, 1f, 1f, (num2 == 0) ? 0f : ClampLerp(9, 1f, InFrame - 48, 0f, num2));
-		yellowSpriteCoop.transform.localScale = new Vector3(ClampLerp(0, 414f, 9, 2000f, num2), 1200f, 1f);
-		upCharaTextureCoop.color = new Color(1f, 1f, 1f, ClampLerp(22, 1f, 34, 0f, num2));
+		yellowSpriteCoop.color = new Color(1f, 1f, 1f, (coopWhiteOutCount == 0) ? 0f : ClampLerp(9, 1f, InFrame - 48, 0f, coopWhiteOutCount));
+		yellowSpriteCoop.transform.localScale = new Vector3(ClampLerp(0, 414f, 9, 2000f, coopWhiteOutCount), 1200f, 1f);
+		upCharaTextureCoop.color = new Color(1f, 1f, 1f, ClampLerp(22, 1f, 34, 0f, coopWhiteOutCount));
 		if (frame < 0)
 		{
 		}
@@ -326,123 +326,123 @@ public class CutIn2 : ClipEventBase
 		{
 			// The art is sized from its texture divided by cardImageScale. Without a texture the
 			// size is zero, which keeps the hidden textures from drawing anything.
-			Vector2 vector = ((charaTexture.mainTexture == null) ? default(Vector2) : new Vector2((float)charaTexture.mainTexture.width, (float)charaTexture.mainTexture.height) / ImageScale.cardImageScale);
-			int num3 = frame;
-			fadeSprite.color = new Color(0f, 0f, 0f, ClampLerp(0, 0f, 8, 0.85f, num3));
-			backSprite.transform.localPosition = new Vector3(320f, ClampLerp(0, -640f, 7, -320f, num3), backSprite.transform.localPosition.z);
-			backSprite.transform.localScale = new Vector3(ClampLerp(0, 50f, 7, 1000f, num3), ClampLerp(0, 50f, 7, 508f, num3), 1f);
+			Vector2 charaSize = ((charaTexture.mainTexture == null) ? default(Vector2) : new Vector2((float)charaTexture.mainTexture.width, (float)charaTexture.mainTexture.height) / ImageScale.cardImageScale);
+			int inPhaseFrame = frame;
+			fadeSprite.color = new Color(0f, 0f, 0f, ClampLerp(0, 0f, 8, 0.85f, inPhaseFrame));
+			backSprite.transform.localPosition = new Vector3(320f, ClampLerp(0, -640f, 7, -320f, inPhaseFrame), backSprite.transform.localPosition.z);
+			backSprite.transform.localScale = new Vector3(ClampLerp(0, 50f, 7, 1000f, inPhaseFrame), ClampLerp(0, 50f, 7, 508f, inPhaseFrame), 1f);
 			backSprite.color = new Color(1f, 1f, 1f, 1f);
-			SetLetters(num3 - InFrame);
-			stripesTransform.localPosition = new Vector3(320f, -320f + ClampLerp(0, -1500f, WORDS_MAX, 1500f, num3), 0f);
+			SetLetters(inPhaseFrame - InFrame);
+			stripesTransform.localPosition = new Vector3(320f, -320f + ClampLerp(0, -1500f, WORDS_MAX, 1500f, inPhaseFrame), 0f);
 			if (IsDoubleEffect())
 			{
-				Color color = default(Color);
-				color = color.SetRGBA(13, 202, 255, (int)(ClampLerp(14, 0f, 24, 1f, num3) * 255f));
-				lineSprite.color = color;
-				Color color2 = default(Color);
-				color2 = color2.SetRGBA(43, 217, 255, (int)(ClampLerp(14, 0f, 24, 1f, num3) * 255f));
-				lineSprite2.color = color2;
+				Color lineColor = default(Color);
+				lineColor = lineColor.SetRGBA(13, 202, 255, (int)(ClampLerp(14, 0f, 24, 1f, inPhaseFrame) * 255f));
+				lineSprite.color = lineColor;
+				Color lineColor2 = default(Color);
+				lineColor2 = lineColor2.SetRGBA(43, 217, 255, (int)(ClampLerp(14, 0f, 24, 1f, inPhaseFrame) * 255f));
+				lineSprite2.color = lineColor2;
 			}
 			else
 			{
-				lineSprite.color = (lineSprite2.color = new Color(1f, 1f, 1f, ClampLerp(14, 0f, 24, 1f, num3)));
+				lineSprite.color = (lineSprite2.color = new Color(1f, 1f, 1f, ClampLerp(14, 0f, 24, 1f, inPhaseFrame)));
 			}
-			float num4 = ClampLerp(56, 0f, whiteOutFrame, 1f, num3);
-			Vector2 vector2 = new Vector2(320f, -320f + ClampLerp(7, -700f, 15, 0f, num3));
-			charaTexture.transform.localPosition = new Vector3(vector2.x, vector2.y, charaTexture.transform.localPosition.z);
-			charaTexture.transform.localScale = new Vector3(vector.x, vector.y, 1f);
-			charaTexture.color = new Color(1f, 1f, 1f, num4);
-			vector2 += shadowSlide;
-			shadowTexture.transform.localPosition = new Vector3(vector2.x, vector2.y, shadowTexture.transform.localPosition.z);
-			shadowTexture.transform.localScale = new Vector3(vector.x, vector.y, 1f);
-			shadowTexture.color = new Color(0f, 0f, 0f, 0.5f * num4);
+			float charaAlpha = ClampLerp(56, 0f, whiteOutFrame, 1f, inPhaseFrame);
+			Vector2 charaPosition = new Vector2(320f, -320f + ClampLerp(7, -700f, 15, 0f, inPhaseFrame));
+			charaTexture.transform.localPosition = new Vector3(charaPosition.x, charaPosition.y, charaTexture.transform.localPosition.z);
+			charaTexture.transform.localScale = new Vector3(charaSize.x, charaSize.y, 1f);
+			charaTexture.color = new Color(1f, 1f, 1f, charaAlpha);
+			charaPosition += shadowSlide;
+			shadowTexture.transform.localPosition = new Vector3(charaPosition.x, charaPosition.y, shadowTexture.transform.localPosition.z);
+			shadowTexture.transform.localScale = new Vector3(charaSize.x, charaSize.y, 1f);
+			shadowTexture.color = new Color(0f, 0f, 0f, 0.5f * charaAlpha);
 			// The top art fades in while the frame is below 36 and fades out after that.
-			upCharaTexture.color = new Color(1f, 1f, 1f, (num3 >= 36) ? ClampLerp(40, 1f, 52, 0f, num3) : ClampLerp(10, 0f, 22, 1f, num3));
-			upCharaTexture.transform.localPosition = new Vector3(0f, ClampLerp(12, 0f, 48, 110f, num3), 0f);
+			upCharaTexture.color = new Color(1f, 1f, 1f, (inPhaseFrame >= 36) ? ClampLerp(40, 1f, 52, 0f, inPhaseFrame) : ClampLerp(10, 0f, 22, 1f, inPhaseFrame));
+			upCharaTexture.transform.localPosition = new Vector3(0f, ClampLerp(12, 0f, 48, 110f, inPhaseFrame), 0f);
 			// The radiation stays hidden until the in phase passes whiteOutFrame and then appears
 			// at full alpha.
 			radiationSprite.color = GetRadiationSpriteColor((frame <= whiteOutFrame) ? 0f : 1f);
 			// The yellow sprite stays invisible before frame 48, while its width grows between
 			// frames 48 and whiteOutFrame.
-			yellowSprite.color = new Color(1f, 1f, 1f, (num3 >= 48) ? ClampLerp(whiteOutFrame, 1f, InFrame, 0f, num3) : 0f);
-			yellowSprite.transform.localScale = new Vector3(ClampLerp(48, 414f, whiteOutFrame, 2000f, num3), 1200f, 1f);
-			nameShadowSprite.color = new Color(1f, 1f, 1f, ClampLerp(12, 0f, 20, 1f, num3));
-			SetSkillName(num3, 1f);
+			yellowSprite.color = new Color(1f, 1f, 1f, (inPhaseFrame >= 48) ? ClampLerp(whiteOutFrame, 1f, InFrame, 0f, inPhaseFrame) : 0f);
+			yellowSprite.transform.localScale = new Vector3(ClampLerp(48, 414f, whiteOutFrame, 2000f, inPhaseFrame), 1200f, 1f);
+			nameShadowSprite.color = new Color(1f, 1f, 1f, ClampLerp(12, 0f, 20, 1f, inPhaseFrame));
+			SetSkillName(inPhaseFrame, 1f);
 			whiteFadeSprite.color = new Color(0f, 0f, 0f, 0f);
 			whiteFadeSprite2.color = new Color(0f, 0f, 0f, 0f);
 		}
 		else
 		{
-			Vector2 vector3 = ((charaTexture.mainTexture == null) ? default(Vector2) : new Vector2((float)charaTexture.mainTexture.width, (float)charaTexture.mainTexture.height) / ImageScale.cardImageScale);
+			Vector2 charaSize = ((charaTexture.mainTexture == null) ? default(Vector2) : new Vector2((float)charaTexture.mainTexture.width, (float)charaTexture.mainTexture.height) / ImageScale.cardImageScale);
 			// The frame is clamped to OutFrame so the out animation holds its final state until
 			// TotalFrame ends.
-			int num5 = Mathf.Min(frame - InFrame, OutFrame);
+			int outPhaseFrame = Mathf.Min(frame - InFrame, OutFrame);
 			if (enable6link)
 			{
-				whiteFadeSprite.color = new Color(1f, 1f, 1f, ClampLerp(1, 1f, WORDS_MAX, 0f, num5));
-				whiteFadeSprite2.color = new Color(1f, 1f, 1f, (num5 >= (whiteOutFrame - 9)) ? ClampLerp(whiteOutFrame + 3, 1f, 68, 0f, num5) : 0f);
+				whiteFadeSprite.color = new Color(1f, 1f, 1f, ClampLerp(1, 1f, WORDS_MAX, 0f, outPhaseFrame));
+				whiteFadeSprite2.color = new Color(1f, 1f, 1f, (outPhaseFrame >= (whiteOutFrame - 9)) ? ClampLerp(whiteOutFrame + 3, 1f, 68, 0f, outPhaseFrame) : 0f);
 				// With the combo effect the regular out timeline is pushed back by whiteOutFrame -
 				// 22 = 35 frames, so the white flashes play first. The longer OutFrame (76 instead
 				// of 26) leaves room for this shift: 76 - 35 = 41, which still reaches the
 				// fade-out end at 26.
-				num5 -= whiteOutFrame - 22;
+				outPhaseFrame -= whiteOutFrame - 22;
 			}
-			fadeSprite.color = new Color(0f, 0f, 0f, ClampLerp(20, 0.85f, 26, 0f, num5));
-			backSprite.transform.localPosition = new Vector3(320f, ClampLerp(20, -320f, 26, 640f, num5), backSprite.transform.localPosition.z);
-			backSprite.transform.localScale = new Vector3(1000f, ClampLerp(20, 508f, 26, 508f, num5), 1f);
-			SetLetters(num5);
-			stripesTransform.localPosition = new Vector3(320f, -320f + ClampLerp(8, -1500f, 24, 1500f, num5), 0f);
+			fadeSprite.color = new Color(0f, 0f, 0f, ClampLerp(20, 0.85f, 26, 0f, outPhaseFrame));
+			backSprite.transform.localPosition = new Vector3(320f, ClampLerp(20, -320f, 26, 640f, outPhaseFrame), backSprite.transform.localPosition.z);
+			backSprite.transform.localScale = new Vector3(1000f, ClampLerp(20, 508f, 26, 508f, outPhaseFrame), 1f);
+			SetLetters(outPhaseFrame);
+			stripesTransform.localPosition = new Vector3(320f, -320f + ClampLerp(8, -1500f, 24, 1500f, outPhaseFrame), 0f);
 			if (IsDoubleEffect())
 			{
-				Color color = default(Color);
-				color = color.SetRGBA(13, 202, 255, (int)(ClampLerp(WORDS_MAX, 1f, 26, 0f, num5) * 255f));
-				lineSprite.color = color;
-				Color color2 = default(Color);
-				color2 = color2.SetRGBA(43, 217, 255, (int)(ClampLerp(WORDS_MAX, 1f, 26, 0f, num5) * 255f));
-				lineSprite2.color = color2;
+				Color lineColor = default(Color);
+				lineColor = lineColor.SetRGBA(13, 202, 255, (int)(ClampLerp(WORDS_MAX, 1f, 26, 0f, outPhaseFrame) * 255f));
+				lineSprite.color = lineColor;
+				Color lineColor2 = default(Color);
+				lineColor2 = lineColor2.SetRGBA(43, 217, 255, (int)(ClampLerp(WORDS_MAX, 1f, 26, 0f, outPhaseFrame) * 255f));
+				lineSprite2.color = lineColor2;
 			}
 			else
 			{
-				lineSprite.color = (lineSprite2.color = new Color(1f, 1f, 1f, ClampLerp(WORDS_MAX, 1f, 26, 0f, num5)));
+				lineSprite.color = (lineSprite2.color = new Color(1f, 1f, 1f, ClampLerp(WORDS_MAX, 1f, 26, 0f, outPhaseFrame)));
 			}
-			Vector2 vector4 = new Vector2(320f, -320f);
-			float num6 = ClampLerp(12, 1f, 18, 0f, num5);
-			charaTexture.transform.localPosition = new Vector3(vector4.x, vector4.y, charaTexture.transform.localPosition.z);
-			charaTexture.transform.localScale = new Vector3(vector3.x, vector3.y, 1f);
-			charaTexture.color = new Color(1f, 1f, 1f, num6);
-			vector4 += shadowSlide;
-			shadowTexture.transform.localPosition = new Vector3(vector4.x, vector4.y, shadowTexture.transform.localPosition.z);
-			shadowTexture.transform.localScale = new Vector3(vector3.x, vector3.y, 1f);
-			shadowTexture.color = new Color(0f, 0f, 0f, 0.5f * num6);
+			Vector2 charaPosition = new Vector2(320f, -320f);
+			float fadeOutAlpha = ClampLerp(12, 1f, 18, 0f, outPhaseFrame);
+			charaTexture.transform.localPosition = new Vector3(charaPosition.x, charaPosition.y, charaTexture.transform.localPosition.z);
+			charaTexture.transform.localScale = new Vector3(charaSize.x, charaSize.y, 1f);
+			charaTexture.color = new Color(1f, 1f, 1f, fadeOutAlpha);
+			charaPosition += shadowSlide;
+			shadowTexture.transform.localPosition = new Vector3(charaPosition.x, charaPosition.y, shadowTexture.transform.localPosition.z);
+			shadowTexture.transform.localScale = new Vector3(charaSize.x, charaSize.y, 1f);
+			shadowTexture.color = new Color(0f, 0f, 0f, 0.5f * fadeOutAlpha);
 			upCharaTexture.color = new Color(1f, 1f, 1f, 0f);
-			radiationSprite.color = GetRadiationSpriteColor(num6);
+			radiationSprite.color = GetRadiationSpriteColor(fadeOutAlpha);
 			yellowSprite.color = new Color(1f, 1f, 1f, 0f);
-			nameShadowSprite.color = new Color(1f, 1f, 1f, num6);
-			SetSkillName(InFrame, num6);
+			nameShadowSprite.color = new Color(1f, 1f, 1f, fadeOutAlpha);
+			SetSkillName(InFrame, fadeOutAlpha);
 		}
 		UpdateActive();
 		if (frame >= 0 && frame < TotalFrame)
 		{
-			float num10 = (float)(animFrame % 10 * 505) * 1.5f / 10f;
-			lineTransform.localPosition = new Vector3(320f, -320f + num10, lineTransform.localPosition.z);
+			float lineScrollOffset = (float)(animFrame % 10 * 505) * 1.5f / 10f;
+			lineTransform.localPosition = new Vector3(320f, -320f + lineScrollOffset, lineTransform.localPosition.z);
 			// This steps through the three poses every 4 animation frames. Entries 1 and 2 share
 			// the same flip; only entry 2 also rotates by -90 degrees.
-			int num11 = animFrame / 4 % 3;
-			Vector3[] array2 = new Vector3[]
+			int poseIndex = animFrame / 4 % 3;
+			Vector3[] poseScales = new Vector3[]
 			{
 				new Vector3(1f, 1f, 1f),
 				new Vector3(1f, -1f, 1f),
 				new Vector3(1f, -1f, 1f)
 			};
-			Vector3 vector5 = array2[num11];
-			radiationSprite.transform.localScale = new Vector3(vector5.x * 640f, vector5.y * 640f, 1f);
-			float[] array3 = new float[]
+			Vector3 poseScale = poseScales[poseIndex];
+			radiationSprite.transform.localScale = new Vector3(poseScale.x * 640f, poseScale.y * 640f, 1f);
+			float[] poseAngles = new float[]
 			{
 				0f,
 				0f,
 				-90f
 			};
-			radiationSprite.transform.localEulerAngles = new Vector3(0f, 0f, array3[num11]);
+			radiationSprite.transform.localEulerAngles = new Vector3(0f, 0f, poseAngles[poseIndex]);
 		}
 		else
 		{
@@ -456,22 +456,22 @@ public class CutIn2 : ClipEventBase
 
 	void SetActive(bool active)
 	{
-		UIPanel component = GetComponent<UIPanel>();
+		UIPanel panel = GetComponent<UIPanel>();
 		if (isShortCut)
 		{
 			// The short version never shows its own panel or the front panel, only the coop panel
 			// and the letters.
-			component.enabled = false;
+			panel.enabled = false;
 			coopFrontPanel.gameObject.SetActive(active);
-			frontPanel.gameObject.SetActive(component.enabled);
+			frontPanel.gameObject.SetActive(panel.enabled);
 			nameRoot.gameObject.SetActive(active);
 		}
 		else
 		{
-			component.enabled = active;
-			coopFrontPanel.gameObject.SetActive(component.enabled);
-			frontPanel.gameObject.SetActive(component.enabled);
-			nameRoot.gameObject.SetActive(component.enabled);
+			panel.enabled = active;
+			coopFrontPanel.gameObject.SetActive(panel.enabled);
+			frontPanel.gameObject.SetActive(panel.enabled);
+			nameRoot.gameObject.SetActive(panel.enabled);
 		}
 	}
 
@@ -491,12 +491,12 @@ public class CutIn2 : ClipEventBase
 
 	void SetLetters(int f)
 	{
-		float num = ClampLerp(-22, -1f, 22, 1f, f);
+		float slide = ClampLerp(-22, -1f, 22, 1f, f);
 		// An even power loses the sign, so Sign restores it. This keeps letters entering from one
 		// side and leaving by the other. For example, f = -11 gives -0.5, then -0.0625, which is
 		// an offset of -75.
-		num = Mathf.Pow(num, 4f) * Mathf.Sign(num);
-		lettersTransform.localPosition = new Vector3(320f, -320f + num * 1200f, 0f);
+		slide = Mathf.Pow(slide, 4f) * Mathf.Sign(slide);
+		lettersTransform.localPosition = new Vector3(320f, -320f + slide * 1200f, 0f);
 	}
 
 	void SetSkillName(int baseFrame, float alpha)
