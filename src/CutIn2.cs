@@ -501,191 +501,191 @@ public class CutIn2 : ClipEventBase
 
 	void SetSkillName(int baseFrame, float alpha)
 	{
-		bool flag;
+		bool isNameDone;
 		if(skillName.Length > 0)
 		{
-			flag = false;
+			isNameDone = false;
 		}
 		else
 		{
-			flag = true;
+			isNameDone = true;
 		}
-		float num = 40f;
-		float num2 = 570f;
+		float letterRestSize = 40f;
+		float letterExtraSize = 570f;
 		for (int i = 0; i < words.Length; i++)
 		{
-			UILabel uilabel = words[i];
+			UILabel letter = words[i];
 			// Each letter starts 3 frames after the previous one, from frame 14. With WORDS_MAX =
 			// 16 the last slot starts at frame 14 + 45 = 59.
-			int num3 = baseFrame - 14 - i * 3;
-			if (i >= skillName.Length || num3 < 0)
+			int letterFrame = baseFrame - 14 - i * 3;
+			if (i >= skillName.Length || letterFrame < 0)
 			{
-				uilabel.color = new Color(1f, 1f, 1f, 0f);
+				letter.color = new Color(1f, 1f, 1f, 0f);
 			}
 			else
 			{
-				uilabel.color = new Color(skillNameColor.r, skillNameColor.g, skillNameColor.b, skillNameColor.a * alpha);
-				uilabel.text = skillName.Substring(i, 1);
-				uilabel.transform.localPosition = new Vector3(320f + ((float)i - (float)(skillName.Length - 1) * 0.5f) * num, 0f, -1f);
-				float num4 = ClampLerp(0, 1f, 18, 0f, num3);
+				letter.color = new Color(skillNameColor.r, skillNameColor.g, skillNameColor.b, skillNameColor.a * alpha);
+				letter.text = skillName.Substring(i, 1);
+				letter.transform.localPosition = new Vector3(320f + ((float)i - (float)(skillName.Length - 1) * 0.5f) * letterRestSize, 0f, -1f);
+				float shrink = ClampLerp(0, 1f, 18, 0f, letterFrame);
 				// The letter starts at 40 + 570 = 610 and shrinks quadratically to its resting
 				// size of 40.
-				float num5 = num + num2 * Mathf.Pow(num4, 2f);
-				uilabel.transform.localScale = new Vector3(num5, num5, 1f);
-				if (i == skillName.Length - 1 && num4 == 0f)
+				float letterScale = letterRestSize + letterExtraSize * Mathf.Pow(shrink, 2f);
+				letter.transform.localScale = new Vector3(letterScale, letterScale, 1f);
+				if (i == skillName.Length - 1 && shrink == 0f)
 				{
-					flag = true;
+					isNameDone = true;
 				}
 			}
 		}
-		bool flag7;
-		bool flag8;
+		bool isReflector;
+		bool isSecondReflector;
 		// The out flags decide whether the small sub-icon is drawn under each counter icon.
-		SkillEffectReflect.IconType skillReflectIconType = Manager.inctance.GetSkillReflectIconType(out flag7);
-		SkillEffectReflect.IconType secondSkillReflectIconType = Manager.inctance.GetSecondSkillReflectIconType(out flag8);
-		ApplyReflectIconType(reflectTypeIcon, reflectTypeIconSub, flag7, alpha, skillReflectIconType);
-		ApplyReflectIconType(reflectTypeIcon2, reflectTypeIconSub2, flag8, alpha, secondSkillReflectIconType);
-		Vector3 vector = Vector3.zero;
-		Vector3 vector2 = Vector3.zero;
+		SkillEffectReflect.IconType skillReflectIconType = Manager.inctance.GetSkillReflectIconType(out isReflector);
+		SkillEffectReflect.IconType secondSkillReflectIconType = Manager.inctance.GetSecondSkillReflectIconType(out isSecondReflector);
+		ApplyReflectIconType(reflectTypeIcon, reflectTypeIconSub, isReflector, alpha, skillReflectIconType);
+		ApplyReflectIconType(reflectTypeIcon2, reflectTypeIconSub2, isSecondReflector, alpha, secondSkillReflectIconType);
+		Vector3 iconPosition = Vector3.zero;
+		Vector3 iconPosition2 = Vector3.zero;
 		// Two visible icons are spread symmetrically around the offset. A single icon sits exactly
 		// at the offset.
 		if (reflectTypeIcon.enabled && reflectTypeIcon2.enabled)
 		{
-			vector.x = (vector2.x = reflectTypeIconsXOffset);
-			vector.x -= reflectTypeIconsXDistance * 0.5f;
-			vector2.x += reflectTypeIconsXDistance * 0.5f;
+			iconPosition.x = (iconPosition2.x = reflectTypeIconsXOffset);
+			iconPosition.x -= reflectTypeIconsXDistance * 0.5f;
+			iconPosition2.x += reflectTypeIconsXDistance * 0.5f;
 		}
 		else
 		{
-			vector.x = (vector2.x = reflectTypeIconsXOffset);
+			iconPosition.x = (iconPosition2.x = reflectTypeIconsXOffset);
 		}
 		
-		string text2 = Manager.inctance.GetSkillParamText(skillChara, false);
-		string text3 = Manager.inctance.GetSkillParamText(skillChara, true);
-		bool c = string.IsNullOrEmpty(text3) == false;
+		string fullParamText = Manager.inctance.GetSkillParamText(skillChara, false);
+		string fullSecondParamText = Manager.inctance.GetSkillParamText(skillChara, true);
+		bool hasSecondParam = string.IsNullOrEmpty(fullSecondParamText) == false;
 		
 		// A non-empty second parameter line means three text lines, so the icons use the
 		// three-line height.
-		if(c)
+		if(hasSecondParam)
 		{
-			vector.y = (vector2.y = reflectTypeIconsYWhen3Lines);
+			iconPosition.y = (iconPosition2.y = reflectTypeIconsYWhen3Lines);
 		}
 		else
 		{
-			vector.y = (vector2.y = reflectTypeIconsYWhen2Lines);
+			iconPosition.y = (iconPosition2.y = reflectTypeIconsYWhen2Lines);
 		}
-		reflectTypeIcon.transform.localPosition = vector;
-		reflectTypeIconSub.transform.localPosition = vector + reflectTypeIconSubOffset;
-		reflectTypeIcon2.transform.localPosition = vector2;
-		reflectTypeIconSub2.transform.localPosition = vector2 + reflectTypeIconSubOffset;
-		string text4 = (text2 == null) ? string.Empty : text2.Substring(0, Mathf.Min(text2.Length, WORDS_MAX));
-		bool flag9;
-		if(text4 !=null && text4.Length > 0)
+		reflectTypeIcon.transform.localPosition = iconPosition;
+		reflectTypeIconSub.transform.localPosition = iconPosition + reflectTypeIconSubOffset;
+		reflectTypeIcon2.transform.localPosition = iconPosition2;
+		reflectTypeIconSub2.transform.localPosition = iconPosition2 + reflectTypeIconSubOffset;
+		string paramText = (fullParamText == null) ? string.Empty : fullParamText.Substring(0, Mathf.Min(fullParamText.Length, WORDS_MAX));
+		bool isParamDone;
+		if(paramText !=null && paramText.Length > 0)
 		{
-			flag9 = false;
+			isParamDone = false;
 		}
 		else
 		{
-			flag9 = true;
+			isParamDone = true;
 		}
 		
-		Vector2 vector3 = paramWords[0].font.CalculatePrintedSize(text4, paramWords[0].supportEncoding, paramWords[0].symbolStyle);
+		Vector2 paramSize = paramWords[0].font.CalculatePrintedSize(paramText, paramWords[0].supportEncoding, paramWords[0].symbolStyle);
 		// This scales glyph widths so a line renders 38 units tall. The total width includes 2
 		// units of spacing per character, and the line is centered on x = 320.
-		float num6 = 38f / vector3.y;
-		float num7 = vector3.x * num6 + (float)((float)text4.Length * 2.0f);
-		float num8 = 320f - num7 * 0.5f;
+		float paramGlyphScale = 38f / paramSize.y;
+		float paramWidth = paramSize.x * paramGlyphScale + (float)((float)paramText.Length * 2.0f);
+		float paramX = 320f - paramWidth * 0.5f;
 		for (int i = 0; i < paramWords.Length; i++)
 		{
-			UILabel uilabel2 = paramWords[i];
-			int num9 = baseFrame - 14 - i * 3;
-			if (i >= text4.Length || num9 < 0)
+			UILabel paramLetter = paramWords[i];
+			int letterFrame = baseFrame - 14 - i * 3;
+			if (i >= paramText.Length || letterFrame < 0)
 			{
-				uilabel2.color = new Color(1f, 1f, 1f, 0f);
+				paramLetter.color = new Color(1f, 1f, 1f, 0f);
 			}
 			else
 			{
-				uilabel2.color = new Color(skillNameColor.r, skillNameColor.g, skillNameColor.b, skillNameColor.a * alpha);
-				uilabel2.text = text4.Substring(i, 1);
-				Vector2 vector4 = uilabel2.font.CalculatePrintedSize(uilabel2.text, uilabel2.supportEncoding, uilabel2.symbolStyle);
-				float num10 = vector4.x * num6 + 2f;
+				paramLetter.color = new Color(skillNameColor.r, skillNameColor.g, skillNameColor.b, skillNameColor.a * alpha);
+				paramLetter.text = paramText.Substring(i, 1);
+				Vector2 letterPrintedSize = paramLetter.font.CalculatePrintedSize(paramLetter.text, paramLetter.supportEncoding, paramLetter.symbolStyle);
+				float letterWidth = letterPrintedSize.x * paramGlyphScale + 2f;
 				
 				// The cursor moves half a glyph before placing the letter and half after it, so
 				// each letter is centered in its own slot.
-				num8 += num10 * 0.5f;
-				uilabel2.transform.localPosition = new Vector3(num8, -40f, -1f);
-				num8 += num10 * 0.5f;
-				float num11 = ClampLerp(0, 1f, 18, 0f, num9);
-				float num12 = num + num2 * Mathf.Pow(num11, 2f);
-				uilabel2.transform.localScale = new Vector3(num12, num12, 1f);
-				if (i == text4.Length - 1 && num11 == 0f)
+				paramX += letterWidth * 0.5f;
+				paramLetter.transform.localPosition = new Vector3(paramX, -40f, -1f);
+				paramX += letterWidth * 0.5f;
+				float shrink = ClampLerp(0, 1f, 18, 0f, letterFrame);
+				float letterScale = letterRestSize + letterExtraSize * Mathf.Pow(shrink, 2f);
+				paramLetter.transform.localScale = new Vector3(letterScale, letterScale, 1f);
+				if (i == paramText.Length - 1 && shrink == 0f)
 				{
-					flag9 = true;
+					isParamDone = true;
 				}
 			}
 		}
-		string text6 = (text3 == null) ? null : text3.Substring(0, Mathf.Min(text3.Length, WORDS_MAX));
-		bool flag11;
-		if(text6 !=null && text6.Length > 0)
+		string secondParamText = (fullSecondParamText == null) ? null : fullSecondParamText.Substring(0, Mathf.Min(fullSecondParamText.Length, WORDS_MAX));
+		bool isSecondParamDone;
+		if(secondParamText !=null && secondParamText.Length > 0)
 		{
-			flag11 = false;
+			isSecondParamDone = false;
 		}
 		else
 		{
-			flag11 = true;
+			isSecondParamDone = true;
 		}
 		
 		// A null second line disables its labels. An empty string keeps them enabled but fully
 		// transparent.
-		if(text6 == null)
+		if(secondParamText == null)
 		{
 			for (int j = 0; j < secondParamWords.Length; j++)
 			{
-				UILabel uilabel3 = secondParamWords[j];
-				uilabel3.enabled = false;
+				UILabel secondParamLetter = secondParamWords[j];
+				secondParamLetter.enabled = false;
 			}
 		}
 		else
 		{
-			Vector2 vector5 = secondParamWords[0].font.CalculatePrintedSize(text6, secondParamWords[0].supportEncoding, secondParamWords[0].symbolStyle);
-			float num13 = 38f / vector5.y;
-			float num14 = vector5.x * num13 + (float)((float)text6.Length * 2.0f);
-			float num15 = 320f - num14 * 0.5f;
+			Vector2 secondParamSize = secondParamWords[0].font.CalculatePrintedSize(secondParamText, secondParamWords[0].supportEncoding, secondParamWords[0].symbolStyle);
+			float secondParamGlyphScale = 38f / secondParamSize.y;
+			float secondParamWidth = secondParamSize.x * secondParamGlyphScale + (float)((float)secondParamText.Length * 2.0f);
+			float secondParamX = 320f - secondParamWidth * 0.5f;
 
 			for (int k = 0; k < secondParamWords.Length; k++)
 			{
-				UILabel uilabel4 = secondParamWords[k];
-				uilabel4.enabled = true;
-				int num16 = baseFrame - 14 - k * 3;
-				if (k >= text6.Length || num16 < 0)
+				UILabel secondParamLetter = secondParamWords[k];
+				secondParamLetter.enabled = true;
+				int letterFrame = baseFrame - 14 - k * 3;
+				if (k >= secondParamText.Length || letterFrame < 0)
 				{
-					uilabel4.color = new Color(1f, 1f, 1f, 0f);
+					secondParamLetter.color = new Color(1f, 1f, 1f, 0f);
 				}
 				else
 				{
-					uilabel4.color = new Color(skillNameColor.r, skillNameColor.g, skillNameColor.b, skillNameColor.a * alpha);
-					uilabel4.text = text6.Substring(k, 1);
-					Vector2 vector6 = uilabel4.font.CalculatePrintedSize(uilabel4.text, uilabel4.supportEncoding, uilabel4.symbolStyle);
-					float num17 = vector6.x * num13 + 2f;
+					secondParamLetter.color = new Color(skillNameColor.r, skillNameColor.g, skillNameColor.b, skillNameColor.a * alpha);
+					secondParamLetter.text = secondParamText.Substring(k, 1);
+					Vector2 letterPrintedSize = secondParamLetter.font.CalculatePrintedSize(secondParamLetter.text, secondParamLetter.supportEncoding, secondParamLetter.symbolStyle);
+					float letterWidth = letterPrintedSize.x * secondParamGlyphScale + 2f;
 					
-					num15 += num17 * 0.5f;
-					uilabel4.transform.localPosition = new Vector3(num15, -80f, -1f);
-					num15 += num17 * 0.5f;
+					secondParamX += letterWidth * 0.5f;
+					secondParamLetter.transform.localPosition = new Vector3(secondParamX, -80f, -1f);
+					secondParamX += letterWidth * 0.5f;
 					
-					float num18 = ClampLerp(0, 1f, 18, 0f, num16);
-					float num19 = num + num2 * Mathf.Pow(num18, 2f);
-					uilabel4.transform.localScale = new Vector3(num19, num19, 1f);
+					float shrink = ClampLerp(0, 1f, 18, 0f, letterFrame);
+					float letterScale = letterRestSize + letterExtraSize * Mathf.Pow(shrink, 2f);
+					secondParamLetter.transform.localScale = new Vector3(letterScale, letterScale, 1f);
 
-					if (k == text6.Length - 1 && num18 == 0f)
+					if (k == secondParamText.Length - 1 && shrink == 0f)
 					{
-						flag11 = true;
+						isSecondParamDone = true;
 					}
 				}
 			}
 		}
 		// True only when every line has either no text or its last letter has finished shrinking.
 		// The flags are set per call, so this reflects the current baseFrame.
-		isDispAllWords = (flag && flag9 && flag11);
+		isDispAllWords = (isNameDone && isParamDone && isSecondParamDone);
 	}
 
 	/// <summary>
