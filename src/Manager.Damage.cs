@@ -36,23 +36,23 @@ public partial class Manager : MonoBehaviour
 						}
 						this.DieAttacker(attacker, null, false);
 					}
-					foreach (Attacker attacker2 in this.waitAttackers)
+					foreach (Attacker waitAttacker in this.waitAttackers)
 					{
-						attacker2.hp = 0;
-						attacker2.dropRing = 0;
+						waitAttacker.hp = 0;
+						waitAttacker.dropRing = 0;
 						// Waiting attackers are never placed on the map, so their aura and charge
 						// effects are taken out of the effect list before Destroy. This keeps the
 						// list from holding dead references.
-						this.DieAttacker(attacker2, null, true);
-						if (attacker2.auraEffect)
+						this.DieAttacker(waitAttacker, null, true);
+						if (waitAttacker.auraEffect)
 						{
-							this.effects.Remove(attacker2.auraEffect);
+							this.effects.Remove(waitAttacker.auraEffect);
 						}
-						if (attacker2.chargeEffect)
+						if (waitAttacker.chargeEffect)
 						{
-							this.effects.Remove(attacker2.chargeEffect);
+							this.effects.Remove(waitAttacker.chargeEffect);
 						}
-						attacker2.Destroy();
+						waitAttacker.Destroy();
 					}
 					// The elements were destroyed above. Clearing the list keeps them out of later
 					// loops.
@@ -75,12 +75,12 @@ public partial class Manager : MonoBehaviour
 								// SetDefenderAssist counts the fallen ones as alive when it
 								// rebuilds assists for the next map. Their real HP is saved here
 								// and put back right after.
-								List<int> list = new List<int>();
+								List<int> savedHps = new List<int>();
 								for (int i = 0; i < this.defenders.Count; i++)
 								{
 									if (!this.defenders[i].isVip)
 									{
-										list.Add(this.defenders[i].hp);
+										savedHps.Add(this.defenders[i].hp);
 										this.defenders[i].hp = 1;
 									}
 								}
@@ -92,7 +92,7 @@ public partial class Manager : MonoBehaviour
 									{
 										// This puts back the HP saved above, so the 1 HP never
 										// lasts beyond this step.
-										this.defenders[j].hp = list[k++];
+										this.defenders[j].hp = savedHps[k++];
 									}
 								}
 							}
@@ -128,12 +128,12 @@ public partial class Manager : MonoBehaviour
 								defender.hp = defender.hpAfterResurrect;
 							}
 							this.ClearSupportAbility();
-							foreach (Defender defender2 in this.defenders)
+							foreach (Defender defender in this.defenders)
 							{
-								defender2.hp = defender2.hpBeforeResurrect;
+								defender.hp = defender.hpBeforeResurrect;
 								// This clamps again after ClearSupportAbility, because removing
 								// support abilities can lower maxHp below the value stored above.
-								defender2.hpAfterResurrect = Mathf.Min(defender2.maxHp, defender2.hpAfterResurrect);
+								defender.hpAfterResurrect = Mathf.Min(defender.maxHp, defender.hpAfterResurrect);
 							}
 						}
 						this.DisappearMapItems();
@@ -160,9 +160,9 @@ public partial class Manager : MonoBehaviour
 				if (this.map.marutai == MapInfo.Marutai.None)
 				{
 					bool anyAlive = false;
-					foreach (Defender defender3 in this.defenders)
+					foreach (Defender defender in this.defenders)
 					{
-						if (defender3.isAlive)
+						if (defender.isAlive)
 						{
 							anyAlive = true;
 							break;
@@ -176,9 +176,9 @@ public partial class Manager : MonoBehaviour
 				else if (this.map.marutai == MapInfo.Marutai.Goal)
 				{
 					bool anyAlive = false;
-					foreach (Defender defender4 in this.defenders)
+					foreach (Defender defender in this.defenders)
 					{
-						if (defender4.isAlive)
+						if (defender.isAlive)
 						{
 							anyAlive = true;
 							break;
@@ -211,16 +211,16 @@ public partial class Manager : MonoBehaviour
 					if (!isLost)
 					{
 						bool anyAlive = false;
-						using (List<Defender>.Enumerator enumerator5 = this.defenders.GetEnumerator())
+						using (List<Defender>.Enumerator enumerator = this.defenders.GetEnumerator())
 						{
-							while (enumerator5.MoveNext())
+							while (enumerator.MoveNext())
 							{
-								Defender defender5 = enumerator5.Current;
+								Defender defender = enumerator.Current;
 								// In Vip mode, the team loses if the VIP falls or if every non-VIP
 								// defender is down.
-								if (!defender5.isVip)
+								if (!defender.isVip)
 								{
-									if (defender5.isAlive)
+									if (defender.isAlive)
 									{
 										anyAlive = true;
 										break;
@@ -434,16 +434,16 @@ public partial class Manager : MonoBehaviour
 			}
 		}
 		this.wipeWind.MyFixedUpdate();
-		float num;
+		float moveX;
 		if (this.targetProgressMapX < 0f)
 		{
 			// During a wipe-out the map speeds up leftward by 0.0023 each frame. It stops at the
 			// target of -1.
 			this.progressMapVX -= 0.0023f;
 			this.progressMapVX = Mathf.Clamp(this.progressMapVX, -1f, 1f);
-			num = this.progressMapVX;
-			num = Mathf.Max(num, -1f);
-			this.progressMapX += num;
+			moveX = this.progressMapVX;
+			moveX = Mathf.Max(moveX, -1f);
+			this.progressMapX += moveX;
 			this.progressMapX = Mathf.Max(this.progressMapX, this.targetProgressMapX);
 		}
 		else
@@ -464,29 +464,29 @@ public partial class Manager : MonoBehaviour
 	
 	public int GetTargetAttackerCountWithLoop()
 	{
-		int num = 0;
+		int count = 0;
 		foreach (Attacker attacker in this.waitAttackers)
 		{
 			// Infinite and non-target attackers never block a clear.
 			if (attacker.isTarget && !attacker.isInfinity)
 			{
-				num++;
+				count++;
 			}
 		}
-		foreach (Attacker attacker2 in this.attackers)
+		foreach (Attacker attacker in this.attackers)
 		{
-			if (attacker2.isTarget && !attacker2.isInfinity)
+			if (attacker.isTarget && !attacker.isInfinity)
 			{
-				num++;
+				count++;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	
 	private void DamageDefender(Defender defender, int damage, Manager.DamageCause cause, SkillEffect.AutoType isAuto = SkillEffect.AutoType.None)
 	{
-		int hp = defender.hp;
+		int hpBeforeHit = defender.hp;
 		if (defender.isNoDamage)
 		{
 			damage = 0;
@@ -521,13 +521,13 @@ public partial class Manager : MonoBehaviour
 		if (!defender.isAlive)
 		{
 			int cmdHealHp;
-			int num;
+			int skillPhase;
 			// A defender escapes death only once, and only when it was alive before this hit. A
 			// defender already at 0 HP cannot be revived by a later hit.
-			if (hp > 0 && defender.escapeFromDeathCount < 1 && LimitedAuraExecute.CommandRessurect(defender.limitedAuraAssists, out cmdHealHp, out num))
+			if (hpBeforeHit > 0 && defender.escapeFromDeathCount < 1 && LimitedAuraExecute.CommandRessurect(defender.limitedAuraAssists, out cmdHealHp, out skillPhase))
 			{
 				defender.escapeFromDeathCount++;
-				this.LimitedAuraRessurect(defender, cmdHealHp, num, isAuto);
+				this.LimitedAuraRessurect(defender, cmdHealHp, skillPhase, isAuto);
 			}
 			else
 			{
@@ -631,49 +631,49 @@ public partial class Manager : MonoBehaviour
 		{
 			if (!attacker.targetChara.isAttacker)
 			{
-				List<Chara> list = new List<Chara>();
+				List<Chara> targets = new List<Chara>();
 				if (attacker.isAllAttack)
 				{
 					foreach (Defender defender in this.aliveDefenders)
 					{
-						float magnitude = (defender.mapPosition - attacker.mapPosition).magnitude;
-						if (magnitude < attacker.RangeDistance)
+						float distance = (defender.mapPosition - attacker.mapPosition).magnitude;
+						if (distance < attacker.RangeDistance)
 						{
-							list.Add(defender);
+							targets.Add(defender);
 						}
 					}
 				}
 				else if (attacker.unit.isLaserAttack > 0)
 				{
-					list.Add(attacker.targetChara);
-					Vector2 vector = attacker.targetChara.mapPosition - attacker.mapPosition;
-					float magnitude2 = vector.magnitude;
+					targets.Add(attacker.targetChara);
+					Vector2 toTarget = attacker.targetChara.mapPosition - attacker.mapPosition;
+					float targetDistance = toTarget.magnitude;
 					// When the target is less than 1 unit away, the beam strikes only the target
 					// and skips the line check.
-					if (magnitude2 >= 1f)
+					if (targetDistance >= 1f)
 					{
-						vector.Normalize();
-						using (List<Defender>.Enumerator enumerator2 = this.aliveDefenders.GetEnumerator())
+						toTarget.Normalize();
+						using (List<Defender>.Enumerator enumerator = this.aliveDefenders.GetEnumerator())
 						{
-							while (enumerator2.MoveNext())
+							while (enumerator.MoveNext())
 							{
-								Defender defender2 = enumerator2.Current;
-								if (!(defender2 == attacker.targetChara))
+								Defender defender = enumerator.Current;
+								if (!(defender == attacker.targetChara))
 								{
-									Vector2 rhs = defender2.mapPosition - attacker.mapPosition;
-									float num = Vector2.Dot(vector, rhs);
+									Vector2 toDefender = defender.mapPosition - attacker.mapPosition;
+									float projection = Vector2.Dot(toTarget, toDefender);
 									// A defender is hit only if its projection falls between the
 									// attacker and the target. It must also sit within 1.25 times
 									// its radius of the beam line. Pythagoras gives the
 									// perpendicular distance: a distance of 5 with a projection of
 									// 4 leaves 3.
-									if (0f <= num && num <= magnitude2)
+									if (0f <= projection && projection <= targetDistance)
 									{
-										float magnitude3 = rhs.magnitude;
-										float num2 = Mathf.Sqrt(magnitude3 * magnitude3 - num * num);
-										if (num2 < defender2.radius * 1.25f)
+										float defenderDistance = toDefender.magnitude;
+										float lineDistance = Mathf.Sqrt(defenderDistance * defenderDistance - projection * projection);
+										if (lineDistance < defender.radius * 1.25f)
 										{
-											list.Add(defender2);
+											targets.Add(defender);
 										}
 									}
 								}
@@ -683,23 +683,23 @@ public partial class Manager : MonoBehaviour
 				}
 				else
 				{
-					list.Add(attacker.targetChara);
+					targets.Add(attacker.targetChara);
 				}
-				using (List<Chara>.Enumerator enumerator3 = list.GetEnumerator())
+				using (List<Chara>.Enumerator enumerator = targets.GetEnumerator())
 				{
-					while (enumerator3.MoveNext())
+					while (enumerator.MoveNext())
 					{
 						// The cast holds because only defenders enter the list in this branch.
-						Defender defender3 = (Defender)enumerator3.Current;
-						AttackHit hit = this.CalculateDamage(attacker, defender3);
+						Defender defender = (Defender)enumerator.Current;
+						AttackHit hit = this.CalculateDamage(attacker, defender);
 						if (attacker.Range >= 2)
 						{
 							AttackEffect.Type type = (AttackEffect.Type)attacker.type;
-							this.CreateAttackEffect(type, attacker.mapCharaPosition, defender3.mapCharaPosition, attacker, defender3, 0);
+							this.CreateAttackEffect(type, attacker.mapCharaPosition, defender.mapCharaPosition, attacker, defender, 0);
 						}
 						else
 						{
-							this.AttackChara(attacker, defender3, hit, null, attacker.hitCount, false, true, false, SkillEffect.AutoType.None);
+							this.AttackChara(attacker, defender, hit, null, attacker.hitCount, false, true, false, SkillEffect.AutoType.None);
 						}
 					}
 				}
@@ -713,32 +713,32 @@ public partial class Manager : MonoBehaviour
 			else
 			{
 				attacker.ConnectPhase(Chara.Phase.Attack2);
-				int val = attacker.AddHeal;
-				List<Chara> list2 = new List<Chara>();
+				int healAmount = attacker.AddHeal;
+				List<Chara> healTargets = new List<Chara>();
 				if (attacker.isAllHeal)
 				{
-					foreach (Attacker attacker2 in this.attackers)
+					foreach (Attacker otherAttacker in this.attackers)
 					{
-						if (!(attacker2 == attacker))
+						if (!(otherAttacker == attacker))
 						{
-							if (!attacker2.isDestroyObject)
+							if (!otherAttacker.isDestroyObject)
 							{
-								list2.Add(attacker2);
+								healTargets.Add(otherAttacker);
 							}
 						}
 					}
 				}
 				else
 				{
-					list2.Add(attacker.targetChara);
+					healTargets.Add(attacker.targetChara);
 				}
-				using (List<Chara>.Enumerator enumerator5 = list2.GetEnumerator())
+				using (List<Chara>.Enumerator enumerator = healTargets.GetEnumerator())
 				{
-					while (enumerator5.MoveNext())
+					while (enumerator.MoveNext())
 					{
-						Chara chara = enumerator5.Current;
-						chara.AddHp(val, false);
-						this.CreateSkillEffectRiseLabel(chara, "HP+" + val.ToString(), Chara.ParamType.Hp, false, 1f);
+						Chara chara = enumerator.Current;
+						chara.AddHp(healAmount, false);
+						this.CreateSkillEffectRiseLabel(chara, "HP+" + healAmount.ToString(), Chara.ParamType.Hp, false, 1f);
 						this.CreateCharaAnimEffect(chara.mapPosition + this.skillParamEffectPosition, 5036, 50f);
 					}
 				}
@@ -776,8 +776,8 @@ public partial class Manager : MonoBehaviour
 			}
 			// A back-row slot 3 to 5 maps to the front slot straight ahead of it, 0 to 2. Fallen
 			// members are not moved forward.
-			int num = slotIndex - 3;
-			deckIcon.slotIndex = num;
+			int frontSlotIndex = slotIndex - 3;
+			deckIcon.slotIndex = frontSlotIndex;
 			deckIcon.targetPosition = DeckIcon.GetPosition(deckIcon.slotIndex).FlipY();
 			if (defender != null)
 			{
@@ -877,9 +877,9 @@ public partial class Manager : MonoBehaviour
 			{
 				if (attacker.isAlive)
 				{
-					Vector2 vector = attacker.mapPosition - attackChara.mapPosition;
-					float magnitude = vector.magnitude;
-					if (magnitude < attackChara.RangeDistance)
+					Vector2 toAttacker = attacker.mapPosition - attackChara.mapPosition;
+					float distance = toAttacker.magnitude;
+					if (distance < attackChara.RangeDistance)
 					{
 						// Return damage is allowed to be zero, so it still goes through to
 						// AttackChara.
@@ -900,8 +900,8 @@ public partial class Manager : MonoBehaviour
 						// icon, that are within the attacker's range. The VIP is never hit.
 						if (defender.deckIcon == null || defender.deckIcon.isFront)
 						{
-							float magnitude2 = (defender.mapPosition - attackChara.mapPosition).magnitude;
-							if (magnitude2 < attackChara.RangeDistance)
+							float distance = (defender.mapPosition - attackChara.mapPosition).magnitude;
+							if (distance < attackChara.RangeDistance)
 							{
 								this.AttackChara(attackChara, defender, damageValue, skillAttack, hitIndex, true, true, false, SkillEffect.AutoType.None, true);
 							}
@@ -1008,10 +1008,10 @@ public partial class Manager : MonoBehaviour
 	
 	private void CreateSpAtkGion(Chara attackChara, Chara damageChara, float gionMag)
 	{
-		int num = this.GetSpecialGion(attackChara);
-		if (num < 0)
+		int effectId = this.GetSpecialGion(attackChara);
+		if (effectId < 0)
 		{
-			int[] array = new int[]
+			int[] effectIds = new int[]
 			{
 				5020,
 				5021,
@@ -1019,20 +1019,20 @@ public partial class Manager : MonoBehaviour
 				5033,
 				5032
 			};
-			num = array[Rnd.Range(0, array.Length)];
+			effectId = effectIds[Rnd.Range(0, effectIds.Length)];
 		}
-		this.AddGion(damageChara, num, damageChara.typeColor, gionMag);
+		this.AddGion(damageChara, effectId, damageChara.typeColor, gionMag);
 	}
 
 	
 	private void CreateNorAtkGion(Chara attackChara, Chara damageChara, float gionMag)
 	{
-		int num = this.GetSpecialGion(attackChara);
-		if (num < 0)
+		int effectId = this.GetSpecialGion(attackChara);
+		if (effectId < 0)
 		{
-			num = ((Rnd.value >= 0.5f) ? 5032 : 5021);
+			effectId = ((Rnd.value >= 0.5f) ? 5032 : 5021);
 		}
-		this.AddGion(damageChara, num, damageChara.typeColor, gionMag);
+		this.AddGion(damageChara, effectId, damageChara.typeColor, gionMag);
 	}
 
 	
@@ -1042,13 +1042,13 @@ public partial class Manager : MonoBehaviour
 		{
 			return -1;
 		}
-		List<int> list = new List<int>();
-		list.Add(651);
-		list.Add(652);
-		foreach (int num in list)
+		List<int> specialUnitIds = new List<int>();
+		specialUnitIds.Add(651);
+		specialUnitIds.Add(652);
+		foreach (int unitId in specialUnitIds)
 		{
 			// Units 651 and 652 always use the special hit sound effect.
-			if (attackChara.unit.id == num)
+			if (attackChara.unit.id == unitId)
 			{
 				return 5057;
 			}
