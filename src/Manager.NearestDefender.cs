@@ -22,10 +22,10 @@ public partial class Manager : MonoBehaviour
 					{
 						while (enumerator.MoveNext())
 						{
-							Defender current = enumerator.Current;
-							Vector2 vector = current.mapPosition - skillDefender.mapPosition;
-							float magnitude = vector.magnitude;
-							if (magnitude < (float)skillDefender.RangeDistance)
+							Defender opponent = enumerator.Current;
+							Vector2 toOpponent = opponent.mapPosition - skillDefender.mapPosition;
+							float distance = toOpponent.magnitude;
+							if (distance < (float)skillDefender.RangeDistance)
 							{
 								anyInRange = true;
 								break;
@@ -35,14 +35,14 @@ public partial class Manager : MonoBehaviour
 				}
 				else
 				{
-					using (List<Defender>.Enumerator enumerator2 = this.aliveDefenders.GetEnumerator())
+					using (List<Defender>.Enumerator enumerator = this.aliveDefenders.GetEnumerator())
 					{
-						while (enumerator2.MoveNext())
+						while (enumerator.MoveNext())
 						{
-							Defender current2 = enumerator2.Current;
-							Vector2 vector2 = current2.mapPosition - skillDefender.mapPosition;
-							float magnitude2 = vector2.magnitude;
-							if (magnitude2 < (float)skillDefender.RangeDistance)
+							Defender defender = enumerator.Current;
+							Vector2 toDefender = defender.mapPosition - skillDefender.mapPosition;
+							float distance = toDefender.magnitude;
+							if (distance < (float)skillDefender.RangeDistance)
 							{
 								anyInRange = true;
 								break;
@@ -59,14 +59,14 @@ public partial class Manager : MonoBehaviour
 					bool anyInRange = false;
 					if (skillDefender.IsDefenderType())
 					{
-						using (List<Defender>.Enumerator enumerator3 = this.aliveDefenders.GetEnumerator())
+						using (List<Defender>.Enumerator enumerator = this.aliveDefenders.GetEnumerator())
 						{
-							while (enumerator3.MoveNext())
+							while (enumerator.MoveNext())
 							{
-								Defender current3 = enumerator3.Current;
-								Vector2 vector3 = current3.mapPosition - skillDefender.mapPosition;
-								float magnitude3 = vector3.magnitude;
-								if (magnitude3 < (float)skillDefender.RangeDistance)
+								Defender defender = enumerator.Current;
+								Vector2 toDefender = defender.mapPosition - skillDefender.mapPosition;
+								float distance = toDefender.magnitude;
+								if (distance < (float)skillDefender.RangeDistance)
 								{
 									anyInRange = true;
 									break;
@@ -76,14 +76,14 @@ public partial class Manager : MonoBehaviour
 					}
 					else
 					{
-						using (List<Defender>.Enumerator enumerator4 = this.aliveOpponents.GetEnumerator())
+						using (List<Defender>.Enumerator enumerator = this.aliveOpponents.GetEnumerator())
 						{
-							while (enumerator4.MoveNext())
+							while (enumerator.MoveNext())
 							{
-								Defender current4 = enumerator4.Current;
-								Vector2 vector4 = current4.mapPosition - skillDefender.mapPosition;
-								float magnitude4 = vector4.magnitude;
-								if (magnitude4 < (float)skillDefender.RangeDistance)
+								Defender opponent = enumerator.Current;
+								Vector2 toOpponent = opponent.mapPosition - skillDefender.mapPosition;
+								float distance = toOpponent.magnitude;
+								if (distance < (float)skillDefender.RangeDistance)
 								{
 									anyInRange = true;
 									break;
@@ -100,23 +100,23 @@ public partial class Manager : MonoBehaviour
 			}
 			else
 			{
-				Vector2 v = mapPosition;
-				v.x = Mathf.Clamp(v.x, this.screenLimitLeft, this.screenLimitRight);
-				v.y = Mathf.Clamp(v.y, this.screenLimitTop, this.screenLimitBottom);
+				Vector2 aimPosition = mapPosition;
+				aimPosition.x = Mathf.Clamp(aimPosition.x, this.screenLimitLeft, this.screenLimitRight);
+				aimPosition.y = Mathf.Clamp(aimPosition.y, this.screenLimitTop, this.screenLimitBottom);
 				// Only the first space-separated word of the script picks the behavior, compared
 				// case-insensitively. An empty script yields one empty word and matches nothing.
-				string[] array = skill.script.Split(new char[]
+				string[] words = skill.script.Split(new char[]
 				{
 					' '
 				});
 				// A non-select cure is only worthwhile if some ally in range has an ailment in its
 				// mask. Any other non-select skill just targets the caster.
-				if (array[0].ToLower() == "cure")
+				if (words[0].ToLower() == "cure")
 				{
-					SkillCure skillCure = new SkillCure(array);
+					SkillCure skillCure = new SkillCure(words);
 					// 1000 acts as the search cap around the aim point; characters farther away
 					// are never picked.
-					Defender nearestDefenderInRange = this.GetNearestDefenderInRange(this.GetAliveDefenders(skillDefender), v, 1000f, skillDefender.mapPosition, (float)skillDefender.RangeDistance, skillCure.mask);
+					Defender nearestDefenderInRange = this.GetNearestDefenderInRange(this.GetAliveDefenders(skillDefender), aimPosition, 1000f, skillDefender.mapPosition, (float)skillDefender.RangeDistance, skillCure.mask);
 					if (nearestDefenderInRange == null)
 					{
 						skillTarget = null;
@@ -135,20 +135,20 @@ public partial class Manager : MonoBehaviour
 		else
 		{
 			skillTarget = null;
-			Vector2 vector5 = mapPosition;
-			vector5.x = Mathf.Clamp(vector5.x, this.screenLimitLeft, this.screenLimitRight);
-			vector5.y = Mathf.Clamp(vector5.y, this.screenLimitTop, this.screenLimitBottom);
+			Vector2 aimPosition = mapPosition;
+			aimPosition.x = Mathf.Clamp(aimPosition.x, this.screenLimitLeft, this.screenLimitRight);
+			aimPosition.y = Mathf.Clamp(aimPosition.y, this.screenLimitTop, this.screenLimitBottom);
 			if (skill.targetType == Skill.TargetType.Defender)
 			{
-				string[] array2 = skill.script.Split(new char[]
+				string[] words = skill.script.Split(new char[]
 				{
 					' '
 				});
 				// For copy and spheal, the caster itself is excluded, but so is no one else on its
 				// side.
-				if (array2[0].ToLower() == "copy" || array2[0].ToLower() == "spheal")
+				if (words[0].ToLower() == "copy" || words[0].ToLower() == "spheal")
 				{
-					Defender nearestDefenderWithoutChara = this.GetNearestDefenderWithoutChara(this.GetDefenders(skillDefender), vector5, 1000f, skillDefender);
+					Defender nearestDefenderWithoutChara = this.GetNearestDefenderWithoutChara(this.GetDefenders(skillDefender), aimPosition, 1000f, skillDefender);
 					if (nearestDefenderWithoutChara != null)
 					{
 						skillTarget = new Manager.SkillTarget(nearestDefenderWithoutChara);
@@ -156,11 +156,11 @@ public partial class Manager : MonoBehaviour
 				}
 				else
 				{
-					if (array2[0].ToLower() == "heal")
+					if (words[0].ToLower() == "heal")
 					{
 						// Picks the ally that has lost more than half its HP and is the most
 						// wounded, with no real radius limit.
-						Defender highestDamageDefenderInRange = this.GetHighestDamageDefenderInRange(this.GetAliveDefenders(skillDefender), vector5, 0.5f, skillDefender.mapPosition, 1000f);
+						Defender highestDamageDefenderInRange = this.GetHighestDamageDefenderInRange(this.GetAliveDefenders(skillDefender), aimPosition, 0.5f, skillDefender.mapPosition, 1000f);
 						if (highestDamageDefenderInRange != null)
 						{
 							skillTarget = new Manager.SkillTarget(highestDamageDefenderInRange);
@@ -168,7 +168,7 @@ public partial class Manager : MonoBehaviour
 					}
 					else
 					{
-						Defender nearestDefender = this.GetNearestDefender(this.GetDefenders(skillDefender), vector5, 1000f);
+						Defender nearestDefender = this.GetNearestDefender(this.GetDefenders(skillDefender), aimPosition, 1000f);
 						if (nearestDefender != null)
 						{
 							skillTarget = new Manager.SkillTarget(nearestDefender);
@@ -180,24 +180,24 @@ public partial class Manager : MonoBehaviour
 			{
 				if (skill.targetType == Skill.TargetType.RangeDefender)
 				{
-					string[] array3 = skill.script.Split(new char[]
+					string[] words = skill.script.Split(new char[]
 					{
 						' '
 					});
-					if (array3[0].ToLower() == "heal")
+					if (words[0].ToLower() == "heal")
 					{
-						Defender highestDamageDefenderInRange2 = this.GetHighestDamageDefenderInRange(this.GetAliveDefenders(skillDefender), vector5, 0.5f, skillDefender.mapPosition, (float)skillDefender.RangeDistance);
-						if (highestDamageDefenderInRange2 != null)
+						Defender highestDamageDefenderInRange = this.GetHighestDamageDefenderInRange(this.GetAliveDefenders(skillDefender), aimPosition, 0.5f, skillDefender.mapPosition, (float)skillDefender.RangeDistance);
+						if (highestDamageDefenderInRange != null)
 						{
-							skillTarget = new Manager.SkillTarget(highestDamageDefenderInRange2);
+							skillTarget = new Manager.SkillTarget(highestDamageDefenderInRange);
 						}
 					}
 					else
 					{
-						Defender nearestDefenderInRange2 = this.GetNearestDefenderInRange(this.GetAliveDefenders(skillDefender), vector5, 1000f, skillDefender.mapPosition, (float)skillDefender.RangeDistance);
-						if (nearestDefenderInRange2 != null)
+						Defender nearestDefenderInRange = this.GetNearestDefenderInRange(this.GetAliveDefenders(skillDefender), aimPosition, 1000f, skillDefender.mapPosition, (float)skillDefender.RangeDistance);
+						if (nearestDefenderInRange != null)
 						{
-							skillTarget = new Manager.SkillTarget(nearestDefenderInRange2);
+							skillTarget = new Manager.SkillTarget(nearestDefenderInRange);
 						}
 					}
 				}
@@ -205,7 +205,7 @@ public partial class Manager : MonoBehaviour
 				{
 					if (skill.targetType == Skill.TargetType.Attacker)
 					{
-						Defender nearestOpponent = this.GetNearestOpponent(this.GetAliveOpponents(skillDefender), vector5, 1000f);
+						Defender nearestOpponent = this.GetNearestOpponent(this.GetAliveOpponents(skillDefender), aimPosition, 1000f);
 						if (nearestOpponent != null)
 						{
 							skillTarget = new Manager.SkillTarget(nearestOpponent);
@@ -215,7 +215,7 @@ public partial class Manager : MonoBehaviour
 					{
 						if (skill.targetType == Skill.TargetType.RangeAttacker)
 						{
-							Defender nearestOpponentInRange = this.GetNearestOpponentInRange(this.GetAliveOpponents(skillDefender), vector5, 1000f, skillDefender.mapPosition, skillDefender.RangeDistance);
+							Defender nearestOpponentInRange = this.GetNearestOpponentInRange(this.GetAliveOpponents(skillDefender), aimPosition, 1000f, skillDefender.mapPosition, skillDefender.RangeDistance);
 							if (nearestOpponentInRange != null)
 							{
 								skillTarget = new Manager.SkillTarget(nearestOpponentInRange);
@@ -225,34 +225,34 @@ public partial class Manager : MonoBehaviour
 						{
 							if (skill.targetType == Skill.TargetType.Chara)
 							{
-								Defender nearestDefender2 = this.GetNearestDefender(this.GetAliveDefenders(skillDefender), vector5, 1000f);
-								Defender nearestOpponent2 = this.GetNearestOpponent(this.GetAliveOpponents(skillDefender), vector5, 1000f);
-								if (nearestOpponent2 != null && nearestDefender2 != null)
+								Defender nearestDefender = this.GetNearestDefender(this.GetAliveDefenders(skillDefender), aimPosition, 1000f);
+								Defender nearestOpponent = this.GetNearestOpponent(this.GetAliveOpponents(skillDefender), aimPosition, 1000f);
+								if (nearestOpponent != null && nearestDefender != null)
 								{
-									Vector2 vector6 = nearestDefender2.mapPosition - vector5;
-									float magnitude5 = vector6.magnitude;
-									float magnitude6 = (nearestOpponent2.mapPosition - vector5).magnitude;
+									Vector2 toDefender = nearestDefender.mapPosition - aimPosition;
+									float defenderDistance = toDefender.magnitude;
+									float opponentDistance = (nearestOpponent.mapPosition - aimPosition).magnitude;
 									// On equal distance the opponent wins.
-									if (magnitude5 < magnitude6)
+									if (defenderDistance < opponentDistance)
 									{
-										skillTarget = new Manager.SkillTarget(nearestDefender2);
+										skillTarget = new Manager.SkillTarget(nearestDefender);
 									}
 									else
 									{
-										skillTarget = new Manager.SkillTarget(nearestOpponent2);
+										skillTarget = new Manager.SkillTarget(nearestOpponent);
 									}
 								}
 								else
 								{
-									if (nearestOpponent2 != null)
+									if (nearestOpponent != null)
 									{
-										skillTarget = new Manager.SkillTarget(nearestOpponent2);
+										skillTarget = new Manager.SkillTarget(nearestOpponent);
 									}
 									else
 									{
-										if (nearestDefender2 != null)
+										if (nearestDefender != null)
 										{
-											skillTarget = new Manager.SkillTarget(nearestDefender2);
+											skillTarget = new Manager.SkillTarget(nearestDefender);
 										}
 									}
 								}
@@ -261,32 +261,32 @@ public partial class Manager : MonoBehaviour
 							{
 								if (skill.targetType == Skill.TargetType.Free)
 								{
-									skillTarget = new Manager.SkillTarget(vector5);
+									skillTarget = new Manager.SkillTarget(aimPosition);
 								}
 								else
 								{
 									if (skill.targetType == Skill.TargetType.Floor)
 									{
-										string[] array4 = skill.script.Split(new char[]
+										string[] words = skill.script.Split(new char[]
 										{
 											' '
 										});
-										if (array4[0].ToLower() == "makewall")
+										if (words[0].ToLower() == "makewall")
 										{
 											// For makewall, the floor cell must be free of
 											// characters.
-											skillTarget = new Manager.SkillTarget(Map.ToPosition(this.GetNearestMapFloorWithoutChara(Map.ToIntPosition(vector5))));
+											skillTarget = new Manager.SkillTarget(Map.ToPosition(this.GetNearestMapFloorWithoutChara(Map.ToIntPosition(aimPosition))));
 										}
 										else
 										{
-											skillTarget = new Manager.SkillTarget(Map.ToPosition(this.GetNearestMapFloor(Map.ToIntPosition(vector5))));
+											skillTarget = new Manager.SkillTarget(Map.ToPosition(this.GetNearestMapFloor(Map.ToIntPosition(aimPosition))));
 										}
 									}
 									else
 									{
 										if (skill.targetType == Skill.TargetType.Wall)
 										{
-											IVector2 nearestMapWall = this.GetNearestMapWall(Map.ToIntPosition(vector5));
+											IVector2 nearestMapWall = this.GetNearestMapWall(Map.ToIntPosition(aimPosition));
 											// A negative x marks that no wall was found.
 											if (nearestMapWall.x >= 0)
 											{
@@ -303,42 +303,42 @@ public partial class Manager : MonoBehaviour
 			// Only selected skills with a character target get the cure ailment check.
 			if (skillTarget != null && skillTarget.chara != null)
 			{
-				string[] array5 = skill.script.Split(new char[]
+				string[] words = skill.script.Split(new char[]
 				{
 					' '
 				});
-				if (array5[0].ToLower() == "cure")
+				if (words[0].ToLower() == "cure")
 				{
 					// Status bits: poison 1, paralyze 2, curse 4, seal 8. For example, poison plus
 					// seal gives 9, which matches a cure mask containing 1 or 8.
-					int num = 0;
-					using (List<SkillEffect>.Enumerator enumerator5 = skillTarget.chara.skillEffects.GetEnumerator())
+					int statusBits = 0;
+					using (List<SkillEffect>.Enumerator enumerator = skillTarget.chara.skillEffects.GetEnumerator())
 					{
-						while (enumerator5.MoveNext())
+						while (enumerator.MoveNext())
 						{
-							SkillEffect current5 = enumerator5.Current;
-							if (current5 is SkillEffectPoison)
+							SkillEffect effect = enumerator.Current;
+							if (effect is SkillEffectPoison)
 							{
-								num |= 1;
+								statusBits |= 1;
 							}
-							if (current5 is SkillEffectParalyze)
+							if (effect is SkillEffectParalyze)
 							{
-								num |= 2;
+								statusBits |= 2;
 							}
-							if (current5 is SkillEffectCurse)
+							if (effect is SkillEffectCurse)
 							{
-								num |= 4;
+								statusBits |= 4;
 							}
-							if (current5 is SkillEffectSeal)
+							if (effect is SkillEffectSeal)
 							{
-								num |= 8;
+								statusBits |= 8;
 							}
 						}
 					}
-					SkillCure skillCure2 = new SkillCure(array5);
+					SkillCure skillCure = new SkillCure(words);
 					// A cure target must carry at least one ailment the cure removes; otherwise
 					// the skill is not used.
-					if ((skillCure2.mask & num) == 0)
+					if ((skillCure.mask & statusBits) == 0)
 					{
 						skillTarget = null;
 					}
@@ -357,57 +357,57 @@ public partial class Manager : MonoBehaviour
 		{
 			while (enumerator.MoveNext())
 			{
-				Defender current = enumerator.Current;
-				if (current.skillPoint >= current.skillLimit)
+				Defender opponent = enumerator.Current;
+				if (opponent.skillPoint >= opponent.skillLimit)
 				{
 					// Post-increment: the delay is rolled only on the first frame the skill gauge
 					// is full. Later frames at full keep that delay instead of rerolling it.
 					// Dropping below the limit resets the counter, so the next fill rolls again.
-					int num = current.skillPointMaxKeepFrame;
-					current.skillPointMaxKeepFrame = num + 1;
-					if (num == 0)
+					int keepFrame = opponent.skillPointMaxKeepFrame;
+					opponent.skillPointMaxKeepFrame = keepFrame + 1;
+					if (keepFrame == 0)
 					{
 						// The random delay is capped by arenaTime. For example, a roll of 90 with
 						// arenaTime 40 gives 40, so the AI never waits longer than the time left.
-						current.skillExecDelayFrame = Mathf.Min(this.arenaTime, global::Rnd.Range(1, this.go.arenaParamData.arenaParam_AISkillExecDelayFrame));
+						opponent.skillExecDelayFrame = Mathf.Min(this.arenaTime, global::Rnd.Range(1, this.go.arenaParamData.arenaParam_AISkillExecDelayFrame));
 					}
 				}
 				else
 				{
-					current.skillPointMaxKeepFrame = 0;
+					opponent.skillPointMaxKeepFrame = 0;
 				}
 			}
 		}
-		using (List<Defender>.Enumerator enumerator2 = this.opponents.GetEnumerator())
+		using (List<Defender>.Enumerator enumerator = this.opponents.GetEnumerator())
 		{
-			while (enumerator2.MoveNext())
+			while (enumerator.MoveNext())
 			{
-				Defender current2 = enumerator2.Current;
-				if (current2.isOnMap && current2.isAlive && current2.isExecSkill)
+				Defender opponent = enumerator.Current;
+				if (opponent.isOnMap && opponent.isAlive && opponent.isExecSkill)
 				{
 					// The decrement happens only while the delay is still positive. Once it
 					// reaches zero it stays there, so the skill can fire on any later frame
 					// without underflowing the counter.
-					if (current2.skillExecDelayFrame <= 0 || ((current2.skillExecDelayFrame -= 1) <= 0))
+					if (opponent.skillExecDelayFrame <= 0 || ((opponent.skillExecDelayFrame -= 1) <= 0))
 					{
-						if (current2.phase == Chara.Phase.Idle)
+						if (opponent.phase == Chara.Phase.Idle)
 						{
-							Defender partnerDefenderInArena = this.GetPartnerDefenderInArena(current2);
-							bool flag = false;
-							bool flag2 = false;
-							if (partnerDefenderInArena != null && partnerDefenderInArena.isAlive && (current2.isDoubleCharacterSub || partnerDefenderInArena.isDoubleCharacterSub) && partnerDefenderInArena.isExecSkill)
+							Defender partnerDefenderInArena = this.GetPartnerDefenderInArena(opponent);
+							bool canCoop = false;
+							bool useCoopSkill = false;
+							if (partnerDefenderInArena != null && partnerDefenderInArena.isAlive && (opponent.isDoubleCharacterSub || partnerDefenderInArena.isDoubleCharacterSub) && partnerDefenderInArena.isExecSkill)
 							{
-								flag = true;
+								canCoop = true;
 							}
 							else
 							{
-								flag = false;
+								canCoop = false;
 							}
-							if (flag)
+							if (canCoop)
 							{
 								if (partnerDefenderInArena.isSkillLimit)
 								{
-									flag2 = true;
+									useCoopSkill = true;
 								}
 								else
 								{
@@ -418,7 +418,7 @@ public partial class Manager : MonoBehaviour
 									// non-zero here.
 									if (partnerDefenderInArena.skillPoint * 100 / partnerDefenderInArena.skillLimit < this.go.arenaParamData.arenaParam_AICoopSkillWaitRate)
 									{
-										flag2 = false;
+										useCoopSkill = false;
 									}
 									else
 									{
@@ -430,37 +430,37 @@ public partial class Manager : MonoBehaviour
 								}
 							}
 							Skill skill = null;
-							if (flag2)
+							if (useCoopSkill)
 							{
-								skill = current2.coopSkill;
+								skill = opponent.coopSkill;
 							}
 							else
 							{
-								skill = current2.skill;
+								skill = opponent.skill;
 							}
 							// The AI always aims from map cell (5,5). The clamp in
 							// CheckAISkillPosition keeps derived positions on screen.
-							Manager.SkillTarget skillTarget = this.CheckAISkillPosition(Map.ToPosition(new IVector2(5, 5)), current2, skill);
+							Manager.SkillTarget skillTarget = this.CheckAISkillPosition(Map.ToPosition(new IVector2(5, 5)), opponent, skill);
 							// This call may replace or null the target, so the null check has to
 							// come after it.
-							this.CheckSkillButtonRegister(flag2, current2, ref skillTarget);
+							this.CheckSkillButtonRegister(useCoopSkill, opponent, ref skillTarget);
 							if (skillTarget != null)
 							{
-								current2.isCreateLimitedAuraEffect = false;
+								opponent.isCreateLimitedAuraEffect = false;
 								global::LimitedAuraExecute.SetCommandSkillParam();
-								this._skillChara = current2;
+								this._skillChara = opponent;
 								this.skillCoopCharas.Clear();
-								this.skillCoopCharas.Add(current2);
-								this._skill = current2.skill;
+								this.skillCoopCharas.Add(opponent);
+								this._skill = opponent.skill;
 								this._skillCoop = 1;
-								this._isDoubleSkill = flag2;
-								if (flag2)
+								this._isDoubleSkill = useCoopSkill;
+								if (useCoopSkill)
 								{
 									this._skill = this._skillChara.coopSkill;
 									this.skillCoopCharas.Add(partnerDefenderInArena);
 								}
-								this.confirmSkillCharaNameLabel.text = current2.nameJP;
-								this.SetSkillPosition(Map.ToPosition(new IVector2(5, 5)), current2, this._skill);
+								this.confirmSkillCharaNameLabel.text = opponent.nameJP;
+								this.SetSkillPosition(Map.ToPosition(new IVector2(5, 5)), opponent, this._skill);
 								this.cutIn2.SetChara(this._skill.nameJP, this._skillChara, this._isDoubleSkill);
 								this.cutIn2.isShortCut = true;
 								this.cutIn2.isDispAllWords = false;
@@ -487,11 +487,11 @@ public partial class Manager : MonoBehaviour
 	/// </summary>
 	private bool CheckOneShotSkill(Skill skill)
 	{
-		string[] array = skill.script.Split(new char[]
+		string[] words = skill.script.Split(new char[]
 		{
 			' '
 		});
-		return array[0].ToLower() != "copy";
+		return words[0].ToLower() != "copy";
 	}
 	private void UpdateAICooperateSkill()
 	{
@@ -503,13 +503,13 @@ public partial class Manager : MonoBehaviour
 	/// </summary>
 	private static long CreateArenaCacheKey(Vector2 a, Vector2 b)
 	{
-		int num = (int)a.x * Manager.keyShift + (int)a.y;
-		int num2 = (int)b.x * Manager.keyShift + (int)b.y;
-		if (num > num2)
+		int packedA = (int)a.x * Manager.keyShift + (int)a.y;
+		int packedB = (int)b.x * Manager.keyShift + (int)b.y;
+		if (packedA > packedB)
 		{
-			return (long)num2 * Manager.keyShift * Manager.keyShift + num;
+			return (long)packedB * Manager.keyShift * Manager.keyShift + packedA;
 		}
-		return (long)num * Manager.keyShift * Manager.keyShift + num2;
+		return (long)packedA * Manager.keyShift * Manager.keyShift + packedB;
 	}
 	private void ClearArenaCache()
 	{
@@ -523,92 +523,92 @@ public partial class Manager : MonoBehaviour
 	private float GetSqrDistance(Vector2 a, Vector2 b)
 	{
 		long key = Manager.CreateArenaCacheKey(a, b);
-		float num;
+		float sqrDistance;
 		if (this.cacheSqrDistance.ContainsKey(key))
 		{
-			num = this.cacheSqrDistance[key];
+			sqrDistance = this.cacheSqrDistance[key];
 			this.arenaCacheHitCount++;
 		}
 		else
 		{
-			num = (b - a).sqrMagnitude;
-			this.cacheSqrDistance[key] = num;
+			sqrDistance = (b - a).sqrMagnitude;
+			this.cacheSqrDistance[key] = sqrDistance;
 		}
-		return num;
+		return sqrDistance;
 	}
 	private List<Defender> aliveOpponents
 	{
 		get
 		{
-			List<Defender> list = new List<Defender>();
+			List<Defender> result = new List<Defender>();
 			using (List<Defender>.Enumerator enumerator = this.opponents.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
 				{
-					Defender current = enumerator.Current;
+					Defender opponent = enumerator.Current;
 					// VIPs are left out only in arena mode. A new list is built on every access.
-					if (!this.isArena || !current.isVip)
+					if (!this.isArena || !opponent.isVip)
 					{
-						if (current.isOnMap && current.isAlive)
+						if (opponent.isOnMap && opponent.isAlive)
 						{
-							list.Add(current);
+							result.Add(opponent);
 						}
 					}
 				}
 			}
-			return list;
+			return result;
 		}
 	}
 	private List<Defender> deadOpponents
 	{
 		get
 		{
-			List<Defender> list = new List<Defender>();
+			List<Defender> result = new List<Defender>();
 			using (List<Defender>.Enumerator enumerator = this.opponents.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
 				{
-					Defender current = enumerator.Current;
+					Defender opponent = enumerator.Current;
 					// VIPs are always left out here, regardless of arena mode.
-					if (!current.isVip)
+					if (!opponent.isVip)
 					{
-						if (!current.isAlive)
+						if (!opponent.isAlive)
 						{
-							list.Add(current);
+							result.Add(opponent);
 						}
 					}
 				}
 			}
-			return list;
+			return result;
 		}
 	}
 	private List<Defender> GetDefenders(Defender defender)
 	{
-		List<Defender> list = new List<Defender>();
-		List<Defender> list2;
+		List<Defender> result = new List<Defender>();
+		List<Defender> team;
 		if (defender.IsDefenderType())
 		{
-			list2 = this.defenders;
+			team = this.defenders;
 		}
 		else
 		{
-			list2 = this.opponents;
+			team = this.opponents;
 		}
-		using (List<Defender>.Enumerator enumerator = list2.GetEnumerator())
+		using (List<Defender>.Enumerator enumerator = team.GetEnumerator())
 		{
 			while (enumerator.MoveNext())
 			{
-				Defender current = enumerator.Current;
-				if (!this.isArena || !current.isVip)
+				Defender member = enumerator.Current;
+				if (!this.isArena || !member.isVip)
 				{
-					if (current.isOnMap && current.isAlive)
+					if (member.isOnMap && member.isAlive)
 					{
-						list.Add(current);
+						result.Add(member);
 					}
 				}
 			}
 		}
-		return list;
+		return result;
 	}
 	private List<Defender> GetAliveDefenders(Defender defender)
 	{
@@ -620,31 +620,31 @@ public partial class Manager : MonoBehaviour
 	}
 	private List<Defender> GetOpponents(Defender defender)
 	{
-		List<Defender> list = new List<Defender>();
-		List<Defender> list2;
+		List<Defender> result = new List<Defender>();
+		List<Defender> opposingTeam;
 		if (defender.IsDefenderType())
 		{
-			list2 = this.opponents;
+			opposingTeam = this.opponents;
 		}
 		else
 		{
-			list2 = this.defenders;
+			opposingTeam = this.defenders;
 		}
-		using (List<Defender>.Enumerator enumerator = list2.GetEnumerator())
+		using (List<Defender>.Enumerator enumerator = opposingTeam.GetEnumerator())
 		{
 			while (enumerator.MoveNext())
 			{
-				Defender current = enumerator.Current;
-				if (!this.isArena || !current.isVip)
+				Defender opponent = enumerator.Current;
+				if (!this.isArena || !opponent.isVip)
 				{
-					if (current.isOnMap && current.isAlive)
+					if (opponent.isOnMap && opponent.isAlive)
 					{
-						list.Add(current);
+						result.Add(opponent);
 					}
 				}
 			}
 		}
-		return list;
+		return result;
 	}
 	private List<Defender> GetAliveOpponents(Defender defender)
 	{
@@ -658,52 +658,52 @@ public partial class Manager : MonoBehaviour
 	{
 		get
 		{
-			List<Defender> list = new List<Defender>();
+			List<Defender> result = new List<Defender>();
 			using (List<Defender>.Enumerator enumerator = this.defenders.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
 				{
-					Defender current = enumerator.Current;
-					if (current.isOnMap && current.isAlive && !current.isVip)
+					Defender defender = enumerator.Current;
+					if (defender.isOnMap && defender.isAlive && !defender.isVip)
 					{
-						list.Add(current);
+						result.Add(defender);
 					}
 				}
 			}
-			using (List<Defender>.Enumerator enumerator2 = this.opponents.GetEnumerator())
+			using (List<Defender>.Enumerator enumerator = this.opponents.GetEnumerator())
 			{
-				while (enumerator2.MoveNext())
+				while (enumerator.MoveNext())
 				{
-					Defender current2 = enumerator2.Current;
-					if (current2.isOnMap && current2.isAlive && !current2.isVip)
+					Defender opponent = enumerator.Current;
+					if (opponent.isOnMap && opponent.isAlive && !opponent.isVip)
 					{
-						list.Add(current2);
+						result.Add(opponent);
 					}
 				}
 			}
 			// Sorts by frames left until each character's next attack, soonest first. For example,
 			// AspFrame 60 with AttackFrame 45 leaves 15. Clamping AttackFrame keeps the value
 			// between 0 and AspFrame.
-			list.Sort((Defender a, Defender b) => (a.GetAspFrame(a.Asp) - Mathf.Clamp(a.AttackFrame, 0, a.GetAspFrame(a.Asp))) - (b.GetAspFrame(b.Asp) - Mathf.Clamp(b.AttackFrame, 0, b.GetAspFrame(b.Asp))));
-			return list;
+			result.Sort((Defender a, Defender b) => (a.GetAspFrame(a.Asp) - Mathf.Clamp(a.AttackFrame, 0, a.GetAspFrame(a.Asp))) - (b.GetAspFrame(b.Asp) - Mathf.Clamp(b.AttackFrame, 0, b.GetAspFrame(b.Asp))));
+			return result;
 		}
 	}
 	private List<Defender> GetSortedDefendersToRange(List<Defender> defenders)
 	{
-		List<Defender> list = new List<Defender>();
+		List<Defender> result = new List<Defender>();
 		using (List<Defender>.Enumerator enumerator = defenders.GetEnumerator())
 		{
 			while (enumerator.MoveNext())
 			{
-				Defender current = enumerator.Current;
-				if (current.isOnMap && current.isAlive && !current.isVip)
+				Defender defender = enumerator.Current;
+				if (defender.isOnMap && defender.isAlive && !defender.isVip)
 				{
-					list.Add(current);
+					result.Add(defender);
 				}
 			}
 		}
-		list.Sort((Defender a, Defender b) => a.Range - b.Range);
-		return list;
+		result.Sort((Defender a, Defender b) => a.Range - b.Range);
+		return result;
 	}
 	/// <summary>
 	/// Picks uniformly at random among the characters tied for the smallest Range. Returns null
@@ -713,18 +713,18 @@ public partial class Manager : MonoBehaviour
 	{
 		Defender result = null;
 		List<Defender> sortedDefendersToRange = this.GetSortedDefendersToRange(defenders);
-		int num = 0;
+		int tiedCount = 0;
 		for (int i = 0; i < sortedDefendersToRange.Count; i++)
 		{
 			Defender defender = sortedDefendersToRange[i];
 			if (defender.Range == sortedDefendersToRange[0].Range)
 			{
-				num++;
+				tiedCount++;
 			}
 		}
-		if (num > 0)
+		if (tiedCount > 0)
 		{
-			int index = UnityEngine.Random.Range(0, num);
+			int index = UnityEngine.Random.Range(0, tiedCount);
 			result = sortedDefendersToRange[index];
 		}
 		return result;
@@ -732,19 +732,19 @@ public partial class Manager : MonoBehaviour
 	private Defender GetNearestDefender(List<Defender> defenders, Vector2 position, float minDist)
 	{
 		Defender result = null;
-		float num = minDist * minDist;
+		float bestSqrDistance = minDist * minDist;
 		using (List<Defender>.Enumerator enumerator = defenders.GetEnumerator())
 		{
 			while (enumerator.MoveNext())
 			{
-				Defender current = enumerator.Current;
-				if (current.isOnMap && current.isAlive && !current.isVip)
+				Defender defender = enumerator.Current;
+				if (defender.isOnMap && defender.isAlive && !defender.isVip)
 				{
-					float sqrDistance = this.GetSqrDistance(position, current.mapPosition);
-					if (sqrDistance < num)
+					float sqrDistance = this.GetSqrDistance(position, defender.mapPosition);
+					if (sqrDistance < bestSqrDistance)
 					{
-						num = sqrDistance;
-						result = current;
+						bestSqrDistance = sqrDistance;
+						result = defender;
 					}
 				}
 			}
@@ -754,21 +754,21 @@ public partial class Manager : MonoBehaviour
 	private Defender GetNearestDefenderWithoutChara(List<Defender> defenders, Vector2 position, float minDist, Defender without)
 	{
 		Defender result = null;
-		float num = minDist * minDist;
+		float bestSqrDistance = minDist * minDist;
 		using (List<Defender>.Enumerator enumerator = defenders.GetEnumerator())
 		{
 			while (enumerator.MoveNext())
 			{
-				Defender current = enumerator.Current;
-				if (!(current == without))
+				Defender defender = enumerator.Current;
+				if (!(defender == without))
 				{
-					if (current.isOnMap && current.isAlive && !current.isVip)
+					if (defender.isOnMap && defender.isAlive && !defender.isVip)
 					{
-						float sqrDistance = this.GetSqrDistance(position, current.mapPosition);
-						if (sqrDistance < num)
+						float sqrDistance = this.GetSqrDistance(position, defender.mapPosition);
+						if (sqrDistance < bestSqrDistance)
 						{
-							num = sqrDistance;
-							result = current;
+							bestSqrDistance = sqrDistance;
+							result = defender;
 						}
 					}
 				}
@@ -779,22 +779,22 @@ public partial class Manager : MonoBehaviour
 	private Defender GetNearestDefenderInRange(List<Defender> defenders, Vector2 position, float minDist, Vector2 center, float radius)
 	{
 		Defender result = null;
-		float num = minDist * minDist;
-		float num2 = radius * radius;
+		float bestSqrDistance = minDist * minDist;
+		float sqrRadius = radius * radius;
 		using (List<Defender>.Enumerator enumerator = defenders.GetEnumerator())
 		{
 			while (enumerator.MoveNext())
 			{
-				Defender current = enumerator.Current;
-				if (current.isOnMap && current.isAlive && !current.isVip)
+				Defender defender = enumerator.Current;
+				if (defender.isOnMap && defender.isAlive && !defender.isVip)
 				{
-					if (this.GetSqrDistance(center, current.mapPosition) < num2)
+					if (this.GetSqrDistance(center, defender.mapPosition) < sqrRadius)
 					{
-						float sqrDistance = this.GetSqrDistance(position, current.mapPosition);
-						if (sqrDistance < num)
+						float sqrDistance = this.GetSqrDistance(position, defender.mapPosition);
+						if (sqrDistance < bestSqrDistance)
 						{
-							num = sqrDistance;
-							result = current;
+							bestSqrDistance = sqrDistance;
+							result = defender;
 						}
 					}
 				}
@@ -805,50 +805,50 @@ public partial class Manager : MonoBehaviour
 	private Defender GetNearestDefenderInRange(List<Defender> defenders, Vector2 position, float minDist, Vector2 center, float radius, int mask)
 	{
 		Defender result = null;
-		float num = minDist * minDist;
-		float num2 = radius * radius;
+		float bestSqrDistance = minDist * minDist;
+		float sqrRadius = radius * radius;
 		using (List<Defender>.Enumerator enumerator = defenders.GetEnumerator())
 		{
 			while (enumerator.MoveNext())
 			{
-				Defender current = enumerator.Current;
-				if (current.isOnMap && current.isAlive && !current.isVip)
+				Defender defender = enumerator.Current;
+				if (defender.isOnMap && defender.isAlive && !defender.isVip)
 				{
-					if (this.GetSqrDistance(center, current.mapPosition) < num2)
+					if (this.GetSqrDistance(center, defender.mapPosition) < sqrRadius)
 					{
-						float sqrDistance = this.GetSqrDistance(position, current.mapPosition);
-						if (sqrDistance < num)
+						float sqrDistance = this.GetSqrDistance(position, defender.mapPosition);
+						if (sqrDistance < bestSqrDistance)
 						{
-							int num3 = 0;
-							using (List<SkillEffect>.Enumerator enumerator2 = current.skillEffects.GetEnumerator())
+							int statusBits = 0;
+							using (List<SkillEffect>.Enumerator effectEnumerator = defender.skillEffects.GetEnumerator())
 							{
-								while (enumerator2.MoveNext())
+								while (effectEnumerator.MoveNext())
 								{
-									SkillEffect current2 = enumerator2.Current;
-									if (current2 is SkillEffectPoison)
+									SkillEffect effect = effectEnumerator.Current;
+									if (effect is SkillEffectPoison)
 									{
-										num3 |= 1;
+										statusBits |= 1;
 									}
-									if (current2 is SkillEffectParalyze)
+									if (effect is SkillEffectParalyze)
 									{
-										num3 |= 2;
+										statusBits |= 2;
 									}
-									if (current2 is SkillEffectCurse)
+									if (effect is SkillEffectCurse)
 									{
-										num3 |= 4;
+										statusBits |= 4;
 									}
-									if (current2 is SkillEffectSeal)
+									if (effect is SkillEffectSeal)
 									{
-										num3 |= 8;
+										statusBits |= 8;
 									}
 								}
 							}
 							// Same status bit layout as in CheckAISkillPosition. A candidate only
 							// replaces the current best when one of its ailments is in the mask.
-							if ((mask & num3) != 0)
+							if ((mask & statusBits) != 0)
 							{
-								num = sqrDistance;
-								result = current;
+								bestSqrDistance = sqrDistance;
+								result = defender;
 							}
 						}
 					}
@@ -864,27 +864,27 @@ public partial class Manager : MonoBehaviour
 	private Defender GetHighestDamageDefenderInRange(List<Defender> defenders, Vector2 position, float maxDamageRate, Vector2 center, float radius)
 	{
 		Defender result = null;
-		float num = maxDamageRate;
-		float num2 = radius * radius;
+		float bestDamageRate = maxDamageRate;
+		float sqrRadius = radius * radius;
 		using (List<Defender>.Enumerator enumerator = defenders.GetEnumerator())
 		{
 			while (enumerator.MoveNext())
 			{
-				Defender current = enumerator.Current;
-				if (current.isOnMap && current.isAlive && !current.isVip)
+				Defender defender = enumerator.Current;
+				if (defender.isOnMap && defender.isAlive && !defender.isVip)
 				{
 					// Fraction of HP lost. For example, maxHp 200 and hp 80 give 0.6, which passes
 					// a 0.5 threshold. maxHp must be non-zero.
-					float num3 = (float)(current.maxHp - current.hp) / (float)current.maxHp;
+					float damageRate = (float)(defender.maxHp - defender.hp) / (float)defender.maxHp;
 					// The best rate is tracked over all candidates, in range or not. When the most
 					// wounded so far is outside the radius, the result becomes null, even if an
 					// earlier in-range candidate was chosen.
-					if (num3 > num)
+					if (damageRate > bestDamageRate)
 					{
-						num = num3;
-						if (this.GetSqrDistance(center, current.mapPosition) < num2)
+						bestDamageRate = damageRate;
+						if (this.GetSqrDistance(center, defender.mapPosition) < sqrRadius)
 						{
-							result = current;
+							result = defender;
 						}
 						else
 						{
@@ -899,19 +899,19 @@ public partial class Manager : MonoBehaviour
 	private Defender GetNearestOpponent(List<Defender> opponents, Vector2 position, float minDist)
 	{
 		Defender result = null;
-		float num = minDist * minDist;
+		float bestSqrDistance = minDist * minDist;
 		using (List<Defender>.Enumerator enumerator = opponents.GetEnumerator())
 		{
 			while (enumerator.MoveNext())
 			{
-				Defender current = enumerator.Current;
-				if (current.isOnMap && current.isAlive && !current.isVip)
+				Defender opponent = enumerator.Current;
+				if (opponent.isOnMap && opponent.isAlive && !opponent.isVip)
 				{
-					float sqrDistance = this.GetSqrDistance(position, current.mapPosition);
-					if (sqrDistance < num)
+					float sqrDistance = this.GetSqrDistance(position, opponent.mapPosition);
+					if (sqrDistance < bestSqrDistance)
 					{
-						num = sqrDistance;
-						result = current;
+						bestSqrDistance = sqrDistance;
+						result = opponent;
 					}
 				}
 			}
@@ -921,22 +921,22 @@ public partial class Manager : MonoBehaviour
 	private Defender GetNearestOpponentInRange(List<Defender> opponents, Vector2 position, float minDist, Vector2 center, float radius)
 	{
 		Defender result = null;
-		float num = minDist * minDist;
-		float num2 = radius * radius;
+		float bestSqrDistance = minDist * minDist;
+		float sqrRadius = radius * radius;
 		using (List<Defender>.Enumerator enumerator = opponents.GetEnumerator())
 		{
 			while (enumerator.MoveNext())
 			{
-				Defender current = enumerator.Current;
-				if (current.isOnMap && current.isAlive && !current.isVip)
+				Defender opponent = enumerator.Current;
+				if (opponent.isOnMap && opponent.isAlive && !opponent.isVip)
 				{
-					if (this.GetSqrDistance(center, current.mapPosition) < num2)
+					if (this.GetSqrDistance(center, opponent.mapPosition) < sqrRadius)
 					{
-						float sqrDistance = this.GetSqrDistance(position, current.mapPosition);
-						if (sqrDistance < num)
+						float sqrDistance = this.GetSqrDistance(position, opponent.mapPosition);
+						if (sqrDistance < bestSqrDistance)
 						{
-							num = sqrDistance;
-							result = current;
+							bestSqrDistance = sqrDistance;
+							result = opponent;
 						}
 					}
 				}
@@ -951,22 +951,22 @@ public partial class Manager : MonoBehaviour
 	private Defender GetFarestOpponentInRange(List<Defender> opponents, Vector2 position, float maxDist, Vector2 center, float radius)
 	{
 		Defender result = null;
-		float num = maxDist * maxDist;
-		float num2 = radius * radius;
+		float bestSqrDistance = maxDist * maxDist;
+		float sqrRadius = radius * radius;
 		using (List<Defender>.Enumerator enumerator = opponents.GetEnumerator())
 		{
 			while (enumerator.MoveNext())
 			{
-				Defender current = enumerator.Current;
-				if (current.isOnMap && current.isAlive && !current.isVip)
+				Defender opponent = enumerator.Current;
+				if (opponent.isOnMap && opponent.isAlive && !opponent.isVip)
 				{
-					if (this.GetSqrDistance(center, current.mapPosition) < num2)
+					if (this.GetSqrDistance(center, opponent.mapPosition) < sqrRadius)
 					{
-						float sqrDistance = this.GetSqrDistance(position, current.mapPosition);
-						if (sqrDistance > num)
+						float sqrDistance = this.GetSqrDistance(position, opponent.mapPosition);
+						if (sqrDistance > bestSqrDistance)
 						{
-							num = sqrDistance;
-							result = current;
+							bestSqrDistance = sqrDistance;
+							result = opponent;
 						}
 					}
 				}
@@ -982,42 +982,42 @@ public partial class Manager : MonoBehaviour
 	private Defender GetNearestDefenderTouchCollision(Vector2 position, Defender self, float minDist = 80f)
 	{
 		Defender result = null;
-		float num = minDist;
+		float bestDistance = minDist;
 		if (!this.isDisableCharaStat(BattleTutorial.DisableCharaStat.LockEnemy))
 		{
 			using (List<Defender>.Enumerator enumerator = this.opponents.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
 				{
-					Defender current = enumerator.Current;
-					Vector2 vector = current.touchCollisionPosition - position;
-					float magnitude = vector.magnitude;
-					if (magnitude < num)
+					Defender opponent = enumerator.Current;
+					Vector2 toOpponent = opponent.touchCollisionPosition - position;
+					float distance = toOpponent.magnitude;
+					if (distance < bestDistance)
 					{
-						num = magnitude;
-						result = current;
+						bestDistance = distance;
+						result = opponent;
 					}
 				}
 			}
 		}
 		if (self != null && !this.isDisableCharaStat(BattleTutorial.DisableCharaStat.LockFriend))
 		{
-			using (List<Defender>.Enumerator enumerator2 = this.defenders.GetEnumerator())
+			using (List<Defender>.Enumerator enumerator = this.defenders.GetEnumerator())
 			{
-				while (enumerator2.MoveNext())
+				while (enumerator.MoveNext())
 				{
-					Defender current2 = enumerator2.Current;
-					if (!(current2 == self))
+					Defender defender = enumerator.Current;
+					if (!(defender == self))
 					{
-						if (!current2.isVip)
+						if (!defender.isVip)
 						{
-							if (current2.isOnMap)
+							if (defender.isOnMap)
 							{
-								float magnitude2 = (current2.touchCollisionPosition - position).magnitude;
-								if (magnitude2 < num)
+								float distance = (defender.touchCollisionPosition - position).magnitude;
+								if (distance < bestDistance)
 								{
-									num = magnitude2;
-									result = current2;
+									bestDistance = distance;
+									result = defender;
 								}
 							}
 						}
@@ -1030,42 +1030,42 @@ public partial class Manager : MonoBehaviour
 	private Defender GetNearestChara(Defender self, Vector2 position, float minDist)
 	{
 		Defender result = null;
-		float num = minDist * minDist;
+		float bestSqrDistance = minDist * minDist;
 		using (List<Defender>.Enumerator enumerator = this.defenders.GetEnumerator())
 		{
 			while (enumerator.MoveNext())
 			{
-				Defender current = enumerator.Current;
+				Defender defender = enumerator.Current;
 				// With a null self, everyone qualifies. Otherwise self and the character it is
 				// aiming at are skipped.
-				if (!(self != null) || (!(self == current) && !(self.aimChara == current)))
+				if (!(self != null) || (!(self == defender) && !(self.aimChara == defender)))
 				{
-					if (current.isOnMap && current.isAlive && !current.isVip)
+					if (defender.isOnMap && defender.isAlive && !defender.isVip)
 					{
-						float sqrDistance = this.GetSqrDistance(position, current.mapPosition);
-						if (sqrDistance < num)
+						float sqrDistance = this.GetSqrDistance(position, defender.mapPosition);
+						if (sqrDistance < bestSqrDistance)
 						{
-							num = sqrDistance;
-							result = current;
+							bestSqrDistance = sqrDistance;
+							result = defender;
 						}
 					}
 				}
 			}
 		}
-		using (List<Defender>.Enumerator enumerator2 = this.opponents.GetEnumerator())
+		using (List<Defender>.Enumerator enumerator = this.opponents.GetEnumerator())
 		{
-			while (enumerator2.MoveNext())
+			while (enumerator.MoveNext())
 			{
-				Defender current2 = enumerator2.Current;
-				if (!(self != null) || (!(self == current2) && !(self.aimChara == current2)))
+				Defender opponent = enumerator.Current;
+				if (!(self != null) || (!(self == opponent) && !(self.aimChara == opponent)))
 				{
-					if (current2.isOnMap && current2.isAlive && !current2.isVip)
+					if (opponent.isOnMap && opponent.isAlive && !opponent.isVip)
 					{
-						float sqrDistance2 = this.GetSqrDistance(position, current2.mapPosition);
-						if (sqrDistance2 < num)
+						float sqrDistance = this.GetSqrDistance(position, opponent.mapPosition);
+						if (sqrDistance < bestSqrDistance)
 						{
-							num = sqrDistance2;
-							result = current2;
+							bestSqrDistance = sqrDistance;
+							result = opponent;
 						}
 					}
 				}
@@ -1079,26 +1079,26 @@ public partial class Manager : MonoBehaviour
 	private Defender GetNearestOpponentToDefenders(List<Defender> defenders, List<Defender> opponents, float minDist)
 	{
 		Defender result = null;
-		float num = minDist * minDist;
+		float bestSqrDistance = minDist * minDist;
 		using (List<Defender>.Enumerator enumerator = opponents.GetEnumerator())
 		{
 			while (enumerator.MoveNext())
 			{
-				Defender current = enumerator.Current;
-				if (current.isOnMap && current.isAlive && !current.isVip)
+				Defender opponent = enumerator.Current;
+				if (opponent.isOnMap && opponent.isAlive && !opponent.isVip)
 				{
-					using (List<Defender>.Enumerator enumerator2 = defenders.GetEnumerator())
+					using (List<Defender>.Enumerator defenderEnumerator = defenders.GetEnumerator())
 					{
-						while (enumerator2.MoveNext())
+						while (defenderEnumerator.MoveNext())
 						{
-							Defender current2 = enumerator2.Current;
-							if (current2.isOnMap && current2.isAlive && !current2.isVip)
+							Defender defender = defenderEnumerator.Current;
+							if (defender.isOnMap && defender.isAlive && !defender.isVip)
 							{
-								float sqrDistance = this.GetSqrDistance(current2.mapPosition, current.mapPosition);
-								if (sqrDistance < num)
+								float sqrDistance = this.GetSqrDistance(defender.mapPosition, opponent.mapPosition);
+								if (sqrDistance < bestSqrDistance)
 								{
-									num = sqrDistance;
-									result = current;
+									bestSqrDistance = sqrDistance;
+									result = opponent;
 								}
 							}
 						}
