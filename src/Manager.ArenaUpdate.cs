@@ -29,10 +29,10 @@ public partial class Manager : MonoBehaviour
                 Defender defender = enumerator.Current;
                 if (defender.deckIcon != null)
                 {
-                    ArenaDeckIcon component = defender.deckIcon.GetComponent<ArenaDeckIcon>();
-                    if (component != null)
+                    ArenaDeckIcon arenaDeckIcon = defender.deckIcon.GetComponent<ArenaDeckIcon>();
+                    if (arenaDeckIcon != null)
                     {
-                        component.CombineStaticPanel();
+                        arenaDeckIcon.CombineStaticPanel();
                     }
                 }
             }
@@ -44,10 +44,10 @@ public partial class Manager : MonoBehaviour
                 Defender defender = enumerator.Current;
                 if (defender.deckIcon != null)
                 {
-                    ArenaDeckIcon component = defender.deckIcon.GetComponent<ArenaDeckIcon>();
-                    if (component != null)
+                    ArenaDeckIcon arenaDeckIcon = defender.deckIcon.GetComponent<ArenaDeckIcon>();
+                    if (arenaDeckIcon != null)
                     {
-                        component.CombineStaticPanel();
+                        arenaDeckIcon.CombineStaticPanel();
                     }
                 }
             }
@@ -118,11 +118,11 @@ public partial class Manager : MonoBehaviour
                 if (!defender.isVip)
                 {
                     this.ApplyDefenderAssist(defender);
-                    using (List<SkillEffect>.Enumerator enumerator2 = defender.skillEffects.GetEnumerator())
+                    using (List<SkillEffect>.Enumerator effectEnumerator = defender.skillEffects.GetEnumerator())
                     {
-                        while (enumerator2.MoveNext())
+                        while (effectEnumerator.MoveNext())
                         {
-                            SkillEffect skillEffect = enumerator2.Current;
+                            SkillEffect skillEffect = effectEnumerator.Current;
                             skillEffect.ModifyHP(ref defender.assistParam.assistHP);
                             if (skillEffect is SkillEffectHPUp && ((SkillEffectHPUp)skillEffect).frame == ((SkillEffectHPUp)skillEffect).recoverRate && ((SkillEffectHPUp)skillEffect).recoverRate > 0f)
                             {
@@ -145,13 +145,13 @@ public partial class Manager : MonoBehaviour
                             // Each effect's flat defence change is collected in a fresh counter,
                             // so assistDef gets both gains and losses while assistDefPlus gets
                             // only the gains.
-                            int num = 0;
-                            skillEffect.ModifyDef(ref num, ref defender.assistParam.assistDefMul);
-                            if (num > 0)
+                            int defChange = 0;
+                            skillEffect.ModifyDef(ref defChange, ref defender.assistParam.assistDefMul);
+                            if (defChange > 0)
                             {
-                                defender.assistParam.assistDefPlus += num;
+                                defender.assistParam.assistDefPlus += defChange;
                             }
-                            defender.assistParam.assistDef += num;
+                            defender.assistParam.assistDef += defChange;
                             skillEffect.ModifyAsp(ref defender.assistParam.assistAsp);
                             skillEffect.ModifyRsp(ref defender.assistParam.assistRsp);
                             skillEffect.ModifyRng(ref defender.assistParam.assistRange);
@@ -182,11 +182,11 @@ public partial class Manager : MonoBehaviour
             {
                 Defender defender = enumerator.Current;
                 this.ApplyDefenderAssist(defender);
-                using (List<SkillEffect>.Enumerator enumerator2 = defender.skillEffects.GetEnumerator())
+                using (List<SkillEffect>.Enumerator effectEnumerator = defender.skillEffects.GetEnumerator())
                 {
-                    while (enumerator2.MoveNext())
+                    while (effectEnumerator.MoveNext())
                     {
-                        SkillEffect skillEffect = enumerator2.Current;
+                        SkillEffect skillEffect = effectEnumerator.Current;
                         skillEffect.ModifyHP(ref defender.assistParam.assistHP);
                         if (skillEffect is SkillEffectHPUp && ((SkillEffectHPUp)skillEffect).frame == ((SkillEffectHPUp)skillEffect).recoverRate && ((SkillEffectHPUp)skillEffect).recoverRate > 0f)
                         {
@@ -200,13 +200,13 @@ public partial class Manager : MonoBehaviour
                             defender.AddSkillPoint(pointValue);
                         }
                         skillEffect.ModifyAtk(ref defender.assistParam.assistAtk);
-                        int num = 0;
-                        skillEffect.ModifyDef(ref num, ref defender.assistParam.assistDefMul);
-                        if (num > 0)
+                        int defChange = 0;
+                        skillEffect.ModifyDef(ref defChange, ref defender.assistParam.assistDefMul);
+                        if (defChange > 0)
                         {
-                            defender.assistParam.assistDefPlus += num;
+                            defender.assistParam.assistDefPlus += defChange;
                         }
-                        defender.assistParam.assistDef += num;
+                        defender.assistParam.assistDef += defChange;
                         skillEffect.ModifyAsp(ref defender.assistParam.assistAsp);
                         skillEffect.ModifyRsp(ref defender.assistParam.assistRsp);
                         skillEffect.ModifyRng(ref defender.assistParam.assistRange);
@@ -276,7 +276,7 @@ public partial class Manager : MonoBehaviour
         }
         else if (this.phase == Manager.Phase.EnterExit)
         {
-            bool flag = false;
+            bool hasEnterExit = false;
             using (List<Defender>.Enumerator enumerator = this.defenders.GetEnumerator())
             {
                 while (enumerator.MoveNext())
@@ -284,12 +284,12 @@ public partial class Manager : MonoBehaviour
                     Defender defender = enumerator.Current;
                     if (defender.enterFrame > 0 || defender.exitFrame > 0)
                     {
-                        flag = true;
+                        hasEnterExit = true;
                         break;
                     }
                 }
             }
-            if (!flag)
+            if (!hasEnterExit)
             {
                 using (List<Defender>.Enumerator enumerator = this.opponents.GetEnumerator())
                 {
@@ -298,13 +298,13 @@ public partial class Manager : MonoBehaviour
                         Defender defender = enumerator.Current;
                         if (defender.enterFrame > 0 || defender.exitFrame > 0)
                         {
-                            flag = true;
+                            hasEnterExit = true;
                             break;
                         }
                     }
                 }
             }
-            if (!flag)
+            if (!hasEnterExit)
             {
                 this.phase = Manager.Phase.Game;
             }
@@ -348,17 +348,17 @@ public partial class Manager : MonoBehaviour
     {
         if (defender.auraEffect)
         {
-            Color c = defender.attrColor;
+            Color auraColor = defender.attrColor;
             // Characters in a cooperative skill during the cut-in or effect phases get a random
             // hue every frame.
             if ((this.phase == Manager.Phase.CutIn || this.phase == Manager.Phase.Effect) && this.skillCoopCharas.Contains(defender))
             {
                 Utility.Hsv hsv = new Utility.Hsv(Rnd.value, 1f, 1f);
-                c = hsv.ToColor();
+                auraColor = hsv.ToColor();
             }
             // The aura is fully transparent until the skill gauge is full, then fully opaque.
-            c.a = ((defender.skillPoint < defender.skillLimit) ? 0 : 1);
-            defender.auraEffect.baseColor = c;
+            auraColor.a = ((defender.skillPoint < defender.skillLimit) ? 0 : 1);
+            defender.auraEffect.baseColor = auraColor;
         }
         if (defender.enterFrame > 0)
         {
@@ -385,10 +385,10 @@ public partial class Manager : MonoBehaviour
             this.UpdateExplosionOnArena(defender);
             return;
         }
-        int num;
-        if (LimitedAuraExecute.CommandHpHealAtFront(defender.limitedAuraAssists, out num) && this.phase == Manager.Phase.Game)
+        int selfHealPercent;
+        if (LimitedAuraExecute.CommandHpHealAtFront(defender.limitedAuraAssists, out selfHealPercent) && this.phase == Manager.Phase.Game)
         {
-            defender.UpdateSelfHeal(num);
+            defender.UpdateSelfHeal(selfHealPercent);
         }
         if (this.phase == Manager.Phase.Game)
         {
@@ -498,10 +498,10 @@ public partial class Manager : MonoBehaviour
                 {
                     if (this.IsCharaOnMap(defender.aimChara))
                     {
-                        Vector2 v = defender.aimChara.mapPosition - defender.mapPosition;
+                        Vector2 toAim = defender.aimChara.mapPosition - defender.mapPosition;
                         // The aimed character becomes the target only when inside range; otherwise
                         // the nearest opponent in range becomes a fallback target.
-                        if (v.magnitude < (float)defender.RangeDistance)
+                        if (toAim.magnitude < (float)defender.RangeDistance)
                         {
                             defender.targetChara = defender.aimChara;
                         }
@@ -594,8 +594,8 @@ public partial class Manager : MonoBehaviour
             }
             else if (defender.IsTargetOpponent())
             {
-                Vector2 lhs = defender.targetChara.mapPosition - defender.mapPosition;
-                if (lhs.magnitude > defender.RangeDistance)
+                Vector2 toTarget = defender.targetChara.mapPosition - defender.mapPosition;
+                if (toTarget.magnitude > defender.RangeDistance)
                 {
                     defender.targetChara = null;
                 }
@@ -617,21 +617,21 @@ public partial class Manager : MonoBehaviour
                     {
                         if (defender.targetOpponent.hp > 0)
                         {
-                            List<Defender> list = new List<Defender>();
+                            List<Defender> targets = new List<Defender>();
                             if (defender.isAllAttack)
                             {
                                 using (List<Defender>.Enumerator enumerator = opponents.GetEnumerator())
                                 {
                                     while (enumerator.MoveNext())
                                     {
-                                        Defender defender2 = enumerator.Current;
-                                        if (defender2.isAlive)
+                                        Defender opponent = enumerator.Current;
+                                        if (opponent.isAlive)
                                         {
-                                            Vector2 lhs2 = defender2.mapPosition - defender.mapPosition;
-                                            float distance = lhs2.magnitude;
+                                            Vector2 toOpponent = opponent.mapPosition - defender.mapPosition;
+                                            float distance = toOpponent.magnitude;
                                             if (distance < (float)defender.RangeDistance)
                                             {
-                                                list.Add(defender2);
+                                                targets.Add(opponent);
                                             }
                                         }
                                     }
@@ -639,47 +639,47 @@ public partial class Manager : MonoBehaviour
                             }
                             else if (defender.unit.isLaserAttack > 0)
                             {
-                                list.Add(defender.targetOpponent);
+                                targets.Add(defender.targetOpponent);
                                 // Extra beam victims are gathered only on the first hit of a
                                 // multi-hit attack; later hits strike the main target alone.
                                 if (defender.hitCount == 0)
                                 {
-                                    Vector2 vector = defender.targetOpponent.mapPosition - defender.mapPosition;
-                                    float magnitude = vector.magnitude;
+                                    Vector2 toTarget = defender.targetOpponent.mapPosition - defender.mapPosition;
+                                    float targetDistance = toTarget.magnitude;
                                     // Below one unit the direction cannot be normalized reliably,
                                     // so the beam hits only the main target.
-                                    if (magnitude >= 1f)
+                                    if (targetDistance >= 1f)
                                     {
-                                        vector.Normalize();
+                                        toTarget.Normalize();
                                         using (List<Defender>.Enumerator enumerator = opponents.GetEnumerator())
                                         {
                                             while (enumerator.MoveNext())
                                             {
-                                                Defender defender3 = enumerator.Current;
+                                                Defender opponent = enumerator.Current;
                                                 // The main target is already in the list and must
                                                 // not be hit twice by the same beam.
-                                                if (!(defender3 == defender.targetOpponent) && defender3.isAlive)
+                                                if (!(opponent == defender.targetOpponent) && opponent.isAlive)
                                                 {
-                                                    Vector2 vector2 = defender3.mapPosition - defender.mapPosition;
-                                                    float num5 = Vector2.Dot(vector, vector2);
+                                                    Vector2 toOpponent = opponent.mapPosition - defender.mapPosition;
+                                                    float projection = Vector2.Dot(toTarget, toOpponent);
                                                     // Only opponents whose projection onto the
                                                     // shooter-to-target line falls between the shooter
                                                     // and the main target are pierced; those behind the
                                                     // shooter or beyond the target are skipped.
-                                                    if (0f <= num5 && num5 <= magnitude)
+                                                    if (0f <= projection && projection <= targetDistance)
                                                     {
-                                                        float num4 = vector2.magnitude;
+                                                        float opponentDistance = toOpponent.magnitude;
                                                         // Perpendicular distance from the beam line, by
                                                         // Pythagoras: a target 50 along and 30 off the line
-                                                        // gives sqrt(50*50 + 50*0)… for vector2 length 58.31
+                                                        // gives sqrt(50*50 + 50*0)… for toOpponent length 58.31
                                                         // and projection 50, sqrt(3400 - 2500) = 30.
-                                                        float num6 = Mathf.Sqrt(num4 * num4 - num5 * num5);
+                                                        float lineDistance = Mathf.Sqrt(opponentDistance * opponentDistance - projection * projection);
                                                         // The beam is widened to 1.25 times the victim's
                                                         // radius, so a radius-20 opponent is hit when within
                                                         // 25 of the line.
-                                                        if (num6 < defender3.radius * 1.25f)
+                                                        if (lineDistance < opponent.radius * 1.25f)
                                                         {
-                                                            list.Add(defender3);
+                                                            targets.Add(opponent);
                                                         }
                                                     }
                                                 }
@@ -690,43 +690,43 @@ public partial class Manager : MonoBehaviour
                             }
                             else
                             {
-                                list.Add(defender.targetOpponent);
+                                targets.Add(defender.targetOpponent);
                             }
-                            int num7 = 0;
-                            using (List<Defender>.Enumerator enumerator = list.GetEnumerator())
+                            int returnDamage = 0;
+                            using (List<Defender>.Enumerator enumerator = targets.GetEnumerator())
                             {
                                 while (enumerator.MoveNext())
                                 {
-                                    Defender defender4 = enumerator.Current;
-                                    AttackHit attackHit = this.CalculateDamage(defender, defender4);
-                                    int damage = this.AttackOpponent(defender, defender4, attackHit, null, defender.hitCount, true, false, SkillEffect.AutoType.None).damage;
+                                    Defender opponent = enumerator.Current;
+                                    AttackHit attackHit = this.CalculateDamage(defender, opponent);
+                                    int damage = this.AttackOpponent(defender, opponent, attackHit, null, defender.hitCount, true, false, SkillEffect.AutoType.None).damage;
                                     // Damage to opponents with damage return is totalled and sent
                                     // back to the attacker as one hit after all extra attacks.
-                                    if (defender4.isDamageReturn)
+                                    if (opponent.isDamageReturn)
                                     {
-                                        num7 += damage;
+                                        returnDamage += damage;
                                     }
                                 }
                             }
                             for (int j = 0; j < defender.isAddAttackCount; j++)
                             {
-                                using (List<Defender>.Enumerator enumerator = list.GetEnumerator())
+                                using (List<Defender>.Enumerator enumerator = targets.GetEnumerator())
                                 {
                                     while (enumerator.MoveNext())
                                     {
-                                        Defender defender5 = enumerator.Current;
-                                        AttackHit attackHit2 = this.CalculateDamage(defender, defender5);
-                                        int value = this.AttackOpponent(defender, defender5, attackHit2, null, defender.hitCount, true, false, SkillEffect.AutoType.None).damage;
-                                        if (defender5.isDamageReturn)
+                                        Defender opponent = enumerator.Current;
+                                        AttackHit attackHit = this.CalculateDamage(defender, opponent);
+                                        int damage = this.AttackOpponent(defender, opponent, attackHit, null, defender.hitCount, true, false, SkillEffect.AutoType.None).damage;
+                                        if (opponent.isDamageReturn)
                                         {
-                                            num7 += value;
+                                            returnDamage += damage;
                                         }
                                     }
                                 }
                             }
-                            if (num7 > 0)
+                            if (returnDamage > 0)
                             {
-                                this.AttackOpponent(null, defender, num7, null, 0, true, false, SkillEffect.AutoType.None, false);
+                                this.AttackOpponent(null, defender, returnDamage, null, 0, true, false, SkillEffect.AutoType.None, false);
                             }
                         }
                         // hitCount advances even when the target already has 0 HP, so the
@@ -741,28 +741,28 @@ public partial class Manager : MonoBehaviour
                         defender.ConnectPhase(Chara.Phase.Attack2);
                         // Healer output is scaled by a percentage. Example: Heal 200 at 80 gives
                         // 160, and an aura of 150 then makes it 240.
-                        int num8 = defender.Heal * this.go.playerParamInfo.healerRate / 100;
-                        List<Chara> list2 = new List<Chara>();
+                        int healAmount = defender.Heal * this.go.playerParamInfo.healerRate / 100;
+                        List<Chara> healTargets = new List<Chara>();
                         if (defender.isAllHeal)
                         {
                             using (List<Defender>.Enumerator enumerator = defenders.GetEnumerator())
                             {
                                 while (enumerator.MoveNext())
                                 {
-                                    Defender defender6 = enumerator.Current;
+                                    Defender ally = enumerator.Current;
                                     // An area heal skips the healer itself, VIPs and the dead, and
                                     // the range test uses squared distance so no square root is
                                     // needed.
-                                    if (!(defender6 == defender))
+                                    if (!(ally == defender))
                                     {
-                                        if (!defender6.isVip)
+                                        if (!ally.isVip)
                                         {
-                                            if (defender6.isAlive)
+                                            if (ally.isAlive)
                                             {
-                                                float sqrMagnitude = (defender6.mapPosition - defender.mapPosition).SqrMagnitude();
-                                                if (sqrMagnitude < (float)defender.SqrRangeDistance)
+                                                float sqrDistance = (ally.mapPosition - defender.mapPosition).SqrMagnitude();
+                                                if (sqrDistance < (float)defender.SqrRangeDistance)
                                                 {
-                                                    list2.Add(defender6);
+                                                    healTargets.Add(ally);
                                                 }
                                             }
                                         }
@@ -772,31 +772,31 @@ public partial class Manager : MonoBehaviour
                         }
                         else
                         {
-                            list2.Add(defender.targetChara);
+                            healTargets.Add(defender.targetChara);
                         }
-                        int num9 = 0;
-                        if (LimitedAuraExecute.CommandAddHpHeal(defender.limitedAuraAssists, out num9))
+                        int healPercent = 0;
+                        if (LimitedAuraExecute.CommandAddHpHeal(defender.limitedAuraAssists, out healPercent))
                         {
-                            num8 = num8 * num9 / 100;
+                            healAmount = healAmount * healPercent / 100;
                             this.CreateLimitedAuraEffect(defender);
                         }
-                        bool flag3 = false;
-                        using (List<Chara>.Enumerator enumerator = list2.GetEnumerator())
+                        bool anyEffectRemoved = false;
+                        using (List<Chara>.Enumerator enumerator = healTargets.GetEnumerator())
                         {
                             while (enumerator.MoveNext())
                             {
-                                Defender defender7 = (Defender)enumerator.Current;
-                                defender7.AddHp(num8, false);
-                                this.CreateSkillEffectRiseLabel(defender7, "HP+" + num8, Chara.ParamType.Hp, false, 1f);
-                                this.CreateCharaAnimEffect((Vector3)(defender7.mapPosition + this.skillParamEffectPosition), 5036, 50f);
-                                bool flag4 = this.UpdateHealAddEffect(defender, defender7);
-                                if (flag4)
+                                Defender healTarget = (Defender)enumerator.Current;
+                                healTarget.AddHp(healAmount, false);
+                                this.CreateSkillEffectRiseLabel(healTarget, "HP+" + healAmount, Chara.ParamType.Hp, false, 1f);
+                                this.CreateCharaAnimEffect((Vector3)(healTarget.mapPosition + this.skillParamEffectPosition), 5036, 50f);
+                                bool effectRemoved = this.UpdateHealAddEffect(defender, healTarget);
+                                if (effectRemoved)
                                 {
-                                    flag3 = true;
+                                    anyEffectRemoved = true;
                                 }
                             }
                         }
-                        if (flag3)
+                        if (anyEffectRemoved)
                         {
                             this.CreateLimitedAuraEffect(defender);
                         }
@@ -821,13 +821,13 @@ public partial class Manager : MonoBehaviour
         else if (defender.phase == Chara.Phase.Swing)
         {
             defender.SetAction("attack", defender.phaseFrame - 1);
-            int hitFrame2 = defender.GetHitFrame();
-            if (defender.phaseFrame - 1 >= hitFrame2 + defender.hitCount * Manager.hitInterval)
+            int hitFrame = defender.GetHitFrame();
+            if (defender.phaseFrame - 1 >= hitFrame + defender.hitCount * Manager.hitInterval)
             {
                 // Miss labels are jittered by up to ±25 horizontally and stacked 25 higher for
                 // each hit.
-                Vector3 vector3 = defender.mapEffectPosition + new Vector3((Rnd.value - 0.5f) * 50f, (float)(defender.hitCount * 25), 0f);
-                this.CreateRiseLabel(Vector3Extensions.FlipY(vector3), "Miss", defender.typeColor, 2f, RiseLabel.ScaleType.Normal);
+                Vector3 labelPosition = defender.mapEffectPosition + new Vector3((Rnd.value - 0.5f) * 50f, (float)(defender.hitCount * 25), 0f);
+                this.CreateRiseLabel(Vector3Extensions.FlipY(labelPosition), "Miss", defender.typeColor, 2f, RiseLabel.ScaleType.Normal);
                 if (++defender.hitCount >= defender.unit.hit)
                 {
                     defender.ConnectPhase(Chara.Phase.Attack2);
