@@ -82,9 +82,9 @@ public class RollingItemControllerSimple : MonoBehaviour
 		// each. An empty list divides by zero.
 		m_RotDegree = 65535 / m_ItemList.Count;
 		m_CurrentRot = m_RotDegree * m_DispIndex;
+		Vector3 rotAxisValue = GetRotAxisValue();
 		if (m_IsAutoInitPosition)
 		{
-			Vector3 rotAxisValue = GetRotAxisValue();
 			Vector3 vector = new Vector3(0f, 0f, m_RotateDistance);
 			for (int i = 0; i < m_ItemList.Count; i++)
 			{
