@@ -33,7 +33,7 @@ public class StoryEventSoundPlayer : MonoBehaviour, IStoryEventPlayer
 
 	/// <summary>
 	/// There is one unit per sound id. A unit is created the first time an id appears, and later
-	/// sections reuse it.
+	/// sections reuse it with their own sound data.
 	/// </summary>
 	public void Process( StoryEventPlayer player )
 	{
@@ -44,6 +44,7 @@ public class StoryEventSoundPlayer : MonoBehaviour, IStoryEventPlayer
 			{
 				unit = CreateUnit(data);
 			}
+			unit.sound = data;
 
 			unit.Process(player);
 		}
