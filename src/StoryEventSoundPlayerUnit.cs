@@ -128,8 +128,8 @@ public class StoryEventSoundPlayerUnit : MonoBehaviour, IStoryEventPlayer
 		{
 			AudioNow.Stop();
 			AudioNow.clip	= clip;
+			AudioNow.Play		();
 		}
-		AudioNow.Play		();
 		audioFadeProgress	= 0.0f;
 		UpdateVolume();
 		
@@ -159,8 +159,8 @@ public class StoryEventSoundPlayerUnit : MonoBehaviour, IStoryEventPlayer
 		{
 			AudioNow.Stop();
 			AudioNow.clip	= clip;
+			AudioNow.Play		();
 		}
-		AudioNow.Play		();
 		audioFadeProgress	= 0.0f;
 		UpdateVolume();
 		
