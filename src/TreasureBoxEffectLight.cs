@@ -33,10 +33,11 @@ public class TreasureBoxEffectLight : MonoBehaviour {
 
 	//光消え演出
 	public void Hide(System.Action callback){
-		// The callback argument is never invoked here. Turning off auto-delete keeps the object
-		// alive while the hide tween plays.
+		// The callback is called when the hide tween finishes. Turning off auto-delete keeps the
+		// object alive while the hide tween plays.
 		StopAutoDelete();
 		StopParticle();
+		m_HideTween.onFinished = delegate(UITweener tween) { if(callback != null) callback(); };
 		PlayHideTween();
 	}
 
