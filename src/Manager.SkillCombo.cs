@@ -230,7 +230,7 @@ public partial class Manager : MonoBehaviour
 		{
 			//スキル発動終了
 
-			if (isArena)
+			if (!isArena)
 			{
 				SetDefenderAssist();
 				SetAttackerAssist();
