@@ -72,7 +72,7 @@ public static class ResetCenter
 	{
 		var go = GlobalObject.instance;
 		if (go == null) { return; }
-		go.playerInfo.favoriteFriends.Clear();
+		go.playerInfo.favoriteUnits.Clear();
 		go.playerInfo.Save();
 	}
 	public static void ResetFavoriteFriends()
