@@ -48,6 +48,7 @@ public class CrystalMix
     public CrystalMix Clone()
     {
         CrystalMix data = new CrystalMix();
+        data.jennyRatio = jennyRatio;
         
         // Loops over the fresh instance's 8 rows, so this instance must have at least 8 rows.
         for (int i = 0; i < data.expRatio.Length; i++)

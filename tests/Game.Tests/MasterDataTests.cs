@@ -65,4 +65,14 @@ public class MasterDataTests
 		Assert.Equal(0, list[1].execPoint);
 		Assert.Equal(500, list[1].coopRate[3]);
 	}
+
+	[Fact]
+	public void CrystalMixCopyKeepsTheLoadedMoneyRatio()
+	{
+		CrystalMix mix = "{\"jennyRatio\":20}".JsonToObject<CrystalMix>();
+		mix[1][2] = 150;
+		CrystalMix copy = mix.Clone();
+		Assert.Equal(20, copy.jennyRatio);
+		Assert.Equal(150, copy[1][2]);
+	}
 }
