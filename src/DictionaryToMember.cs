@@ -407,13 +407,19 @@ public class DictionaryToMember : ICloneable
             Type valueType2 = dataType.GetGenericArguments()[1];
 
             // When key and value types match, the entries are copied into a new dictionary, so the
-            // member does not share the source instance. Otherwise the result is
-            // Dictionary<string, object>, which fits only members of that type.
+            // member does not share the source instance. Otherwise each key and value is converted
+            // to the member's types.
             if (keyType == keyType2 && valueType == valueType2)
             {
                 Type DicType = typeof(Dictionary<,>).MakeGenericType(new Type[] { keyType, valueType });
                 return Activator.CreateInstance(DicType, new object[] { data });
             }
+            System.Collections.IDictionary dic = (System.Collections.IDictionary)Activator.CreateInstance(type);
+            foreach (System.Collections.DictionaryEntry entry in (System.Collections.IDictionary)data)
+            {
+                dic.Add(CovertType(entry.Key, keyType, null), CovertType(entry.Value, valueType, null));
+            }
+            return dic;
         }
         return new Dictionary<string, object>();
     }

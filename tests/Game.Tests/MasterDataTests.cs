@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Text;
 using Xunit;
 
@@ -74,5 +75,18 @@ public class MasterDataTests
 		CrystalMix copy = mix.Clone();
 		Assert.Equal(20, copy.jennyRatio);
 		Assert.Equal(150, copy[1][2]);
+	}
+
+	class Counts : DictionaryToMember
+	{
+		public Dictionary<string, int> counts;
+	}
+
+	[Fact]
+	public void DictionaryMemberTakesTheParsedValuesInItsOwnType()
+	{
+		var dic = new Dictionary<string, object> { { "counts", new Dictionary<string, object> { { "slime", 3 } } } };
+		Counts c = DictionaryToMember.CreateInstance<Counts>(dic);
+		Assert.Equal(3, c.counts["slime"]);
 	}
 }
