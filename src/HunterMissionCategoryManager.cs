@@ -5,14 +5,15 @@ public class HunterMissionCategoryManager
 {
 	#region Enume
 	/// <summary>
-	/// Order gives the page index and must match the order the buttons are added in Create.
+	/// Order must match the order the buttons are added in Create. A page index counts only the
+	/// enabled buttons.
 	/// </summary>
 	private enum Page
 	{
+		Limited,
 		Subdue,
 		Defense,
 		BodyGuard,
-		Limited,
 	}
 	#endregion
 
@@ -61,8 +62,13 @@ public class HunterMissionCategoryManager
 	{
 		get
 		{
-			// Defense is index 1, the page selected after a default reload.
-			return (int)Page.Defense;
+			// Defense, the page selected after a default reload, comes after the enabled buttons added before it.
+			int index = 0;
+			for (int i = 0; i < (int)Page.Defense; ++i)
+			{
+				if (categoryButton[i].IsEnable) { ++index; }
+			}
+			return index;
 		}
 	}
 	#endregion
