@@ -3479,6 +3479,8 @@ public class BootManager : Singleton<BootManager>
 			//======================
 
 			while ( true ) {
+				isDone = false;
+				error = false;
 				// The success callback ignores repeats once isDone is set, so a late second
 				// callback cannot overwrite the result.
 				CacheControl.AssetBundleCtl.Download( _bundleName,

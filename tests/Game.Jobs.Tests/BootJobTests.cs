@@ -25,6 +25,34 @@ public class BootJobTests
 		Assert.True(Client.Go.net.userId > 0);
 	}
 
+	// A bundle missing from the device whose first download fails: the start retries it, and the retry that succeeds ends
+	// the download.
+	[Fact]
+	public void ABundleWhoseFirstDownloadFailsIsTakenFromItsRetry()
+	{
+		Client.Boot();
+		Setup.Server(a => a.battle = null);
+		Title.ToTitle();
+		string caching = System.IO.Path.Combine(Environment.GetEnvironmentVariable("GAME_DATA_DIR"), "Caching");
+		foreach (string dir in System.IO.Directory.GetDirectories(caching, "*_android_aidata.unity3d"))
+			System.IO.Directory.Delete(dir, true);
+		const BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
+		object assets = typeof(GameServer.Server).GetField("assets", flags).GetValue(Client.Server);
+		var bundles = (System.Collections.Generic.Dictionary<string, byte[]>)assets.GetType().GetField("bundles", flags).GetValue(assets);
+		byte[] aidata = bundles["aidata.unity3d"];
+		bundles.Remove("aidata.unity3d");
+		Title.Tap("OnButtonTitleStart");
+		Assert.True(Title.RunClosingNotices(() =>
+		{
+			if (!bundles.ContainsKey("aidata.unity3d") && Client.Logged("GET assets/android/aidata.unity3d -> 404"))
+				bundles["aidata.unity3d"] = aidata;
+			return Title.AtHome() || (Title.Boot != null && Title.Mode == BootManager.BootTransitMode.NetworkError);
+		}, 6000), "no Home after the retry: " + Title.LastRequests());
+		bundles["aidata.unity3d"] = aidata;
+		Assert.True(Title.AtHome(), "the retried download failed: " + Title.LastRequests());
+		Assert.True(Client.Logged("GET assets/android/aidata.unity3d -> " + aidata.Length + " bytes"));
+	}
+
 	[Fact]
 	public void ASortieLeftWithoutItsClearIsResumedAtTheNextStart()
 	{
