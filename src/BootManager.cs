@@ -263,7 +263,6 @@ public class BootManager : Singleton<BootManager>
 		}
 
 		StartManifest();
-		page.manifest.Open();
 	}
 
 	IEnumerator _StartConnect( PageConnecting.Type type )

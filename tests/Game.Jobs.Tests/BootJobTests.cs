@@ -25,6 +25,20 @@ public class BootJobTests
 		Assert.True(Client.Go.net.userId > 0);
 	}
 
+	// A start a week after the last check of the bundles checks them again (info/assetlist) before the manifest.
+	[Fact]
+	public void AStartWhoseBundleCheckIsDueChecksTheBundles()
+	{
+		Client.Boot();
+		Setup.Server(a => a.battle = null);
+		Title.ToTitle();
+		int checks = Client.ServerLog.FindAll(l => l.Contains("info/assetlist/android -> res 0")).Count;
+		LocalFile.Version.ResetValidate();
+		Title.StartToHome();
+		Assert.Equal(checks + 1, Client.ServerLog.FindAll(l => l.Contains("info/assetlist/android -> res 0")).Count);
+		LocalFile.Version.SetValidate();
+	}
+
 	// A bundle missing from the device whose first download fails: the start retries it, and the retry that succeeds ends
 	// the download.
 	[Fact]
