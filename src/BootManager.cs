@@ -1121,12 +1121,16 @@ public class BootManager : Singleton<BootManager>
 
 			manager.SetInput( false );
 
-			// If OnEnter queued another mode, the head (the mode just applied) is discarded and
-			// the next queued mode is applied recursively. Any requests after that are handled by
-			// the recursive call.
+			// If OnEnter queued other modes, the head (the mode just applied) is discarded and
+			// the queued modes are applied in order, each by a recursive call that handles the
+			// requests its own OnEnter makes.
 			if (manager.transitQueue.Count > 1) {
 				manager.transitQueue.Dequeue();
-				TransitToInternal(manager, manager.transitQueue.Dequeue());
+				BootTransitMode[] pending = manager.transitQueue.ToArray();
+				manager.transitQueue.Clear();
+				foreach (BootTransitMode mode in pending) {
+					TransitToInternal(manager, mode);
+				}
 			} else {
 				manager.transitQueue.Clear();
 			}
