@@ -101,7 +101,7 @@ public class UnitEvoDetail : UnitDetail {
 	/// 表示するキャラクターをセット
 	/// </summary>
 	public void SetDetail(MemberInfo memberInfo) {
-		base.OnSetMember(memberInfo, -1, false);
+		OnSetMember(memberInfo, -1, false);
 	}
 
 	/// <summary>
