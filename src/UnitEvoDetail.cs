@@ -341,7 +341,11 @@ public class UnitEvoDetail : UnitDetail {
 
 			if (m_nowTexColor != buttonColor)
 			{
-				m_resetTexPos = poseTexture.transform.localPosition;
+				// A change still waiting for its texture has parked it already, so the place it saved is kept.
+				if (poseTexture.transform.localPosition != new Vector3(0f, -5000f, 0f))
+				{
+					m_resetTexPos = poseTexture.transform.localPosition;
+				}
 				// Parks the pose texture far below the view while its new tint waits for a loaded
 				// texture; SetTexColor puts it back at m_resetTexPos.
 				poseTexture.transform.localPosition = new Vector3(0f, -5000f, 0f);
